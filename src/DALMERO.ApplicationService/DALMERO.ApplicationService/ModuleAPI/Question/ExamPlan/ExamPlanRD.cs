@@ -1,0 +1,8 @@
+namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPlan
+{
+    public class ExamPlanRD : DALMERO.ApplicationService.Base.IAPIResponseData
+    {
+        public object Datas { get; set; }
+    }
+    
+}

@@ -1,0 +1,1258 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using DALMERO.ApplicationService.Base;
+using DALMERO.BLL.Module;
+namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelManage
+{
+    public class ExportExcelManageAH : BaseActionHandler<ExportExcelManageRP, ExportExcelManageRD>
+    {
+
+        protected override ExportExcelManageRD ProcessRequest(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            object obj = null;
+            switch (CurrentUserInfo.Behavior)
+            {
+                case "ReportForTeacherNaming":
+                    obj = ReportForTeacherNaming(pRequest);
+                    break;
+                case "ReportForStudentNaming":
+                    obj = ReportForStudentNaming(pRequest);
+                    break;
+                case "ReportForSuplusNaming":
+                    obj = ReportForSuplusNaming(pRequest);
+                    break;
+                case "ReportForSalesKPI":
+                    obj = ReportForSalesKPI(pRequest);
+                    break;
+                case "ReportForStudentEnter":
+                    obj = ReportForStudentEnter(pRequest);
+                    break;
+                case "ReportForChannel":
+                    obj = ReportForChannel(pRequest);
+                    break;
+                case "ReportForOrderRefundInfo":
+                    obj = ReportForOrderRefundInfo(pRequest);
+                    break;
+                case "ReportForSaleInfo":
+                    obj = ReportForSaleInfo(pRequest);
+                    break;
+                case "ReportForOrderAccounting":
+                    obj = ReportForOrderAccounting(pRequest);
+                    break;
+                case "ReportForSaleInfoInChannel":
+                    obj = ReportForSaleInfoInChannel(pRequest);
+                    break;
+                case "ReportForSaleInfoInCourse":
+                    obj = ReportForSaleInfoInCourse(pRequest);
+                    break;
+                case "TableForTeacherNamingMain":
+                    obj = TableForTeacherNamingMain(pRequest);
+                    break;
+                case "TableForTeacherNamingDetail":
+                    obj = TableForTeacherNamingDetail(pRequest);
+                    break;
+                case "TableForStudentNamingMain":
+                    obj = TableForStudentNamingMain(pRequest);
+                    break;
+                case "TableForStudentNamingDetail":
+                    obj = TableForStudentNamingDetail(pRequest);
+                    break;
+                case "TableForClassSurplusNaming":
+                    obj = TableForClassSurplusNaming(pRequest);
+                    break;
+                case "TableForOrderInfo":
+                    obj = TableForOrderInfo(pRequest);
+                    break;
+                case "TableForOrderRefundInfo":
+                    obj = TableForOrderRefundInfo(pRequest);
+                    break;
+                case "TableForStudentEnter":
+                    obj = TableForStudentEnter(pRequest);
+                    break;
+                case "TableForSaleInfoInCourse":
+                    obj = TableForSaleInfoInCourse(pRequest);
+                    break;
+                case "TableForMarketInfoInCourse":
+                    obj = TableForMarketInfoInCourse(pRequest);
+                    break;
+                case "TableForSaleInfoInChannel":
+                    obj = TableForSaleInfoInChannel(pRequest);
+                    break;
+                case "GetTeacherInfo":
+                    obj = GetTeacherInfo(pRequest);
+                    break;
+                case "GetStudentInfo":
+                    obj = GetStudentInfo(pRequest);
+                    break;
+                case "GetClassInfo":
+                    obj = GetClassInfo(pRequest);
+                    break;
+                case "GetChannelInfo":
+                    obj = GetChannelInfo(pRequest);
+                    break;
+                case "GetCourseInfo":
+                    obj = GetCourseInfo(pRequest);
+                    break;
+                case "TableForFinancialDetails":
+                    obj = TableForFinancialDetails(pRequest);
+                    break;
+                case "TableForLineInDetails":
+                    obj = TableForLineInDetails(pRequest);
+                    break;
+                case "TableForPieInDetails":
+                    obj = TableForPieInDetails(pRequest);
+                    break;
+                case "TableForTeacherAchieve":
+                    obj = TableForTeacherAchieve(pRequest);
+                    break;
+                case "TableForTeacherList":
+                    obj = TableForTeacherList(pRequest);
+                    break;
+                case "TableForSaleAchieve":
+                    obj = TableForSaleAchieve(pRequest);
+                    break;
+                case "TableForSaleList":
+                    obj = TableForSaleList(pRequest);
+                    break;
+                case "TableForStudentInClassMoney":
+                    obj = TableForStudentInClassMoney(pRequest);
+                    break;
+                case "TableForStudentInNaming":
+                    obj = TableForStudentInNaming(pRequest);
+                    break;
+                case "TableForStudentInClassNum":
+                    obj = TableForStudentInClassNum(pRequest);
+                    break;
+                case "TableForStudentInSubject":
+                    obj = TableForStudentInSubject(pRequest);
+                    break;
+                case "TableForStudentList":
+                    obj = TableForStudentList(pRequest);
+                    break;
+                case "TableForCourseAchieve":
+                    obj = TableForCourseAchieve(pRequest);
+                    break;
+                case "TableForCourseList":
+                    obj = TableForCourseList(pRequest);
+                    break;
+                case "TableForStudentInMonthList":
+                    obj = TableForStudentInMonthList(pRequest);
+                    break;
+                case "TableForStudentInMonthLine":
+                    obj = TableForStudentInMonthLine(pRequest);
+                    break;
+                case "TableForClassType":
+                    obj = TableForClassType(pRequest);
+                    break;
+                case "TableForFeeInMonthPie":
+                    obj = TableForFeeInMonthPie(pRequest);
+                    break;
+                case "TableForFeeInMonthList":
+                    obj = TableForFeeInMonthList(pRequest);
+                    break;
+                case "LabelForFinancialDetails":
+                    obj = LabelForFinancialDetails(pRequest);
+                    break;
+                case "MonthFinancialAmount":
+                    obj = MonthFinancialAmount(pRequest);
+                    break;
+            }
+            return new ExportExcelManageRD
+            {
+                Datas = obj
+            };
+        }
+
+        private static string EscapeSqlValue(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
+
+        private static string SafeSqlOrder(string value)
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return value;
+            }
+            foreach (char ch in value)
+            {
+                if (!char.IsLetterOrDigit(ch) && ch != '_' && ch != ' ' && ch != ',' && ch != '.' && ch != '[' && ch != ']')
+                {
+                    return null;
+                }
+            }
+            return value;
+        }
+
+        public Object TableForTeacherNamingMain(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " ClassAmount desc";
+            }
+
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherNamingMain(BeginDate, EndDate, rn1, rn2, OrderBy);
+
+            return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
+        }
+        public Object TableForTeacherNamingDetail(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string TeacherID = pRequest.Parameters.TeacherID;
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherNamingDetail(BeginDate, EndDate, rn1, rn2, TeacherID);
+
+            return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
+        }
+        public Object TableForStudentNamingMain(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " ClassAmount desc";
+            }
+            string ClassStatus = "";
+            string ClassStatusSql = EscapeSqlValue(pRequest.Parameters.ClassStatus);
+            if (!string.IsNullOrEmpty(ClassStatusSql))
+            {
+                ClassStatus = " and t.ClassStatus='" + ClassStatusSql + "'";
+            }
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentNamingMain(BeginDate, EndDate, rn1, rn2, OrderBy, ClassStatus);
+
+            return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
+        }
+        public Object TableForStudentNamingDetail(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string StudentID = pRequest.Parameters.StudentID;
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentNamingDetail(BeginDate, EndDate, rn1, rn2, StudentID);
+
+            return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
+        }
+        public Object TableForClassSurplusNaming(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            string ClassID = pRequest.Parameters.ClassID;
+            string ClassStatus = pRequest.Parameters.ClassStatus;
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " ClassAmount desc";
+            }
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForClassSurplusNaming(BeginDate, EndDate, rn1, rn2, ClassID, ClassStatus, OrderBy);
+
+            return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
+        }
+        public Object TableForOrderInfo(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " OrderDate desc";
+            }
+
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, rn1, rn2, OrderBy);
+
+            return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
+        }
+        public Object TableForOrderRefundInfo(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " ReturnDate desc";
+            }
+
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderRefundInfo(BeginDate, EndDate, rn1, rn2, OrderBy);
+
+            return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
+        }
+        public Object TableForStudentEnter(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " TotalAmount desc";
+            }
+
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentEnter(BeginDate, EndDate, rn1, rn2, OrderBy);
+
+            return new Tuple<DataTable, string, DataTable>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString(), ds.Tables[2]);
+        }
+        public Object TableForSaleInfoInCourse(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            string Course = EscapeSqlValue(pRequest.Parameters.CourseID);
+            string Channel = pRequest.Parameters.ChannelID;
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " OrderAmount desc";
+            }
+            string where = "";
+            int ChannelValue;
+
+            if (Course != null && Course != "" && Course != "-1")
+            {
+                where = where + " and a.ConsultCourse like '%" + Course + "%'";
+            }
+            if (Channel != null && Channel != "" && Channel != "-1" && int.TryParse(Channel, out ChannelValue))
+            {
+                where = where + " and a.ChannelID = " + ChannelValue;
+            }
+
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInCourse(BeginDate, EndDate, rn1, rn2, where, OrderBy);
+
+            return new Tuple<DataTable, string>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString());
+        }
+
+        public Object TableForMarketInfoInCourse(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            string Course = EscapeSqlValue(pRequest.Parameters.CourseID);
+            string Channel = pRequest.Parameters.ChannelID;
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " OrderAmount desc";
+            }
+            string where = "";
+            int ChannelValue;
+
+            if (Course != null && Course != "" && Course != "-1")
+            {
+                where = where + " and a.ConsultCourse like '%" + Course + "%'";
+            }
+            if (Channel != null && Channel != "" && Channel != "-1" && int.TryParse(Channel, out ChannelValue))
+            {
+                where = where + " and a.ChannelID = " + ChannelValue;
+            }
+
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForMarketInfoInCourse(BeginDate, EndDate, rn1, rn2, where, OrderBy);
+
+            return new Tuple<DataTable, string>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString());
+        }
+        public Object TableForSaleInfoInChannel(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " OrderAmount desc";
+            }
+
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInChannel(BeginDate, EndDate, rn1, rn2, OrderBy);
+
+            return new Tuple<DataTable, string>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString());
+        }
+
+        #region 导出EXCEL
+        public Object ReportForTeacherNaming(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            DataSet data = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForTeacherNaming(BeginDate, EndDate);
+            DataTable rows = data.Tables[0];
+            DataTable details = data.Tables[1];
+            DataTable headers = data.Tables[2];
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "教师名称", colspan = 2, rowspan = 1, HeadID = "PersonName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级数", colspan = 2, rowspan = 1, HeadID = "ClassNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生数", colspan = 2, rowspan = 1, HeadID = "StudentNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "点名次数", colspan = 2, rowspan = 1, HeadID = "NamingNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课耗", colspan = 2, rowspan = 1, HeadID = "NamingAmount" });
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "教师名称", colspan = 1, rowspan = 1, HeadID = "PersonName" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "班级数", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名次数", colspan = 1, rowspan = 1, HeadID = "NamingNum" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
+
+            int i = 0;
+            foreach (DataRow dr in headers.Rows)
+            {
+                lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ClassName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" + i });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名人数", colspan = 1, rowspan = 1, HeadID = "NamingNum" + i });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "课耗", colspan = 1, rowspan = 1, HeadID = "NamingMoney" + i });
+
+                rows.Columns.Add("StudentNum" + i);
+                rows.Columns.Add("NamingNum" + i);
+                rows.Columns.Add("NamingMoney" + i);
+
+                foreach (DataRow dr2 in rows.Rows)
+                {
+                    DataRow[] drs = details.Select(" TeacherID='" + dr2["TeacherID"].ToString() + "' and ClassId=" + dr["ClassId"].ToString() + "");
+                    if (drs.Length > 0)
+                    {
+                        dr2["StudentNum" + i] = drs[0]["StudentNum"].ToString();
+                        dr2["NamingNum" + i] = drs[0]["NamingNum"].ToString();
+                        dr2["NamingMoney" + i] = drs[0]["NamingAmount"].ToString();
+                    }
+                }
+
+                i++;
+            }
+
+            List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("教师课耗表", heads, rows);
+        }
+        public Object ReportForStudentNaming(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            DataSet data = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForStudentNaming(BeginDate, EndDate);
+            DataTable rows = data.Tables[0];
+            DataTable details = data.Tables[1];
+            DataTable headers = data.Tables[2];
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 2, rowspan = 1, HeadID = "StudentName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "注册账号", colspan = 2, rowspan = 1, HeadID = "UserName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "联系方式", colspan = 2, rowspan = 1, HeadID = "PhoneNo" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级数", colspan = 2, rowspan = 1, HeadID = "ClassCount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课时", colspan = 2, rowspan = 1, HeadID = "SumClassNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "消耗课时", colspan = 2, rowspan = 1, HeadID = "SumNamingNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "剩余课时", colspan = 2, rowspan = 1, HeadID = "SumSuplusNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课耗", colspan = 2, rowspan = 1, HeadID = "SumClassAmount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "消耗课耗", colspan = 2, rowspan = 1, HeadID = "SumNamingAmount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "剩余课耗", colspan = 2, rowspan = 1, HeadID = "SumSuplusAmount" });
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "注册账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "班级数", colspan = 1, rowspan = 1, HeadID = "ClassCount" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课时", colspan = 1, rowspan = 1, HeadID = "SumClassNum" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课时", colspan = 1, rowspan = 1, HeadID = "SumNamingNum" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课时", colspan = 1, rowspan = 1, HeadID = "SumSuplusNum" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "SumClassAmount" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课耗", colspan = 1, rowspan = 1, HeadID = "SumNamingAmount" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课耗", colspan = 1, rowspan = 1, HeadID = "SumSuplusAmount" });
+
+            int i = 0;
+            foreach (DataRow dr in headers.Rows)
+            {
+                lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ClassName"].ToString(), colspan = 1, rowspan = 6, HeadID = "" });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课时", colspan = 1, rowspan = 1, HeadID = "SumClassNum" + i });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课时", colspan = 1, rowspan = 1, HeadID = "SumNamingNum" + i });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课时", colspan = 1, rowspan = 1, HeadID = "SumSuplusNum" + i });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "SumClassAmount" + i });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课耗", colspan = 1, rowspan = 1, HeadID = "SumNamingAmount" + i });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课耗", colspan = 1, rowspan = 1, HeadID = "SumSuplusAmount" + i });
+
+                rows.Columns.Add("SumClassNum" + i);
+                rows.Columns.Add("SumNamingNum" + i);
+                rows.Columns.Add("SumSuplusNum" + i);
+                rows.Columns.Add("SumClassAmount" + i);
+                rows.Columns.Add("SumNamingAmount" + i);
+                rows.Columns.Add("SumSuplusAmount" + i);
+
+                foreach (DataRow dr2 in rows.Rows)
+                {
+                    DataRow[] drs = details.Select(" StudentID='" + dr2["StudentID"].ToString() + "' and ClassID=" + dr["ClassID"].ToString() + "");
+                    if (drs.Length > 0)
+                    {
+                        dr2["SumClassNum" + i] = drs[0]["SumClassNum"].ToString();
+                        dr2["SumNamingNum" + i] = drs[0]["SumNamingNum"].ToString();
+                        dr2["SumSuplusNum" + i] = drs[0]["SumSuplusNum"].ToString();
+                        dr2["SumClassAmount" + i] = drs[0]["SumClassAmount"].ToString();
+                        dr2["SumNamingAmount" + i] = drs[0]["SumNamingAmount"].ToString();
+                        dr2["SumSuplusAmount" + i] = drs[0]["SumSuplusAmount"].ToString();
+                    }
+                }
+
+                i++;
+            }
+
+            List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("学生课耗表", heads, rows);
+        }
+        public Object ReportForSalesKPI(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " OrderDate desc";
+            }
+            int rn1 = 0;
+            int rn2 = 1000000;
+
+            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, rn1, rn2, OrderBy).Tables[0];
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名日期", colspan = 2, rowspan = 1, HeadID = "OrderDate" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 2, rowspan = 1, HeadID = "StudentName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名班级", colspan = 2, rowspan = 1, HeadID = "ClassName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级定价", colspan = 2, rowspan = 1, HeadID = "ClassAmount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "缴费金额", colspan = 2, rowspan = 1, HeadID = "ClassOrderAmount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费", colspan = 2, rowspan = 1, HeadID = "ReturnMoney" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "性质", colspan = 2, rowspan = 1, HeadID = "OrderType" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单号", colspan = 2, rowspan = 1, HeadID = "OrderNo" });
+
+
+            List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("销售KPI报表", heads, d);
+        }
+        public Object ReportForStudentEnter(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " TotalAmount desc";
+            }
+            int rn1 = 0;
+            int rn2 = 1000000;
+
+            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentEnter(BeginDate, EndDate, rn1, rn2, OrderBy).Tables[0];
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "序号", colspan = 2, rowspan = 1, HeadID = "__rn" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生信息", colspan = 1, rowspan = 4, HeadID = "" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单信息", colspan = 1, rowspan = 7, HeadID = "" });
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "序号", colspan = 1, rowspan = 1, HeadID = "__rn" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名日期", colspan = 1, rowspan = 1, HeadID = "OrderDate" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "客户来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "推荐人", colspan = 1, rowspan = 1, HeadID = "SalePersonName" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "交易内容", colspan = 1, rowspan = 1, HeadID = "ClassName" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "原报名费用", colspan = 1, rowspan = 1, HeadID = "TotalAmount" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收报名费用", colspan = 1, rowspan = 1, HeadID = "ReceivableAmount" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收班级费用", colspan = 1, rowspan = 1, HeadID = "ClassOrderAmount" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收杂费", colspan = 1, rowspan = 1, HeadID = "Fees" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "实收金额", colspan = 1, rowspan = 1, HeadID = "TureReceptMoney" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "经办人", colspan = 1, rowspan = 1, HeadID = "CreatePersonName" });
+
+
+            List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("学生课耗表", heads, d);
+        }
+        public Object ReportForSuplusNaming(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForSuplusNaming(BeginDate, EndDate).Tables[0];
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级名称", colspan = 1, rowspan = 1, HeadID = "ClassName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级总课时", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级收入", colspan = 1, rowspan = 1, HeadID = "ClassAmount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "平均课时费", colspan = 1, rowspan = 1, HeadID = "AvgNamingPrice" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗课时", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗金额", colspan = 1, rowspan = 1, HeadID = "NamingNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "未耗课时", colspan = 1, rowspan = 1, HeadID = "SuplusNamingNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "未耗金额", colspan = 1, rowspan = 1, HeadID = "SuplusNamingAmount" });
+
+
+            List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("剩余课时汇总表", heads, d);
+        }
+        public Object ReportForChannel(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForChannel(BeginDate, EndDate).Tables[0];
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "名单来源", colspan = 2, rowspan = 1, HeadID = "ChannelName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总计", colspan = 1, rowspan = 6, HeadID = "" });
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
+
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "名单来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "名单数", colspan = 1, rowspan = 1, HeadID = "ConsultCount" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "预约数", colspan = 1, rowspan = 1, HeadID = "YuyueCount" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "预约率", colspan = 1, rowspan = 1, HeadID = "YuyueRate" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "实际到访", colspan = 1, rowspan = 1, HeadID = "ShitingCount" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "到访率", colspan = 1, rowspan = 1, HeadID = "ShitingRate" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单数", colspan = 1, rowspan = 1, HeadID = "QianDanCount" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单率", colspan = 1, rowspan = 1, HeadID = "QianDanRate" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总金额", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "平均客单", colspan = 1, rowspan = 1, HeadID = "AvgOrderAmount" });
+
+            List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("签单来源分析表", heads, d);
+        }
+
+        public Object ReportForOrderRefundInfo(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int rn1 = 0;
+            int rn2 = 10000000;
+            string OrderBy = " OrderAmount desc";
+
+            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderRefundInfo(BeginDate, EndDate, rn1, rn2, OrderBy).Tables[0];
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费日期", colspan = 1, rowspan = 1, HeadID = "ReturnDate" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退单号", colspan = 1, rowspan = 1, HeadID = "OrderNo" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名班级", colspan = 1, rowspan = 1, HeadID = "ClassName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级定价", colspan = 1, rowspan = 1, HeadID = "ClassAmount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "缴费金额", colspan = 1, rowspan = 1, HeadID = "ClassOrderAmount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗金额", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费金额", colspan = 1, rowspan = 1, HeadID = "ReturnAmount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "客户来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "推荐人", colspan = 1, rowspan = 1, HeadID = "RecommendPersonName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "经办人", colspan = 1, rowspan = 1, HeadID = "CreatePersonName" });
+
+            List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("退费分析表", heads, d);
+        }
+        public Object ReportForSaleInfo(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int rn1 = 0;
+            int rn2 = 10000000;
+            string OrderBy = " OrderAmount desc";
+
+            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInCourse(BeginDate, EndDate, rn1, rn2, "", OrderBy).Tables[0];
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "名单数", colspan = 1, rowspan = 1, HeadID = "ConsultCount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "预约数", colspan = 1, rowspan = 1, HeadID = "YuyueCount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "预约率", colspan = 1, rowspan = 1, HeadID = "YuyueRate" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "实际到访", colspan = 1, rowspan = 1, HeadID = "ShitingCount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "到访率", colspan = 1, rowspan = 1, HeadID = "ShitingRate" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单数", colspan = 1, rowspan = 1, HeadID = "QianDanCount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单率", colspan = 1, rowspan = 1, HeadID = "QianDanRate" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总金额", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "平均客单", colspan = 1, rowspan = 1, HeadID = "AvgOrderAmount" });
+
+
+            List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("销售签单分析表", heads, d);
+        }
+        public Object ReportForOrderAccounting(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForChannel(BeginDate, EndDate).Tables[0];
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "序号", colspan = 2, rowspan = 1, HeadID = "__rn" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生信息", colspan = 1, rowspan = 4, HeadID = "" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单信息", colspan = 1, rowspan = 4, HeadID = "" });
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
+
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "序号", colspan = 1, rowspan = 1, HeadID = "__rn" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名日期", colspan = 1, rowspan = 1, HeadID = "OrderDate" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "课程总费用", colspan = 1, rowspan = 1, HeadID = "ReceivableAmount" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "缴费金额", colspan = 1, rowspan = 1, HeadID = "NetReceiptsAmount" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "退费", colspan = 1, rowspan = 1, HeadID = "RollOutAmount" });
+
+            List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("现金收入核算表", heads, d);
+        }
+        public Object ReportForSaleInfoInChannel(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            DataSet data = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForSaleInfoInChannel(BeginDate, EndDate);
+            DataTable rows = data.Tables[0];
+            DataTable details = data.Tables[1];
+            DataTable headers = data.Tables[2];
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 2, rowspan = 1, HeadID = "PersonName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "新增咨询学员数(总)", colspan = 2, rowspan = 1, HeadID = "ConsultNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名学员人次(总)", colspan = 2, rowspan = 1, HeadID = "SaleNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "转化率(总)", colspan = 2, rowspan = 1, HeadID = "AllRate" });
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数(总)", colspan = 1, rowspan = 1, HeadID = "ConsultNum" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次(总)", colspan = 1, rowspan = 1, HeadID = "SaleNum" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率(总)", colspan = 1, rowspan = 1, HeadID = "AllRate" });
+
+            int i = 0;
+            foreach (DataRow dr in headers.Rows)
+            {
+                lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ChannelName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增未签约学员数", colspan = 1, rowspan = 1, HeadID = "conNum" + i });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次", colspan = 1, rowspan = 1, HeadID = "orNum" + i });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率", colspan = 1, rowspan = 1, HeadID = "Rate" + i });
+
+                rows.Columns.Add("conNum" + i);
+                rows.Columns.Add("orNum" + i);
+                rows.Columns.Add("Rate" + i);
+
+                foreach (DataRow dr2 in rows.Rows)
+                {
+                    DataRow[] drs = details.Select(" PersonID='" + dr2["PersonID"].ToString() + "' and ChannelID=" + dr["ChannelID"].ToString() + "");
+                    if (drs.Length > 0)
+                    {
+                        dr2["conNum" + i] = drs[0]["conNum"].ToString();
+                        dr2["orNum" + i] = drs[0]["orNum"].ToString();
+                        dr2["Rate" + i] = drs[0]["Rate"].ToString();
+                    }
+                }
+
+                i++;
+            }
+
+            List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("教师课耗表", heads, rows);
+        }
+        public Object ReportForSaleInfoInCourse(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            DataSet data = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForTeacherNaming(BeginDate, EndDate);
+            DataTable rows = data.Tables[0];
+            DataTable details = data.Tables[1];
+            DataTable headers = data.Tables[2];
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "教师名称", colspan = 2, rowspan = 1, HeadID = "PersonName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级数", colspan = 2, rowspan = 1, HeadID = "ClassNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生数", colspan = 2, rowspan = 1, HeadID = "StudentNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "点名次数", colspan = 2, rowspan = 1, HeadID = "NamingNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课耗", colspan = 2, rowspan = 1, HeadID = "NamingAmount" });
+
+            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "教师名称", colspan = 1, rowspan = 1, HeadID = "PersonName" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "班级数", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名次数", colspan = 1, rowspan = 1, HeadID = "NamingNum" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
+
+            int i = 0;
+            foreach (DataRow dr in headers.Rows)
+            {
+                lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ClassName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" + i });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名人数", colspan = 1, rowspan = 1, HeadID = "NamingNum" + i });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "课耗", colspan = 1, rowspan = 1, HeadID = "NamingMoney" + i });
+
+                rows.Columns.Add("StudentNum" + i);
+                rows.Columns.Add("NamingNum" + i);
+                rows.Columns.Add("NamingMoney" + i);
+
+                foreach (DataRow dr2 in rows.Rows)
+                {
+                    DataRow[] drs = details.Select(" TeacherID='" + dr2["TeacherID"].ToString() + "' and ClassId=" + dr["ClassId"].ToString() + "");
+                    if (drs.Length > 0)
+                    {
+                        dr2["StudentNum" + i] = drs[0]["StudentNum"].ToString();
+                        dr2["NamingNum" + i] = drs[0]["NamingNum"].ToString();
+                        dr2["NamingMoney" + i] = drs[0]["NamingAmount"].ToString();
+                    }
+                }
+
+                i++;
+            }
+
+            List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("教师课耗表", heads, rows);
+        }
+
+        #endregion
+
+        #region 高级筛选
+        public Object GetTeacherInfo(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).GetTeacherInfo();
+
+            return ds.Tables[0];
+        }
+        public Object GetStudentInfo(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string TeacherID = pRequest.Parameters.TeacherID;
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).GetStudentInfo(BeginDate, EndDate);
+
+            return ds.Tables[0];
+        }
+        public Object GetClassInfo(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string TeacherID = pRequest.Parameters.TeacherID;
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).GetClassInfo(BeginDate, EndDate);
+
+            return ds.Tables[0];
+        }
+        public Object GetChannelInfo(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).GetChannelInfo();
+
+            return ds.Tables[0];
+        }
+        public Object GetCourseInfo(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).GetCourseInfo();
+
+            return ds.Tables[0];
+        }
+        #endregion
+
+        #region 财务管理
+        public Object TableForFinancialDetails(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForFinancialDetails(BeginDate, EndDate);
+
+            return new Tuple<DataTable, DataTable, DataTable>(ds.Tables[0], ds.Tables[1], ds.Tables[2]);
+        }
+        public Object TableForLineInDetails(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForLineInDetails(BeginDate, EndDate);
+            return new Tuple<DataTable>(ds.Tables[0]);
+        }
+        public Object TableForPieInDetails(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForPieInDetails(BeginDate, EndDate);
+            return new Tuple<DataTable, DataTable, DataTable>(ds.Tables[0], ds.Tables[1], ds.Tables[2]);
+        }
+        #endregion
+
+        #region 销售管理
+        public Object TableForTeacherAchieve(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherAchieve(BeginDate, EndDate);
+            return new Tuple<DataTable, DataTable, DataTable, DataTable, DataTable, DataTable, DataTable>
+                (ds.Tables[0], ds.Tables[1], ds.Tables[2], ds.Tables[3], ds.Tables[4], ds.Tables[5], ds.Tables[6]);
+        }
+        public Object TableForTeacherList(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            string CommonCondition = EscapeSqlValue(pRequest.Parameters.CommonCondition);
+            if (!string.IsNullOrEmpty(CommonCondition))
+            {
+                CommonCondition = "and (Username like '%" + CommonCondition + "%' or Telephone like '%" + CommonCondition + "%' or RealName like '%" + CommonCondition + "%')";
+            }
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " AllMoney desc";
+            }
+            else
+            {
+                OrderBy += " ,AllMoney desc";
+            }
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherList(BeginDate, EndDate, rn1, rn2, CommonCondition, OrderBy);
+
+            return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
+        }
+        public Object TableForSaleAchieve(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleAchieve(BeginDate, EndDate); 
+            return new Tuple<DataTable, DataTable, DataTable, DataTable, DataTable, DataTable>
+                (ds.Tables[0], ds.Tables[1], ds.Tables[2], ds.Tables[3], ds.Tables[4], ds.Tables[5]);
+        }
+        public Object TableForSaleList(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            string CommonCondition = EscapeSqlValue(pRequest.Parameters.CommonCondition);
+            if (!string.IsNullOrEmpty(CommonCondition))
+            {
+                CommonCondition = "and  (Username like '%" + CommonCondition + "%' or Telephone like '%" + CommonCondition + "%' or PersonName like '%" + CommonCondition + "%')";
+            }
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " TotalMoney desc";
+            }
+            else
+            {
+                OrderBy += " ,TotalMoney desc";
+            }
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleList(BeginDate, EndDate, rn1, rn2, CommonCondition, OrderBy);
+
+            return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
+        }
+        #endregion
+
+        #region 学员管理
+        public Object TableForStudentInClassMoney(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            string SortType = SafeSqlOrder(pRequest.Parameters.SortType);
+            if (string.IsNullOrEmpty(SortType))
+            {
+                SortType = " desc";
+            }
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentInClassMoney(BeginDate, EndDate, SortType);
+            return ds.Tables[0];
+        }
+        public Object TableForStudentInNaming(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            string SortType = SafeSqlOrder(pRequest.Parameters.SortType);
+            if (string.IsNullOrEmpty(SortType))
+            {
+                SortType = " desc";
+            }
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentInNaming(BeginDate, EndDate, SortType);
+            return ds.Tables[0];
+        }
+
+        public Object TableForStudentInClassNum(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            string SortType = SafeSqlOrder(pRequest.Parameters.SortType);
+            if (string.IsNullOrEmpty(SortType))
+            {
+                SortType = " desc";
+            }
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentInClassNum(BeginDate, EndDate, SortType);
+            return ds.Tables[0];
+        }
+        public Object TableForStudentInSubject(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+
+            string SortType = SafeSqlOrder(pRequest.Parameters.SortType);
+            if (string.IsNullOrEmpty(SortType))
+            {
+                SortType = " desc";
+            }
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentInSubject(BeginDate, EndDate, SortType);
+            return new Tuple<DataTable, DataTable>(ds.Tables[0], ds.Tables[1]);
+        }
+        public Object TableForStudentList(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            string CommonCondition = EscapeSqlValue(pRequest.Parameters.CommonCondition);
+            if (!string.IsNullOrEmpty(CommonCondition))
+            {
+                CommonCondition = "and (Username like '%" + CommonCondition + "%' or Gardian_Tel like '%" + CommonCondition + "%' or StudentName like '%" + CommonCondition + "%')";
+            }
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " AlreadyMoney desc";
+            }
+            else
+            {
+                OrderBy += " ,AlreadyMoney desc";
+            }
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentList(BeginDate, EndDate, rn1, rn2, CommonCondition, OrderBy);
+
+            return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
+        }
+        #endregion
+
+        #region 班级管理
+        public Object TableForCourseAchieve(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+ 
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForCourseAchieve(BeginDate, EndDate);
+
+            return new Tuple<DataTable, DataTable, DataTable>(ds.Tables[0], ds.Tables[1], ds.Tables[2]);
+        }
+        public Object TableForCourseList(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            string CommonCondition = EscapeSqlValue(pRequest.Parameters.CommonCondition);
+            if (!string.IsNullOrEmpty(CommonCondition))
+            {
+                CommonCondition = " and (Class_Name like '%" + CommonCondition + "%' or Class_ID like '%" + CommonCondition + "%' or ClassTypeName like '%" + CommonCondition + "%')";
+            }
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+ 
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForCourseList(BeginDate, EndDate, rn1, rn2, CommonCondition);
+
+            return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
+        }
+        #endregion
+
+        #region 生源管理
+        public Object TableForStudentInMonthList(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+
+            DataTable ClassType = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).GetClassType().Tables[0];
+            string TitleColumn = "";
+            string DataColumn = "";
+            if (ClassType.Rows.Count > 0)
+            {
+
+                for (int i = 0; i < ClassType.Rows.Count; i++)
+                {
+                    if (i != 0)
+                    {
+                        TitleColumn = TitleColumn + ",";
+                        DataColumn = DataColumn + ",";
+                    }
+                    TitleColumn = TitleColumn + "[" + ClassType.Rows[i]["TypeName"].ToString() + "]";
+                    DataColumn = DataColumn + "isnull(t.[" + ClassType.Rows[i]["TypeName"].ToString() + "],0) as [" + ClassType.Rows[i]["TypeName"].ToString() + "]";
+
+                }
+                TitleColumn = "(" + TitleColumn + ")";
+            }
+            else
+            {
+                return null;
+            }
+
+            string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(OrderBy))
+            {
+                OrderBy = " StatisticsMonth asc";
+            }
+
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentInMonthList(BeginDate, EndDate, rn1, rn2, TitleColumn, DataColumn, OrderBy);
+            return new Tuple<DataTable, string>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString());
+        }
+        public Object TableForStudentInMonthLine(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentInMonthLine(BeginDate, EndDate);
+
+            return ds.Tables[0];
+        }
+        public Object TableForClassType(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).GetClassType();
+            return ds.Tables[0];
+        }
+        #endregion
+
+        #region 生支管理
+        public Object TableForFeeInMonthPie(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string Month = pRequest.Parameters.LabelDate;
+            DataSet ds = new DAL.Module.CostDAO(CurrentUserInfo).TableForFeeInMonthPie(Month);
+            return new Tuple<DataTable, DataTable>(ds.Tables[0], ds.Tables[1]);
+        }
+        public Object TableForFeeInMonthList(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string Month = pRequest.Parameters.LabelDate;
+            int PageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            int rn1 = (PageIndex - 1) * PageNum;
+            int rn2 = PageIndex * PageNum;
+            DataSet ds = new DAL.Module.CostDAO(CurrentUserInfo).TableForFeeInMonthList(Month, rn1, rn2);
+            return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
+        }
+        #endregion
+        public Object LabelForFinancialDetails(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).LabelForFinancialDetails(BeginDate, EndDate);
+            return ds.Tables[0];
+        }
+        public Object MonthFinancialAmount(APIRequest<ExportExcelManageRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).MonthFinancialAmount(BeginDate, EndDate);
+            return ds.Tables[0];
+        }
+        public class ReturnValue
+        {
+            public DataTable rows { get; set; }
+            public string count { get; set; }
+            public DataTable totalData { get; set; }
+        }
+    }
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Data;
+
+using DALMERO.ApplicationService.Base;
+using DALMERO.BLL;
+using DALMERO.BLL.Common;
+using DALMERO.DAL;
+using DALMERO.DAL.Base;
+using DALMERO.Entity;
+using DALMERO.BLL.Module;
+using DALMERO.DAL.Module;
+using DALMERO.Infrastructure.Utility.App;
+
+namespace DALMERO.ApplicationService.Module.ModuleAPI.Lauds.LaudsManage
+{
+    public class LaudsManageAH : BaseActionHandler<LaudsManageRP, LaudsManageRD>
+    {
+        protected override LaudsManageRD ProcessRequest(APIRequest<LaudsManageRP> pRequest)
+        {
+            object result = null;
+
+            switch (this.CurrentUserInfo.Behavior)
+            {
+                case "GetRecordLaudNum":
+                    result = GetRecordLaudNum(pRequest);
+                    break;
+                case "HomeworkLauds":
+                    result = HomeworkLauds(pRequest);
+                    break;
+                case "HomeworkShare":
+                    result = DoShareHomeworkGetScore(pRequest);
+                    break;
+                default:
+                    break;
+            }
+
+            return new LaudsManageRD() { Datas = result };
+        }
+        /// <summary>
+        /// 获取点赞人数及当前用户点赞记录
+        /// </summary>
+        public object GetRecordLaudNum(APIRequest<LaudsManageRP> pRequest)
+        {
+            /*查询参数*/
+            string recordId = pRequest.Parameters.RecordID;
+            string RType = pRequest.Parameters.RType;
+            string PersonID = pRequest.Parameters.PersonID;
+
+            return new LaudBLL(CurrentUserInfo).GetRecordLaudNum(recordId,RType,PersonID);
+        }
+        /// <summary>
+        /// 作业点赞
+        /// </summary>
+        public object HomeworkLauds(APIRequest<LaudsManageRP> pRequest)
+        {
+            /*查询参数*/
+            string recordId = pRequest.Parameters.RecordID;
+            string RType = pRequest.Parameters.RType;
+            string PersonID = pRequest.Parameters.PersonID;
+
+            DataSet ds = new LaudBLL(CurrentUserInfo).GetClassAndScoreByRecord(recordId, RType);
+            DataTable dtClass = ds.Tables[0];
+            DataTable dtNum = ds.Tables[1];
+ 
+            TransactionHelper th = new TransactionHelper(this.CurrentUserInfo);
+
+            IDbTransaction currentTransaction = th.CreateTransaction();
+            using (currentTransaction.Connection)
+            {
+                try
+                {
+                    MS33_DoLaudInfo tsinfo = new MS33_DoLaudInfo();
+                    MS33_DoLaudDAO tsdao = new MS33_DoLaudDAO(CurrentUserInfo);
+                    tsinfo.TID = Guid.NewGuid();
+                    tsinfo.PersonID = PersonID == "" ? Guid.NewGuid().ToString() : PersonID;
+                    tsinfo.RCount = 1;
+                    tsinfo.RecordID = recordId;
+                    tsinfo.RType = RType;
+                    tsdao.Create(tsinfo, currentTransaction);
+
+                    // 点赞获得奖励
+                    if(dtClass.Rows.Count>0 && Convert.ToInt32(dtNum.Rows[0][0])<=2 && dtClass.Rows[0]["ClassID"].ToString() != "-1"){
+
+                        TS11_01_PersonScoreDAO PSDao = new TS11_01_PersonScoreDAO(CurrentUserInfo);
+                        TS11_01_PersonScoreInfo Score = new TS11_01_PersonScoreInfo();
+                        Score.TID = Guid.NewGuid();
+
+                        this.CurrentUserInfo.SchoolID = dtClass.Rows[0]["SchoolID"].ToString();// 实例化学校时有用到
+                        Score.ClassID = dtClass.Rows[0]["ClassID"].ToString();
+                        Score.PersonID = dtClass.Rows[0]["StudentID"].ToString();   
+                        Score.ScoreID = dtClass.Rows[0]["ScoreID"].ToString();        
+
+                        // 获取加分
+                        Score.score = Convert.ToInt32(dtClass.Rows[0]["Score"]);
+
+                        // 获取模块类型
+                        Score.ModuleType = "homework";
+                        Score.ModuleID = tsinfo.TID.ToString();
+
+                        PSDao.Create(Score, currentTransaction);
+
+                        new LaudDAO(CurrentUserInfo).SaveOldScore(Score.PersonID,Score.score.Value, dtClass.Rows[0]["ClassID"].ToString(), currentTransaction);
+                    }
+
+                    currentTransaction.Commit();
+                }
+                catch (OperationExpection ex)
+                {
+
+                    if (currentTransaction.Connection != null && currentTransaction.Connection.State == ConnectionState.Open)
+                    {
+                        currentTransaction.Rollback();
+                        currentTransaction.Dispose();
+                    }
+                    throw new APIException(ex.ErrorCode, ex.Message);
+                }
+                finally
+                {
+                    currentTransaction.Dispose();
+                }
+            }
+            return new EmptyResponseData();
+        }
+        /// <summary>
+        /// 作业分享
+        /// </summary>
+        public object DoShareHomeworkGetScore(APIRequest<LaudsManageRP> pRequest)
+        { 
+            return new EmptyResponseData();
+        }
+    }
+}

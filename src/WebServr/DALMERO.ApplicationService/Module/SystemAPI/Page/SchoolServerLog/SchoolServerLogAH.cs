@@ -1,0 +1,861 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using DALMERO.ApplicationService.Base;
+using WS.BLL;
+using WS.BLL.Common;
+using WS.DAL;
+using WS.DAL.Base;
+using WS.BLL.Module;
+
+namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
+{
+    public class SchoolServerLogAH : BaseActionHandler<SchoolServerLogRP, SchoolServerLogRD>
+    {
+        protected override SchoolServerLogRD ProcessRequest(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            object _reponseData = null;
+            switch (CurrentUserInfo.Behavior)
+            {
+                //搜索学校列表
+                case "GetSchoolList":
+                    _reponseData = GetSchoolList(pRequest);
+                    break;
+                //学校服务日志
+                case "GetServerLog":
+                    _reponseData = GetServerLog(pRequest);
+                    break;
+                //学校阶段信息
+                case "GetSchoolStageInfo":
+                    _reponseData = GetSchoolStageInfo(pRequest);
+                    break;
+                //学校服务日志详情
+                case "GetServerLogDetail":
+                    _reponseData = GetServerLogDetail(pRequest);
+                    break;
+                //获取当前登录人的部门信息
+                case "GetLoginPersonOrgForCheck":
+                    _reponseData = GetLoginPersonOrgForCheck(pRequest);
+                    break;
+                //加盟校
+                case "GetLeagueSchoolList":
+                    _reponseData = GetLeagueSchoolList(pRequest);
+                    break;
+                //客户经理
+                case "GetManagePersonList":
+                    _reponseData = GetManagePersonList(pRequest);
+                    break;
+                //客户类型
+                case "GetClientType":
+                    _reponseData = GetClientType(pRequest);
+                    break;
+                //学校财务流水
+                case "GetClientFinanceList":
+                    _reponseData = GetClientFinanceList(pRequest);
+                    break;
+                //获取客户的财务详情
+                case "GetClientFinanceDetail":
+                    _reponseData = GetClientFinanceDetail(pRequest);
+                    break;
+                //获取客户的产品详情
+                case "GetClientProductDetail":
+                    _reponseData = GetClientProductDetail(pRequest);
+                    break;
+                //保存学校阶段信息
+                case "SaveStageInfo":
+                    _reponseData = SaveStageInfo(pRequest);
+                    break;
+                //保存学校服务
+                case "SaveServerLogInfo":
+                    _reponseData = SaveServerLogInfo(pRequest);
+                    break;
+                //删除学校服务记录
+                case "DeleteServerLogInfo":
+                    _reponseData = DeleteServerLogInfo(pRequest);
+                    break;
+                //删除图片
+                case "DeleteLogImg":
+                    _reponseData = DeleteLogImg(pRequest);
+                    break;
+                //删除附件
+                case "DeleteLogFile":
+                    _reponseData = DeleteLogFile(pRequest);
+                    break;
+                default:
+                    break;
+            }
+
+            var reponseData = new SchoolServerLogRD
+            {
+                Datas = _reponseData
+            };
+            return reponseData;
+        }
+
+        /// <summary>
+        /// 转义SQL字符串中的单引号
+        /// </summary>
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// 校验排序字段，不合法时返回null
+        /// </summary>
+        private static string CheckOrderBy(string orderby)
+        {
+            if (string.IsNullOrEmpty(orderby))
+            {
+                return orderby;
+            }
+            var item = @"\s*[\w\.\[\]]+(\s+(asc|desc))?\s*";
+            if (Regex.IsMatch(orderby, "^" + item + "(," + item + ")*$", RegexOptions.IgnoreCase))
+            {
+                return orderby;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// 搜索学校列表
+        /// </summary>
+        /// <param name="pRequest"></param>
+        /// <returns></returns>
+        public object GetSchoolList(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            int pageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            int StartRowIndex = 0;
+            int EndRowIndex = 10;
+            StartRowIndex = (pageIndex - 1) * PageNum;
+            EndRowIndex = pageIndex * PageNum ;
+            string common = EscapeSql(pRequest.Parameters.Common);
+            string stage= EscapeSql(pRequest.Parameters.Stage);
+            string manageperson = EscapeSql(pRequest.Parameters.ManagePersonID);
+            string clienttype = EscapeSql(pRequest.Parameters.ClientType);
+            string condition = "";
+            if (!string.IsNullOrEmpty(common))
+            {
+                condition = condition + " and (A.UserName like '%" + common + "%' or A.ClientName like '%"+common+"%')";
+            }
+            if (!string.IsNullOrEmpty(stage)&&stage!="-1")
+            {
+                condition = condition + " and A.Stage = '" + stage + "'";
+            }
+            if (!string.IsNullOrEmpty(manageperson)&&manageperson!="-1")
+            {
+                condition = condition + " and A.BussinessMan like '%" + manageperson + "%'";
+            }
+            if (!string.IsNullOrEmpty(clienttype)&&clienttype!="-1")
+            {
+                condition = condition + " and A.ClientType = '" + clienttype + "'";
+            }
+            var personorg = new SchoolBLL(CurrentUserInfo).GetSysLoginPersonOrg();
+            bool isManagePerson = false;
+            if(personorg.Tables[0].Rows.Count > 0 && personorg.Tables[0].Rows[0]["PositionName"].ToString() == "管理部")
+            {
+                isManagePerson = true;
+            }
+            if(!isManagePerson)
+            {
+                condition = condition + " and A.BussinessMan like '%" + (CurrentUserInfo as WS.Infrastructure.Utility.App.BasicUserInfo).PersonID + "%'";
+            }
+
+            string orderby = CheckOrderBy(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(orderby))
+            {
+                orderby = " CreateTime desc";
+            }
+
+
+            var dt = new SchoolBLL(CurrentUserInfo).GetSchoolList(StartRowIndex, EndRowIndex, condition, orderby);
+            return new { Table= dt.Tables[0], count = dt.Tables[1].Rows[0][0].ToString() };
+        }
+        /// <summary>
+        /// 获取学校服务日志
+        /// </summary>
+        /// <param name="pRequest"></param>
+        /// <returns></returns>
+        public object GetServerLog(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            string clientid = pRequest.Parameters.ClientID;
+            string stage = EscapeSql(pRequest.Parameters.Stage);
+            string manageperson = EscapeSql(pRequest.Parameters.ManagePersonID);
+            string isimportant = pRequest.Parameters.IsImportant;
+            int pageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            int StartRowIndex = 0;
+            int EndRowIndex = 10;
+            StartRowIndex = (pageIndex - 1) * PageNum;
+            EndRowIndex = pageIndex * PageNum;
+
+            string condition = "";
+            if (!string.IsNullOrEmpty(stage)&&stage!="-1")
+            {
+                condition = condition + " and a.Stage='" + stage + "'";
+
+            }
+
+            if (!string.IsNullOrEmpty(manageperson)&&manageperson!="-1")
+            {
+                condition = condition + " and a.LastUpdatePersonID='" + manageperson + "'";
+
+            }
+            int important;
+            if (!string.IsNullOrEmpty(isimportant)&&isimportant!="0"&&int.TryParse(isimportant, out important))
+            {
+                condition = condition + " and a.IsImportant=" + important + "";
+
+            }
+            var ds = new SchoolBLL(CurrentUserInfo).GetServerLog(clientid, condition, StartRowIndex, EndRowIndex);
+
+            var yearmonth = ds.Tables[2];
+            var img = ds.Tables[3];
+            var file = ds.Tables[4];
+            var tempimglt = new List<object>();
+            var tempfilelt = new List<object>();
+            var reponseData = new List<object>();
+            if (yearmonth.Rows.Count > 0)
+            {
+                foreach (System.Data.DataRow row in yearmonth.Rows)
+                {
+                    object temp = null;
+                    tempimglt = new List<object>();
+                    tempfilelt = new List<object>();
+                    var _img = img.Select(" LogID='" + row["TID"].ToString() + "'");
+                    var _file = file.Select(" LogID='" + row["TID"].ToString() + "'");
+                    foreach (System.Data.DataRow rowimg in _img)
+                    {
+                        tempimglt.Add(new
+                        {
+                            TID = rowimg["TID"].ToString(),
+                            ImgUrl = rowimg["ImgUrl"].ToString()
+                        });
+                    }
+                    foreach (System.Data.DataRow rowfile in _file)
+                    {
+                        var _filename = rowfile["FilesUrl"].ToString().Split('\\');
+                        tempfilelt.Add(new
+                        {
+                            TID = rowfile["TID"].ToString(),
+                            ImgUrl = rowfile["FilesUrl"].ToString(),
+                            Name = _filename[_filename.Length - 1]
+                        });
+                    }
+                    temp = new
+                    {
+                        TID = row["TID"].ToString(),
+                        Title = row["Title"].ToString(),
+                        Content = row["Content"].ToString(),
+                        IsImportant = row["IsImportant"].ToString(),
+                        TitleDate = row["TitleDate"].ToString(),
+                        LastUpdateDateTime = row["LastUpdateDateTime"].ToString(),
+                        PersonID = row["PersonID"].ToString(),
+                        PersonName = row["PersonName"].ToString(),
+                        Link = row["Link"].ToString(),
+                        ImgLt = tempimglt,
+                        FileLt = tempfilelt
+                    };
+                    reponseData.Add(temp);
+                }
+               
+            }
+            return new { LogSchoolT = ds.Tables[0], LogLxrT = ds.Tables[1], YearMonthT = reponseData, count=ds.Tables[5].Rows[0][0].ToString(),ImgLt=ds.Tables[6] };
+
+        }
+
+
+        public object GetSchoolStageInfo(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            string clientid = pRequest.Parameters.ClientID;
+
+
+            var ds = new SchoolBLL(CurrentUserInfo).GetSchoolStageInfo(clientid);
+            return new { SchoolStage = ds.Tables[0],Stage = ds.Tables[1]};
+
+        }
+
+        public object GetServerLogDetail(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            string logid = pRequest.Parameters.LogID;
+            var ds=new SchoolBLL(CurrentUserInfo).GetServerLogDetail(logid);
+            var log = ds.Tables[0];
+            var img = ds.Tables[1];
+            var file = ds.Tables[2];
+            var tempimglt = new List<object>();
+            var tempfilelt = new List<object>();
+            var reponseData = new List<object>();
+            if (log.Rows.Count > 0)
+            {
+                foreach (System.Data.DataRow row in log.Rows)
+                {
+                    object temp = null;
+                    tempimglt = new List<object>();
+                    tempfilelt = new List<object>();
+                    var _img = img.Select(" LogID='" + row["TID"].ToString() + "'");
+                    var _file = file.Select(" LogID='" + row["TID"].ToString() + "'");
+                    foreach(System.Data.DataRow rowimg in _img)
+                    {
+                        tempimglt.Add(new
+                        {
+                            TID=rowimg["TID"].ToString(),
+                            ImgUrl=rowimg["ImgUrl"].ToString()
+                        });
+                    }
+                    foreach(System.Data.DataRow rowfile in _file)
+                    {
+                        var _filename = rowfile["FilesUrl"].ToString().Split('\\');
+                        tempfilelt.Add(new
+                        {
+                            TID = rowfile["TID"].ToString(),
+                            ImgUrl = rowfile["FilesUrl"].ToString(),
+                            Name = _filename[_filename.Length-1]
+                        });
+                    }
+                    temp = new
+                    {
+                        TID=row["TID"].ToString(),
+                        Title=row["Title"].ToString(),
+                        Content=row["Content"].ToString(),
+                        IsImportant=row["IsImportant"].ToString(),
+                        Link=row["Link"].ToString(),
+                        Stage=row["Stage"].ToString(),
+                        ImgLt = tempimglt,
+                        FileLt = tempfilelt
+                    };
+                    reponseData.Add(temp);
+                }
+            
+                
+            }
+            return reponseData;
+        }
+
+        public object GetLoginPersonOrgForCheck(APIRequest<SchoolServerLogRP> pRequest)
+        {
+
+            return new SchoolBLL(CurrentUserInfo).GetSysLoginPersonOrg().Tables[0];
+        }
+
+        /// <summary>
+        /// 加盟校
+        /// </summary>
+        /// <param name="pRequest"></param>
+        /// <returns></returns>
+        public object GetLeagueSchoolList(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            return new SchoolBLL(CurrentUserInfo).GetLeagueSchoolList().Tables[0];
+        }
+        /// <summary>
+        /// 客户经理
+        /// </summary>
+        /// <param name="pRequest"></param>
+        /// <returns></returns>
+        public object GetManagePersonList(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            return new SchoolBLL(CurrentUserInfo).GetManagePersonList().Tables[0];
+        }
+        /// <summary>
+        /// 客户类型
+        /// </summary>
+        /// <param name="pRequest"></param>
+        /// <returns></returns>
+        public object GetClientType(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            return new SchoolBLL(CurrentUserInfo).GetClientType().Tables[0];
+        }
+        /// <summary>
+        /// 客户财务流水
+        /// </summary>
+        /// <param name="pRequest"></param>
+        /// <returns></returns>
+        public object GetClientFinanceList(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            int pageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            int StartRowIndex = 0;
+            int EndRowIndex = 10;
+            StartRowIndex = (pageIndex - 1) * PageNum;
+            EndRowIndex = pageIndex * PageNum;
+            string common = EscapeSql(pRequest.Parameters.Common);
+            string stage = EscapeSql(pRequest.Parameters.Stage);
+            string manageperson = EscapeSql(pRequest.Parameters.ManagePersonID);
+            string clienttype = EscapeSql(pRequest.Parameters.ClientType);
+            string condition = "";
+            if (!string.IsNullOrEmpty(common))
+            {
+                condition = condition + " and (A.UserName like '%" + common + "%' or A.ClientName like '%" + common + "%')";
+            }
+            if (!string.IsNullOrEmpty(stage) && stage != "-1")
+            {
+                condition = condition + " and A.Stage = '" + stage + "'";
+            }
+            if (!string.IsNullOrEmpty(manageperson) && manageperson != "-1")
+            {
+                condition = condition + " and A.BussinessMan like '%" + manageperson + "%'";
+            }
+            if (!string.IsNullOrEmpty(clienttype) && clienttype != "-1")
+            {
+                condition = condition + " and A.ClientType = '" + clienttype + "'";
+            }
+
+            var personorg = new SchoolBLL(CurrentUserInfo).GetSysLoginPersonOrg();
+            bool isManagePerson = false;
+            if (personorg.Tables[0].Rows.Count > 0 && personorg.Tables[0].Rows[0]["PositionName"].ToString() == "管理部")
+            {
+                isManagePerson = true;
+            }
+            if (!isManagePerson)
+            {
+                condition = condition + " and A.BussinessMan like '%" + (CurrentUserInfo as WS.Infrastructure.Utility.App.BasicUserInfo).PersonID + "%'";
+            }
+
+            string orderby = CheckOrderBy(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(orderby))
+            {
+                orderby = " CreateTime desc";
+            }
+
+            //时间范围
+
+
+            string beginDate = pRequest.Parameters.BeginDate;
+            string endDate = pRequest.Parameters.EndDate;
+            if (string.IsNullOrEmpty(beginDate)) { beginDate = "1900-01-01"; }
+
+            if (string.IsNullOrEmpty(endDate)) { endDate = "2099-01-01"; }
+
+            var dt = new SchoolBLL(CurrentUserInfo).GetClientFinanceList(StartRowIndex, EndRowIndex, condition, orderby, beginDate, endDate);
+            return new { Table = dt.Tables[0], count = dt.Tables[1].Rows[0][0].ToString(), Total = dt.Tables[2] };
+        }
+        /// <summary>
+        /// 客户订单详情 -产品信息
+        /// </summary>
+        /// <param name="pRequest"></param>
+        /// <returns></returns>
+        public object GetClientFinanceDetail(APIRequest<SchoolServerLogRP> pRequest)
+        { 
+            string clientID = pRequest.Parameters.ClientID;
+            int pageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            int StartRowIndex = 0;
+            int EndRowIndex = 10;
+            StartRowIndex = (pageIndex - 1) * PageNum;
+            EndRowIndex = pageIndex * PageNum;
+
+            string condition = "";
+            string stage= EscapeSql(pRequest.Parameters.OrderStatus);
+            string common = EscapeSql(pRequest.Parameters.Common);
+            if (!string.IsNullOrEmpty(stage)&&stage!="-1")
+            {
+                condition = condition + " and o.OrderType='" + stage + "'";
+            }
+
+            string beginDate = EscapeSql(pRequest.Parameters.BeginDate);
+            string endDate = EscapeSql(pRequest.Parameters.EndDate);
+
+            string company = EscapeSql(pRequest.Parameters.CollectionCompany);
+            if(string.IsNullOrEmpty(beginDate))
+            {
+                condition += " and o.OrderDate>='1900-01-01'";
+            }else
+            {
+                condition = condition + " and o.OrderDate>='" + beginDate + "'";
+            }
+            if(string.IsNullOrEmpty(endDate))
+            {
+                condition += " and o.OrderDate<'2099-01-01'";
+            }else
+            {
+                condition = condition + " and o.OrderDate<DateAdd(day,1,'"+endDate+"')";
+            }
+            if (!string.IsNullOrEmpty(common))
+            {
+                condition = condition + " and o.OrderID like '%" + common + "%'";
+            }
+
+            if (!string.IsNullOrEmpty(company) && company != "-1")
+            {
+                condition = condition + " and o.CollectionCompany like '%" + company + "%'";
+            }
+            string orderby = CheckOrderBy(pRequest.Parameters.OrderBy);
+            if (string.IsNullOrEmpty(orderby))
+            {
+                orderby = " CreateDate desc";
+            }
+
+            var dt = new SchoolBLL(CurrentUserInfo).GetClientFinanceDetail(clientID, condition, StartRowIndex, EndRowIndex, orderby);
+
+            var dt2 = dt.Tables[1];
+            var dt3 = dt.Tables[4];
+            var reponseData = new List<object>();
+            List<object> tempproducts = new List<object>();
+            foreach (System.Data.DataRow row in dt2.Rows)
+            {
+                tempproducts = new List<object>();
+                var _products = dt3.Select(" OrderID='" + row["OrderID"].ToString() + "'");
+
+                foreach (var item in _products)
+                {
+                    tempproducts.Add(new
+                    {
+                        OrderID = item["OrderID"].ToString(),
+                        ProductID = item["ProductID"].ToString(),
+                        ProductName = item["ProductName"].ToString(),
+                        OutNum = Convert.ToInt32(item["OutNum"]),
+                        Amount = Convert.ToInt32(item["OrderAmount"]),
+                        Notes = item["Notes"].ToString()
+                    });
+                }
+
+                reponseData.Add(new
+                {
+                    OrderDate = row["OrderDate"].ToString(),
+                    OrderID = row["OrderID"].ToString(),
+                    OrderType = row["OrderType"].ToString(),
+                    CollectionCompany = row["CollectionCompany"].ToString(),
+                    MinusAmount = Convert.ToDecimal(row["MinusAmount"]),
+                    jiameng = Convert.ToDecimal(row["jiameng"]),
+                    xiangmu = Convert.ToDecimal(row["xiangmu"]),
+                    ziyou = Convert.ToDecimal(row["ziyou"]),
+                    waigou = Convert.ToDecimal(row["waigou"]),
+                    qita = Convert.ToDecimal(row["qita"]),
+                    youhui = Convert.ToDecimal(row["youhui"]),
+                    tuifei = Convert.ToDecimal(row["tuifei"]),
+                    tuikuan = Convert.ToDecimal(row["tuikuan"]),
+                    AddAmount=Convert.ToDecimal(row["AddAmount"]),
+                    CurrentBalance=Convert.ToDecimal(row["CurrentBalance"]),
+                    zhuanxiang = Convert.ToDecimal(row["zhuanxiang"]),
+                    OrderStatusName=row["OrderStatusName"].ToString(),
+                    OrderStatus=Convert.ToInt32(row["OrderStatus"]),
+                    row_number=Convert.ToInt32(row["__rn"]), 
+                    Productdetail = tempproducts
+                });
+            }
+            return new { Table = dt.Tables[0], TableProduct = reponseData, count = dt.Tables[2].Rows[0][0].ToString(), Total = dt.Tables[3] };
+
+        }
+        /// <summary>
+        /// 客户一段时间内的产品情况
+        /// </summary>
+        /// <param name="pRequest"></param>
+        /// <returns></returns>
+        public object GetClientProductDetail(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            string BeginDate = pRequest.Parameters.BeginDate;
+            string EndDate = pRequest.Parameters.EndDate;
+            int pageIndex = pRequest.Parameters.PageIndex;
+            int PageNum = pRequest.Parameters.PageNum;
+            int StartRowIndex = 0;
+            int EndRowIndex = 10;
+            StartRowIndex = (pageIndex - 1) * PageNum;
+            EndRowIndex = pageIndex * PageNum;
+
+            string clientid = pRequest.Parameters.ClientID;
+            string common = EscapeSql(pRequest.Parameters.Common);
+            string orderby = CheckOrderBy(pRequest.Parameters.OrderBy);
+            string condition = "";
+            string c1 = EscapeSql(pRequest.Parameters.Classification1);
+            string c2 = EscapeSql(pRequest.Parameters.Classification2);
+            string c3 = EscapeSql(pRequest.Parameters.Classification3);
+            if (!string.IsNullOrEmpty(c1)&&c1!="-1")
+            {
+                condition = " and Classification1 = '" + c1 + "'";
+            }
+            if (!string.IsNullOrEmpty(c2)&&c2!="-1")
+            {
+                condition = " and Classification2 = '" + c2 + "'";
+            }
+            if (!string.IsNullOrEmpty(c3)&&c3!="-1")
+            {
+                condition = " and Classification3 = '" + c3 + "'";
+            }
+            if (!string.IsNullOrEmpty(common))
+            {
+                condition = condition + " and (ProductID like '%" + common + "%' or ProductName like '%" + common + "%')";
+            }
+            if (string.IsNullOrEmpty(BeginDate))
+            {
+                BeginDate = "2010-01-01";
+            }
+            if (string.IsNullOrEmpty(EndDate))
+            {
+                EndDate = "2099-01-01";
+            }
+
+            if (string.IsNullOrEmpty(orderby))
+            {
+                orderby += " ProductID asc";
+            }
+
+            var ds = new WS.DAL.Module.SchoolDAO(CurrentUserInfo).GetClientProductDetail(clientid, BeginDate, EndDate, condition, StartRowIndex, EndRowIndex,orderby);
+            return new { Table = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), Total = ds.Tables[2] };
+
+        }
+        /// <summary>
+        /// 保存阶段信息
+        /// </summary>
+        /// <param name="pRequest"></param>
+        /// <returns></returns>
+        public object SaveStageInfo(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            var data = pRequest.Parameters.StageData;
+            string tid = "";
+            var dbHelper = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+
+            using (var conn = dbHelper.Connection)
+            {
+                try
+                {
+                    var dao = new MS37_SchoolStageDAO(CurrentUserInfo);
+                    var info = new Entity.MS37_SchoolStageInfo();
+
+                    foreach (var item in data)
+                    {
+
+                        (CurrentUserInfo as WS.Infrastructure.Utility.App.BasicUserInfo).SchoolID = item.ClientID;
+                        if (!string.IsNullOrEmpty(item.ClientID))
+                        {
+
+                            info = new Entity.MS37_SchoolStageInfo();
+
+                            info.TID = Guid.Parse(item.TID);
+                            if (!string.IsNullOrEmpty(item.BeginDate))
+                            {
+                                info.BeginDate = Convert.ToDateTime(item.BeginDate);
+                            }
+                            if (!string.IsNullOrEmpty(item.EndDate))
+                            {
+                                info.EndDate = Convert.ToDateTime(item.EndDate);
+                            }
+                            dao.UpdateNotNull(info, dbHelper);
+                        }
+                    }
+
+                    dbHelper.Commit();
+                    new WS.DAL.Module.SchoolDAO(CurrentUserInfo).ModifyStageInfo();
+
+                }
+                catch (OperationExpection ex)
+                {
+                    if (dbHelper.Connection != null && dbHelper.Connection.State == System.Data.ConnectionState.Open)
+                    {
+                        dbHelper.Rollback();
+                        dbHelper.Dispose();
+                    }
+
+                    throw new APIException(ex.ErrorCode, ex.Message);
+                }
+                finally
+                {
+                    dbHelper.Dispose();
+                }
+            }
+
+            return tid;
+        }
+
+        /// <summary>
+        /// 保存学校服务日志
+        /// </summary>
+        /// <param name="pRequest"></param>
+        /// <returns></returns>
+        public object SaveServerLogInfo(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            var data = pRequest.Parameters.ServerLog;
+            string tid = "";
+            var dbHelper = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+
+            using (var conn = dbHelper.Connection)
+            {
+                try
+                {
+                   
+                    var dao = new MS38_SchoolServerLogDAO(CurrentUserInfo);
+                    var info = new Entity.MS38_SchoolServerLogInfo();
+                    
+                        if(!string.IsNullOrEmpty(data.ClientID))
+                        {
+                            (CurrentUserInfo as WS.Infrastructure.Utility.App.BasicUserInfo).SchoolID = data.ClientID;
+                            if (!string.IsNullOrEmpty(data.TID))
+                            {
+                                info = dao.GetByID(Guid.Parse(data.TID));
+                            }
+                            else
+                            {
+                                info.TID = Guid.NewGuid();
+                            }
+                            info.Title = data.Title;
+                            info.Content = data.Content;
+
+                            info.Link = data.Link;
+                            info.Stage = data.Stage;
+                            info.IsImportant = data.IsImportant;
+                            if (!string.IsNullOrEmpty(data.TID))
+                            {
+
+                                dao.UpdateNotNull(info, dbHelper);
+                            }
+                            else
+                            {
+                                dao.Create(info, dbHelper);
+                            }
+                            tid = info.TID.ToString();
+                            dbHelper.Commit();
+                        }
+                    
+
+
+                }
+                catch (OperationExpection ex)
+                {
+                    if (dbHelper.Connection != null && dbHelper.Connection.State == System.Data.ConnectionState.Open)
+                    {
+                        dbHelper.Rollback();
+                        dbHelper.Dispose();
+                    }
+
+                    throw new APIException(ex.ErrorCode, ex.Message);
+                }
+                finally
+                {
+                    dbHelper.Dispose();
+                }
+            }
+
+            return tid;
+        }
+        /// <summary>
+        /// 删除学校服务日志
+        /// </summary>
+        /// <param name="pRequest"></param>
+        /// <returns></returns>
+        public object DeleteServerLogInfo(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            string logid = pRequest.Parameters.LogID;
+
+            var dbHelper = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+
+            using (var conn = dbHelper.Connection)
+            {
+                try
+                {
+                    var dao = new MS38_SchoolServerLogDAO(CurrentUserInfo);
+                    var info = new Entity.MS38_SchoolServerLogInfo();
+                    if (!string.IsNullOrEmpty(logid))
+                    {
+                        info = dao.GetByID(Guid.Parse(logid));
+                        dao.Delete(info, dbHelper);
+                    }
+                    dbHelper.Commit();
+
+                }
+                catch (OperationExpection ex)
+                {
+                    if (dbHelper.Connection != null && dbHelper.Connection.State == System.Data.ConnectionState.Open)
+                    {
+                        dbHelper.Rollback();
+                        dbHelper.Dispose();
+                    }
+
+                    throw new APIException(ex.ErrorCode, ex.Message);
+                }
+                finally
+                {
+                    dbHelper.Dispose();
+                }
+            }
+
+            return new EmptyResponseData();
+        }
+
+        /// <summary>
+        /// 删除学校服务日志的图片
+        /// </summary>
+        /// <param name="pRequest"></param>
+        /// <returns></returns>
+        public object DeleteLogImg(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            string logid = pRequest.Parameters.ImgID;
+
+            var dbHelper = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+
+            using (var conn = dbHelper.Connection)
+            {
+                try
+                {
+                    var dao = new TS38_01_SchoolServerLog_ImgDAO(CurrentUserInfo);
+                    var info = new Entity.TS38_01_SchoolServerLog_ImgInfo();
+                    if (!string.IsNullOrEmpty(logid))
+                    {
+                        info = dao.GetByID(Guid.Parse(logid));
+                        dao.Delete(info, dbHelper);
+                    }
+                    dbHelper.Commit();
+
+                }
+                catch (OperationExpection ex)
+                {
+                    if (dbHelper.Connection != null && dbHelper.Connection.State == System.Data.ConnectionState.Open)
+                    {
+                        dbHelper.Rollback();
+                        dbHelper.Dispose();
+                    }
+
+                    throw new APIException(ex.ErrorCode, ex.Message);
+                }
+                finally
+                {
+                    dbHelper.Dispose();
+                }
+            }
+
+            return new EmptyResponseData();
+        }
+
+        /// <summary>
+        /// 删除学校服务日志的附件
+        /// </summary>
+        /// <param name="pRequest"></param>
+        /// <returns></returns>
+        public object DeleteLogFile(APIRequest<SchoolServerLogRP> pRequest)
+        {
+            string fileid = pRequest.Parameters.FileID;
+            var dbHelper = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+
+            using (var conn = dbHelper.Connection)
+            {
+                try
+                {
+                    var dao = new TS38_02_SchoolServerLog_FilesDAO(CurrentUserInfo);
+                    var info = new Entity.TS38_02_SchoolServerLog_FilesInfo();
+                    if (!string.IsNullOrEmpty(fileid))
+                    {
+                        info = dao.GetByID(Guid.Parse(fileid));
+                        dao.Delete(info, dbHelper);
+                    }
+                    dbHelper.Commit();
+
+                }
+                catch (OperationExpection ex)
+                {
+                    if (dbHelper.Connection != null && dbHelper.Connection.State == System.Data.ConnectionState.Open)
+                    {
+                        dbHelper.Rollback();
+                        dbHelper.Dispose();
+                    }
+
+                    throw new APIException(ex.ErrorCode, ex.Message);
+                }
+                finally
+                {
+                    dbHelper.Dispose();
+                }
+            }
+
+            return new EmptyResponseData();
+        }
+
+    }
+}
