@@ -1,4 +1,4 @@
-using System;
+using System.Collections.Generic;
 using System.Data;
 using DALMERO.DAL.Base;
 using DALMERO.Entity;
@@ -20,9 +20,8 @@ namespace DALMERO.DAL
         /// </summary>
         public void DeleteByCostID(string pCostID, IDbTransaction pTran)
         {
-            ExecuteNonQuery(@"update TS44_01_CostLinkPerson set IsDelete=1,LastUpdateDateTime=@Now,LastUpdatePersonID=@PersonID
-                where SchoolID=@SchoolID and CostID=@CostID and IsDelete=0",
-                new { Now = DateTime.Now, CurrentUserInfo.PersonID, CurrentUserInfo.SchoolID, CostID = pCostID }, pTran);
+            DeleteWhere("SchoolID=@SchoolID and CostID=@CostID",
+                new Dictionary<string, object> { { "SchoolID", CurrentUserInfo.SchoolID }, { "CostID", pCostID } }, pTran);
         }
     }
 }

@@ -8,7 +8,7 @@ namespace SqlServer
 {
     /// <summary>
     /// Registration and shared helpers of the T-SQL functions: getdate(), newid(), tsql_add(a, b) for "+",
-    /// dateadd('part', n, d) and datediff('part', a, b). Dates are text in DateFormat.
+    /// dateadd('part', n, d), datediff('part', a, b) and tsql_right(s, n) for right. Dates are text in DateFormat.
     /// The functions never throw (they run inside SQLite's callbacks): bad input gives NULL.
     /// </summary>
     internal static class SqlFunctions
@@ -26,6 +26,7 @@ namespace SqlServer
             SqliteFunction.RegisterFunction(typeof(AddFunction));
             SqliteFunction.RegisterFunction(typeof(DateAddFunction));
             SqliteFunction.RegisterFunction(typeof(DateDiffFunction));
+            SqliteFunction.RegisterFunction(typeof(RightFunction));
         }
 
         #endregion
@@ -166,6 +167,23 @@ namespace SqlServer
                 case "day": return (long)(b.Date - a.Date).TotalDays;
                 default: return DBNull.Value;
             }
+        }
+    }
+
+    /// <summary>tsql_right(s, n), T-SQL's right (a keyword in SQLite): the last n characters of s.</summary>
+    [SqliteFunction(Name = "tsql_right", Arguments = 2, FuncType = FunctionType.Scalar)]
+    internal sealed class RightFunction : SqliteFunction
+    {
+        public override object Invoke(object[] args)
+        {
+            object number = SqlFunctions.ParseNumber(args[1]);
+            if (args[0] == null || args[0] is DBNull || number == null)
+            {
+                return DBNull.Value;
+            }
+            string text = Convert.ToString(args[0], CultureInfo.InvariantCulture);
+            int n = Math.Max(0, Math.Min(text.Length, (int)Convert.ToDouble(number, CultureInfo.InvariantCulture)));
+            return text.Substring(text.Length - n);
         }
     }
 

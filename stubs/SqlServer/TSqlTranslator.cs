@@ -11,7 +11,7 @@ namespace SqlServer
 {
     /// <summary>
     /// T-SQL → SQLite: parses a batch with ScriptDom and re-emits each statement's tokens with edits
-    /// (three-part names, [brackets], N'..', #temp, select into, @@IDENTITY, isnull, dateadd/datediff parts, "+").
+    /// (three-part names, [brackets], N'..', #temp, select into, @@IDENTITY, isnull, right, dateadd/datediff parts, "+").
     /// Statements are joined with ";" so one SQLite command runs the whole batch.
     /// </summary>
     internal static class TSqlTranslator
@@ -120,6 +120,12 @@ namespace SqlServer
                     Blank(part.FirstTokenIndex, part.LastTokenIndex);
                     _replace[part.FirstTokenIndex] = "'" + canonical + "'";
                 }
+            }
+
+            /// <summary>right(s, n) → tsql_right(s, n) (RIGHT is a keyword in SQLite).</summary>
+            public override void Visit(RightFunctionCall node)
+            {
+                _replace[node.FirstTokenIndex] = "tsql_right";
             }
 
             /// <summary>@@IDENTITY → last_insert_rowid().</summary>

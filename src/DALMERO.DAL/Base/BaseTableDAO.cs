@@ -79,8 +79,19 @@ namespace DALMERO.DAL.Base
         /// </summary>
         public void Delete(T pEntity, IDbTransaction pTran)
         {
-            ExecuteNonQuery(string.Format("update {0} set IsDelete=1,LastUpdateDateTime=@Now,LastUpdatePersonID=@PersonID where TID=@TID", TableName),
-                new { Now = DateTime.Now, PersonID = CurrentUserInfo.PersonID, TID = pEntity.TID }, pTran);
+            DeleteWhere("TID=@TID", new Dictionary<string, object> { { "TID", pEntity.TID } }, pTran);
+        }
+
+        /// <summary>
+        /// 逻辑删除符合条件的记录
+        /// </summary>
+        /// <param name="pWhere">条件，使用 @参数</param>
+        /// <param name="pArgs">参数</param>
+        protected void DeleteWhere(string pWhere, IDictionary<string, object> pArgs, IDbTransaction pTran)
+        {
+            pArgs["Now"] = DateTime.Now;
+            pArgs["Operator"] = CurrentUserInfo.PersonID;
+            ExecuteNonQuery(string.Format("update {0} set IsDelete=1,LastUpdateDateTime=@Now,LastUpdatePersonID=@Operator where IsDelete=0 and {1}", TableName, pWhere), pArgs, pTran);
         }
         #endregion
 

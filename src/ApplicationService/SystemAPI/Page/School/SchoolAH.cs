@@ -5,15 +5,14 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using DALMERO.ApplicationService.Base;
-using WS.BLL;
-using WS.BLL.Common;
-using WS.DAL;
-using WS.DAL.Module;
-using WS.Entity;
-using WS.Infrastructure.Utility.App;
-using WS.Utility;
-using WS.Utility.Common.Param;
-using WS.DAL.Base;
+using DALMERO.BLL;
+using DALMERO.BLL.Common;
+using DALMERO.DAL;
+using DALMERO.DAL.Module;
+using DALMERO.Entity;
+using DALMERO.Infrastructure.Utility.App;
+using DALMERO.Utility;
+using DALMERO.DAL.Base;
 
 namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
 {
@@ -275,6 +274,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     else
                     {
                         Info.TID = Guid.Parse(parameters.TID);
+                        ids = Info.TID.ToString();
                         dao.UpdateNotNull(Info, pTran);
 
 
@@ -821,6 +821,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     else
                     {
                         Info.TID = Guid.Parse(parameters.TID);
+                        ids = Info.TID.ToString();
                         dao.UpdateNotNull(Info, pTran);
                     }
 

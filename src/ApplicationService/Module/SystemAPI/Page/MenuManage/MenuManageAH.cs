@@ -4,8 +4,8 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
     using System.Collections.Generic;
     using System.Data;
     using DALMERO.ApplicationService.Base;
-    using WS.DAL;
-    using WS.DAL.Base;
+    using DALMERO.DAL;
+    using DALMERO.DAL.Base;
 
     #region API处理类
 
@@ -612,7 +612,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
                     //提交事物
                     dbConnection.Commit();
                 }
-                catch (WS.BLL.Common.OperationExpection opExp)
+                catch (DALMERO.BLL.Common.OperationExpection opExp)
                 {
                     if (dbConnection.Connection != null && dbConnection.Connection.State == ConnectionState.Open)
                     {
@@ -653,7 +653,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
                     //提交事物
                     dbConnection.Commit();
                 }
-                catch (WS.BLL.Common.OperationExpection opExp)
+                catch (DALMERO.BLL.Common.OperationExpection opExp)
                 {
                     if (dbConnection.Connection != null && dbConnection.Connection.State == ConnectionState.Open)
                     {
@@ -724,7 +724,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
                     //提交事物
                     dbConnection.Commit();
                 }
-                catch (WS.BLL.Common.OperationExpection opExp)
+                catch (DALMERO.BLL.Common.OperationExpection opExp)
                 {
                     if (dbConnection.Connection != null && dbConnection.Connection.State == ConnectionState.Open)
                     {
@@ -772,7 +772,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
                     //提交事物
                     dbConnection.Commit();
                 }
-                catch (WS.BLL.Common.OperationExpection opExp)
+                catch (DALMERO.BLL.Common.OperationExpection opExp)
                 {
                     if (dbConnection.Connection != null && dbConnection.Connection.State == ConnectionState.Open)
                     {
@@ -819,7 +819,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
                     //提交事物
                     dbConnection.Commit();
                 }
-                catch (WS.BLL.Common.OperationExpection opExp)
+                catch (DALMERO.BLL.Common.OperationExpection opExp)
                 {
                     if (dbConnection.Connection != null && dbConnection.Connection.State == ConnectionState.Open)
                     {
@@ -853,7 +853,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
                     var menu = new DAL.Module.MenuDAO(CurrentUserInfo);
                     menu.InitSchool();
                 }
-                catch (WS.BLL.Common.OperationExpection opExp)
+                catch (DALMERO.BLL.Common.OperationExpection opExp)
                 {
                     if (dbConnection.Connection != null && dbConnection.Connection.State == ConnectionState.Open)
                     {

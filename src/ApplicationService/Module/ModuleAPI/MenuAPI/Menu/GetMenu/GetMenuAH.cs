@@ -1,6 +1,5 @@
 using DALMERO.ApplicationService.Base;
 using DALMERO.ApplicationService.Const;
-using DALMERO.BLL.Base;
 using DALMERO.BLL.Common;
 using DALMERO.BLL.Module;
 
