@@ -32,17 +32,6 @@ namespace SqlServer
             SqlFunctions.Register();
         }
 
-        /// <summary>Creates a connection with no connection string.</summary>
-        public SqlServerConnection()
-        {
-        }
-
-        /// <summary>Creates a connection with the given connection string.</summary>
-        public SqlServerConnection(string connectionString)
-        {
-            ConnectionString = connectionString;
-        }
-
         #endregion
 
         #region Properties
