@@ -192,3 +192,169 @@ insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) va
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('1b54e256-05ca-4657-92ff-8007b92635f8', 0, '销售主管', 2, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('2d5a491c-df06-4ff0-b534-7f06fc354307', 0, '教务主管', 3, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into School_Position_Template(TemplateName) values ('校长');
+
+-- ==== Issue 11: Homework and courseware: homework, CMS classes and statistics, the courseware cloud, courseware models, page tree ====
+-- X-World（YOYO）课程内容：单元、模板（题型页）、模板内容（各校共用）
+create table CMS_S_YOYO_Unit (
+    Unit_Id integer primary key, Course_Id int, Unit_Name nvarchar(100) COLLATE NOCASE, EBookUrl nvarchar(200) COLLATE NOCASE, Sort int
+);
+
+create table CMS_S_YOYO_Mode (
+    Mode_Id integer primary key, Unit_Id int, Mode_Cover_Pic nvarchar(200) COLLATE NOCASE, Mode_Name nvarchar(100) COLLATE NOCASE,
+    Mode_Type nvarchar(50) COLLATE NOCASE, Mode_BgColor nvarchar(20) COLLATE NOCASE, Mode_Sort int, Statistic_Type nvarchar(20) COLLATE NOCASE, LinkUrl nvarchar(50) COLLATE NOCASE
+);
+
+create table CMS_S_YOYO_ModeContent (
+    Content_Id integer primary key, Mode_Id int, Eng_Sentence nvarchar(500) COLLATE NOCASE, Chn_Sentence nvarchar(500) COLLATE NOCASE,
+    Pic_Url nvarchar(200) COLLATE NOCASE, Audio_Url nvarchar(200) COLLATE NOCASE, Video_Url nvarchar(200) COLLATE NOCASE, AudioLength int, Sort int
+);
+
+-- 试卷、试卷中的题目（题库各校共用）、题型，及题目的选项、配图、单词音频
+create table MS72_ExamPaper (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ExamCode nvarchar(20) COLLATE NOCASE, TestName nvarchar(100) COLLATE NOCASE, [Type] nvarchar(20) COLLATE NOCASE, Mode nvarchar(20) COLLATE NOCASE,
+    EditionType nvarchar(200) COLLATE NOCASE, IsUse int
+);
+
+create table TS72_01_ExamDetail (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ExamID nvarchar(36) COLLATE NOCASE, Qs_Mode nvarchar(36) COLLATE NOCASE, OriginalQsCode nvarchar(20) COLLATE NOCASE, EN_Title nvarchar(500) COLLATE NOCASE, CN_Title nvarchar(500) COLLATE NOCASE,
+    Qs_Img nvarchar(200) COLLATE NOCASE, Qs_Audio nvarchar(200) COLLATE NOCASE, IsShowAudio int, IsShowImg int, IsShowTitle int, Answer nvarchar(200) COLLATE NOCASE, sort int
+);
+
+create table MS74_QuestionMode (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ModeType nvarchar(50) COLLATE NOCASE, ModeName nvarchar(50) COLLATE NOCASE, LinkUrl nvarchar(50) COLLATE NOCASE
+);
+
+create table TS72_02_ExamDetail_Option (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    DetailID nvarchar(36) COLLATE NOCASE, Code nvarchar(10) COLLATE NOCASE, TextOption nvarchar(500) COLLATE NOCASE, ImgOption nvarchar(200) COLLATE NOCASE, AudioOption nvarchar(200) COLLATE NOCASE, sort int
+);
+
+create table TS72_03_ExamDetail_Line (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    DetailID nvarchar(36) COLLATE NOCASE, ImgType nvarchar(20) COLLATE NOCASE, ImgUrl nvarchar(200) COLLATE NOCASE, sort int
+);
+
+create table TS72_04_ExamDetail_WordAudio (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    DetailID nvarchar(36) COLLATE NOCASE, AudioUrl nvarchar(200) COLLATE NOCASE, sort int
+);
+
+-- 学生做题记录：一次提交、其中一张试卷、选择题作答、口语作答
+create table MS75_StudentExamingLog (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    StudentID nvarchar(36) COLLATE NOCASE, HomeworkID nvarchar(36) COLLATE NOCASE, CourseUnitName nvarchar(100) COLLATE NOCASE, SubmitCode nvarchar(20) COLLATE NOCASE,
+    SeriesID int, CourseID int, TableRemark nvarchar(50) COLLATE NOCASE, IsAddScore int default 0
+);
+
+create table TS75_01_ExamDetailLog (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    LogID nvarchar(36) COLLATE NOCASE, ExamID nvarchar(36) COLLATE NOCASE, ExamingTime int, TestScore int, TalkScore int, Integral int
+);
+
+create table TS75_02_SelectDetailLog (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    DetailID nvarchar(36) COLLATE NOCASE, ExQuestionID nvarchar(36) COLLATE NOCASE, StudentAnswer nvarchar(200) COLLATE NOCASE, IsRight int, AnswerTime int
+);
+
+create table TS75_03_TalkDetailLog (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    DetailID nvarchar(36) COLLATE NOCASE, ExQuestionID nvarchar(36) COLLATE NOCASE, Integrity int, Fluency int, Speaks int, Phoneme int, TalkScore int, AnswerTime int,
+    StudentAudioUrl nvarchar(200) COLLATE NOCASE, QsTitle nvarchar(500) COLLATE NOCASE, SysAudioUrl nvarchar(200) COLLATE NOCASE
+);
+
+-- WX：学生的旧积分记录（LaudDAO.SaveOldScore）
+create table Student_Score_Record (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE, StudentID nvarchar(36) COLLATE NOCASE, ClassID nvarchar(36) COLLATE NOCASE,
+    Score int, Remark nvarchar(200) COLLATE NOCASE, CreateTime datetime
+);
+
+-- 课件云：类型与游戏场景字典（CodeType = cwtype 课件类型、pktype 游戏场景、mode 场景模式）
+create table MS82_CwCode (
+    TID nvarchar(36) COLLATE NOCASE primary key, CodeType nvarchar(20) COLLATE NOCASE, Code nvarchar(50) COLLATE NOCASE, CodeName nvarchar(50) COLLATE NOCASE,
+    Url nvarchar(200) COLLATE NOCASE, ImgUrl nvarchar(200) COLLATE NOCASE, sort int
+);
+
+-- 课件标签、课件模型及其步骤
+create table MS83_CwLabel (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    LabelNo nvarchar(20) COLLATE NOCASE, LabelName nvarchar(50) COLLATE NOCASE, SchoolCode nvarchar(50) COLLATE NOCASE
+);
+
+create table MS84_CwModel (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    CwNo nvarchar(20) COLLATE NOCASE, CwTitle nvarchar(100) COLLATE NOCASE, CwType nvarchar(20) COLLATE NOCASE, Describe nvarchar(500) COLLATE NOCASE,
+    Label nvarchar(500) COLLATE NOCASE, IsRes int, CwStatus nvarchar(20) COLLATE NOCASE, EditionNo nvarchar(20) COLLATE NOCASE
+);
+
+create table TS84_01_CwModelDetail (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ModelID nvarchar(36) COLLATE NOCASE, Title nvarchar(100) COLLATE NOCASE, Describe nvarchar(500) COLLATE NOCASE, ImgUrl nvarchar(200) COLLATE NOCASE,
+    FileUrl nvarchar(200) COLLATE NOCASE, FileName nvarchar(100) COLLATE NOCASE, PKType nvarchar(50) COLLATE NOCASE, PKMode nvarchar(50) COLLATE NOCASE, TestCode nvarchar(20) COLLATE NOCASE,
+    sort int, RM1 nvarchar(200) COLLATE NOCASE, RM2 nvarchar(200) COLLATE NOCASE, RM3 nvarchar(200) COLLATE NOCASE, RM4 nvarchar(200) COLLATE NOCASE
+);
+
+-- 课件云：阶梯树（级别、单元）、节点下的课件包（普通 Common / AI）及包中的课件
+create table MS85_CwStepTree (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ParentID nvarchar(36) COLLATE NOCASE, FstName nvarchar(100) COLLATE NOCASE, SecName nvarchar(100) COLLATE NOCASE, Describe nvarchar(500) COLLATE NOCASE,
+    ImgUrl nvarchar(200) COLLATE NOCASE, Remark nvarchar(500) COLLATE NOCASE, sort int, IsLock int, IsCreateRoom int
+);
+
+create table MS86_DecClassroom (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    TreeID nvarchar(36) COLLATE NOCASE, Title nvarchar(100) COLLATE NOCASE, PannelType nvarchar(20) COLLATE NOCASE, CwType nvarchar(20) COLLATE NOCASE,
+    CwModelID nvarchar(36) COLLATE NOCASE, CwModelEdNo nvarchar(20) COLLATE NOCASE, Remark nvarchar(500) COLLATE NOCASE, sort int, IsLock int
+);
+
+create table TS86_01_ClassroomCwDetail (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    RoomID nvarchar(36) COLLATE NOCASE, ModelID nvarchar(36) COLLATE NOCASE, Title nvarchar(100) COLLATE NOCASE, Describe nvarchar(500) COLLATE NOCASE, ImgUrl nvarchar(200) COLLATE NOCASE,
+    FileUrl nvarchar(200) COLLATE NOCASE, FileName nvarchar(100) COLLATE NOCASE, PKType nvarchar(50) COLLATE NOCASE, PKMode nvarchar(50) COLLATE NOCASE, TestCode nvarchar(20) COLLATE NOCASE,
+    sort int, RM1 nvarchar(200) COLLATE NOCASE, RM2 nvarchar(200) COLLATE NOCASE, RM3 nvarchar(200) COLLATE NOCASE, RM4 nvarchar(200) COLLATE NOCASE
+);
+
+-- CMS 班级（绑定课件包）、班级学生、CMS 学生账号
+create table MS95_CmsClass (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ClassName nvarchar(100) COLLATE NOCASE, TeacherName nvarchar(50) COLLATE NOCASE, CwRoomID nvarchar(36) COLLATE NOCASE, ClassImgUrl nvarchar(200) COLLATE NOCASE,
+    HwTestID nvarchar(36) COLLATE NOCASE, Remark nvarchar(500) COLLATE NOCASE
+);
+
+create table MS96_CmsClass_Student (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    StudentID nvarchar(36) COLLATE NOCASE, CwClassID nvarchar(36) COLLATE NOCASE, IsBinding int
+);
+
+create table MS97_CmsStudent (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    StudentName nvarchar(50) COLLATE NOCASE, Username nvarchar(50) COLLATE NOCASE, ImgUrl nvarchar(200) COLLATE NOCASE
+);
+
+-- CMS 页面树（RM2 为上级页面，顶级为空；SchoolID 为空的页面各校共用）
+create table CMS_TablePages (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PageName nvarchar(100) COLLATE NOCASE, PageUrl nvarchar(200) COLLATE NOCASE, ImgUrl nvarchar(200) COLLATE NOCASE, sort int, RM2 nvarchar(36) COLLATE NOCASE
+);

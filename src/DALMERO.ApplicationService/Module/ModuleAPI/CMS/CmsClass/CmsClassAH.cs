@@ -7,7 +7,6 @@ using DALMERO.ApplicationService.Base;
 using DALMERO.BLL.Common;
 using DALMERO.DAL;
 using DALMERO.DAL.Base;
-using DALMERO.DAL.Common;
 using DALMERO.DAL.Module;
 using DALMERO.Entity;
 using DALMERO.Utility;
@@ -526,7 +525,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CmsClass
            
            
             string retString = "";
-            DataSet ds = new CwCloudDAO(CurrentUserInfo).CheckStudent(detail.Username);
+            DataSet ds = new CwCloudDAO(CurrentUserInfo).CheckStudent(detail.Username, detail.CwClassID);
             DataTable dt = ds.Tables[0];
             DataTable dtc = ds.Tables[1];
             IDbTransaction _trans = new TransactionHelper(CurrentUserInfo).CreateTransaction(); using (_trans.Connection)

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using DALMERO.ApplicationService.Base;
-using DALMERO.ApplicationService.Base.Util;
 using DALMERO.BLL.Common;
 using DALMERO.DAL;
 using DALMERO.DAL.Base;

@@ -1,5 +1,4 @@
 using DALMERO.ApplicationService.Base;
-using DALMERO.Entity.MessageView;
 
 namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwCloud
 {

@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALMERO.ApplicationService.Base;
-using DALMERO.Utility.Extension;
 using System.Data;
 using System.ServiceModel;
 using DALMERO.Entity;
 using DALMERO.DAL;
 using Newtonsoft.Json;
-using ThoughtWorks.QRCode.Codec;
-using ThoughtWorks.QRCode.Codec.Data;
 
 namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
 {
