@@ -146,6 +146,28 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void Rooms_are_sorted_and_locked_and_exam_papers_are_filtered_for_a_step()
+        {
+            string unit = SaveStep("Unit 1", SaveStep("Level 1"));
+            string a = (string)Cms("CwCloud", "SaveCwRoom", new { SaveCwRoom = new { TreeID = unit, Title = "A", PannelType = "Common" } });
+            string b = (string)Cms("CwCloud", "SaveCwRoom", new { SaveCwRoom = new { TreeID = unit, Title = "B", PannelType = "Common" } });
+            Cms("CwCloud", "SortCwRoom", new { CwID = a, Sort = 2 });
+            Cms("CwCloud", "LockOrNotCwRoom", new { CwID = b, IsLock = 1 });
+            Assert.Equal(new[] { "B", "A" }, Cms("CwCloud", "GetCwPannelList", new { TreeID = unit })["Common"].Select(r => (string)r["Title"]));
+            Assert.Equal("A", (string)Cms("CwCloud", "GetCwPannelList", new { TreeID = unit, ShowLock = "0" })["Common"].Single()["Title"]);
+            Cms("CwCloud", "DeleteCwRoom", new { CwID = a });
+            Assert.Equal("B", (string)Cms("CmsClass", "GetCwRoomList", new { TreeID = unit })["ware"].Single()["Title"]);
+
+            string code = Guid.NewGuid().ToString("N").Substring(0, 10);
+            Api.Sql(string.Format(@"insert into MS72_ExamPaper(TID,IsDelete,ExamCode,TestName,[Type],Mode,EditionType,IsUse) values(newid(),0,'{0}1','Unit test','T1','M1','E1,E2',1)
+                insert into MS72_ExamPaper(TID,IsDelete,ExamCode,TestName,[Type],Mode,EditionType,IsUse) values(newid(),0,'{0}2','Unit test','T2','M1','E2',1)
+                insert into MS72_ExamPaper(TID,IsDelete,ExamCode,TestName,[Type],Mode,EditionType,IsUse) values(newid(),0,'{0}3','Unit test','T1','M1','E2',0)", code));
+            var exams = Cms("CwModel", "GetExamList", new { Condition = code, ExamType = "T1", EditionType = "E2", PageIndex = 1, PageNum = 10 });
+            Assert.Equal(code + "1", (string)exams["CwModelList"].Single()["ExamCode"]);
+            Assert.Equal("2", (string)Cms("CwModel", "GetExamList", new { Condition = code, PageIndex = 2, PageNum = 1 })["TotalNum"]);
+        }
+
+        [Fact]
         public void School_activity_is_counted_per_school_in_the_date_range()
         {
             string code = "cms" + Guid.NewGuid().ToString("N").Substring(0, 8);
