@@ -192,3 +192,175 @@ insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) va
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('1b54e256-05ca-4657-92ff-8007b92635f8', 0, '销售主管', 2, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('2d5a491c-df06-4ff0-b534-7f06fc354307', 0, '教务主管', 3, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into School_Position_Template(TemplateName) values ('校长');
+
+-- ==== Issue 13: WeChat mini-program management and the micro-site ====
+-- 小程序活动及活动模板（IsTemp = 1）：ActType = common、card（好友助力解锁）、show
+create table MS13_WeChart_Activity (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ActName nvarchar(100) COLLATE NOCASE, ActTitle nvarchar(200) COLLATE NOCASE, BeginDate datetime, EndDate datetime, AudioTime nvarchar(20) COLLATE NOCASE, ImgUrl nvarchar(200) COLLATE NOCASE, Content ntext,
+    AudioUrl nvarchar(200) COLLATE NOCASE, VideoUrl nvarchar(200) COLLATE NOCASE, OrgActivityID nvarchar(36) COLLATE NOCASE, ActivityUrl nvarchar(200) COLLATE NOCASE, MicCode nvarchar(50) COLLATE NOCASE, ActType nvarchar(20) COLLATE NOCASE, ActBackImgUrl nvarchar(200) COLLATE NOCASE,
+    ShareImgUrl nvarchar(200) COLLATE NOCASE, ShareTitle nvarchar(200) COLLATE NOCASE, ActIntroduce ntext, IsRelease int, UnLockNum int, IsTemp int, TempQrCode nvarchar(200) COLLATE NOCASE,
+    ActTipsImgUrl nvarchar(200) COLLATE NOCASE, ActCode nvarchar(50) COLLATE NOCASE, ReleasePersonID nvarchar(36) COLLATE NOCASE, LinkProductID nvarchar(50) COLLATE NOCASE
+);
+
+-- 活动轮播图
+create table TS13_WeChart_Activity_Imgs (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    MicCode nvarchar(50) COLLATE NOCASE, ActID nvarchar(36) COLLATE NOCASE, ImgUrl nvarchar(200) COLLATE NOCASE
+);
+
+-- 活动卡片（IsLock = true 的卡片助力满 UnLockNum 人后解锁）
+create table TS13_04_WeChart_Activity_Cards (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ActID nvarchar(36) COLLATE NOCASE, FrontImgUrl nvarchar(200) COLLATE NOCASE, Title nvarchar(200) COLLATE NOCASE, Content ntext, sort int, IsLock nvarchar(10) COLLATE NOCASE
+);
+
+-- 卡片内容块
+create table TS13_03_WeChart_Activity_Content (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ActID nvarchar(36) COLLATE NOCASE, CardsID nvarchar(36) COLLATE NOCASE, Content ntext, CType nvarchar(20) COLLATE NOCASE, sort int
+);
+
+-- 活动分享记录
+create table TS13_02_WeChart_Activity_ShareLog (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ActID nvarchar(36) COLLATE NOCASE, ShareNo nvarchar(20) COLLATE NOCASE, SharePersonID nvarchar(36) COLLATE NOCASE, ShareSchoolID nvarchar(36) COLLATE NOCASE, MicCode nvarchar(50) COLLATE NOCASE
+);
+
+-- 活动参与记录
+create table MS14_WeChat_InActivity_Log (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ActivityID nvarchar(36) COLLATE NOCASE, PersonID nvarchar(36) COLLATE NOCASE, OpenID nvarchar(100) COLLATE NOCASE, WeName nvarchar(100) COLLATE NOCASE, WeImgUrl nvarchar(200) COLLATE NOCASE, MicCode nvarchar(50) COLLATE NOCASE,
+    UpLoadName nvarchar(100) COLLATE NOCASE, InTitle nvarchar(200) COLLATE NOCASE, VideoUrl nvarchar(200) COLLATE NOCASE, AudioUrl nvarchar(200) COLLATE NOCASE, AudioTime nvarchar(20) COLLATE NOCASE
+);
+
+-- 参与记录的图片
+create table TS14_01_InActLog_Imgs (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    MicCode nvarchar(50) COLLATE NOCASE, LogID nvarchar(36) COLLATE NOCASE, ImgUrl nvarchar(200) COLLATE NOCASE
+);
+
+-- 参与记录的点赞
+create table TS14_02_InActLog_Lauds (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    LogID nvarchar(36) COLLATE NOCASE, OpenID nvarchar(100) COLLATE NOCASE, WeName nvarchar(100) COLLATE NOCASE, WeImgUrl nvarchar(200) COLLATE NOCASE, LNum int
+);
+
+-- 小程序用户（粉丝）及其绑定的账号
+create table MS10_WeChart_Person (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OpenID nvarchar(100) COLLATE NOCASE, WeName nvarchar(100) COLLATE NOCASE, WeImgUrl nvarchar(200) COLLATE NOCASE, UserName nvarchar(50) COLLATE NOCASE, Password nvarchar(50) COLLATE NOCASE, OrgPersonID nvarchar(36) COLLATE NOCASE,
+    OrgPersonName nvarchar(50) COLLATE NOCASE, AccType nvarchar(20) COLLATE NOCASE, MicCode nvarchar(50) COLLATE NOCASE, PhoneNo nvarchar(50) COLLATE NOCASE, Remark nvarchar(500) COLLATE NOCASE
+);
+
+-- 活动报名（咨询）表
+create table MS16_WeChat_Consult_Log (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    openid nvarchar(100) COLLATE NOCASE, ContentID nvarchar(36) COLLATE NOCASE, PersonName nvarchar(50) COLLATE NOCASE, PhoneNo nvarchar(50) COLLATE NOCASE, Sex nvarchar(10) COLLATE NOCASE, Birthday datetime,
+    Remark nvarchar(500) COLLATE NOCASE, ChannelName nvarchar(50) COLLATE NOCASE, RecommendPersonName nvarchar(50) COLLATE NOCASE
+);
+
+-- 小程序首页（MicCode = Model 为模板页）
+create table MS17_WeChatFrontPage (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    Remark nvarchar(500) COLLATE NOCASE, MicCode nvarchar(50) COLLATE NOCASE
+);
+
+-- 首页轮播图
+create table TS17_02_FrontPageBanner (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    WePageID nvarchar(36) COLLATE NOCASE, BannerImgUrl nvarchar(200) COLLATE NOCASE, BannerTitle nvarchar(200) COLLATE NOCASE, BannerSubtitle nvarchar(200) COLLATE NOCASE, IsLink int, LinkUrl nvarchar(200) COLLATE NOCASE
+);
+
+-- 首页视频
+create table TS17_01_WePageVideo (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    WePageID nvarchar(36) COLLATE NOCASE, Title nvarchar(200) COLLATE NOCASE, VideoUrl nvarchar(200) COLLATE NOCASE, VideoName nvarchar(200) COLLATE NOCASE, FrontImgUrl nvarchar(200) COLLATE NOCASE, VType nvarchar(20) COLLATE NOCASE
+);
+
+-- 卡片活动的助力（每人每活动一条，一个月有效）
+create table MS18_WeChat_InActivity_Help (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, ActID nvarchar(36) COLLATE NOCASE, EndDate datetime
+);
+
+-- 好友的助力
+create table TS18_01_Person_Help (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    HelpID nvarchar(36) COLLATE NOCASE, OpenID nvarchar(100) COLLATE NOCASE, PhoneNo nvarchar(50) COLLATE NOCASE, WeName nvarchar(100) COLLATE NOCASE, WeImgUrl nvarchar(200) COLLATE NOCASE, PersonID nvarchar(36) COLLATE NOCASE
+);
+
+-- 学校购买的活动模板使用权
+create table MS19_SchoolActivityRight (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ActID nvarchar(36) COLLATE NOCASE, ProductID nvarchar(50) COLLATE NOCASE, EndDate datetime, Remark nvarchar(500) COLLATE NOCASE
+);
+
+-- 微官网（每个学校代码一个）；Province、City、District 为地区字典的 cityId
+create table MS15_MicSchoolWeb (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    MicCode nvarchar(50) COLLATE NOCASE, SchoolCode nvarchar(50) COLLATE NOCASE, BannerTitle nvarchar(200) COLLATE NOCASE, BannerSubtitle nvarchar(200) COLLATE NOCASE, SchoolName nvarchar(100) COLLATE NOCASE, LogoUrl nvarchar(200) COLLATE NOCASE, QrCodeUrl nvarchar(200) COLLATE NOCASE,
+    ContactPerson nvarchar(50) COLLATE NOCASE, ContactNumber nvarchar(50) COLLATE NOCASE, ShowContactPerson nvarchar(10) COLLATE NOCASE, Province nvarchar(20) COLLATE NOCASE, City nvarchar(20) COLLATE NOCASE, District nvarchar(20) COLLATE NOCASE, DetailAddress nvarchar(200) COLLATE NOCASE,
+    Pic1 nvarchar(200) COLLATE NOCASE, Pic2 nvarchar(200) COLLATE NOCASE, Pic3 nvarchar(200) COLLATE NOCASE, Pic4 nvarchar(200) COLLATE NOCASE, SchoolIntroduce ntext, TeacherIntroduce ntext, CourseIntroduce ntext, StudentIntroduce ntext, Feature ntext
+);
+
+-- 微官网教师（IsShow = 1 时在官网显示）
+create table TS15_03_MicWeb_Teacher (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    MicID nvarchar(36) COLLATE NOCASE, MicCode nvarchar(50) COLLATE NOCASE, SchoolCode nvarchar(50) COLLATE NOCASE, TeacherID nvarchar(36) COLLATE NOCASE, RealName nvarchar(50) COLLATE NOCASE, Major nvarchar(100) COLLATE NOCASE,
+    TeachingCharacteristics ntext, Pic_Url nvarchar(200) COLLATE NOCASE, IsShow int
+);
+
+-- 微官网课程（CourseStatus = 0 时不在官网显示）
+create table TS15_02_MicWeb_Course (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    MicID nvarchar(36) COLLATE NOCASE, MicCode nvarchar(50) COLLATE NOCASE, SchoolCode nvarchar(50) COLLATE NOCASE, CourseName nvarchar(100) COLLATE NOCASE, CourseTarget ntext, CourseRemark ntext,
+    CoursePicture nvarchar(200) COLLATE NOCASE, CourseStatus nvarchar(10) COLLATE NOCASE, VideoUrl nvarchar(200) COLLATE NOCASE, VideoTitle nvarchar(200) COLLATE NOCASE, VideoName nvarchar(200) COLLATE NOCASE, VideoFrontImgUrl nvarchar(200) COLLATE NOCASE, IsLink int, LinkUrl nvarchar(200) COLLATE NOCASE
+);
+
+-- 微官网学员风采
+create table TS15_01_MicWeb_Student (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    MicID nvarchar(36) COLLATE NOCASE, MicCode nvarchar(50) COLLATE NOCASE, SchoolCode nvarchar(50) COLLATE NOCASE, StyleTitle nvarchar(200) COLLATE NOCASE, StylePhoto nvarchar(200) COLLATE NOCASE
+);
+
+-- 地区字典：citySortId 1 省、2 市、3 区
+create table Sys_City (cityId nvarchar(20) COLLATE NOCASE primary key, cityName nvarchar(50) COLLATE NOCASE, citySortId int);
+
+-- 线上购课订单
+create table MS61_OrderOnline (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrderNo nvarchar(50) COLLATE NOCASE, OrderDate datetime, IsPay int, OrderAmount decimal(18,2), PayDate datetime, StudentID nvarchar(36) COLLATE NOCASE, OpenID nvarchar(100) COLLATE NOCASE,
+    PhoneNo nvarchar(50) COLLATE NOCASE, OpenName nvarchar(50) COLLATE NOCASE, MicCode nvarchar(50) COLLATE NOCASE, IsRebate int, Address nvarchar(200) COLLATE NOCASE
+);
+
+-- Colago 产品目录：活动模板作为产品出售（ProductPrice 由总部定价，未定价不可购买；ProductDuration 为月数）
+create table Colago_Product (ProductID nvarchar(50) COLLATE NOCASE primary key, ProductName nvarchar(100) COLLATE NOCASE, ProductPrice decimal(18,2), ProductDuration int);
+
+-- WX：学校账户订单，CurrentBalance 为该笔订单后的账户余额（最新一笔即当前余额）
+create table School_Order (
+    OrderID nvarchar(50) COLLATE NOCASE primary key, ClientID nvarchar(36) COLLATE NOCASE, CreateDate datetime, OrderType nvarchar(20) COLLATE NOCASE, OrderAmount decimal(18,2), CurrentBalance decimal(18,2)
+);
+
+create table School_Order_Dtl (OrderID nvarchar(50) COLLATE NOCASE, ProductID nvarchar(50) COLLATE NOCASE, OrderAmount decimal(18,2));

@@ -85,6 +85,21 @@ namespace DALMERO.DAL.Base
         }
 
         /// <summary>
+        /// 分页查询：Tables[0] 为派生表 t 按 pOrderBy 排序的第 (pStart, pEnd] 条（列 __rn 为序号），Tables[1] 为总数
+        /// </summary>
+        /// <param name="pSql">派生表 t 的查询</param>
+        /// <param name="pWhere">t 上的条件（以 and 开头，可为空）</param>
+        /// <param name="pOrderBy">排序（不含 order by）</param>
+        /// <param name="pMore">插在两者之间的查询（可为空）</param>
+        protected DataSet ExecutePage(string pSql, string pWhere, string pOrderBy, int pStart, int pEnd, object pArgs = null, string pMore = "")
+        {
+            var args = new Dictionary<string, object>(ToArgs(pArgs)) { { "Start", pStart }, { "End", pEnd } };
+            string from = " from (" + pSql + ") t where 1=1" + pWhere;
+            return ExecuteDataSet("select * from (select row_number() over (order by " + pOrderBy + ") as __rn,t.*" + from
+                + ") p where __rn>@Start and __rn<=@End order by __rn\n" + pMore + "\n select count(*)" + from, args);
+        }
+
+        /// <summary>
         /// 在事务的连接或独立连接上建立命令并执行
         /// </summary>
         private static void Execute(string pSql, object pArgs, IDbTransaction pTran, Action<IDbCommand> pAction)

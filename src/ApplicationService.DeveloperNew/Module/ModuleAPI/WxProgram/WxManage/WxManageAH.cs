@@ -1749,7 +1749,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
 
                             TS14_01_InActLog_ImgsDAO daoImgs = new TS14_01_InActLog_ImgsDAO(CurrentUserInfo);
                             TS14_01_InActLog_ImgsInfo entityImgs = new TS14_01_InActLog_ImgsInfo();
-                            foreach (string temp in sData.UpLoadImgUrl)
+                            foreach (string temp in sData.UpLoadImgUrl ?? new List<string>())
                             {
                                 entityImgs = new TS14_01_InActLog_ImgsInfo();
                                 entityImgs.TID = Guid.NewGuid();
@@ -1950,7 +1950,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                                 entity.UserName = drs[0]["Username"].ToString();
                                 entity.Password = drs[0]["Password"].ToString();
                                 entity.WeName = drs[0]["PersonName"].ToString();
-                                if (drs[0]["Remark"].ToString() == "wx")
+                                if (drs[0]["Remark"].ToString() == "wx" || drs[0]["PhotoUrl"].ToString().Length < 2)
                                 {
                                     entity.WeImgUrl = drs[0]["PhotoUrl"].ToString();
                                 }
@@ -2558,7 +2558,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
             {
                 ProductID = dtProduct.Rows[0]["ProductID"].ToString();
                 ProductDuration = Convert.ToInt32(dtProduct.Rows[0]["ProductDuration"].ToString());
-                ProductPrice=Convert.ToDecimal(dtBalance.Rows[0]["ProductPrice"].ToString());
+                ProductPrice=Convert.ToDecimal(dtProduct.Rows[0]["ProductPrice"].ToString());
                 if (CurrentBalance >= ProductPrice)
                 {
 

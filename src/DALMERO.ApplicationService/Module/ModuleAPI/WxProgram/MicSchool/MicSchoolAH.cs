@@ -1,10 +1,4 @@
 using DALMERO.ApplicationService.Base;
-using WS.BLL.Module;
-using WS.DAL.Module;
-using WS.Entity.Module;
-using WS.Infrastructure.Utility;
-using WS.Utility;
-using WS.Utility.Module;
 
 namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.MicSchool
 {
