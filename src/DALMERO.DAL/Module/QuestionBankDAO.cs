@@ -27,5 +27,16 @@ namespace DALMERO.DAL.Module
                 select count(*)" + papers, new { From = pResultFrom, To = pResultTo });
         }
         #endregion
+
+        #region 题型样式（MicSchoolAH）
+        /// <summary>
+        /// 题型样式：Tables[0] 为各题型类别 ModeType，Tables[1] 为全部样式（TID、ModeName、LinkUrl、ModeType）
+        /// </summary>
+        public DataSet GetQuestionModeList()
+        {
+            return ExecuteDataSet(@"select distinct ModeType from MS74_QuestionMode where IsDelete=0 order by ModeType
+                select TID,ModeName,LinkUrl,ModeType from MS74_QuestionMode where IsDelete=0 order by ModeType,sort");
+        }
+        #endregion
     }
 }
