@@ -36,7 +36,7 @@ create table Fenvobex_Client (
     LibrarySystemTime_St datetime, LibrarySystemTime_Ed datetime, BussinessMan nvarchar(200) COLLATE NOCASE,
     Address_Province nvarchar(50) COLLATE NOCASE, Address_City nvarchar(50) COLLATE NOCASE, Address_District nvarchar(50) COLLATE NOCASE, Address_Detail nvarchar(200) COLLATE NOCASE,
     ClientType nvarchar(20) COLLATE NOCASE, SuperiorOrganization nvarchar(36) COLLATE NOCASE, Distributor nvarchar(36) COLLATE NOCASE,
-    Remark nvarchar(500) COLLATE NOCASE, IsSync int
+    Remark nvarchar(500) COLLATE NOCASE, IsSync int, Stage nvarchar(50) COLLATE NOCASE
 );
 
 create table Fenvobex_ContactPerson (
@@ -185,6 +185,48 @@ create table School_Class_Profile (
 create table School_Class_Student (
     TID nvarchar(36) COLLATE NOCASE primary key, Class_ID int, StudentID nvarchar(36) COLLATE NOCASE, IsDelete int, StudyType int,
     CreateDateTime datetime, OriginalOrderID int, SchoolID nvarchar(36) COLLATE NOCASE, ClassPrice decimal(18,2)
+);
+
+-- ==== Issue 14: 总部客户服务日志与产品销售 ====
+-- 校区服务日志及其图片、附件（图片、附件按列序插入，列须正好如下）
+create table MS38_SchoolServerLog (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    Title nvarchar(200) COLLATE NOCASE, Content nvarchar(4000) COLLATE NOCASE, Link nvarchar(500) COLLATE NOCASE, Stage nvarchar(50) COLLATE NOCASE, IsImportant int
+);
+
+create table TS38_01_SchoolServerLog_Img (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    LogID nvarchar(36) COLLATE NOCASE, ImgUrl nvarchar(500) COLLATE NOCASE
+);
+
+create table TS38_02_SchoolServerLog_Files (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    LogID nvarchar(36) COLLATE NOCASE, FilesUrl nvarchar(500) COLLATE NOCASE
+);
+
+-- WX：总部向学校销售的订单（含账户收支与款项分类）、订单明细、产品及产品分类
+create table School_Order (
+    OrderID nvarchar(50) COLLATE NOCASE primary key, ClientID nvarchar(36) COLLATE NOCASE, OrderDate datetime, CreateDate datetime,
+    OrderType nvarchar(20) COLLATE NOCASE, OrderStatus int default 0, CollectionCompany nvarchar(100) COLLATE NOCASE, OrderAmount decimal(18,2) default 0,
+    AddAmount decimal(18,2) default 0, MinusAmount decimal(18,2) default 0, CurrentBalance decimal(18,2) default 0,
+    jiameng decimal(18,2) default 0, xiangmu decimal(18,2) default 0, ziyou decimal(18,2) default 0, waigou decimal(18,2) default 0, qita decimal(18,2) default 0,
+    youhui decimal(18,2) default 0, tuifei decimal(18,2) default 0, tuikuan decimal(18,2) default 0, zhuanxiang decimal(18,2) default 0
+);
+
+create table School_Order_Dtl (
+    OrderID nvarchar(50) COLLATE NOCASE, ProductID nvarchar(20) COLLATE NOCASE, OutNum int default 0, OrderAmount decimal(18,2) default 0, Notes nvarchar(500) COLLATE NOCASE
+);
+
+create table School_Product (
+    ProductID nvarchar(20) COLLATE NOCASE primary key, ProductName nvarchar(100) COLLATE NOCASE, ProductType nvarchar(20) COLLATE NOCASE,
+    Classification1 int, Classification2 int, Classification3 int, StockNum int default 0
+);
+
+create table School_Product_Struct (
+    StructID integer primary key autoincrement, StructName nvarchar(50) COLLATE NOCASE, ParentID int default 0, StructLevel int
 );
 
 -- 新建学校时按名称查找的全局角色（每个名称一行），及复制给新学校的职位模板

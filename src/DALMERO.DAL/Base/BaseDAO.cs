@@ -85,6 +85,18 @@ namespace DALMERO.DAL.Base
         }
 
         /// <summary>
+        /// 分页查询：第一个结果集为按 pOrderBy 排序的第 (@Begin, @End] 条（含行号 __rn），pCount 时第二个为总数
+        /// </summary>
+        /// <param name="pFrom">子查询（其列名须唯一）</param>
+        /// <param name="pOrderBy">排序（不含 order by）</param>
+        protected static string PageSql(string pFrom, string pOrderBy, bool pCount = true)
+        {
+            return "select * from (select row_number() over (order by " + pOrderBy + ") as __rn,t.* from (" + pFrom + @") t) p
+                where __rn>@Begin and __rn<=@End order by __rn
+                " + (pCount ? "select count(*) from (" + pFrom + ") t" : "");
+        }
+
+        /// <summary>
         /// 在事务的连接或独立连接上建立命令并执行
         /// </summary>
         private static void Execute(string pSql, object pArgs, IDbTransaction pTran, Action<IDbCommand> pAction)

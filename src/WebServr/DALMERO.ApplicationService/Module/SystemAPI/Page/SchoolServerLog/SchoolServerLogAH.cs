@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using DALMERO.ApplicationService.Base;
-using WS.BLL;
-using WS.BLL.Common;
-using WS.DAL;
-using WS.DAL.Base;
-using WS.BLL.Module;
+using DALMERO.BLL;
+using DALMERO.BLL.Common;
+using DALMERO.DAL;
+using DALMERO.DAL.Base;
+using DALMERO.BLL.Module;
 
 namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
 {
@@ -159,7 +159,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
             }
             if(!isManagePerson)
             {
-                condition = condition + " and A.BussinessMan like '%" + (CurrentUserInfo as WS.Infrastructure.Utility.App.BasicUserInfo).PersonID + "%'";
+                condition = condition + " and A.BussinessMan like '%" + (CurrentUserInfo as DALMERO.Infrastructure.Utility.App.BasicUserInfo).PersonID + "%'";
             }
 
             string orderby = CheckOrderBy(pRequest.Parameters.OrderBy);
@@ -408,7 +408,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
             }
             if (!isManagePerson)
             {
-                condition = condition + " and A.BussinessMan like '%" + (CurrentUserInfo as WS.Infrastructure.Utility.App.BasicUserInfo).PersonID + "%'";
+                condition = condition + " and A.BussinessMan like '%" + (CurrentUserInfo as DALMERO.Infrastructure.Utility.App.BasicUserInfo).PersonID + "%'";
             }
 
             string orderby = CheckOrderBy(pRequest.Parameters.OrderBy);
@@ -589,7 +589,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
                 orderby += " ProductID asc";
             }
 
-            var ds = new WS.DAL.Module.SchoolDAO(CurrentUserInfo).GetClientProductDetail(clientid, BeginDate, EndDate, condition, StartRowIndex, EndRowIndex,orderby);
+            var ds = new DALMERO.DAL.Module.SchoolDAO(CurrentUserInfo).GetClientProductDetail(clientid, BeginDate, EndDate, condition, StartRowIndex, EndRowIndex,orderby);
             return new { Table = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), Total = ds.Tables[2] };
 
         }
@@ -614,7 +614,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
                     foreach (var item in data)
                     {
 
-                        (CurrentUserInfo as WS.Infrastructure.Utility.App.BasicUserInfo).SchoolID = item.ClientID;
+                        (CurrentUserInfo as DALMERO.Infrastructure.Utility.App.BasicUserInfo).SchoolID = item.ClientID;
                         if (!string.IsNullOrEmpty(item.ClientID))
                         {
 
@@ -634,7 +634,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
                     }
 
                     dbHelper.Commit();
-                    new WS.DAL.Module.SchoolDAO(CurrentUserInfo).ModifyStageInfo();
+                    new DALMERO.DAL.Module.SchoolDAO(CurrentUserInfo).ModifyStageInfo();
 
                 }
                 catch (OperationExpection ex)
@@ -677,7 +677,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
                     
                         if(!string.IsNullOrEmpty(data.ClientID))
                         {
-                            (CurrentUserInfo as WS.Infrastructure.Utility.App.BasicUserInfo).SchoolID = data.ClientID;
+                            (CurrentUserInfo as DALMERO.Infrastructure.Utility.App.BasicUserInfo).SchoolID = data.ClientID;
                             if (!string.IsNullOrEmpty(data.TID))
                             {
                                 info = dao.GetByID(Guid.Parse(data.TID));
