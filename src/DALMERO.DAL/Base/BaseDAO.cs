@@ -93,10 +93,21 @@ namespace DALMERO.DAL.Base
         /// <param name="pMore">插在两者之间的查询（可为空）</param>
         protected DataSet ExecutePage(string pSql, string pWhere, string pOrderBy, int pStart, int pEnd, object pArgs = null, string pMore = "")
         {
-            var args = new Dictionary<string, object>(ToArgs(pArgs)) { { "Start", pStart }, { "End", pEnd } };
-            string from = " from (" + pSql + ") t where 1=1" + pWhere;
-            return ExecuteDataSet("select * from (select row_number() over (order by " + pOrderBy + ") as __rn,t.*" + from
-                + ") p where __rn>@Start and __rn<=@End order by __rn\n" + pMore + "\n select count(*)" + from, args);
+            var args = new Dictionary<string, object>(ToArgs(pArgs)) { { "Begin", pStart }, { "End", pEnd } };
+            string from = "select * from (" + pSql + ") t where 1=1" + pWhere;
+            return ExecuteDataSet(PageSql(from, pOrderBy, false) + "\n" + pMore + "\n select count(*) from (" + from + ") t", args);
+        }
+
+        /// <summary>
+        /// 分页查询：第一个结果集为按 pOrderBy 排序的第 (@Begin, @End] 条（含行号 __rn），pCount 时第二个为总数
+        /// </summary>
+        /// <param name="pFrom">子查询（其列名须唯一）</param>
+        /// <param name="pOrderBy">排序（不含 order by）</param>
+        protected static string PageSql(string pFrom, string pOrderBy, bool pCount = true)
+        {
+            return "select * from (select row_number() over (order by " + pOrderBy + ") as __rn,t.* from (" + pFrom + @") t) p
+                where __rn>@Begin and __rn<=@End order by __rn
+                " + (pCount ? "select count(*) from (" + pFrom + ") t" : "");
         }
 
         /// <summary>

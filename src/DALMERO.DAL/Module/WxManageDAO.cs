@@ -243,9 +243,9 @@ namespace DALMERO.DAL.Module
         /// </summary>
         public void SyncBuyActOrder(decimal CurrentBalance, decimal ProductPrice, string ProductID, IDbTransaction tran)
         {
-            ExecuteNonQuery(@"insert into WX.dbo.School_Order(OrderID,ClientID,CreateDate,OrderType,OrderAmount,CurrentBalance)
-                    values(@OrderID,@SchoolID,@Now,N'活动模板',@Price,@Balance)
-                insert into WX.dbo.School_Order_Dtl(OrderID,ProductID,OrderAmount) values(@OrderID,@ProductID,@Price)",
+            ExecuteNonQuery(@"insert into WX.dbo.School_Order(OrderID,ClientID,OrderDate,CreateDate,OrderType,OrderAmount,MinusAmount,CurrentBalance)
+                    values(@OrderID,@SchoolID,@Now,@Now,N'活动模板',@Price,@Price,@Balance)
+                insert into WX.dbo.School_Order_Dtl(OrderID,ProductID,OutNum,OrderAmount) values(@OrderID,@ProductID,1,@Price)",
                 new { OrderID = Guid.NewGuid().ToString(), CurrentUserInfo.SchoolID, Now = DateTime.Now, Price = ProductPrice, Balance = CurrentBalance - ProductPrice, ProductID }, tran);
         }
 
