@@ -169,7 +169,8 @@ create table tb_SundryFees (
 create table Fenvobex_Student (
     StudentID nvarchar(36) COLLATE NOCASE primary key, ClientId nvarchar(36) COLLATE NOCASE, UserName nvarchar(50) COLLATE NOCASE, Password nvarchar(50) COLLATE NOCASE,
     StudentName nvarchar(50) COLLATE NOCASE, Sex nvarchar(10) COLLATE NOCASE, Birthday datetime, Gardian_Name nvarchar(50) COLLATE NOCASE, Gardian_Tel nvarchar(50) COLLATE NOCASE,
-    StudentStatus nvarchar(10) COLLATE NOCASE, Photo_Url nvarchar(200) COLLATE NOCASE, CreateTime datetime, IsEnabled int
+    StudentStatus nvarchar(10) COLLATE NOCASE, Photo_Url nvarchar(200) COLLATE NOCASE, CreateTime datetime, IsEnabled int,
+    IsActivation int, ActivateEndDate datetime
 );
 
 create table School_Course (
@@ -192,3 +193,89 @@ insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) va
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('1b54e256-05ca-4657-92ff-8007b92635f8', 0, '销售主管', 2, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('2d5a491c-df06-4ff0-b534-7f06fc354307', 0, '教务主管', 3, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into School_Position_Template(TemplateName) values ('校长');
+
+-- ==== Issue 6: Employees: departments and accounts, persons, salaries, department groups ====
+-- 学校部门（一级部门的 ParentID 为学校ID，Level "2"；下级部门 Level "3"）
+create table MS05_Organization (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrgName nvarchar(50) COLLATE NOCASE, Level nvarchar(10) COLLATE NOCASE, ParentID nvarchar(36) COLLATE NOCASE, sort int
+);
+
+-- 学校部门的菜单权限
+create table TS05_01_Menu_Org (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrgID nvarchar(36) COLLATE NOCASE, MenuID nvarchar(36) COLLATE NOCASE
+);
+
+-- 教职工（MS07_CMSPersonInfo）所属部门
+create table TS05_02_Person_Org (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrgID nvarchar(36) COLLATE NOCASE, PersonID nvarchar(36) COLLATE NOCASE
+);
+
+-- 人员开通的付费账号：PType 教师会员（IAS Fenvobex_ContactPerson）、学生会员（WX Fenvobex_Student）
+create table MS62_Person_Resources (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, PType nvarchar(20) COLLATE NOCASE, ProductID nvarchar(20) COLLATE NOCASE, NextPayDate datetime, IsRenew int
+);
+
+-- 员工工资（LabelDate 为期间 yyyy-MM）
+create table MS41_EmployeeSalary (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, LabelDate nvarchar(20) COLLATE NOCASE,
+    Salary decimal(18,2), BonusMoney decimal(18,2), SaleCommission decimal(18,2), NamingCommission decimal(18,2), LeaveMoney decimal(18,2),
+    OtherAddMoney decimal(18,2), OtherMinusMoney decimal(18,2), SaleAchievement decimal(18,2), NamingAchievement decimal(18,2), TotalSalary decimal(18,2),
+    IsPay int, Remark nvarchar(500) COLLATE NOCASE, PayDate datetime, PayPersonID nvarchar(36) COLLATE NOCASE, AuditDate datetime, AuditPersonID nvarchar(36) COLLATE NOCASE
+);
+
+-- 部门群组及成员
+create table MS42_DepartmentGroup (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    GroupName nvarchar(50) COLLATE NOCASE, GroupType nvarchar(20) COLLATE NOCASE, HeadImgUrl nvarchar(200) COLLATE NOCASE,
+    ManagePersonID nvarchar(36) COLLATE NOCASE, Remark nvarchar(500) COLLATE NOCASE
+);
+
+create table TS42_01_GroupMember (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    GroupID nvarchar(36) COLLATE NOCASE, PersonID nvarchar(36) COLLATE NOCASE
+);
+
+-- 人员的订单（开通账号的账单）及明细
+create table MS61_OrderOnline (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrderDate datetime, IsPay int, OrderAmount decimal(18,2), PayDate datetime, StudentID nvarchar(36) COLLATE NOCASE
+);
+
+create table TS61_01_OrderDetail (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrderID nvarchar(36) COLLATE NOCASE, ProductID nvarchar(20) COLLATE NOCASE, BuyNum int, BuyPrice decimal(18,2)
+);
+
+-- WX：资源产品（P379 教师会员、P380 学生会员；ProductDuration 为月数）
+create table Res_Product (
+    ProductID nvarchar(20) COLLATE NOCASE primary key, ProductName nvarchar(100) COLLATE NOCASE, ProductPrice decimal(18,2), ProductDuration int
+);
+
+-- WX：学校向总部的订单（账户流水）；明细行：School_Order_Dtl 自由资金，School_Order_Special 专用于 ProductID 的资金
+-- 余额 = 明细行 AddAmount - MinusAmount 之和
+create table School_Order (
+    OrderID nvarchar(36) COLLATE NOCASE primary key, ClientID nvarchar(36) COLLATE NOCASE, CreateDate datetime, OrderType nvarchar(20) COLLATE NOCASE,
+    MinusAmount decimal(18,2) default 0, CurrentBalance decimal(18,2)
+);
+
+create table School_Order_Dtl (
+    OrderID nvarchar(36) COLLATE NOCASE, ProductID nvarchar(20) COLLATE NOCASE, AddAmount decimal(18,2) default 0, MinusAmount decimal(18,2) default 0
+);
+
+create table School_Order_Special (
+    OrderID nvarchar(36) COLLATE NOCASE, ProductID nvarchar(20) COLLATE NOCASE, AddAmount decimal(18,2) default 0, MinusAmount decimal(18,2) default 0
+);

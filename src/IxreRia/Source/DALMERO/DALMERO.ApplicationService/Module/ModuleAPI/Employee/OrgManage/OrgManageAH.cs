@@ -4,13 +4,13 @@ using System.Linq;
 using DALMERO.ApplicationService.Base;
 using Newtonsoft.Json;
 using System.Data;
-using WS.Entity;
+using DALMERO.Entity;
 using System.IO;
-using WS.DAL;
+using DALMERO.DAL;
 
-using WS.DAL.Base;
-using WS.BLL.Common;
-using WS.DAL.Module;
+using DALMERO.DAL.Base;
+using DALMERO.BLL.Common;
+using DALMERO.DAL.Module;
 
 namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
 {
@@ -85,7 +85,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
         #region  组织机构管理/系统菜单管理/组人员管理
         public object GetOrgTree(APIRequest<OrgManageRP> pRequest)
         {
-            DataSet ds = new WS.BLL.Module.EmployeeManageBLL(CurrentUserInfo).GetOrgTree();
+            DataSet ds = new DALMERO.BLL.Module.EmployeeManageBLL(CurrentUserInfo).GetOrgTree();
             DataTable dt = ds.Tables[0];
             DataTable dtNodeList = ds.Tables[1];
             OrgInfo orgRoot = new OrgInfo();
@@ -123,7 +123,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
             int pageIndex = pRequest.Parameters.PageIndex;
             int pageNum = pRequest.Parameters.PageNum;
             string accountStatus = pRequest.Parameters.AccountStatus;
-            DataSet ds = new WS.BLL.Module.EmployeeManageBLL(CurrentUserInfo).GetPersonInOrgList(orgID, commonCondition, pageIndex, pageNum, accountStatus);
+            DataSet ds = new DALMERO.BLL.Module.EmployeeManageBLL(CurrentUserInfo).GetPersonInOrgList(orgID, commonCondition, pageIndex, pageNum, accountStatus);
             return
                 new
                 {
@@ -134,7 +134,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
 
         public object GetOrgNodeList(APIRequest<OrgManageRP> pRequest)
         {
-            DataSet ds = new WS.BLL.Module.EmployeeManageBLL(CurrentUserInfo).GetOrgNodeList();
+            DataSet ds = new DALMERO.BLL.Module.EmployeeManageBLL(CurrentUserInfo).GetOrgNodeList();
             DataTable dtTreeMenu = ds.Tables[0];
             DataTable dtNodeList = ds.Tables[1];
             TreeMenuInfo menu = new TreeMenuInfo();
@@ -164,7 +164,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
 
         public object GetMenuNodeList(APIRequest<OrgManageRP> pRequest)
         {
-            DataSet ds = new WS.BLL.Module.EmployeeManageBLL(CurrentUserInfo).GetMenuNodeList();
+            DataSet ds = new DALMERO.BLL.Module.EmployeeManageBLL(CurrentUserInfo).GetMenuNodeList();
             DataTable dtTreeMenu = ds.Tables[0];
             DataTable dtNodeList = ds.Tables[1];
             TreeMenuInfo menu = new TreeMenuInfo();
@@ -196,7 +196,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
         public object GetMenuByOrg(APIRequest<OrgManageRP> pRequest)
         {
             string listOrgID = pRequest.Parameters.ListOrgID;
-            DataSet ds = new WS.BLL.Module.EmployeeManageBLL(CurrentUserInfo).GetMenuByOrg(listOrgID);
+            DataSet ds = new DALMERO.BLL.Module.EmployeeManageBLL(CurrentUserInfo).GetMenuByOrg(listOrgID);
             DataTable dtMenu = ds.Tables[0];
             DataTable dtChildMenu = ds.Tables[1];
 
@@ -230,7 +230,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
         public object GetOrgMenu(APIRequest<OrgManageRP> pRequest)
         {
             int menuLevel = pRequest.Parameters.MenuLevel;
-            DataSet ds = new WS.BLL.Module.EmployeeManageBLL(CurrentUserInfo).GetOrgMenu(menuLevel);
+            DataSet ds = new DALMERO.BLL.Module.EmployeeManageBLL(CurrentUserInfo).GetOrgMenu(menuLevel);
             return ds.Tables[0];
         }
         #endregion
@@ -643,13 +643,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                                         SchoolZhuanyongMoney = CreateActivateCMSOrder("zhuanyong", ref AllMoney, SchoolZhuanyongMoney, price, "P379", pTran);
                                     else
                                         SchoolZiyouMoney = CreateActivateCMSOrder("ziyou", ref AllMoney, SchoolZiyouMoney, price, "P379", pTran);
-                                    new WS.BLL.Module.SchoolOrderBLL(CurrentUserInfo).CreateOrderForPersonInSchool(activateID, endDate, "P379", pid, "教师会员", price, duration, pTran);
+                                    new DALMERO.BLL.Module.SchoolOrderBLL(CurrentUserInfo).CreateOrderForPersonInSchool(activateID, endDate, "P379", pid, "教师会员", price, duration, pTran);
                                     memDAO.ActivateTeacher(pid, endDate, pTran);
                                 }
                             }
                             else
                             {
-                                new WS.BLL.Module.SchoolOrderBLL(CurrentUserInfo).UpdateOrderForPersonInSchool(activateID, pTran);
+                                new DALMERO.BLL.Module.SchoolOrderBLL(CurrentUserInfo).UpdateOrderForPersonInSchool(activateID, pTran);
                             }
                         }
                         else
@@ -660,7 +660,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                                     SchoolZhuanyongMoney = CreateActivateCMSOrder("zhuanyong", ref AllMoney, SchoolZhuanyongMoney, price, "P379", pTran);
                                 else
                                     SchoolZiyouMoney = CreateActivateCMSOrder("ziyou", ref AllMoney, SchoolZiyouMoney, price, "P379", pTran);
-                                new WS.BLL.Module.SchoolOrderBLL(CurrentUserInfo).CreateOrderForPersonInSchool(activateID, endDate, "P379", pid, "教师会员", price, duration, pTran);
+                                new DALMERO.BLL.Module.SchoolOrderBLL(CurrentUserInfo).CreateOrderForPersonInSchool(activateID, endDate, "P379", pid, "教师会员", price, duration, pTran);
                                 memDAO.ActivateTeacher(pid, endDate, pTran);
                             }
                         }
@@ -745,7 +745,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                                 endDate = DateTime.Now.AddMonths(duration).ToString("yyyy-MM-dd");
                             }
 
-                            new WS.BLL.Module.SchoolOrderBLL(CurrentUserInfo).CreateOrderForPersonInSchool(activateID, endDate, "P379", pid, "教师会员", price, duration, pTran);
+                            new DALMERO.BLL.Module.SchoolOrderBLL(CurrentUserInfo).CreateOrderForPersonInSchool(activateID, endDate, "P379", pid, "教师会员", price, duration, pTran);
                             memDAO.ActivateTeacher(pid, endDate, pTran);
                         }
                     }
@@ -837,13 +837,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                                     else
                                         SchoolZiyouMoney = CreateActivateCMSOrder("ziyou", ref AllMoney, SchoolZiyouMoney, price, "P380", pTran);
 
-                                    new WS.BLL.Module.SchoolOrderBLL(CurrentUserInfo).CreateOrderForPersonInSchool(activateID, endDate, "P380", pid, "学生会员", price, duration, pTran);
+                                    new DALMERO.BLL.Module.SchoolOrderBLL(CurrentUserInfo).CreateOrderForPersonInSchool(activateID, endDate, "P380", pid, "学生会员", price, duration, pTran);
                                     memDAO.ActivateStudent(pid, endDate, pTran);
                                 }
                             }
                             else
                             {
-                                new WS.BLL.Module.SchoolOrderBLL(CurrentUserInfo).UpdateOrderForPersonInSchool(activateID, pTran);
+                                new DALMERO.BLL.Module.SchoolOrderBLL(CurrentUserInfo).UpdateOrderForPersonInSchool(activateID, pTran);
                             }
                         }
                         else
@@ -855,7 +855,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                                 else
                                     SchoolZiyouMoney = CreateActivateCMSOrder("ziyou", ref AllMoney, SchoolZiyouMoney, price, "P380", pTran);
 
-                                new WS.BLL.Module.SchoolOrderBLL(CurrentUserInfo).CreateOrderForPersonInSchool(activateID, endDate, "P380", pid, "学生会员", price, duration, pTran);
+                                new DALMERO.BLL.Module.SchoolOrderBLL(CurrentUserInfo).CreateOrderForPersonInSchool(activateID, endDate, "P380", pid, "学生会员", price, duration, pTran);
                                 memDAO.ActivateStudent(pid, endDate, pTran);
                             }
                         }
@@ -938,7 +938,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                             {
                                 endDate = DateTime.Now.AddMonths(duration).ToString("yyyy-MM-dd");
                             }
-                            new WS.BLL.Module.SchoolOrderBLL(CurrentUserInfo).CreateOrderForPersonInSchool(activateID, endDate, "P380", pid, "学生会员", price, duration, pTran);
+                            new DALMERO.BLL.Module.SchoolOrderBLL(CurrentUserInfo).CreateOrderForPersonInSchool(activateID, endDate, "P380", pid, "学生会员", price, duration, pTran);
                             memDAO.ActivateStudent(pid, endDate, pTran);
 
                         }
