@@ -74,8 +74,7 @@ namespace DALMERO.Tests
 
         private string SaveOrg(string name, string level, string parentID, int sort)
         {
-            Org("SaveOrg", new { SaveData = new { OrgName = name, Level = level, ParentID = parentID, sort } });
-            return (string)Api.Scalar(string.Format("select TID from MS05_Organization where SchoolID='{0}' and OrgName='{1}' and IsDelete=0", school, name));
+            return (string)Org("SaveOrg", new { SaveData = new { OrgName = name, Level = level, ParentID = parentID, sort } });
         }
 
         [Fact]
@@ -84,7 +83,7 @@ namespace DALMERO.Tests
             string teaching = SaveOrg("教学部", "2", school, 1);
             string english = SaveOrg("英语组", "3", teaching, 1);
             SaveOrg("财务部", "2", school, 2);
-            Org("SaveOrg", new { SaveData = new { TID = english, OrgName = "英语教研组", Level = "3", ParentID = teaching, sort = 1 } });
+            Assert.Equal(english, (string)Org("SaveOrg", new { SaveData = new { TID = english, OrgName = "英语教研组", Level = "3", ParentID = teaching, sort = 1 } }));
 
             var tree = Org("GetOrgTree", new { });
             Assert.Equal(school, (string)tree["orgObj"]["OrgID"]);

@@ -374,6 +374,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                     {
                         orgDAO.Create(save, pTran);
                     }
+                    outType = save.TID.ToString();
                     pTran.Commit();
                 }
                 catch (OperationExpection ex)
