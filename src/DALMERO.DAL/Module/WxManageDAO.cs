@@ -245,7 +245,7 @@ namespace DALMERO.DAL.Module
         {
             ExecuteNonQuery(@"insert into WX.dbo.School_Order(OrderID,ClientID,OrderDate,CreateDate,OrderType,OrderAmount,MinusAmount,CurrentBalance)
                     values(@OrderID,@SchoolID,@Now,@Now,N'活动模板',@Price,@Price,@Balance)
-                insert into WX.dbo.School_Order_Dtl(OrderID,ProductID,OutNum,OrderAmount) values(@OrderID,@ProductID,1,@Price)",
+                insert into WX.dbo.School_Order_Dtl(OrderID,ProductID,OutNum,OrderAmount,MinusAmount) values(@OrderID,@ProductID,1,@Price,@Price)",
                 new { OrderID = Guid.NewGuid().ToString(), CurrentUserInfo.SchoolID, Now = DateTime.Now, Price = ProductPrice, Balance = CurrentBalance - ProductPrice, ProductID }, tran);
         }
 
