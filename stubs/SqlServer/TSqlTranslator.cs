@@ -11,7 +11,7 @@ namespace SqlServer
 {
     /// <summary>
     /// T-SQL → SQLite: parses a batch with ScriptDom and re-emits each statement's tokens with edits
-    /// (three-part names, [brackets], N'..', #temp, select into, @@IDENTITY, isnull, right, dateadd/datediff parts, "+").
+    /// (three-part names, [brackets], N'..', #temp, select into, @@IDENTITY, isnull, string_agg, right, dateadd/datediff parts, "+").
     /// Statements are joined with ";" so one SQLite command runs the whole batch.
     /// </summary>
     internal static class TSqlTranslator
@@ -100,13 +100,17 @@ namespace SqlServer
                 }
             }
 
-            /// <summary>isnull → ifnull; the datepart keyword of dateadd/datediff becomes a text argument.</summary>
+            /// <summary>isnull → ifnull; string_agg → group_concat; the datepart keyword of dateadd/datediff becomes a text argument.</summary>
             public override void Visit(FunctionCall node)
             {
                 string name = node.FunctionName.Value.ToLowerInvariant();
                 if (name == "isnull")
                 {
                     _replace[node.FunctionName.FirstTokenIndex] = "ifnull";
+                }
+                else if (name == "string_agg")
+                {
+                    _replace[node.FunctionName.FirstTokenIndex] = "group_concat";
                 }
                 else if ((name == "dateadd" || name == "datediff") && node.Parameters.Count == 3)
                 {

@@ -169,22 +169,26 @@ create table tb_SundryFees (
 create table Fenvobex_Student (
     StudentID nvarchar(36) COLLATE NOCASE primary key, ClientId nvarchar(36) COLLATE NOCASE, UserName nvarchar(50) COLLATE NOCASE, Password nvarchar(50) COLLATE NOCASE,
     StudentName nvarchar(50) COLLATE NOCASE, Sex nvarchar(10) COLLATE NOCASE, Birthday datetime, Gardian_Name nvarchar(50) COLLATE NOCASE, Gardian_Tel nvarchar(50) COLLATE NOCASE,
-    StudentStatus nvarchar(10) COLLATE NOCASE, Photo_Url nvarchar(200) COLLATE NOCASE, CreateTime datetime, IsEnabled int
+    StudentStatus nvarchar(10) COLLATE NOCASE, Photo_Url nvarchar(200) COLLATE NOCASE, CreateTime datetime, IsEnabled int,
+    Gardian2_Name nvarchar(50) COLLATE NOCASE, Gardian2_Tel nvarchar(50) COLLATE NOCASE, RecommendStudentID nvarchar(36) COLLATE NOCASE,
+    Integral int default 0, AcAmount decimal(18,2) default 0, IsRenew int default 0, ThisPayDate datetime, NextPayDate datetime
 );
 
 create table School_Course (
-    TypeID int, SchoolId nvarchar(36) COLLATE NOCASE, CourseName nvarchar(100) COLLATE NOCASE, CreateDate datetime, sort int
+    CourseID integer primary key autoincrement, TypeID int, SchoolId nvarchar(36) COLLATE NOCASE, CourseName nvarchar(100) COLLATE NOCASE, CreateDate datetime, sort int
 );
 
 create table School_Class_Profile (
     Class_ID integer primary key autoincrement, School_ID nvarchar(36) COLLATE NOCASE, Photo_Url nvarchar(200) COLLATE NOCASE, Class_Name nvarchar(100) COLLATE NOCASE,
     Class_Number int, Class_Price decimal(18,2), Class_Capacity int, Class_Status nvarchar(10) COLLATE NOCASE, BeginDate datetime, EndDate datetime,
-    CreateType nvarchar(20) COLLATE NOCASE, CreateDate datetime, IsDelete int, IsCommon int, ClassPA nvarchar(50) COLLATE NOCASE
+    CreateType nvarchar(20) COLLATE NOCASE, CreateDate datetime, IsDelete int, IsCommon int, ClassPA nvarchar(50) COLLATE NOCASE,
+    CourseID int, ClassTypeID int, TeacherID nvarchar(36) COLLATE NOCASE, ClassPeriod nvarchar(50) COLLATE NOCASE
 );
 
 create table School_Class_Student (
     TID nvarchar(36) COLLATE NOCASE primary key, Class_ID int, StudentID nvarchar(36) COLLATE NOCASE, IsDelete int, StudyType int,
-    CreateDateTime datetime, OriginalOrderID int, SchoolID nvarchar(36) COLLATE NOCASE, ClassPrice decimal(18,2)
+    CreateDateTime datetime, OriginalOrderID int, SchoolID nvarchar(36) COLLATE NOCASE, ClassPrice decimal(18,2),
+    ClassNum int, ClassAmount decimal(18,2)
 );
 
 -- 新建学校时按名称查找的全局角色（每个名称一行），及复制给新学校的职位模板
@@ -192,3 +196,50 @@ insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) va
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('1b54e256-05ca-4657-92ff-8007b92635f8', 0, '销售主管', 2, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('2d5a491c-df06-4ff0-b534-7f06fc354307', 0, '教务主管', 3, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into School_Position_Template(TemplateName) values ('校长');
+
+-- ==== Issue 7: Classes and students ====
+-- 班级产品/套餐（IsPackage = 1 为套餐中的一个班级，ClassID 即 School_Class_Profile.Class_ID）
+create table MS06_ClassProduct (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ProductID nvarchar(36) COLLATE NOCASE, ProductName nvarchar(100) COLLATE NOCASE, BeginDate datetime, EndDate datetime,
+    ClassID int, ClassNum int, ClassPrice decimal(18,2), IsPackage int
+);
+
+-- 学生服务日志及其图片、附件（图片、附件表按列序插入，列须正好如下）
+create table MS51_StudentServerLog (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    Title nvarchar(200) COLLATE NOCASE, Content nvarchar(4000) COLLATE NOCASE, IsImportant int, StudentID nvarchar(36) COLLATE NOCASE, PersonID nvarchar(36) COLLATE NOCASE
+);
+
+create table TS51_01_StudentServerLog_Img (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    LogID nvarchar(36) COLLATE NOCASE, ImgUrl nvarchar(500) COLLATE NOCASE
+);
+
+create table TS51_02_StudentServerLog_Files (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    LogID nvarchar(36) COLLATE NOCASE, FilesUrl nvarchar(500) COLLATE NOCASE
+);
+
+-- 班主任对续费、增报、介绍、点名记录（RelationID）设置的待分配提醒
+create table MS52_PersonServer_Student (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, RelationID nvarchar(36) COLLATE NOCASE, IsRemindContinue int, IsRemindAdd int, IsRemindNaming int
+);
+
+-- WX：班级的教材、杂费
+create table School_Class_Fees (
+    Class_ID int, SchoolID nvarchar(36) COLLATE NOCASE, FeesType nvarchar(20) COLLATE NOCASE, FeesName nvarchar(100) COLLATE NOCASE,
+    FeesPrice decimal(18,2), IsDelete int default 0
+);
+
+-- WX：点名（每次课每个学生一行，IsAttend 1 出勤 0 缺勤；点名即消耗一次课）
+create table School_Class_Naming (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE, Class_ID int, StudentID nvarchar(36) COLLATE NOCASE,
+    NamingDate datetime, IsAttend int, IsDelete int default 0
+);

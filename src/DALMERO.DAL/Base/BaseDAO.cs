@@ -84,6 +84,21 @@ namespace DALMERO.DAL.Base
             return count;
         }
 
+        #region 分页查询
+        /// <summary>
+        /// 分页查询：Tables[0] 为按 pOrderBy 编号（__rn）的第 (begin, end] 条，Tables[1] 为总数
+        /// </summary>
+        /// <param name="pFrom">from 之后的部分：带别名的结果集及其条件</param>
+        /// <param name="pOrderBy">编号的排序</param>
+        /// <param name="pArgs">参数对象（另加 @Begin、@End）</param>
+        protected DataSet ExecutePage(string pFrom, string pOrderBy, int pBegin, int pEnd, object pArgs)
+        {
+            var args = new Dictionary<string, object>(ToArgs(pArgs)) { { "Begin", pBegin }, { "End", pEnd } };
+            return ExecuteDataSet("select * from (select row_number() over (order by " + pOrderBy + ") as __rn,* from " + pFrom
+                + ") p where __rn>@Begin and __rn<=@End order by __rn\n select count(*) from " + pFrom, args);
+        }
+        #endregion
+
         /// <summary>
         /// 在事务的连接或独立连接上建立命令并执行
         /// </summary>

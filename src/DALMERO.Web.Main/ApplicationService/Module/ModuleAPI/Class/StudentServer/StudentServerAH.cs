@@ -2,17 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALMERO.ApplicationService.Base;
-using DALMERO.ApplicationService.General.Helper;
 using DALMERO.DAL;
 using DALMERO.DAL.Module;
 using DALMERO.DAL.Base;
 using DALMERO.Entity;
-using DALMERO.Infrastructure.Utility.Web;
 using System.Data;
-using DALMERO.ApplicationService.General.Business;
 using DALMERO.BLL.Common;
 using DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer;
-using DALMERO.Utility.SMS;
 using DALMERO.Utility;
 namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
 {

@@ -3,18 +3,12 @@ using System.Collections.Generic;
 using DALMERO.ApplicationService.Base;
 using DALMERO.BLL.Common;
 using System.Linq;
-using DALMERO.Entity.Module.TeacherManage;
-using DALMERO.ApplicationService.Utility;
-using DALMERO.Entity.Module.StudentManage.EditUI;
 using System.Web;
-using Aspose.Cells;
 using System.Text.RegularExpressions;
 using DALMERO.BLL.Module;
 using System.Data;
 using System.Data.OleDb;
-using DALMERO.Utility.Module;
 using DALMERO.Infrastructure.Utility.App;
-using DALMERO.DAL.Module.ETCL;
 using DALMERO.DAL.Module;
 using DALMERO.DAL.Base;
 
