@@ -117,5 +117,110 @@ namespace DALMERO.Tests
             Assert.Equal("0", (string)Call("ClassManage", "GetPackageList", new { PageIndex = 1, PageNum = 10 })["totalCount"]);
             Assert.Empty((JArray)Call("ClassManage", "GetPackageByProductID", new { ProductID = productID })["classData"]);
         }
+
+        [Fact]
+        public void A_service_log_lists_and_opens_with_its_image_is_scoped_to_its_author_and_counts_as_served()
+        {
+            string student = Students()[0];
+            string log = (string)Call("StudentServer", "SaveServerLog", new { SaveData = new { StudentID = student, Title = "家访", Content = "进步明显", IsImportant = "1" } });
+            string img = Guid.NewGuid().ToString();
+            Api.Sql(string.Format(@"insert into TS51_01_StudentServerLog_Img select '{0}','{1}',getdate(),'{2}',getdate(),'{2}',0,'{3}','WebSiteResourcesFiles\StudentServerLog\Img\a.png'", img, school, principal, log));
+            Api.Sql(string.Format(@"insert into TS51_02_StudentServerLog_Files select '{0}','{1}',getdate(),'{2}',getdate(),'{2}',0,'{3}','WebSiteResourcesFiles\StudentServerLog\File\plan.docx'", Guid.NewGuid(), school, principal, log));
+
+            var list = Call("StudentServer", "GetServerLog", new { StudentID = student, ManagePersonID = principal, IsImportant = 1, PageIndex = 1, PageNum = 10 });
+            Assert.Equal("1", (string)list["TotalCount"]);
+            var entry = list["Data"].Single();
+            Assert.Equal("王校长", (string)entry["PersonName"]);
+            Assert.Equal(img, (string)entry["ImgUrl"].Single()["TID"]);
+            Assert.Equal("plan.docx", (string)entry["FileUrl"].Single()["FilesName"]);
+            Assert.Equal("王校长", (string)Call("StudentServer", "GetServerPersonList", new { StudentID = student }).Single()["PersonName"]);
+            Assert.Equal("0", (string)Call("StudentServer", "GetServerLog", new { StudentID = student, PageIndex = 1, PageNum = 10 }, "teacher-1")["TotalCount"]);
+            Assert.Empty(Call("StudentServer", "GetClassPaList", new { }, "teacher-1"));
+            Assert.Equal(principal, (string)Call("PaServerTable", "GetHeadCount", new { }).Single(r => (int)r["HeadCount"] == 1)["PersonID"]);
+
+            Call("StudentServer", "SaveServerLog", new { SaveData = new { TID = log, StudentID = student, Title = "家访（补记）", Content = "进步明显" } });
+            Call("StudentServer", "DeleteLogImg", new { ImgID = img });
+            var detail = Call("StudentServer", "GetServerLogDetail", new { LogID = log }).Single();
+            Assert.Equal("家访（补记）", (string)detail["Title"]);
+            Assert.Equal("0", (string)detail["IsImportant"]);
+            Assert.Empty(detail["ImgUrl"]);
+            Assert.Single(detail["FileUrl"]);
+
+            Call("StudentServer", "DeleteServerLogInfo", new { LogID = log });
+            Assert.Empty(Call("StudentServer", "GetServerLog", new { StudentID = student, PageIndex = 1, PageNum = 10 })["Data"]);
+        }
+
+        [Fact]
+        public void The_PA_dashboard_counts_classes_students_and_department_enrolment_and_remind_flags_are_set_and_cleared()
+        {
+            Api.Sql(string.Format("update School_Class_Profile set ClassPA='{0}' where Class_ID={1}", principal, commonClass));
+            int ending = AddClass("思维B班", "2026-12-20", principal);
+            string[] students = Students();
+            Join(ending, students[0], 3);
+
+            var pa = Call("PaServerTable", "GetClassByPa", new { }).Single();
+            Assert.Equal(2, (int)pa["ClassNum"]);
+            Assert.Equal(12, (int)Call("PaServerTable", "GetHeadCount", new { }).Single()["HeadCount"]);
+            var dept = Call("PaServerTable", "GetSchoolAchieve", new { BeginDate = "", EndDate = "" }).Single();
+            Assert.Equal("校长", (string)dept["OrgName"]);
+            Assert.Equal(13, (int)dept["EnrolNum"]);
+            Assert.Equal(150m, (decimal)dept["EnrolAmount"]);
+            Assert.Empty(Call("PaServerTable", "GetSchoolAchieve", new { BeginDate = "2099-01-01", EndDate = "" }));
+            Assert.Equal("11", (string)Call("PaServerTable", "GetAddInfo", new { PageIndex = 1, PageNum = 5 })["totalCount"]);
+
+            var due = Call("PaServerTable", "GetContinueInfo", new { PageIndex = 1, PageNum = 10 })["dtResult"].Single();
+            Assert.Equal(3, (int)due["SurplusNum"]);
+            string record = (string)due["TID"];
+            Call("PaServerTable", "AddRemind", new { SaveData = new { RemindType = "continue", TID = record } });
+            Call("PaServerTable", "AddRemind", new { SaveData = new { RemindType = "continue", TID = record } });
+            Assert.Equal(1, (int)Call("PaServerTable", "GetContinueInfo", new { PageIndex = 1, PageNum = 10 })["dtResult"].Single()["IsRemindContinue"]);
+            Call("PaServerTable", "DeleteRemind", new { SaveData = new { RemindType = "unknown", TID = record } });
+            Call("PaServerTable", "DeleteRemind", new { SaveData = new { RemindType = "continue", TID = record + ",x'y" } });
+            Assert.Equal(0, (int)Call("PaServerTable", "GetContinueInfo", new { PageIndex = 1, PageNum = 10 })["dtResult"].Single()["IsRemindContinue"]);
+
+            Api.Sql(string.Format("insert into School_Class_Naming(TID,SchoolID,Class_ID,StudentID,NamingDate,IsAttend,IsDelete) values('{0}','{1}',{2},'{3}','2026-10-01',0,0)", Guid.NewGuid(), school, ending, students[0]));
+            Assert.Equal("思维B班", (string)Call("PaServerTable", "GetNamingInfo", new { PageIndex = 1, PageNum = 10 })["dtResult"].Single()["ClassName"]);
+        }
+
+        [Fact]
+        public void The_renewal_pool_holds_classes_ending_soon_students_are_read_and_deleted_and_the_exports_hold_the_listed_rows()
+        {
+            string[] students = Students();
+            int ending = AddClass("思维B班", "2026-12-20", "teacher-1");
+            int running = AddClass("英语A班", "2027-06-30");
+            Join(ending, students[0], 10);
+            Join(running, students[1], 10);
+            Api.Sql(string.Format("insert into School_Class_Naming(TID,SchoolID,Class_ID,StudentID,NamingDate,IsAttend,IsDelete) values('{0}','{1}',{2},'{3}','2026-10-01',1,0),('{4}','{1}',{2},'{3}','2026-10-08',0,0)",
+                Guid.NewGuid(), school, ending, students[0], Guid.NewGuid()));
+
+            var pool = Call("StudentManage", "GetStudentForOverClass", new { BeginDate = "2026-12-01", EndDate = "2026-12-31", PageIndex = 1, PageNum = 10 });
+            var row = pool["data"].Single();
+            Assert.Equal("思维B班", (string)row["ClassName"]);
+            Assert.Equal(8, (int)row["SurplusNum"]);
+            Assert.Equal(50, (int)row["AttendRate"]);
+            Assert.Equal("2", (string)Call("StudentManage", "GetStudentForOverClass", new { endClassNum = 10, PageIndex = 1, PageNum = 10 })["totalCount"]);
+            Assert.Equal("1", (string)Call("StudentManage", "GetStudentForOverClass", new { PageIndex = 1, PageNum = 10 }, "teacher-1")["totalCount"]);
+            Assert.Equal(students[0], (string)Call("StudentManage", "GetStudentList", new { PageIndex = 1, PageNum = 10 }, "teacher-1")["data"].Single()["StudentID"]);
+
+            var info = Call("StudentManage", "GetStudentInfo", new { StudentID = students[0], PageIndex = 1, PageNum = 10 })["data"].Single();
+            Assert.Equal("妈妈", (string)info["Gardian_Name"]);
+            Assert.Equal(2, Call("StudentManage", "GetStudentClass", new { StudentID = students[0] })["data"].Count());
+            var study = Call("StudentManage", "GetStudentStudyInfo", new { StudentID = students[0] });
+            Assert.Equal(500m, (decimal)study["Student"].Single()["ClassAmount"]);
+            Assert.Equal(2, study["Class"].Count());
+            var attend = Call("StudentManage", "GetStudentBaseAttendInfo", new { StudentID = students[0], ClassID = ending.ToString() });
+            Assert.Equal(2, attend["Attend"].Count());
+
+            var all = Call("StudentManage", "GetStuList", new { PageIndex = 1, PageNum = 5, OrderBy = "t.UserName" });
+            Assert.Equal("15", (string)all["totalCount"]);
+            Assert.Equal(15, (int)all["Head"].Single()["StudentNum"]);
+            Assert.Equal(2, RowCount((string)Call("StudentManage", "ExportStudentForOverClass", new { BeginDate = "2026-12-01", EndDate = "2026-12-31" })));
+            Assert.Equal(13, RowCount((string)Call("StudentManage", "ExportStudentByClassID", new { ClassID = commonClass.ToString() })));
+
+            Call("StudentManage", "DeleteStuInfo", new { StudentID = students[0] });
+            Assert.Equal("14", (string)Call("StudentManage", "GetStuList", new { PageIndex = 1, PageNum = 5 })["totalCount"]);
+            Assert.Empty(Call("StudentManage", "GetStudentForOverClass", new { BeginDate = "2026-12-01", PageIndex = 1, PageNum = 10 })["data"].Where(r => (string)r["StudentID"] == students[0]));
+            Assert.Equal(15, RowCount((string)Call("StudentManage", "ExportStuInfo", new { })));
+        }
     }
 }
