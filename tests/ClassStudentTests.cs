@@ -219,7 +219,7 @@ namespace DALMERO.Tests
 
             Call("StudentManage", "DeleteStuInfo", new { StudentID = students[0] });
             Assert.Equal("14", (string)Call("StudentManage", "GetStuList", new { PageIndex = 1, PageNum = 5 })["totalCount"]);
-            Assert.Empty(Call("StudentManage", "GetStudentForOverClass", new { BeginDate = "2026-12-01", PageIndex = 1, PageNum = 10 })["data"].Where(r => (string)r["StudentID"] == students[0]));
+            Assert.DoesNotContain(Call("StudentManage", "GetStudentForOverClass", new { BeginDate = "2026-12-01", PageIndex = 1, PageNum = 10 })["data"], r => (string)r["StudentID"] == students[0]);
             Assert.Equal(15, RowCount((string)Call("StudentManage", "ExportStuInfo", new { })));
         }
     }
