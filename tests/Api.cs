@@ -26,6 +26,7 @@ namespace DALMERO.Tests
             Setting = ConfigurationManager.ConnectionStrings["DALMERO"];
             Factory = DbProviderFactories.GetFactory(Setting.ProviderName);
             RuntimeHelpers.RunClassConstructor(typeof(BaseDAO).TypeHandle);
+            RuntimeHelpers.RunClassConstructor(typeof(ApplicationService.WeChat.SendMsg).TypeHandle);
         }
 
         private static readonly ConnectionStringSettings Setting;

@@ -8,7 +8,7 @@ namespace SqlServer
 {
     /// <summary>
     /// Registration and shared helpers of the T-SQL functions: getdate(), newid(), tsql_add(a, b) for "+",
-    /// dateadd('part', n, d), datediff('part', a, b) and tsql_right(s, n) for right. Dates are text in DateFormat.
+    /// dateadd('part', n, d), datediff('part', a, b), tsql_right(s, n) for right and the aggregate string_agg(s, sep). Dates are text in DateFormat.
     /// The functions never throw (they run inside SQLite's callbacks): bad input gives NULL.
     /// </summary>
     internal static class SqlFunctions
@@ -27,6 +27,7 @@ namespace SqlServer
             SqliteFunction.RegisterFunction(typeof(DateAddFunction));
             SqliteFunction.RegisterFunction(typeof(DateDiffFunction));
             SqliteFunction.RegisterFunction(typeof(RightFunction));
+            SqliteFunction.RegisterFunction(typeof(StringAggFunction));
         }
 
         #endregion
@@ -184,6 +185,26 @@ namespace SqlServer
             string text = Convert.ToString(args[0], CultureInfo.InvariantCulture);
             int n = Math.Max(0, Math.Min(text.Length, (int)Convert.ToDouble(number, CultureInfo.InvariantCulture)));
             return text.Substring(text.Length - n);
+        }
+    }
+
+    /// <summary>string_agg(s, sep), T-SQL 2017's string aggregate (SQLite has it only from 3.44): non-NULL values joined by sep.</summary>
+    [SqliteFunction(Name = "string_agg", Arguments = 2, FuncType = FunctionType.Aggregate)]
+    internal sealed class StringAggFunction : SqliteFunction
+    {
+        public override void Step(object[] args, int stepNumber, ref object contextData)
+        {
+            if (args[0] == null || args[0] is DBNull)
+            {
+                return;
+            }
+            string value = Convert.ToString(args[0], CultureInfo.InvariantCulture);
+            contextData = contextData == null ? value : contextData + Convert.ToString(args[1], CultureInfo.InvariantCulture) + value;
+        }
+
+        public override object Final(object contextData)
+        {
+            return contextData ?? DBNull.Value;
         }
     }
 

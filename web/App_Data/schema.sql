@@ -169,7 +169,8 @@ create table tb_SundryFees (
 create table Fenvobex_Student (
     StudentID nvarchar(36) COLLATE NOCASE primary key, ClientId nvarchar(36) COLLATE NOCASE, UserName nvarchar(50) COLLATE NOCASE, Password nvarchar(50) COLLATE NOCASE,
     StudentName nvarchar(50) COLLATE NOCASE, Sex nvarchar(10) COLLATE NOCASE, Birthday datetime, Gardian_Name nvarchar(50) COLLATE NOCASE, Gardian_Tel nvarchar(50) COLLATE NOCASE,
-    StudentStatus nvarchar(10) COLLATE NOCASE, Photo_Url nvarchar(200) COLLATE NOCASE, CreateTime datetime, IsEnabled int
+    StudentStatus nvarchar(10) COLLATE NOCASE, Photo_Url nvarchar(200) COLLATE NOCASE, CreateTime datetime, IsEnabled int,
+    Student_Addr1 nvarchar(200) COLLATE NOCASE, IsActivation int, ActivateEndDate datetime
 );
 
 create table School_Course (
@@ -192,3 +193,79 @@ insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) va
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('1b54e256-05ca-4657-92ff-8007b92635f8', 0, '销售主管', 2, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('2d5a491c-df06-4ff0-b534-7f06fc354307', 0, '教务主管', 3, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into School_Position_Template(TemplateName) values ('校长');
+
+-- ==== Issue 9: Orders: online shop orders, the school's purchase account, student prepaid accounts ====
+-- 在线订单、明细及跟进记录
+create table MS61_OrderOnline (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrderNo nvarchar(50) COLLATE NOCASE, OrderDate datetime, IsPay int, OrderAmount decimal(18,2), PayDate datetime,
+    StudentID nvarchar(36) COLLATE NOCASE, OpenID nvarchar(100) COLLATE NOCASE, PhoneNo nvarchar(50) COLLATE NOCASE, OpenName nvarchar(100) COLLATE NOCASE,
+    MicCode nvarchar(50) COLLATE NOCASE, IsRebate int, Address nvarchar(200) COLLATE NOCASE
+);
+
+create table TS61_01_OrderDetail (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrderID nvarchar(36) COLLATE NOCASE, ProductID nvarchar(36) COLLATE NOCASE, ProductName nvarchar(100) COLLATE NOCASE,
+    BuyNum int, BuyPrice decimal(18,2), CostPrice decimal(18,2)
+);
+
+create table TS61_02_OrderFollow (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrderID nvarchar(36) COLLATE NOCASE, Content nvarchar(1000) COLLATE NOCASE
+);
+
+-- 学生的课程系列权限（ModuleID 为来源记录，如在线订单）
+create table MS53_StudentCourseRight (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    StudentID nvarchar(36) COLLATE NOCASE, SeriesID nvarchar(36) COLLATE NOCASE, EndDate datetime, ModuleID nvarchar(36) COLLATE NOCASE, Remark nvarchar(200) COLLATE NOCASE
+);
+
+-- 学生账户流水（surplusAmount 为本笔之后的余额）
+create table MS28_StudentCapital (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrderID nvarchar(36) COLLATE NOCASE, OrderNo nvarchar(50) COLLATE NOCASE, StudentID nvarchar(36) COLLATE NOCASE, DoType nvarchar(20) COLLATE NOCASE,
+    DoAmount decimal(18,2), surplusAmount decimal(18,2)
+);
+
+-- 微信用户（OrgPersonID 为绑定的学生或教职工）
+create table MS10_WeChart_Person (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OpenID nvarchar(100) COLLATE NOCASE, OrgPersonID nvarchar(36) COLLATE NOCASE
+);
+
+-- WX：总部产品（课程系列产品的 SeriesID 可为逗号分隔的多个系列；P379 教师会员，P380 学生会员）
+create table School_Product (
+    ProductID nvarchar(36) COLLATE NOCASE primary key, ProductName nvarchar(100) COLLATE NOCASE, ProductPrice decimal(18,2), CostPrice decimal(18,2),
+    ProductDuration int, SeriesID nvarchar(200) COLLATE NOCASE, ProductPicUrl nvarchar(200) COLLATE NOCASE
+);
+
+-- WX：学校向总部的订单及其明细、特价明细
+create table School_Order (
+    OrderID nvarchar(36) COLLATE NOCASE primary key, ClientID nvarchar(36) COLLATE NOCASE, OrderType nvarchar(20) COLLATE NOCASE,
+    OrderDate datetime, CreateDate datetime, OrderAmount decimal(18,2), Notes nvarchar(500) COLLATE NOCASE
+);
+
+create table School_Order_Dtl (OrderID nvarchar(36) COLLATE NOCASE, ProductID nvarchar(36) COLLATE NOCASE, OutNum int, OrderAmount decimal(18,2));
+
+create table School_Order_Special (OrderID nvarchar(36) COLLATE NOCASE, ProductID nvarchar(36) COLLATE NOCASE, OutNum int, OrderAmount decimal(18,2));
+
+-- WX：学生账户订单（充值、报名、提现等）及其应收、实收
+create table Student_Order (
+    OrderID nvarchar(36) COLLATE NOCASE primary key, ClientID nvarchar(36) COLLATE NOCASE, StudentID nvarchar(36) COLLATE NOCASE, OrderNo nvarchar(50) COLLATE NOCASE,
+    OrderType nvarchar(20) COLLATE NOCASE, OrderLabel nvarchar(100) COLLATE NOCASE, TotalAmount decimal(18,2), CreateDate datetime, CreateMan nvarchar(36) COLLATE NOCASE
+);
+
+create table Student_Order_Receivable (
+    ReceivableID nvarchar(36) COLLATE NOCASE primary key, OrderID nvarchar(36) COLLATE NOCASE, Amount decimal(18,2), CreateDate datetime
+);
+
+create table Student_Order_Receipts (
+    ReceiptsID nvarchar(36) COLLATE NOCASE primary key, ReceivableID nvarchar(36) COLLATE NOCASE, PayMoney decimal(18,2), PayAccount nvarchar(100) COLLATE NOCASE,
+    InvoiceNo nvarchar(50) COLLATE NOCASE, PayType nvarchar(10) COLLATE NOCASE, CreateDate datetime
+);

@@ -1,14 +1,13 @@
 using System;
 using System.Linq;
 using DALMERO.ApplicationService.Base;
-using WS.BLL.Common;
-using WS.BLL.Module;
-using WS.DAL.Base;
-using WS.DAL.Module;
-using WS.Entity;
-using WS.Infrastructure.Utility;
-using WS.Infrastructure.Utility.Model;
-using WS.Utility;
+using DALMERO.BLL.Common;
+using DALMERO.BLL.Module;
+using DALMERO.DAL.Base;
+using DALMERO.DAL.Module;
+using DALMERO.Entity;
+using DALMERO.Infrastructure.Utility;
+using DALMERO.Utility;
 
 namespace DALMERO.ApplicationService.Module.ModuleAPI.SchoolOrder.Order
 {

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using DALMERO.ApplicationService.Base;
 using DALMERO.ApplicationService.WeChat;
-using WS.BLL.Common;
-using WS.BLL.Module;
-using WS.DAL;
-using WS.DAL.Base;
-using WS.DAL.Module;
-using WS.Entity;
-using WS.Infrastructure.Utility;
+using DALMERO.BLL.Common;
+using DALMERO.BLL.Module;
+using DALMERO.DAL;
+using DALMERO.DAL.Base;
+using DALMERO.DAL.Module;
+using DALMERO.Entity;
+using DALMERO.Infrastructure.Utility;
 
 namespace DALMERO.ApplicationService.Module.ModuleAPI.StudentOrder.OrderManage
 {

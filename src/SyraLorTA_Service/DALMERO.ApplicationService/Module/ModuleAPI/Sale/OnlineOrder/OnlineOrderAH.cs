@@ -4,13 +4,13 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using DALMERO.ApplicationService.Base;
-using WS.BLL.Common;
-using WS.BLL.Module;
-using WS.DAL;
-using WS.DAL.Base;
-using WS.DAL.Module;
-using WS.Entity;
-using WS.Infrastructure.Utility.App;
+using DALMERO.BLL.Common;
+using DALMERO.BLL.Module;
+using DALMERO.DAL;
+using DALMERO.DAL.Base;
+using DALMERO.DAL.Module;
+using DALMERO.Entity;
+using DALMERO.Infrastructure.Utility.App;
 
 namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.OnlineOrder
 {
