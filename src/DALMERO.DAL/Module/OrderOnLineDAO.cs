@@ -105,7 +105,7 @@ namespace DALMERO.DAL.Module
         {
             string where = string.IsNullOrEmpty(pCondition) ? "" : " and (t.OrderNo like '%'+@Condition+'%' or t.OpenName like '%'+@Condition+'%' or t.PhoneNo like '%'+@Condition+'%')";
             return GetSchoolOrderPage(where, @"
-                select SeriesID,min(ProductName) as SeriesName from WX.dbo.School_Product group by SeriesID order by SeriesID", pBeginDate, pEndDate, pCondition, pBegin, pEnd);
+                select SeriesID,min(ProductName) as SeriesName from WX.dbo.School_Product where SeriesID not like '%,%' group by SeriesID order by SeriesID", pBeginDate, pEndDate, pCondition, pBegin, pEnd);
         }
 
         /// <summary>
