@@ -60,7 +60,7 @@ namespace DALMERO.Tests
             string[] products = { prefix + "P1", prefix + "P2" };
             foreach (string p in products)
             {
-                Api.Sql(string.Format("insert into School_Product(ProductID,ProductName,ProductType,Classification1,Classification2,Classification3,StockNum) values('{0}','{0}名','图书',{1},{2},{3},100)", p, one, two, three));
+                Api.Sql(string.Format("insert into Res_Product(ProductID,ProductName,ProductType,Classification1,Classification2,Classification3,StockNum) values('{0}','{0}名','图书',{1},{2},{3},100)", p, one, two, three));
             }
             Order("O1", schoolA, "2026-03-01", products[0], 2, 200m, products[1], 1, 50m);
             Order("O2", schoolA, "2025-01-01", products[0], 5, 500m, null, 0, 0m);

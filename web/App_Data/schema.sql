@@ -170,7 +170,7 @@ create table Fenvobex_Student (
     StudentID nvarchar(36) COLLATE NOCASE primary key, ClientId nvarchar(36) COLLATE NOCASE, UserName nvarchar(50) COLLATE NOCASE, Password nvarchar(50) COLLATE NOCASE,
     StudentName nvarchar(50) COLLATE NOCASE, Sex nvarchar(10) COLLATE NOCASE, Birthday datetime, Gardian_Name nvarchar(50) COLLATE NOCASE, Gardian_Tel nvarchar(50) COLLATE NOCASE,
     StudentStatus nvarchar(10) COLLATE NOCASE, Photo_Url nvarchar(200) COLLATE NOCASE, CreateTime datetime, IsEnabled int,
-    IsActivation int, ActivateEndDate datetime,
+    IsActivation int, ActivateEndDate datetime, Student_Addr1 nvarchar(200) COLLATE NOCASE,
     Gardian2_Name nvarchar(50) COLLATE NOCASE, Gardian2_Tel nvarchar(50) COLLATE NOCASE, RecommendStudentID nvarchar(36) COLLATE NOCASE,
     Integral int default 0, AcAmount decimal(18,2) default 0, IsRenew int default 0, ThisPayDate datetime, NextPayDate datetime
 );
@@ -212,23 +212,19 @@ create table TS38_02_SchoolServerLog_Files (
     LogID nvarchar(36) COLLATE NOCASE, FilesUrl nvarchar(500) COLLATE NOCASE
 );
 
--- WX：总部向学校销售的订单（含账户收支与款项分类）、订单明细、产品及产品分类
+-- WX：总部向学校销售的订单（含账户收支与款项分类）、订单明细及产品分类（产品见 Res_Product）
 create table School_Order (
     OrderID nvarchar(50) COLLATE NOCASE primary key, ClientID nvarchar(36) COLLATE NOCASE, OrderDate datetime, CreateDate datetime,
     OrderType nvarchar(20) COLLATE NOCASE, OrderStatus int default 0, CollectionCompany nvarchar(100) COLLATE NOCASE, OrderAmount decimal(18,2) default 0,
     AddAmount decimal(18,2) default 0, MinusAmount decimal(18,2) default 0, CurrentBalance decimal(18,2) default 0,
     jiameng decimal(18,2) default 0, xiangmu decimal(18,2) default 0, ziyou decimal(18,2) default 0, waigou decimal(18,2) default 0, qita decimal(18,2) default 0,
-    youhui decimal(18,2) default 0, tuifei decimal(18,2) default 0, tuikuan decimal(18,2) default 0, zhuanxiang decimal(18,2) default 0
+    youhui decimal(18,2) default 0, tuifei decimal(18,2) default 0, tuikuan decimal(18,2) default 0, zhuanxiang decimal(18,2) default 0,
+    Notes nvarchar(500) COLLATE NOCASE
 );
 
 create table School_Order_Dtl (
     OrderID nvarchar(50) COLLATE NOCASE, ProductID nvarchar(20) COLLATE NOCASE, OutNum int default 0, OrderAmount decimal(18,2) default 0, Notes nvarchar(500) COLLATE NOCASE,
     AddAmount decimal(18,2) default 0, MinusAmount decimal(18,2) default 0
-);
-
-create table School_Product (
-    ProductID nvarchar(20) COLLATE NOCASE primary key, ProductName nvarchar(100) COLLATE NOCASE, ProductType nvarchar(20) COLLATE NOCASE,
-    Classification1 int, Classification2 int, Classification3 int, StockNum int default 0
 );
 
 create table School_Product_Struct (
@@ -626,21 +622,17 @@ create table TS42_01_GroupMember (
 );
 
 -- 人员的订单（开通账号的账单）及明细
-create table TS61_01_OrderDetail (
-    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
-    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
-    OrderID nvarchar(36) COLLATE NOCASE, ProductID nvarchar(20) COLLATE NOCASE, BuyNum int, BuyPrice decimal(18,2)
-);
-
 -- WX：资源产品（P379 教师会员、P380 学生会员；ProductDuration 为月数）
 create table Res_Product (
-    ProductID nvarchar(20) COLLATE NOCASE primary key, ProductName nvarchar(100) COLLATE NOCASE, ProductPrice decimal(18,2), ProductDuration int
+    ProductID nvarchar(20) COLLATE NOCASE primary key, ProductName nvarchar(100) COLLATE NOCASE, ProductPrice decimal(18,2), ProductDuration int,
+    ProductType nvarchar(20) COLLATE NOCASE, Classification1 int, Classification2 int, Classification3 int, StockNum int default 0
 );
 
 -- WX：学校向总部的订单（账户流水）；明细行：School_Order_Dtl 自由资金，School_Order_Special 专用于 ProductID 的资金
 -- 余额 = 明细行 AddAmount - MinusAmount 之和
 create table School_Order_Special (
-    OrderID nvarchar(36) COLLATE NOCASE, ProductID nvarchar(20) COLLATE NOCASE, AddAmount decimal(18,2) default 0, MinusAmount decimal(18,2) default 0
+    OrderID nvarchar(36) COLLATE NOCASE, ProductID nvarchar(20) COLLATE NOCASE, AddAmount decimal(18,2) default 0, MinusAmount decimal(18,2) default 0,
+    OutNum int default 0, OrderAmount decimal(18,2) default 0
 );
 
 -- ==== Issue 7: Classes and students ====
@@ -688,4 +680,55 @@ create table School_Class_Fees (
 create table School_Class_Naming (
     TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE, Class_ID int, StudentID nvarchar(36) COLLATE NOCASE,
     NamingDate datetime, IsAttend int, IsDelete int default 0
+);
+
+-- ==== Issue 9: Orders: online shop orders, the school's purchase account, student prepaid accounts ====
+-- 在线订单、明细及跟进记录
+create table TS61_01_OrderDetail (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrderID nvarchar(36) COLLATE NOCASE, ProductID nvarchar(36) COLLATE NOCASE, ProductName nvarchar(100) COLLATE NOCASE,
+    BuyNum int, BuyPrice decimal(18,2), CostPrice decimal(18,2)
+);
+
+create table TS61_02_OrderFollow (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrderID nvarchar(36) COLLATE NOCASE, Content nvarchar(1000) COLLATE NOCASE
+);
+
+-- 学生的课程系列权限（ModuleID 为来源记录，如在线订单）
+create table MS53_StudentCourseRight (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    StudentID nvarchar(36) COLLATE NOCASE, SeriesID nvarchar(36) COLLATE NOCASE, EndDate datetime, ModuleID nvarchar(36) COLLATE NOCASE, Remark nvarchar(200) COLLATE NOCASE
+);
+
+-- 学生账户流水（surplusAmount 为本笔之后的余额）
+create table MS28_StudentCapital (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrderID nvarchar(36) COLLATE NOCASE, OrderNo nvarchar(50) COLLATE NOCASE, StudentID nvarchar(36) COLLATE NOCASE, DoType nvarchar(20) COLLATE NOCASE,
+    DoAmount decimal(18,2), surplusAmount decimal(18,2)
+);
+
+-- WX：在线商城的课程系列产品（SeriesID 可为逗号分隔的多个系列）
+create table School_Product (
+    ProductID nvarchar(36) COLLATE NOCASE primary key, ProductName nvarchar(100) COLLATE NOCASE, ProductPrice decimal(18,2), CostPrice decimal(18,2),
+    ProductDuration int, SeriesID nvarchar(200) COLLATE NOCASE, ProductPicUrl nvarchar(200) COLLATE NOCASE
+);
+
+-- WX：学生账户订单（充值、报名、提现等）及其应收、实收
+create table Student_Order (
+    OrderID nvarchar(36) COLLATE NOCASE primary key, ClientID nvarchar(36) COLLATE NOCASE, StudentID nvarchar(36) COLLATE NOCASE, OrderNo nvarchar(50) COLLATE NOCASE,
+    OrderType nvarchar(20) COLLATE NOCASE, OrderLabel nvarchar(100) COLLATE NOCASE, TotalAmount decimal(18,2), CreateDate datetime, CreateMan nvarchar(36) COLLATE NOCASE
+);
+
+create table Student_Order_Receivable (
+    ReceivableID nvarchar(36) COLLATE NOCASE primary key, OrderID nvarchar(36) COLLATE NOCASE, Amount decimal(18,2), CreateDate datetime
+);
+
+create table Student_Order_Receipts (
+    ReceiptsID nvarchar(36) COLLATE NOCASE primary key, ReceivableID nvarchar(36) COLLATE NOCASE, PayMoney decimal(18,2), PayAccount nvarchar(100) COLLATE NOCASE,
+    InvoiceNo nvarchar(50) COLLATE NOCASE, PayType nvarchar(10) COLLATE NOCASE, CreateDate datetime
 );

@@ -183,7 +183,7 @@ namespace DALMERO.DAL.Module
                 select isnull(sum(o.AddAmount),0) as AddAmount,isnull(sum(o.MinusAmount),0) as MinusAmount" + orders + @"
                 select d.OrderID,d.ProductID,p.ProductName,isnull(d.OutNum,0) as OutNum,isnull(d.OrderAmount,0) as OrderAmount,d.Notes
                 from WX.dbo.School_Order_Dtl d join WX.dbo.School_Order o on o.OrderID=d.OrderID
-                left join WX.dbo.School_Product p on p.ProductID=d.ProductID where o.ClientID=@ClientID" + pCondition,
+                left join WX.dbo.Res_Product p on p.ProductID=d.ProductID where o.ClientID=@ClientID" + pCondition,
                 new { ClientID = pClientID, Begin = pBegin, End = pEnd });
         }
 

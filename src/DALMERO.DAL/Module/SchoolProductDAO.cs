@@ -19,7 +19,7 @@ namespace DALMERO.DAL.Module
         /// </summary>
         internal const string ProductSql = @"(select p.ProductID,p.ProductName,p.ProductType,p.Classification1,p.Classification2,p.Classification3,p.StockNum
                 ,s1.StructName as Classification1Name,s2.StructName as Classification2Name,s3.StructName as Classification3Name
-            from WX.dbo.School_Product p
+            from WX.dbo.Res_Product p
             left join WX.dbo.School_Product_Struct s1 on s1.StructID=p.Classification1
             left join WX.dbo.School_Product_Struct s2 on s2.StructID=p.Classification2
             left join WX.dbo.School_Product_Struct s3 on s3.StructID=p.Classification3)";
@@ -70,7 +70,7 @@ namespace DALMERO.DAL.Module
         /// </summary>
         public DataSet GetProductType()
         {
-            return ExecuteDataSet("select distinct ProductType from WX.dbo.School_Product where ProductType is not null order by ProductType");
+            return ExecuteDataSet("select distinct ProductType from WX.dbo.Res_Product where ProductType is not null order by ProductType");
         }
         #endregion
 
@@ -80,7 +80,7 @@ namespace DALMERO.DAL.Module
         /// </summary>
         public DataSet GetInfoInTypeOne(string pBeginDate, string pEndDate)
         {
-            string sale = "(select p.Classification1,p.Classification2,x.OutNum,x.OrderAmount from WX.dbo.School_Product p join " + SaleSql + " x on x.ProductID=p.ProductID)";
+            string sale = "(select p.Classification1,p.Classification2,x.OutNum,x.OrderAmount from WX.dbo.Res_Product p join " + SaleSql + " x on x.ProductID=p.ProductID)";
             return ExecuteDataSet(@"select s.StructID,s.StructName,isnull(sum(v.OrderAmount),0) as SumAmount from WX.dbo.School_Product_Struct s
                     left join " + sale + @" v on v.Classification1=s.StructID
                 where s.StructLevel=1 group by s.StructID,s.StructName order by s.StructID
