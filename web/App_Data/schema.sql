@@ -192,3 +192,158 @@ insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) va
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('1b54e256-05ca-4657-92ff-8007b92635f8', 0, '销售主管', 2, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('2d5a491c-df06-4ff0-b534-7f06fc354307', 0, '教务主管', 3, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into School_Position_Template(TemplateName) values ('校长');
+
+-- ==== Issue 10: Questions and exams: the question bank, exam papers, exam plans, reward points ====
+-- 题库元素（单词、句子）
+create table MS70_Questions_Element (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    EN_Title nvarchar(500) COLLATE NOCASE, CN_Title nvarchar(500) COLLATE NOCASE, Label nvarchar(500) COLLATE NOCASE, Qs_Img nvarchar(500) COLLATE NOCASE,
+    Qs_Audio nvarchar(500) COLLATE NOCASE, Qs_Mode nvarchar(36) COLLATE NOCASE, Remark nvarchar(500) COLLATE NOCASE, LanguageKey nvarchar(10) COLLATE NOCASE,
+    word_type nvarchar(200) COLLATE NOCASE, name_type nvarchar(200) COLLATE NOCASE, vowel_type nvarchar(200) COLLATE NOCASE, consonant_type nvarchar(200) COLLATE NOCASE,
+    tense_type nvarchar(200) COLLATE NOCASE, voice_type nvarchar(200) COLLATE NOCASE, sentence_type nvarchar(200) COLLATE NOCASE, theme_type nvarchar(200) COLLATE NOCASE,
+    scene_type nvarchar(200) COLLATE NOCASE, edition_type nvarchar(200) COLLATE NOCASE
+);
+
+-- 题库元素的单词音频
+create table TS70_02_Element_ExtendForWordAudio (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ele_ID nvarchar(36) COLLATE NOCASE, AudioUrl nvarchar(500) COLLATE NOCASE, sort int
+);
+
+-- 题目（题干与选项同表）
+create table MS71_QuestionsBank (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ParentID nvarchar(36) COLLATE NOCASE, ele_Mode nvarchar(10) COLLATE NOCASE, Qs_Mode nvarchar(36) COLLATE NOCASE, EN_Title nvarchar(1000) COLLATE NOCASE,
+    CN_Title nvarchar(1000) COLLATE NOCASE, Qs_Img nvarchar(500) COLLATE NOCASE, Qs_Audio nvarchar(500) COLLATE NOCASE, answer nvarchar(500) COLLATE NOCASE,
+    IsShowTitle int, IsShowImg int, IsShowAudio int, IsEnabled int,
+    IsSync int, SyncDateTime datetime, QsCode nvarchar(20) COLLATE NOCASE, Remark nvarchar(500) COLLATE NOCASE,
+    OptionCode nvarchar(10) COLLATE NOCASE, OptionSort int, knowCode nvarchar(100) COLLATE NOCASE, word_type nvarchar(200) COLLATE NOCASE,
+    name_type nvarchar(200) COLLATE NOCASE, vowel_type nvarchar(200) COLLATE NOCASE, consonant_type nvarchar(200) COLLATE NOCASE, tense_type nvarchar(200) COLLATE NOCASE,
+    voice_type nvarchar(200) COLLATE NOCASE, sentence_type nvarchar(200) COLLATE NOCASE, theme_type nvarchar(200) COLLATE NOCASE, scene_type nvarchar(200) COLLATE NOCASE,
+    edition_type nvarchar(200) COLLATE NOCASE
+);
+
+-- 题目的引导图
+create table TS71_01_Element_ExtendForLine (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ele_ID nvarchar(36) COLLATE NOCASE, ImgType nvarchar(20) COLLATE NOCASE, ImgUrl nvarchar(500) COLLATE NOCASE, sort int
+);
+
+-- 题目的对话单词音频
+create table TS71_02_Element_ExtendForWordAudio (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ele_ID nvarchar(36) COLLATE NOCASE, AudioUrl nvarchar(500) COLLATE NOCASE, sort int
+);
+
+-- 系统键值字典
+create table SCM01_SystemKeyInfo (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    CodeCategory nvarchar(10) COLLATE NOCASE, [Key] nvarchar(50) COLLATE NOCASE, Value nvarchar(200) COLLATE NOCASE, Language nvarchar(10) COLLATE NOCASE,
+    IsEnabled int, sort int, Remark nvarchar(500) COLLATE NOCASE, ParentID nvarchar(36) COLLATE NOCASE
+);
+
+-- 题型（各校共用的参考数据，SchoolID 为空）
+create table MS74_QuestionMode (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ModeType nvarchar(50) COLLATE NOCASE, ModeName nvarchar(100) COLLATE NOCASE, LinkUrl nvarchar(500) COLLATE NOCASE, sort int
+);
+
+-- 试卷
+create table MS72_ExamPaper (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ExamCode nvarchar(20) COLLATE NOCASE, TestName nvarchar(200) COLLATE NOCASE, [Range] nvarchar(50) COLLATE NOCASE, [Type] nvarchar(50) COLLATE NOCASE,
+    Mode nvarchar(50) COLLATE NOCASE, QsNum int, SumScore int, WordNum int,
+    SentenceNum int, TalkNum int, EssayNum int, IsEnabled int,
+    IsUse int, Content nvarchar(2000) COLLATE NOCASE, EditionType nvarchar(200) COLLATE NOCASE
+);
+
+-- 试卷中的题目（题库题目的副本）
+create table TS72_01_ExamDetail (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ExamID nvarchar(36) COLLATE NOCASE, OriginalQuestionID nvarchar(36) COLLATE NOCASE, Qs_Mode nvarchar(36) COLLATE NOCASE, OriginalQsCode nvarchar(20) COLLATE NOCASE,
+    CN_Title nvarchar(1000) COLLATE NOCASE, EN_Title nvarchar(1000) COLLATE NOCASE, Qs_Audio nvarchar(500) COLLATE NOCASE, Qs_Img nvarchar(500) COLLATE NOCASE,
+    IsShowAudio int, IsShowImg int, IsShowTitle int, Answer nvarchar(500) COLLATE NOCASE,
+    Score int, sort int
+);
+
+-- 试卷题目的选项
+create table TS72_02_ExamDetail_Option (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    DetailID nvarchar(36) COLLATE NOCASE, Code nvarchar(10) COLLATE NOCASE, TextOption nvarchar(1000) COLLATE NOCASE, ImgOption nvarchar(500) COLLATE NOCASE,
+    AudioOption nvarchar(500) COLLATE NOCASE, sort int
+);
+
+-- 试卷题目的引导图
+create table TS72_03_ExamDetail_Line (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    DetailID nvarchar(36) COLLATE NOCASE, ImgType nvarchar(20) COLLATE NOCASE, ImgUrl nvarchar(500) COLLATE NOCASE, sort int
+);
+
+-- 试卷题目的单词音频
+create table TS72_04_ExamDetail_WordAudio (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    DetailID nvarchar(36) COLLATE NOCASE, AudioUrl nvarchar(500) COLLATE NOCASE, sort int
+);
+
+-- 教材版本树
+create table MS73_ExamPaper_Edition (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ECode nvarchar(10) COLLATE NOCASE, EName nvarchar(100) COLLATE NOCASE, lvl int, ParentCode nvarchar(10) COLLATE NOCASE,
+    ImgUrl nvarchar(500) COLLATE NOCASE
+);
+
+-- 组卷计划
+create table MS76_ExamPlan (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PlanType nvarchar(50) COLLATE NOCASE, [Range] nvarchar(200) COLLATE NOCASE, IsEnabled int, IsComplete int
+);
+
+-- 组卷计划的模式
+create table TS76_01_ExamPlan_Mode (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PlanID nvarchar(36) COLLATE NOCASE, ModeID nvarchar(50) COLLATE NOCASE, TypeID nvarchar(10) COLLATE NOCASE, ModeName nvarchar(100) COLLATE NOCASE,
+    ExamID nvarchar(36) COLLATE NOCASE, ExamCode nvarchar(20) COLLATE NOCASE
+);
+
+-- 计划模式的题型配额
+create table TS76_02_ExamPlan_Detail (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ModeID nvarchar(36) COLLATE NOCASE, QsTypeID nvarchar(36) COLLATE NOCASE, PlanNum int, AddNum int
+);
+
+-- 计划模式选取的题目
+create table TS76_03_PlanDetail_QsInfo (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ModeID nvarchar(36) COLLATE NOCASE, QsMode nvarchar(36) COLLATE NOCASE, QsID nvarchar(36) COLLATE NOCASE
+);
+
+-- 学生积分记录
+create table TS11_01_PersonScore (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ClassID nvarchar(36) COLLATE NOCASE, PersonID nvarchar(36) COLLATE NOCASE, ScoreID nvarchar(36) COLLATE NOCASE, score int,
+    ModuleType nvarchar(20) COLLATE NOCASE, ModuleID nvarchar(36) COLLATE NOCASE
+);
+
+-- 知识点（Q015）：GetPlanDetail 按名称读取 KCode1..KCode4（核验、简单、日常、考试），各校共用
+insert into SCM01_SystemKeyInfo(TID, IsDelete, CodeCategory, [Key], Value, Language, IsEnabled, sort) values ('6a0f3c1e-5b1d-4c59-9a51-0d7f1b2c3e01', 0, 'Q015', '1', '核验', 'CN', 1, 1);
+insert into SCM01_SystemKeyInfo(TID, IsDelete, CodeCategory, [Key], Value, Language, IsEnabled, sort) values ('6a0f3c1e-5b1d-4c59-9a51-0d7f1b2c3e02', 0, 'Q015', '2', '简单', 'CN', 1, 2);
+insert into SCM01_SystemKeyInfo(TID, IsDelete, CodeCategory, [Key], Value, Language, IsEnabled, sort) values ('6a0f3c1e-5b1d-4c59-9a51-0d7f1b2c3e03', 0, 'Q015', '3', '日常', 'CN', 1, 3);
+insert into SCM01_SystemKeyInfo(TID, IsDelete, CodeCategory, [Key], Value, Language, IsEnabled, sort) values ('6a0f3c1e-5b1d-4c59-9a51-0d7f1b2c3e04', 0, 'Q015', '4', '考试', 'CN', 1, 4);

@@ -116,6 +116,21 @@ namespace DALMERO.DAL.Base
         }
 
         /// <summary>
+        /// 逗号分隔的值转为 in 列表 (@p0,@p1...)，值加入参数；没有值时为 (null)
+        /// </summary>
+        protected static string InList(string pValues, IDictionary<string, object> pArgs)
+        {
+            var names = new List<string>();
+            foreach (string value in (pValues ?? "").Split(',').Select(v => v.Trim()).Where(v => v.Length > 0))
+            {
+                string name = "p" + pArgs.Count;
+                pArgs[name] = value;
+                names.Add("@" + name);
+            }
+            return "(" + (names.Count == 0 ? "null" : string.Join(",", names)) + ")";
+        }
+
+        /// <summary>
         /// 参数对象转为 名称-值：字典按项，其他对象按属性
         /// </summary>
         private static IDictionary<string, object> ToArgs(object pArgs)

@@ -56,7 +56,7 @@ namespace DALMERO.DAL.Base
             pEntity.IsDelete = 0;
             var columns = Columns.Where(p => p.GetValue(pEntity) != null).Select(p => p.Name).ToList();
             string sql = string.Format("insert into {0}({1}) values({2})", TableName,
-                string.Join(",", columns), string.Join(",", columns.Select(c => "@" + c)));
+                string.Join(",", columns.Select(c => "[" + c + "]")), string.Join(",", columns.Select(c => "@" + c)));
             Write(sql, pEntity, columns, pTran);
         }
 
@@ -69,7 +69,7 @@ namespace DALMERO.DAL.Base
             pEntity.LastUpdatePersonID = CurrentUserInfo.PersonID;
             var columns = Columns.Where(p => p.Name != "TID" && p.GetValue(pEntity) != null).Select(p => p.Name).ToList();
             string sql = string.Format("update {0} set {1} where TID=@TID", TableName,
-                string.Join(",", columns.Select(c => c + "=@" + c)));
+                string.Join(",", columns.Select(c => "[" + c + "]=@" + c)));
             columns.Add("TID");
             Write(sql, pEntity, columns, pTran);
         }
@@ -80,6 +80,19 @@ namespace DALMERO.DAL.Base
         public void Delete(T pEntity, IDbTransaction pTran)
         {
             DeleteWhere("TID=@TID", new Dictionary<string, object> { { "TID", pEntity.TID } }, pTran);
+        }
+
+        /// <summary>
+        /// 逻辑删除当前学校中指定列的值在逗号分隔列表中的记录
+        /// </summary>
+        /// <param name="pColumn">列名</param>
+        /// <param name="pValues">逗号分隔的值</param>
+        public void DeleteIn(string pColumn, string pValues, IDbTransaction pTran)
+        {
+            var args = new Dictionary<string, object>();
+            string where = pColumn + " in " + InList(pValues, args);
+            args["SchoolID"] = CurrentUserInfo.SchoolID;
+            DeleteWhere("SchoolID=@SchoolID and " + where, args, pTran);
         }
 
         /// <summary>

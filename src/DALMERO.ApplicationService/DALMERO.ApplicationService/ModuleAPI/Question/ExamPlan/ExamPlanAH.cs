@@ -2,13 +2,12 @@ using System;
 using System.Data;
 using System.Linq;
 using DALMERO.ApplicationService.Base;
-using WS.BLL.Common;
-using WS.BLL.Module;
-using WS.DAL;
-using WS.DAL.Base;
-using WS.DAL.Module;
-using WS.Entity;
-using WS.Infrastructure.Utility;
+using DALMERO.BLL.Common;
+using DALMERO.BLL.Module;
+using DALMERO.DAL;
+using DALMERO.DAL.Base;
+using DALMERO.DAL.Module;
+using DALMERO.Entity;
 
 namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPlan
 {

@@ -1,21 +1,14 @@
-using MaterialBank.Domain.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using DALMERO.Infrastructure.Utility;
-using DALMERO.Infrastructure.Utility.Utils;
 using DALMERO.Entity;
-using DALMERO.BLL;
 using DALMERO.DAL;
 using DALMERO.BLL.Common;
 using DALMERO.ApplicationService.Base;
 using DALMERO.DAL.Base;
 using DALMERO.BLL.Module;
-using DALMERO.BLL.I18n;
-using DALMERO.Entity.Extended;
 using DALMERO.DAL.Module;
-using DALMERO.Infrastructure.Utility.Excel.NPOI;
 
 
 namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
@@ -144,7 +137,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
             {
                 item = new Object();
                 cloItem = new List<Object> { };
-                foreach (DataRow cloDr in dtType.Select(" ParentID='" + dr["TID"].ToString() + "'"))
+                foreach (DataRow cloDr in dtValue.Select(" ParentID='" + dr["TID"].ToString() + "'"))
                 {
                     clomItem = new Object();
                     clomItem = new { Key = cloDr["Key"].ToString(), Value = cloDr["Value"].ToString() };

@@ -1,8 +1,7 @@
 using System;
 using DALMERO.ApplicationService.Base;
-using WS.BLL.Module;
-using WS.DAL.Module;
-using WS.Infrastructure.Utility;
+using DALMERO.BLL.Module;
+using DALMERO.DAL.Module;
 
 namespace DALMERO.ApplicationService.Module.ModuleAPI.Score.ScoreManage
 {
