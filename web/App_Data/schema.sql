@@ -192,3 +192,80 @@ insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) va
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('1b54e256-05ca-4657-92ff-8007b92635f8', 0, '销售主管', 2, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('2d5a491c-df06-4ff0-b534-7f06fc354307', 0, '教务主管', 3, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into School_Position_Template(TemplateName) values ('校长');
+
+-- ==== Issue 12: Activities and community: activity templates, the level game, the campus community, likes, notices ====
+-- 活动页：TempType = template 的行为模板（SchoolID 为空时各校共用），其余为本人由模板生成的活动
+create table MS30_ActivityTemplate (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    Title nvarchar(200) COLLATE NOCASE, Category nvarchar(50) COLLATE NOCASE, PageLink nvarchar(500) COLLATE NOCASE, MainContent nvarchar(4000) COLLATE NOCASE,
+    CoverImgUrl nvarchar(500) COLLATE NOCASE, QRCodeUrl nvarchar(500) COLLATE NOCASE, ZipUrl nvarchar(500) COLLATE NOCASE, ZipContent nvarchar(4000) COLLATE NOCASE,
+    TempType nvarchar(20) COLLATE NOCASE, ActivityDate nvarchar(50) COLLATE NOCASE, ActiveAddress nvarchar(200) COLLATE NOCASE, Remark nvarchar(500) COLLATE NOCASE
+);
+
+-- 闯关游戏：每次过关一行（每级 3 关），及获得的图片
+create table MS35_ActivityWinter_nian (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, AType int, Level int, ClassNo int
+);
+
+create table TS35_ActivityWinter_nian_img (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, ImgID nvarchar(36) COLLATE NOCASE, ICount int
+);
+
+-- 校园微社区：ParentID 为空的是帖子，其余是回复（可回复回复）；点赞 good、关注 see
+create table MS31_SchoolCommunity (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, Title nvarchar(200) COLLATE NOCASE, MainContent nvarchar(4000) COLLATE NOCASE, ParentID nvarchar(36) COLLATE NOCASE,
+    IsEssence int, IsTop int, IsNew int, LastAnswerDateTime datetime
+);
+
+create table TS31_01_NoteOperation (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, NoteID nvarchar(36) COLLATE NOCASE, Type nvarchar(20) COLLATE NOCASE, DoCount int
+);
+
+-- 点赞：RType 为记录所属模块（homework = MS75_StudentExamingLog）
+create table MS33_DoLaud (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, RecordID nvarchar(36) COLLATE NOCASE, RType nvarchar(20) COLLATE NOCASE, RCount int
+);
+
+-- 学生的作业提交记录（被点赞的作业）
+create table MS75_StudentExamingLog (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    StudentID nvarchar(36) COLLATE NOCASE
+);
+
+-- 学生积分明细（ScoreID = MS11_ScoreSet.TID，ModuleID 为来源记录）
+create table TS11_01_PersonScore (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, ClassID nvarchar(36) COLLATE NOCASE, ScoreID nvarchar(36) COLLATE NOCASE, score int,
+    ModuleType nvarchar(20) COLLATE NOCASE, ModuleID nvarchar(36) COLLATE NOCASE
+);
+
+-- WX：学生在班级的积分记录（旧系统积分，LaudDAO.SaveOldScore 写入）
+create table Student_Score_Log (
+    StudentID nvarchar(36) COLLATE NOCASE, Class_ID int, SchoolID nvarchar(36) COLLATE NOCASE, Score int, CreateTime datetime
+);
+
+-- 系统通知（SchoolID 为空时发给各校）及其查看记录
+create table MS32_SystemNotice (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    Type nvarchar(20) COLLATE NOCASE, Title nvarchar(200) COLLATE NOCASE, MainContent nvarchar(4000) COLLATE NOCASE
+);
+
+create table TS32_01_NoticeRead (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, NoteID nvarchar(36) COLLATE NOCASE, Type nvarchar(20) COLLATE NOCASE, DoCount int
+);

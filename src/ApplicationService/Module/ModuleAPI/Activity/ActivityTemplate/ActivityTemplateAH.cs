@@ -1,7 +1,6 @@
 using System;
 using DALMERO.ApplicationService.Base;
 using DALMERO.ApplicationService.Const;
-using DALMERO.BLL.Base;
 using DALMERO.BLL.Common;
 using DALMERO.BLL.Module;
 using DALMERO.DAL;

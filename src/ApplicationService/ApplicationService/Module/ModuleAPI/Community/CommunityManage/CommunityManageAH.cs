@@ -117,7 +117,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Community.CommunityManage
                     MS31_SchoolCommunityInfo pInfo = new MS31_SchoolCommunityInfo();
                     MS31_SchoolCommunityDAO pDao = new MS31_SchoolCommunityDAO(this.CurrentUserInfo);
 
-                    if (TID!="")
+                    if (!string.IsNullOrEmpty(TID))
                     {
                         pInfo = pDao.GetByID(Guid.Parse(TID));
                     }
@@ -141,7 +141,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Community.CommunityManage
                     pInfo.MainContent = MainContent;
                     pInfo.ParentID = ParentID;
 
-                    if (TID != "")
+                    if (!string.IsNullOrEmpty(TID))
                     {
                         pDao.UpdateNotNull(pInfo, pTran);
                     }

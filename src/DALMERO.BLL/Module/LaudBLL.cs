@@ -1,0 +1,35 @@
+using System.Data;
+using DALMERO.DAL.Module;
+using DALMERO.Infrastructure.Utility.App;
+
+namespace DALMERO.BLL.Module
+{
+    /// <summary>
+    /// 点赞 BLL
+    /// </summary>
+    public class LaudBLL
+    {
+        private readonly LaudDAO dao;
+
+        public LaudBLL(BasicUserInfo pUserInfo)
+        {
+            this.dao = new LaudDAO(pUserInfo);
+        }
+
+        /// <summary>
+        /// 记录的点赞数及该人员是否点过赞
+        /// </summary>
+        public object GetRecordLaudNum(string pRecordID, string pRType, string pPersonID)
+        {
+            return dao.GetRecordLaudNum(pRecordID, pRType, pPersonID);
+        }
+
+        /// <summary>
+        /// 被点赞记录的班级与积分规则（Tables[0]）及此前的点赞数（Tables[1]）
+        /// </summary>
+        public DataSet GetClassAndScoreByRecord(string pRecordID, string pRType)
+        {
+            return dao.GetClassAndScoreByRecord(pRecordID, pRType);
+        }
+    }
+}

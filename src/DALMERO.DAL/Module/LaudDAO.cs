@@ -1,0 +1,54 @@
+using System.Data;
+using DALMERO.DAL.Base;
+using DALMERO.Infrastructure.Utility.App;
+
+namespace DALMERO.DAL.Module
+{
+    /// <summary>
+    /// 点赞与积分 DAO
+    /// </summary>
+    public class LaudDAO : BaseDAO
+    {
+        public LaudDAO(BasicUserInfo pUserInfo) : base(pUserInfo)
+        {
+        }
+
+        #region 点赞（LaudsManageAH）
+        /// <summary>
+        /// 记录的点赞数（LaudNum）及该人员是否点过赞（IsLaud 1/0）
+        /// </summary>
+        public DataTable GetRecordLaudNum(string pRecordID, string pRType, string pPersonID)
+        {
+            return ExecuteDataTable(@"select (select count(*) from MS33_DoLaud where RecordID=@RecordID and RType=@RType and IsDelete=0) as LaudNum
+                ,case when exists (select 1 from MS33_DoLaud where RecordID=@RecordID and RType=@RType and IsDelete=0 and PersonID=@PersonID) then 1 else 0 end as IsLaud",
+                new { RecordID = pRecordID, RType = pRType, PersonID = pPersonID ?? "" });
+        }
+
+        /// <summary>
+        /// 被点赞的作业（MS75_StudentExamingLog）的学生、学校、班级（不在班级时为 -1）及该校“作业被点赞”的积分规则；
+        /// 学校没有该规则时 Tables[0] 为空。Tables[1] 为此前的点赞数
+        /// </summary>
+        public DataSet GetClassAndScoreByRecord(string pRecordID, string pRType)
+        {
+            return ExecuteDataSet(@"select isnull(cast((select min(cs.Class_ID) from WX.dbo.School_Class_Student cs
+                        where cs.StudentID=l.StudentID and cs.IsDelete=0) as nvarchar(20)),'-1') as ClassID
+                    ,l.SchoolID,l.StudentID,s.TID as ScoreID,s.Score
+                from MS75_StudentExamingLog l
+                join MS11_ScoreSet s on s.SchoolID=l.SchoolID and s.IsDelete=0 and s.ScoreType='homework' and s.ScoreName='作业被点赞'
+                where l.TID=@RecordID and l.IsDelete=0
+                select count(*) from MS33_DoLaud where RecordID=@RecordID and RType=@RType and IsDelete=0",
+                new { RecordID = pRecordID, RType = pRType });
+        }
+
+        /// <summary>
+        /// 给学生在班级的积分记一笔（旧系统积分，当前学校）
+        /// </summary>
+        public void SaveOldScore(string pPersonID, int pScore, string pClassID, IDbTransaction pTran)
+        {
+            ExecuteNonQuery(@"insert into WX.dbo.Student_Score_Log(StudentID,Class_ID,SchoolID,Score,CreateTime)
+                values(@StudentID,@ClassID,@SchoolID,@Score,getdate())",
+                new { StudentID = pPersonID, ClassID = pClassID, CurrentUserInfo.SchoolID, Score = pScore }, pTran);
+        }
+        #endregion
+    }
+}
