@@ -124,14 +124,14 @@ namespace DALMERO.Tests
             Assert.Equal(4, (int)num["LaudNum"]);
             Assert.Equal(1, (int)num["IsLaud"]);
             Assert.Equal(3L, Api.Scalar("select sum(score) from TS11_01_PersonScore where SchoolID='" + created + "' and PersonID='" + student + "' and ModuleType='homework'"));
-            Assert.Equal(3L, Api.Scalar("select sum(Score) from Student_Score_Log where SchoolID='" + created + "' and StudentID='" + student + "' and Class_ID is not null"));
+            Assert.Equal(3L, Api.Scalar("select sum(Score) from Student_Score_Record where SchoolID='" + created + "' and StudentID='" + student + "' and ClassID is not null"));
             Assert.Equal(0L, Api.Scalar("select count(*) from TS11_01_PersonScore where PersonID='no-class'"));
         }
 
         [Fact]
         public void A_notice_marked_seen_leaves_the_unseen_list_of_that_person_only()
         {
-            Api.Sql(string.Format(@"insert into MS32_SystemNotice(TID,SchoolID,CreateDateTime,IsDelete,Type,Title) values
+            Api.Sql(string.Format(@"insert into MS32_Notice(TID,SchoolID,CreateDateTime,IsDelete,Type,Title) values
                 ('{0}','{1}','2026-12-01',0,'system','升级通知'),('{2}','{1}','2026-12-05',0,'system','放假通知'),
                 ('{3}',null,'2026-12-03',0,'activity','全平台活动'),('{4}','other-school','2026-12-06',0,'system','他校通知')",
                 Guid.NewGuid(), school, Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid()));

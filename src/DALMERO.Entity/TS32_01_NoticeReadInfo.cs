@@ -12,7 +12,7 @@ namespace DALMERO.Entity
         public string PersonID { get; set; }
 
         /// <summary>
-        /// 通知ID（MS32_SystemNotice.TID）
+        /// 通知ID（MS32_Notice.TID）
         /// </summary>
         public string NoteID { get; set; }
 

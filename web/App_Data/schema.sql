@@ -252,16 +252,17 @@ create table TS11_01_PersonScore (
     ModuleType nvarchar(20) COLLATE NOCASE, ModuleID nvarchar(36) COLLATE NOCASE
 );
 
--- WX：学生在班级的积分记录（旧系统积分，LaudDAO.SaveOldScore 写入）
-create table Student_Score_Log (
-    StudentID nvarchar(36) COLLATE NOCASE, Class_ID int, SchoolID nvarchar(36) COLLATE NOCASE, Score int, CreateTime datetime
+-- WX：学生的旧积分记录（LaudDAO.SaveOldScore）
+create table Student_Score_Record (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE, StudentID nvarchar(36) COLLATE NOCASE, ClassID nvarchar(36) COLLATE NOCASE,
+    Score int, Remark nvarchar(200) COLLATE NOCASE, CreateTime datetime
 );
 
--- 系统通知（SchoolID 为空时发给各校）及其查看记录
-create table MS32_SystemNotice (
+-- 系统公告（SchoolID 为空的行发给所有学校；Type 为通知类型）及其查看记录
+create table MS32_Notice (
     TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
     CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
-    Type nvarchar(20) COLLATE NOCASE, Title nvarchar(200) COLLATE NOCASE, MainContent nvarchar(4000) COLLATE NOCASE
+    Title nvarchar(100) COLLATE NOCASE, Content nvarchar(4000) COLLATE NOCASE, Type nvarchar(20) COLLATE NOCASE
 );
 
 create table TS32_01_NoticeRead (

@@ -39,15 +39,17 @@ namespace DALMERO.DAL.Module
                 select count(*) from MS33_DoLaud where RecordID=@RecordID and RType=@RType and IsDelete=0",
                 new { RecordID = pRecordID, RType = pRType });
         }
+        #endregion
 
+        #region 旧积分（LaudsManageAH 的点赞积分）
         /// <summary>
-        /// 给学生在班级的积分记一笔（旧系统积分，当前学校）
+        /// 给学生记旧积分：当前学校、学生所在班级的一条积分记录（无备注）
         /// </summary>
-        public void SaveOldScore(string pPersonID, int pScore, string pClassID, IDbTransaction pTran)
+        public void SaveOldScore(string pStudentID, int pScore, string pClassID, IDbTransaction pTran)
         {
-            ExecuteNonQuery(@"insert into WX.dbo.Student_Score_Log(StudentID,Class_ID,SchoolID,Score,CreateTime)
-                values(@StudentID,@ClassID,@SchoolID,@Score,getdate())",
-                new { StudentID = pPersonID, ClassID = pClassID, CurrentUserInfo.SchoolID, Score = pScore }, pTran);
+            ExecuteNonQuery(@"insert into Student_Score_Record(TID,SchoolID,StudentID,ClassID,Score,Remark,CreateTime)
+                values(newid(),@SchoolID,@StudentID,@ClassID,@Score,null,getdate())",
+                new { CurrentUserInfo.SchoolID, StudentID = pStudentID, ClassID = pClassID, Score = pScore }, pTran);
         }
         #endregion
     }

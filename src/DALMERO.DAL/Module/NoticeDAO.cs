@@ -17,7 +17,7 @@ namespace DALMERO.DAL.Module
         /// <summary>
         /// 发给当前学校（或各校）且当前用户未查看的通知 n
         /// </summary>
-        private const string UnSeeWhere = @" from MS32_SystemNotice n where n.IsDelete=0 and (n.SchoolID=@SchoolID or isnull(n.SchoolID,'')='')
+        private const string UnSeeWhere = @" from MS32_Notice n where n.IsDelete=0 and (n.SchoolID=@SchoolID or isnull(n.SchoolID,'')='')
                 and not exists (select 1 from TS32_01_NoticeRead r where r.NoteID=n.TID and r.PersonID=@PersonID and r.IsDelete=0)";
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace DALMERO.DAL.Module
         /// </summary>
         public DataTable GetNewestUnSee()
         {
-            return ExecuteDataTable(@"select TID,Type,Title,MainContent,CreateDateTime from (
+            return ExecuteDataTable(@"select TID,Type,Title,Content,CreateDateTime from (
                     select row_number() over (partition by n.Type order by n.CreateDateTime desc) as __rn,n.*" + UnSeeWhere + @") p
                 where __rn=1 order by CreateDateTime desc", new { CurrentUserInfo.SchoolID, CurrentUserInfo.PersonID });
         }
