@@ -321,6 +321,59 @@ create table TS75_03_TalkDetailLog (
     StudentAudioUrl nvarchar(200) COLLATE NOCASE, QsTitle nvarchar(500) COLLATE NOCASE, SysAudioUrl nvarchar(200) COLLATE NOCASE
 );
 
+-- ==== Issue 12: Activities and community: activity templates, the level game, the campus community, likes, notices ====
+-- 活动页：TempType = template 的行为模板（SchoolID 为空时各校共用），其余为本人由模板生成的活动
+create table MS30_ActivityTemplate (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    Title nvarchar(200) COLLATE NOCASE, Category nvarchar(50) COLLATE NOCASE, PageLink nvarchar(500) COLLATE NOCASE, MainContent nvarchar(4000) COLLATE NOCASE,
+    CoverImgUrl nvarchar(500) COLLATE NOCASE, QRCodeUrl nvarchar(500) COLLATE NOCASE, ZipUrl nvarchar(500) COLLATE NOCASE, ZipContent nvarchar(4000) COLLATE NOCASE,
+    TempType nvarchar(20) COLLATE NOCASE, ActivityDate nvarchar(50) COLLATE NOCASE, ActiveAddress nvarchar(200) COLLATE NOCASE, Remark nvarchar(500) COLLATE NOCASE
+);
+
+-- 闯关游戏：每次过关一行（每级 3 关），及获得的图片
+create table MS35_ActivityWinter_nian (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, AType int, Level int, ClassNo int
+);
+
+create table TS35_ActivityWinter_nian_img (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, ImgID nvarchar(36) COLLATE NOCASE, ICount int
+);
+
+-- 校园微社区：ParentID 为空的是帖子，其余是回复（可回复回复）；点赞 good、关注 see
+create table MS31_SchoolCommunity (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, Title nvarchar(200) COLLATE NOCASE, MainContent nvarchar(4000) COLLATE NOCASE, ParentID nvarchar(36) COLLATE NOCASE,
+    IsEssence int, IsTop int, IsNew int, LastAnswerDateTime datetime
+);
+
+create table TS31_01_NoteOperation (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, NoteID nvarchar(36) COLLATE NOCASE, Type nvarchar(20) COLLATE NOCASE, DoCount int
+);
+
+-- 点赞：RType 为记录所属模块（homework = MS75_StudentExamingLog）
+create table MS33_DoLaud (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, RecordID nvarchar(36) COLLATE NOCASE, RType nvarchar(20) COLLATE NOCASE, RCount int
+);
+
+-- 学生的作业提交记录（被点赞的作业）
+-- 学生积分明细（ScoreID = MS11_ScoreSet.TID，ModuleID 为来源记录）
+create table TS11_01_PersonScore (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, ClassID nvarchar(36) COLLATE NOCASE, ScoreID nvarchar(36) COLLATE NOCASE, score int,
+    ModuleType nvarchar(20) COLLATE NOCASE, ModuleID nvarchar(36) COLLATE NOCASE
+);
+
 -- WX：学生的旧积分记录（LaudDAO.SaveOldScore）
 create table Student_Score_Record (
     TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE, StudentID nvarchar(36) COLLATE NOCASE, ClassID nvarchar(36) COLLATE NOCASE,
@@ -569,7 +622,8 @@ create table MS61_OrderOnline (
 -- Colago 产品目录：活动模板作为产品出售（ProductPrice 由总部定价，未定价不可购买；ProductDuration 为月数）
 create table Colago_Product (ProductID nvarchar(50) COLLATE NOCASE primary key, ProductName nvarchar(100) COLLATE NOCASE, ProductPrice decimal(18,2), ProductDuration int);
 
--- WX：学校账户订单，CurrentBalance 为该笔订单后的账户余额（最新一笔即当前余额）
+-- WX：学校账户订单，CurrentBalance 为该笔订单后的账户余额（最新一笔即当前余额；表见 Issue 14）
+
 -- ==== Issue 6: Employees: departments and accounts, persons, salaries, department groups ====
 -- 学校部门（一级部门的 ParentID 为学校ID，Level "2"；下级部门 Level "3"）
 create table MS05_Organization (
@@ -833,15 +887,20 @@ create table TS76_03_PlanDetail_QsInfo (
 );
 
 -- 学生积分记录
-create table TS11_01_PersonScore (
-    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
-    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
-    ClassID nvarchar(36) COLLATE NOCASE, PersonID nvarchar(36) COLLATE NOCASE, ScoreID nvarchar(36) COLLATE NOCASE, score int,
-    ModuleType nvarchar(20) COLLATE NOCASE, ModuleID nvarchar(36) COLLATE NOCASE
-);
-
 -- 知识点（Q015）：GetPlanDetail 按名称读取 KCode1..KCode4（核验、简单、日常、考试），各校共用
 insert into SCM01_SystemKeyInfo(TID, IsDelete, CodeCategory, [Key], Value, Language, IsEnabled, sort) values ('6a0f3c1e-5b1d-4c59-9a51-0d7f1b2c3e01', 0, 'Q015', '1', '核验', 'CN', 1, 1);
 insert into SCM01_SystemKeyInfo(TID, IsDelete, CodeCategory, [Key], Value, Language, IsEnabled, sort) values ('6a0f3c1e-5b1d-4c59-9a51-0d7f1b2c3e02', 0, 'Q015', '2', '简单', 'CN', 1, 2);
 insert into SCM01_SystemKeyInfo(TID, IsDelete, CodeCategory, [Key], Value, Language, IsEnabled, sort) values ('6a0f3c1e-5b1d-4c59-9a51-0d7f1b2c3e03', 0, 'Q015', '3', '日常', 'CN', 1, 3);
 insert into SCM01_SystemKeyInfo(TID, IsDelete, CodeCategory, [Key], Value, Language, IsEnabled, sort) values ('6a0f3c1e-5b1d-4c59-9a51-0d7f1b2c3e04', 0, 'Q015', '4', '考试', 'CN', 1, 4);
+-- 系统公告（SchoolID 为空的行发给所有学校；Type 为通知类型）及其查看记录
+create table MS32_Notice (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    Title nvarchar(100) COLLATE NOCASE, Content nvarchar(4000) COLLATE NOCASE, Type nvarchar(20) COLLATE NOCASE
+);
+
+create table TS32_01_NoticeRead (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, NoteID nvarchar(36) COLLATE NOCASE, Type nvarchar(20) COLLATE NOCASE, DoCount int
+);
