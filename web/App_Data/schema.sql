@@ -192,3 +192,110 @@ insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) va
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('1b54e256-05ca-4657-92ff-8007b92635f8', 0, '销售主管', 2, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('2d5a491c-df06-4ff0-b534-7f06fc354307', 0, '教务主管', 3, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into School_Position_Template(TemplateName) values ('校长');
+
+-- ==== Issue 8: Sales: consultations and leads, the sales workbench, resource orders ====
+-- 销售咨询（客资）；CreatePersonID 为 'sync' 的是扫码报名自动生成的咨询
+create table MS46_SaleConsult (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrderNo nvarchar(30) COLLATE NOCASE, CustomSource nvarchar(20) COLLATE NOCASE, StudentID nvarchar(36) COLLATE NOCASE, StudentName nvarchar(50) COLLATE NOCASE,
+    Sex int, ParentName nvarchar(50) COLLATE NOCASE, ParentTel nvarchar(50) COLLATE NOCASE, ParentMobile nvarchar(50) COLLATE NOCASE, WeChatNo nvarchar(50) COLLATE NOCASE,
+    Birthday nvarchar(20) COLLATE NOCASE, ChannelID int, ConsultType int, IntroducePersonID nvarchar(36) COLLATE NOCASE, IntentionLevel int,
+    Content nvarchar(1000) COLLATE NOCASE, FollowPersonID nvarchar(36) COLLATE NOCASE, ListCourseID nvarchar(500) COLLATE NOCASE, ListCourseName nvarchar(1000) COLLATE NOCASE,
+    OldSchoolName nvarchar(100) COLLATE NOCASE, InvitationPerson nvarchar(50) COLLATE NOCASE, Stage nvarchar(20) COLLATE NOCASE, Institution nvarchar(100) COLLATE NOCASE,
+    CallNum int, LastFollowContent nvarchar(1000) COLLATE NOCASE, LastFollowDate datetime, LastFollowType int, ShareDate datetime
+);
+
+-- 咨询的客户标签
+create table TS46_01_ConsultLabel (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ConsultID nvarchar(36) COLLATE NOCASE, LabelID nvarchar(36) COLLATE NOCASE
+);
+
+-- 跟进记录（创建时间、创建人即跟进时间、跟进人）
+create table TS46_02_FollowRecord (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ConsultID nvarchar(36) COLLATE NOCASE, Content nvarchar(1000) COLLATE NOCASE, NextConsultDate datetime
+);
+
+-- 跟进状态日志
+create table TS46_03_FollowTypeLog (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    ConsultID nvarchar(36) COLLATE NOCASE, FollowType int
+);
+
+-- 试听约课（ClassID 为 School_Class_Profile.Class_ID）
+create table TS46_04_AppointClass (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    AppointNo nvarchar(30) COLLATE NOCASE, ConsultID nvarchar(36) COLLATE NOCASE, ClassID int, AppointDate datetime, IsAttend int
+);
+
+-- 试听回访
+create table TS46_05_AppointClass_CallBack (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    AppointID nvarchar(36) COLLATE NOCASE, Content nvarchar(1000) COLLATE NOCASE
+);
+
+-- 销售字典：DictType = ConsultType（咨询类型）、IntentionLevel（意向度）、FollowType（跟进状态）、Label（客户标签）；SchoolID 为空的行各校共用
+create table Sale_Dictionary (
+    SchoolID nvarchar(36) COLLATE NOCASE, DictType nvarchar(20) COLLATE NOCASE, DictID int, DictName nvarchar(50) COLLATE NOCASE, sort int
+);
+
+-- 网上订单及明细（会员开通订单也记在这里，StudentID 为开通的人员）
+create table MS61_OrderOnline (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrderNo nvarchar(30) COLLATE NOCASE, OrderDate datetime, IsPay int, OrderAmount decimal(18,2), PayDate datetime, StudentID nvarchar(36) COLLATE NOCASE
+);
+
+create table TS61_01_OrderDetail (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    OrderID nvarchar(36) COLLATE NOCASE, ProductID nvarchar(36) COLLATE NOCASE, ProductName nvarchar(100) COLLATE NOCASE, BuyNum int, BuyPrice decimal(18,2), CostPrice decimal(18,2)
+);
+
+-- 资源产品（各校共用，如 P379 教师会员、P380 学生会员；ProductDuration 为月数）
+create table MS60_ResourceProduct (
+    ProductID nvarchar(36) COLLATE NOCASE primary key, ProductName nvarchar(100) COLLATE NOCASE, EnglishName nvarchar(100) COLLATE NOCASE,
+    ProductPrice decimal(18,2), ProductDuration int, ProductPicUrl nvarchar(200) COLLATE NOCASE, ProductNumber int,
+    ResourcesTypeName nvarchar(50) COLLATE NOCASE, IsDelete int default 0
+);
+
+-- 学生的课程系列权限
+create table MS53_StudentCourseRight (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    StudentID nvarchar(36) COLLATE NOCASE, SeriesID nvarchar(36) COLLATE NOCASE, EndDate datetime
+);
+
+-- 人员的会员开通（PType：教师会员、学生会员；NextPayDate 为到期日）
+create table MS62_Person_Resources (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    PersonID nvarchar(36) COLLATE NOCASE, PType nvarchar(20) COLLATE NOCASE, ProductID nvarchar(36) COLLATE NOCASE, NextPayDate datetime, IsRenew int
+);
+
+-- 系统公告（SchoolID 为空的行发给所有学校）
+create table MS32_Notice (
+    TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
+    CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
+    Title nvarchar(100) COLLATE NOCASE, Content nvarchar(4000) COLLATE NOCASE
+);
+
+-- 代码中写定的跟进状态（1 新增、2 已分配、3 已约课未试听、4 已试听、9 待回访）、咨询类型（6 转介绍）与意向度（默认 1）
+insert into Sale_Dictionary(DictType, DictID, DictName, sort) values ('FollowType', 1, '新增', 1);
+insert into Sale_Dictionary(DictType, DictID, DictName, sort) values ('FollowType', 2, '已分配', 2);
+insert into Sale_Dictionary(DictType, DictID, DictName, sort) values ('FollowType', 3, '已约课', 3);
+insert into Sale_Dictionary(DictType, DictID, DictName, sort) values ('FollowType', 4, '已试听', 4);
+insert into Sale_Dictionary(DictType, DictID, DictName, sort) values ('FollowType', 9, '待回访', 5);
+insert into Sale_Dictionary(DictType, DictID, DictName, sort) values ('ConsultType', 1, '来电', 1);
+insert into Sale_Dictionary(DictType, DictID, DictName, sort) values ('ConsultType', 2, '来访', 2);
+insert into Sale_Dictionary(DictType, DictID, DictName, sort) values ('ConsultType', 6, '转介绍', 6);
+insert into Sale_Dictionary(DictType, DictID, DictName, sort) values ('IntentionLevel', 1, '一般', 1);
+insert into Sale_Dictionary(DictType, DictID, DictName, sort) values ('IntentionLevel', 2, '较强', 2);
+insert into Sale_Dictionary(DictType, DictID, DictName, sort) values ('IntentionLevel', 3, '强烈', 3);

@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALMERO.ApplicationService.Base;
-using DALMERO.ApplicationService.Util;
 using System.Data;
-using WS.Utility;
-using WS.Utility.Json;
-using WS.BLL.Common;
-using DALMERO.ApplicationService.Util.Attrbutes;
-using WS.BLL.Module;
-using ThoughtWorks.QRCode.Codec;
-using WS.DAL.Module;
-using WS.BLL.MarketSource.Activity;
+using DALMERO.Utility;
+using DALMERO.BLL.Common;
+using DALMERO.BLL.Module;
+using DALMERO.DAL.Module;
 
 
 namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
@@ -739,18 +734,18 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
 
             string ConsultID = "";
 
-            var Transaction = new WS.DAL.Base.TransactionHelper(CurrentUserInfo).CreateTransaction();
+            var Transaction = new DALMERO.DAL.Base.TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (Transaction.Connection)
             {
                 try
                 {
                     #region 业务处理部分
-                    var MS46_SaleConsult = new WS.DAL.MS46_SaleConsultDAO(CurrentUserInfo);                           //咨询表
-                    var SaveMS46_SaleConsult = new WS.Entity.MS46_SaleConsultInfo();
-                    var OldMS46_SaleConsult = new WS.Entity.MS46_SaleConsultInfo();
-                    var SaveTS46_03_FollowTypeLog = new WS.Entity.TS46_03_FollowTypeLogInfo();        //跟进状态日志
+                    var MS46_SaleConsult = new DALMERO.DAL.MS46_SaleConsultDAO(CurrentUserInfo);                           //咨询表
+                    var SaveMS46_SaleConsult = new DALMERO.Entity.MS46_SaleConsultInfo();
+                    var OldMS46_SaleConsult = new DALMERO.Entity.MS46_SaleConsultInfo();
+                    var SaveTS46_03_FollowTypeLog = new DALMERO.Entity.TS46_03_FollowTypeLogInfo();        //跟进状态日志
 
-                    var TS46_01_ConsultLabel = new WS.DAL.TS46_01_ConsultLabelDAO(CurrentUserInfo);                 //客户标签
+                    var TS46_01_ConsultLabel = new DALMERO.DAL.TS46_01_ConsultLabelDAO(CurrentUserInfo);                 //客户标签
 
                     if (SaveData.TID != "" && SaveData.TID != null)
                     {
@@ -834,7 +829,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
                     {
                         MS46_SaleConsult.Create(SaveMS46_SaleConsult, Transaction);
 
-                        new WS.DAL.TS46_03_FollowTypeLogDAO(CurrentUserInfo).Create(SaveTS46_03_FollowTypeLog, Transaction);
+                        new DALMERO.DAL.TS46_03_FollowTypeLogDAO(CurrentUserInfo).Create(SaveTS46_03_FollowTypeLog, Transaction);
                     }
 
                     
@@ -843,13 +838,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
                     #region 保存客户标签
                     if (!string.IsNullOrEmpty(SaveData.ListLabelID))
                     {
-                        var SaveTS46_01_ConsultLabel = new WS.Entity.TS46_01_ConsultLabelInfo();
+                        var SaveTS46_01_ConsultLabel = new DALMERO.Entity.TS46_01_ConsultLabelInfo();
 
                         string[] ListLabelID = SaveData.ListLabelID.Split(',');
 
                         foreach (string LabelID in ListLabelID)
                         {
-                            SaveTS46_01_ConsultLabel = new WS.Entity.TS46_01_ConsultLabelInfo();
+                            SaveTS46_01_ConsultLabel = new DALMERO.Entity.TS46_01_ConsultLabelInfo();
 
                             SaveTS46_01_ConsultLabel.TID = Guid.NewGuid();
 
@@ -897,17 +892,17 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
         {
             string ConsultID = pRequest.Parameters.ConsultID;
 
-            var Transaction = new WS.DAL.Base.TransactionHelper(CurrentUserInfo).CreateTransaction();
+            var Transaction = new DALMERO.DAL.Base.TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (Transaction.Connection)
             {
                 try
                 {
                     #region 业务处理部分
-                    var MS46_SaleConsult = new WS.DAL.MS46_SaleConsultDAO(CurrentUserInfo);             //咨询表
-                    var SaveMS46_SaleConsult = new WS.Entity.MS46_SaleConsultInfo();
-                    var OldMS46_SaleConsult = new WS.Entity.MS46_SaleConsultInfo();
+                    var MS46_SaleConsult = new DALMERO.DAL.MS46_SaleConsultDAO(CurrentUserInfo);             //咨询表
+                    var SaveMS46_SaleConsult = new DALMERO.Entity.MS46_SaleConsultInfo();
+                    var OldMS46_SaleConsult = new DALMERO.Entity.MS46_SaleConsultInfo();
 
-                    var DaoTS46_01_ConsultLabel = new WS.DAL.TS46_01_ConsultLabelDAO(CurrentUserInfo);   //客户标签
+                    var DaoTS46_01_ConsultLabel = new DALMERO.DAL.TS46_01_ConsultLabelDAO(CurrentUserInfo);   //客户标签
 
                     if (!string.IsNullOrEmpty(ConsultID))
                     {
@@ -971,22 +966,22 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
 
             string TID = "";
 
-            var Transaction = new WS.DAL.Base.TransactionHelper(CurrentUserInfo).CreateTransaction();
+            var Transaction = new DALMERO.DAL.Base.TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (Transaction.Connection)
             {
                 try
                 {
                     #region 业务处理部分
 
-                    var TS46_02_FollowRecord = new WS.DAL.TS46_02_FollowRecordDAO(CurrentUserInfo);                           //跟进记录表
-                    var Save_TS46_02_FollowRecord = new WS.Entity.TS46_02_FollowRecordInfo();
+                    var TS46_02_FollowRecord = new DALMERO.DAL.TS46_02_FollowRecordDAO(CurrentUserInfo);                           //跟进记录表
+                    var Save_TS46_02_FollowRecord = new DALMERO.Entity.TS46_02_FollowRecordInfo();
 
                     
 
                     if (!string.IsNullOrEmpty(SaveData.TID))
                     {
-                        var MS46_SaleConsult = new WS.DAL.MS46_SaleConsultDAO(CurrentUserInfo);
-                        var SaveMS46_SaleConsult = new WS.Entity.MS46_SaleConsultInfo();
+                        var MS46_SaleConsult = new DALMERO.DAL.MS46_SaleConsultDAO(CurrentUserInfo);
+                        var SaveMS46_SaleConsult = new DALMERO.Entity.MS46_SaleConsultInfo();
 
                         SaveMS46_SaleConsult = MS46_SaleConsult.GetByID(Guid.Parse(SaveData.TID));
 
@@ -1052,22 +1047,22 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
 
             string TID = "";
 
-            var Transaction = new WS.DAL.Base.TransactionHelper(CurrentUserInfo).CreateTransaction();
+            var Transaction = new DALMERO.DAL.Base.TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (Transaction.Connection)
             {
                 try
                 {
                     #region 业务处理部分
 
-                    var TS46_03_FollowType = new WS.DAL.TS46_03_FollowTypeLogDAO(CurrentUserInfo);                           //跟进状态日志
-                    var Save_TS46_03_FollowType = new WS.Entity.TS46_03_FollowTypeLogInfo();
+                    var TS46_03_FollowType = new DALMERO.DAL.TS46_03_FollowTypeLogDAO(CurrentUserInfo);                           //跟进状态日志
+                    var Save_TS46_03_FollowType = new DALMERO.Entity.TS46_03_FollowTypeLogInfo();
 
                     
 
                     if (!string.IsNullOrEmpty(SaveData.TID))
                     {
-                        var MS46_SaleConsult = new WS.DAL.MS46_SaleConsultDAO(CurrentUserInfo);
-                        var SaveMS46_SaleConsult = new WS.Entity.MS46_SaleConsultInfo();
+                        var MS46_SaleConsult = new DALMERO.DAL.MS46_SaleConsultDAO(CurrentUserInfo);
+                        var SaveMS46_SaleConsult = new DALMERO.Entity.MS46_SaleConsultInfo();
 
                         SaveMS46_SaleConsult.TID = Guid.Parse(SaveData.TID);
                         SaveMS46_SaleConsult.LastFollowType = SaveData.FollowType;
@@ -1120,13 +1115,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
 
             string TID = "";
 
-            var Transaction = new WS.DAL.Base.TransactionHelper(CurrentUserInfo).CreateTransaction();
+            var Transaction = new DALMERO.DAL.Base.TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (Transaction.Connection)
             {
                 try
                 {
                     #region 业务处理部分
-                    var MS46_SaleConsult = new WS.DAL.MS46_SaleConsultDAO(CurrentUserInfo);
+                    var MS46_SaleConsult = new DALMERO.DAL.MS46_SaleConsultDAO(CurrentUserInfo);
 
                     List<string> List = new List<string>();
 
@@ -1143,9 +1138,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
 
                         if (ListMS46_SaleConsult.Length > 0)
                         {
-                            var TS46_03_FollowTypeLog = new WS.DAL.TS46_03_FollowTypeLogDAO(CurrentUserInfo);
+                            var TS46_03_FollowTypeLog = new DALMERO.DAL.TS46_03_FollowTypeLogDAO(CurrentUserInfo);
 
-                            var SaveTS46_03_FollowTypeLog = new WS.Entity.TS46_03_FollowTypeLogInfo();
+                            var SaveTS46_03_FollowTypeLog = new DALMERO.Entity.TS46_03_FollowTypeLogInfo();
 
                             foreach (var SaveMS46_SaleConsult in ListMS46_SaleConsult)
                             {
@@ -1204,20 +1199,20 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
 
             string TID = "";
 
-            var Transaction = new WS.DAL.Base.TransactionHelper(CurrentUserInfo).CreateTransaction();
+            var Transaction = new DALMERO.DAL.Base.TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (Transaction.Connection)
             {
                 try
                 {
-                    var TS46_04_AppointClass = new WS.DAL.TS46_04_AppointClassDAO(CurrentUserInfo);
-                    var Save_TS46_04_AppointClass = new WS.Entity.TS46_04_AppointClassInfo();
-                    var Old_TS46_04_AppointClass = new WS.Entity.TS46_04_AppointClassInfo();
+                    var TS46_04_AppointClass = new DALMERO.DAL.TS46_04_AppointClassDAO(CurrentUserInfo);
+                    var Save_TS46_04_AppointClass = new DALMERO.Entity.TS46_04_AppointClassInfo();
+                    var Old_TS46_04_AppointClass = new DALMERO.Entity.TS46_04_AppointClassInfo();
 
-                    var TS46_03_FollowTypeLog = new WS.DAL.TS46_03_FollowTypeLogDAO(CurrentUserInfo);
-                    var Save_TS46_03_FollowTypeLog = new WS.Entity.TS46_03_FollowTypeLogInfo();
+                    var TS46_03_FollowTypeLog = new DALMERO.DAL.TS46_03_FollowTypeLogDAO(CurrentUserInfo);
+                    var Save_TS46_03_FollowTypeLog = new DALMERO.Entity.TS46_03_FollowTypeLogInfo();
 
-                    var MS46_SaleConsult = new WS.DAL.MS46_SaleConsultDAO(CurrentUserInfo);
-                    var Save_MS46_SaleConsult = new WS.Entity.MS46_SaleConsultInfo();
+                    var MS46_SaleConsult = new DALMERO.DAL.MS46_SaleConsultDAO(CurrentUserInfo);
+                    var Save_MS46_SaleConsult = new DALMERO.Entity.MS46_SaleConsultInfo();
 
                     if (!string.IsNullOrEmpty(SaveData.TID))
                     {
@@ -1307,13 +1302,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
 
             string TID = "";
 
-            var Transaction = new WS.DAL.Base.TransactionHelper(CurrentUserInfo).CreateTransaction();
+            var Transaction = new DALMERO.DAL.Base.TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (Transaction.Connection)
             {
                 try
                 {
-                    var TS46_05_AppointClass_CallBack = new WS.DAL.TS46_05_AppointClass_CallBackDAO(CurrentUserInfo);
-                    var Save_TS46_05_AppointClass_CallBack = new WS.Entity.TS46_05_AppointClass_CallBackInfo();
+                    var TS46_05_AppointClass_CallBack = new DALMERO.DAL.TS46_05_AppointClass_CallBackDAO(CurrentUserInfo);
+                    var Save_TS46_05_AppointClass_CallBack = new DALMERO.Entity.TS46_05_AppointClass_CallBackInfo();
 
                     Save_TS46_05_AppointClass_CallBack.TID = Guid.NewGuid();
                     Save_TS46_05_AppointClass_CallBack.AppointID = SaveData.TID;

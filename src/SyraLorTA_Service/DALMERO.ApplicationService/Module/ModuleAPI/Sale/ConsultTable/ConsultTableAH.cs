@@ -1,6 +1,6 @@
 using System;
 using DALMERO.ApplicationService.Base;
-using WS.BLL.Module;
+using DALMERO.BLL.Module;
 
 namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultTable
 {
