@@ -90,9 +90,12 @@ namespace DALMERO.Tests
         }
 
         [Fact]
-        public void A_duplicate_phone_number_is_found_within_the_school_only()
+        public void A_duplicate_phone_number_is_found_within_the_school_only_and_a_sign_up_lead_counts_as_from_a_QR_code()
         {
             SaveLead("丙", "13700000009");
+            Api.Sql(string.Format("insert into MS46_SaleConsult(TID,SchoolID,CreateDateTime,CreatePersonID,IsDelete,CustomSource,StudentName,ParentTel) values ('{0}','{1}',getdate(),'sync',0,'新增','扫码','13700000007')",
+                Guid.NewGuid(), school));
+            Assert.Equal(new[] { "扫码" }, Names(Consult("GetListByQrCode", new { PageIndex = 1, PageNum = 10 })["List"]));
 
             Assert.Equal("丙", (string)Consult("GetPhoneNoForCheck", new { PhoneNo = "13700000009" }).Single()["StudentName"]);
             Assert.Empty(Consult("GetPhoneNoForCheck", new { PhoneNo = "13700000008" }));
@@ -164,6 +167,8 @@ namespace DALMERO.Tests
             var orders = Consult("GetOrderForSale", new { PageIndex = 1, PageNum = 10 }, "sales-1");
             Assert.Equal(new[] { "庚" }, Names(orders["List"]));
             Assert.Equal(1, (int)orders["OrderStatistics"].Single()["OrderNum"]);
+            var achieve = Table("GetSchoolAchieve", new { BeginDate = DateTime.Today.ToString("yyyy-MM-dd"), EndDate = DateTime.Today.ToString("yyyy-MM-dd") }, "sales-1").Single();
+            Assert.Equal(new[] { 2, 1, 1 }, new[] { (int)achieve["ConsultNum"], (int)achieve["ShareNum"], (int)achieve["OrderNum"] });
 
             Assert.Equal(new[] { "庚", "辛" }, ReadColumn((string)Consult("ExcelConsultListForSale", new { }), 3));
             Assert.Equal(new[] { "庚" }, ReadColumn((string)Consult("ExcelFortOrderForSale", new { }, "sales-1"), 2));

@@ -136,7 +136,7 @@ namespace DALMERO.BLL.Module
         /// </summary>
         public DataSet GetConsultHead(string pBeginDate, string pEndDate)
         {
-            return dao.GetConsultHead(pBeginDate, pEndDate);
+            return dao.GetPeriodSummary(pBeginDate, pEndDate);
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ namespace DALMERO.BLL.Module
         /// </summary>
         public DataSet GetSchoolAchieve(string pBeginDate, string pEndDate)
         {
-            return dao.GetSchoolAchieve(pBeginDate, pEndDate);
+            return dao.GetPeriodSummary(pBeginDate, pEndDate);
         }
         #endregion
     }

@@ -200,16 +200,18 @@ namespace DALMERO.DAL.Module
         }
 
         /// <summary>
-        /// 期间内的咨询数、分配数、跟进数、约课数、试听数
+        /// 期间内全校的咨询数、分配数、跟进数、约课数、试听数、订单数与订单金额
         /// </summary>
-        public DataSet GetConsultHead(string pBeginDate, string pEndDate)
+        public DataSet GetPeriodSummary(string pBeginDate, string pEndDate)
         {
             return ExecuteDataSet(@"select
                 (select count(*) from MS46_SaleConsult ms46 where ms46.SchoolID=@SchoolID and ms46.IsDelete=0" + InPeriod("ms46.CreateDateTime") + @") as ConsultNum
                 ,(select count(*) from MS46_SaleConsult ms46 where ms46.SchoolID=@SchoolID and ms46.IsDelete=0" + InPeriod("ms46.ShareDate") + @") as ShareNum
                 ,(select count(*) from TS46_02_FollowRecord r where r.SchoolID=@SchoolID and r.IsDelete=0" + InPeriod("r.CreateDateTime") + @") as FollowNum
                 ,(select count(*) from TS46_04_AppointClass ac where ac.SchoolID=@SchoolID and ac.IsDelete=0" + InPeriod("ac.AppointDate") + @") as AppointNum
-                ,(select count(*) from TS46_04_AppointClass ac where ac.SchoolID=@SchoolID and ac.IsDelete=0 and ac.IsAttend=1" + InPeriod("ac.AppointDate") + ") as AttendNum",
+                ,(select count(*) from TS46_04_AppointClass ac where ac.SchoolID=@SchoolID and ac.IsDelete=0 and ac.IsAttend=1" + InPeriod("ac.AppointDate") + @") as AttendNum
+                ,(select count(*) from MS61_OrderOnline o where o.SchoolID=@SchoolID and o.IsDelete=0" + InPeriod("o.OrderDate") + @") as OrderNum
+                ,(select isnull(sum(o.OrderAmount),0) from MS61_OrderOnline o where o.SchoolID=@SchoolID and o.IsDelete=0" + InPeriod("o.OrderDate") + ") as OrderAmount",
                 Args(0, 0, pBeginDate, pEndDate));
         }
 
@@ -296,20 +298,6 @@ namespace DALMERO.DAL.Module
                 @"select isnull(sum(ConsultNum),0) as ConsultNum,isnull(sum(FollowNum),0) as FollowNum,isnull(sum(AppointNum),0) as AppointNum
                     ,isnull(sum(AttendNum),0) as AttendNum,isnull(sum(OrderNum),0) as OrderNum from (" + rows + @") a
                 select * from (select row_number() over (order by a.ConsultNum desc,a.RealName) as Ranking,a.* from (" + rows + ") a) r where Ranking<=10 order by Ranking");
-        }
-
-        /// <summary>
-        /// 学校业绩：期间内的咨询、约课、试听、订单数与订单金额
-        /// </summary>
-        public DataSet GetSchoolAchieve(string pBeginDate, string pEndDate)
-        {
-            return ExecuteDataSet(@"select
-                (select count(*) from MS46_SaleConsult ms46 where ms46.SchoolID=@SchoolID and ms46.IsDelete=0" + InPeriod("ms46.CreateDateTime") + @") as ConsultNum
-                ,(select count(*) from TS46_04_AppointClass ac where ac.SchoolID=@SchoolID and ac.IsDelete=0" + InPeriod("ac.AppointDate") + @") as AppointNum
-                ,(select count(*) from TS46_04_AppointClass ac where ac.SchoolID=@SchoolID and ac.IsDelete=0 and ac.IsAttend=1" + InPeriod("ac.AppointDate") + @") as AttendNum
-                ,(select count(*) from MS61_OrderOnline o where o.SchoolID=@SchoolID and o.IsDelete=0" + InPeriod("o.OrderDate") + @") as OrderNum
-                ,(select isnull(sum(o.OrderAmount),0) from MS61_OrderOnline o where o.SchoolID=@SchoolID and o.IsDelete=0" + InPeriod("o.OrderDate") + ") as OrderAmount",
-                Args(0, 0, pBeginDate, pEndDate));
         }
         #endregion
 
