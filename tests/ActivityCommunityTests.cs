@@ -8,6 +8,7 @@ namespace DALMERO.Tests
     /// <summary>
     /// 活动页、闯关游戏、校园微社区、点赞积分与系统通知（Activity / CommonActivity / Community / Lauds / Notice）
     /// </summary>
+    [Collection("MS32_Notice")]
     public class ActivityCommunityTests
     {
         private readonly string school = Guid.NewGuid().ToString();
@@ -131,10 +132,23 @@ namespace DALMERO.Tests
         [Fact]
         public void A_notice_marked_seen_leaves_the_unseen_list_of_that_person_only()
         {
+            string shared = Guid.NewGuid().ToString();
             Api.Sql(string.Format(@"insert into MS32_Notice(TID,SchoolID,CreateDateTime,IsDelete,Type,Title) values
                 ('{0}','{1}','2026-12-01',0,'system','升级通知'),('{2}','{1}','2026-12-05',0,'system','放假通知'),
                 ('{3}',null,'2026-12-03',0,'activity','全平台活动'),('{4}','other-school','2026-12-06',0,'system','他校通知')",
-                Guid.NewGuid(), school, Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid()));
+                Guid.NewGuid(), school, Guid.NewGuid(), shared, Guid.NewGuid()));
+            try
+            {
+                SeeNotices();
+            }
+            finally
+            {
+                Api.Sql("delete from MS32_Notice where TID='" + shared + "'");
+            }
+        }
+
+        private void SeeNotices()
+        {
             Func<string, string> unseen = person => string.Join(",", Call("Notice.NoticeManage", "GetUnSee", new { }, person)["Datas"].Select(r => r["Type"] + ":" + r["UnSeeNum"]));
             string newest = (string)Call("Notice.NoticeManage", "GetNewestUnSee", new { })["Datas"].First()["TID"];
             Assert.Equal("activity:1,system:2", unseen("person-1"));

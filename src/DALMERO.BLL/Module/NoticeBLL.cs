@@ -1,3 +1,4 @@
+using System.Data;
 using DALMERO.DAL.Module;
 using DALMERO.Infrastructure.Utility.App;
 
@@ -30,6 +31,16 @@ namespace DALMERO.BLL.Module
         public object GetNewestUnSee()
         {
             return dao.GetNewestUnSee();
+        }
+        #endregion
+
+        #region 系统公告
+        /// <summary>
+        /// 系统公告分页列表
+        /// </summary>
+        public DataSet GetSystemNotice(int pBegin, int pEnd)
+        {
+            return dao.GetSystemNotice(pBegin, pEnd);
         }
         #endregion
     }

@@ -16,7 +16,7 @@ namespace DALMERO.DAL.Module
         {
         }
 
-        #region 开通账号（Issue 6）
+        #region 资源产品与开通账号
         /// <summary>
         /// 资源产品：Tables[0] 为产品（ProductID, ProductName, ProductPrice, ProductDuration 月数），不存在时无行
         /// </summary>
@@ -27,25 +27,38 @@ namespace DALMERO.DAL.Module
         }
 
         /// <summary>
+        /// 教师可选的资源产品（按中英文名称筛选）：Tables[0] 产品，Tables[1] 资源类型（Value）
+        /// </summary>
+        public DataSet GetProductForTeacher(string pKeyword)
+        {
+            string from = @" from WX.dbo.Res_Product t where (@Keyword='' or t.ProductName like '%'+@Keyword+'%' or t.EnglishName like '%'+@Keyword+'%')";
+            return ExecuteDataSet(@"select t.ProductName as ChineseName,t.EnglishName,t.ProductPicUrl as DirectoryPhoto,t.ProductID,t.ProductDuration
+                    ,t.ProductNumber,t.ResourcesTypeName" + from + @" order by t.ProductID
+                select distinct t.ResourcesTypeName as Value" + from + " order by Value", new { Keyword = pKeyword ?? "" });
+        }
+
+        /// <summary>
         /// 记录人员购买产品的已付订单及其明细行（一份）
         /// </summary>
         public void CreatePersonOrder(string pPersonID, string pProductID, decimal pPrice, IDbTransaction pTran)
         {
-            ExecuteNonQuery(@"insert into MS61_OrderOnline(TID,SchoolID,CreateDateTime,CreatePersonID,LastUpdateDateTime,LastUpdatePersonID,IsDelete,OrderDate,IsPay,OrderAmount,PayDate,StudentID)
-                    values(@OrderID,@SchoolID,getdate(),@Operator,getdate(),@Operator,0,getdate(),1,@Price,getdate(),@PersonID)
-                insert into TS61_01_OrderDetail(TID,SchoolID,CreateDateTime,CreatePersonID,LastUpdateDateTime,LastUpdatePersonID,IsDelete,OrderID,ProductID,BuyNum,BuyPrice)
-                    values(newid(),@SchoolID,getdate(),@Operator,getdate(),@Operator,0,@OrderID,@ProductID,1,@Price)",
-                new { OrderID = Guid.NewGuid(), CurrentUserInfo.SchoolID, Operator = CurrentUserInfo.PersonID, Price = pPrice, PersonID = pPersonID, ProductID = pProductID }, pTran);
+            ExecuteNonQuery(@"insert into MS61_OrderOnline(TID,SchoolID,CreateDateTime,CreatePersonID,LastUpdateDateTime,LastUpdatePersonID,IsDelete,OrderNo,OrderDate,IsPay,OrderAmount,PayDate,StudentID)
+                    values(@OrderID,@SchoolID,getdate(),@Operator,getdate(),@Operator,0,@OrderNo,getdate(),1,@Price,getdate(),@PersonID)
+                insert into TS61_01_OrderDetail(TID,SchoolID,CreateDateTime,CreatePersonID,LastUpdateDateTime,LastUpdatePersonID,IsDelete,OrderID,ProductID,ProductName,BuyNum,BuyPrice,CostPrice)
+                    values(newid(),@SchoolID,getdate(),@Operator,getdate(),@Operator,0,@OrderID,@ProductID
+                        ,(select ProductName from WX.dbo.Res_Product where ProductID=@ProductID),1,@Price,@Price)",
+                new { OrderID = Guid.NewGuid(), OrderNo = DateTime.Now.ToString("yyyyMMddHHmmssfff"), CurrentUserInfo.SchoolID, Operator = CurrentUserInfo.PersonID, Price = pPrice, PersonID = pPersonID, ProductID = pProductID }, pTran);
         }
         #endregion
 
         #region 在线订单（Sale.OnlineOrder）
         /// <summary>
-        /// 订单明细及其产品（以 " and d.OrderID..." 结尾补全条件）
+        /// 订单明细及其产品（在线商城产品或资源产品；以 " and d.OrderID..." 结尾补全条件）
         /// </summary>
-        private const string OrderLines = @"select d.TID,d.OrderID,d.ProductID,d.ProductName,p.ProductPicUrl,isnull(d.BuyNum,0) as BuyNum,isnull(d.BuyPrice,0) as BuyPrice
-                ,isnull(d.CostPrice,0) as CostPrice,isnull(p.ProductDuration,0) as ProductDuration,p.SeriesID
-            from TS61_01_OrderDetail d left join WX.dbo.School_Product p on p.ProductID=d.ProductID where d.IsDelete=0";
+        private const string OrderLines = @"select d.TID,d.OrderID,d.ProductID,d.ProductName,isnull(p.ProductPicUrl,r.ProductPicUrl) as ProductPicUrl,isnull(d.BuyNum,0) as BuyNum,isnull(d.BuyPrice,0) as BuyPrice
+                ,isnull(d.CostPrice,0) as CostPrice,isnull(p.ProductDuration,isnull(r.ProductDuration,0)) as ProductDuration,p.SeriesID
+            from TS61_01_OrderDetail d left join WX.dbo.School_Product p on p.ProductID=d.ProductID
+                left join WX.dbo.Res_Product r on r.ProductID=d.ProductID where d.IsDelete=0";
 
         /// <summary>
         /// 在售的课程系列产品（各时长的价格）
