@@ -9,6 +9,9 @@ run="$root/.run"
 mkdir -p "$run/tmp"
 
 dotnet build src/DALMERO.ApplicationService.csproj -nologo -v q
+dotnet build stubs/WeChatApi/WeChatApi.csproj -nologo -v q
+# 微信服务器 API 的替代品，地址取自 Web.config 的 WeChatApiUrl
+wechat=$(sed -n 's/.*key="WeChatApiUrl" value="\([^"]*\)".*/\1/p' web/Web.config)
 
 cat > "$run/nginx.conf" <<CONF
 $( [ "$(id -u)" = 0 ] && echo "user root;" )
@@ -41,6 +44,8 @@ stop() { kill "${pids[@]}" 2>/dev/null || true; wait 2>/dev/null || true; }
 trap stop EXIT
 trap 'exit 0' INT TERM
 
+mono stubs/WeChatApi/bin/Debug/net48/WeChatApi.exe "$wechat" > "$run/wechat.log" 2>&1 &
+pids+=($!)
 fastcgi-mono-server4 /applications=/:"$root/web" /socket=tcp:127.0.0.1:$FCGI_PORT > "$run/fastcgi.log" 2>&1 &
 pids+=($!)
 nginx -c "$run/nginx.conf" -p "$run" -g 'daemon off;' &

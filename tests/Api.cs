@@ -26,6 +26,7 @@ namespace DALMERO.Tests
             Setting = ConfigurationManager.ConnectionStrings["DALMERO"];
             Factory = DbProviderFactories.GetFactory(Setting.ProviderName);
             RuntimeHelpers.RunClassConstructor(typeof(BaseDAO).TypeHandle);
+            RuntimeHelpers.RunClassConstructor(typeof(ApplicationService.Base.WeixinConfig).TypeHandle);
         }
 
         private static readonly ConnectionStringSettings Setting;

@@ -82,7 +82,7 @@ namespace DALMERO.ApplicationService
             var Condition = JsonConvert.DeserializeObject<Condition>(DataJson);
             string code = Condition.code;
             // 1、向微信服务器,用户的code,AppID,AppSecret
-            HttpWebRequest mRequest = (HttpWebRequest)WebRequest.Create("https://api.weixin.qq.com/sns/jscode2session?appid=YOUR_APP_ID&secret=YOUR_APP_SECRET&js_code=" + code + "&grant_type=authorization_code");
+            HttpWebRequest mRequest = (HttpWebRequest)WebRequest.Create(WeixinConfig.ApiUrl + "sns/jscode2session?appid=YOUR_APP_ID&secret=YOUR_APP_SECRET&js_code=" + code + "&grant_type=authorization_code");
             mRequest.Method = "GET";
             mRequest.ContentType = "text/html;charset=UTF-8";
             HttpWebResponse response = (HttpWebResponse)mRequest.GetResponse();
@@ -139,7 +139,7 @@ namespace DALMERO.ApplicationService
         {
             HttpPostedFile ActFile = context.Request.Files["ActFiles"];
             string file = "", CheckRt = "";
-            string ActImgUrl = @"E:\WebSiteFiles\Campus\WebSiteResourcesFiles\WeChatSP\Activity\";
+            string ActImgUrl = FileRoot + "WeChatSP/Activity/";
             string ResPath = "WeChatSP/Activity/";
 
             if (!Directory.Exists(ActImgUrl))
@@ -179,7 +179,7 @@ namespace DALMERO.ApplicationService
                     string access_token = GetAccessToken();
                     if (!string.IsNullOrEmpty(access_token))
                     {
-                        CheckRt = FilePost("https://api.weixin.qq.com/wxa/img_sec_check?access_token=" + access_token, Bytes);
+                        CheckRt = FilePost(WeixinConfig.ApiUrl + "wxa/img_sec_check?access_token=" + access_token, Bytes);
                     }
 
                     file = ResPath + NewFileName;
@@ -201,7 +201,7 @@ namespace DALMERO.ApplicationService
             }
             else
             {
-                hanler.ResponseJSON(new { Code = "0", msg = "ok", file = "https://www.school-portal.example//" + file });
+                hanler.ResponseJSON(new { Code = "0", msg = "ok", file = FileUrl + file });
             }
         }
 
@@ -259,7 +259,7 @@ namespace DALMERO.ApplicationService
             if (!string.IsNullOrEmpty(access_token))
             {
                 string postdata = "{\"media_url\": \"" + mUrl + "\",\"media_type\":\"2\"}";
-                string Api = "https://api.weixin.qq.com/wxa/img_sec_check?access_token=" + access_token;
+                string Api = WeixinConfig.ApiUrl + "wxa/img_sec_check?access_token=" + access_token;
 
                 WebHeaderCollection PostHead = null;
                 Stream requestStream = null, myResponseStream = null;
@@ -307,7 +307,7 @@ namespace DALMERO.ApplicationService
         public string GetAccessToken()
         {
             // 1、向微信服务器,用户的code,AppID,AppSecret
-            HttpWebRequest mRequest = (HttpWebRequest)WebRequest.Create("https://api.weixin.qq.com/cgi-bin/token?grant_type=client_credential&appid=YOUR_APP_ID&secret=YOUR_APP_SECRET");
+            HttpWebRequest mRequest = (HttpWebRequest)WebRequest.Create(WeixinConfig.ApiUrl + "cgi-bin/token?grant_type=client_credential&appid=YOUR_APP_ID&secret=YOUR_APP_SECRET");
             mRequest.Method = "GET";
             mRequest.ContentType = "text/html;charset=UTF-8";
             HttpWebResponse response = (HttpWebResponse)mRequest.GetResponse();
@@ -323,7 +323,7 @@ namespace DALMERO.ApplicationService
         {
             HttpPostedFile ActFile = context.Request.Files["ActFiles"];
             string file = "";
-            string ActImgUrl = @"E:\WebSiteFiles\Campus\WebSiteResourcesFiles\WeChatSP\InActivity\";
+            string ActImgUrl = FileRoot + "WeChatSP/InActivity/";
             string ResPath = "WeChatSP/InActivity/";
 
             if (!Directory.Exists(ActImgUrl))
@@ -344,7 +344,7 @@ namespace DALMERO.ApplicationService
                 ActFile.SaveAs(ActImgNew);
             }
 
-            hanler.ResponseJSON(new { Code = "0", msg = "ok", file = "https://www.school-portal.example/" + file });
+            hanler.ResponseJSON(new { Code = "0", msg = "ok", file = FileUrl + file });
         }
         private void GetSunQrCode(HttpContext context)
         {
@@ -385,7 +385,7 @@ namespace DALMERO.ApplicationService
             {
                 var wxCFG = GetWxCodeConfig(MicCode.ToUpper());
                 // 向微信服务器,用户的code,AppID,AppSecret
-                HttpWebRequest mRequest = (HttpWebRequest)WebRequest.Create("https://api.weixin.qq.com/cgi-bin/token?grant_type=client_credential&appid=" + wxCFG.appid + "&secret=" + wxCFG.secret);
+                HttpWebRequest mRequest = (HttpWebRequest)WebRequest.Create(WeixinConfig.ApiUrl + "cgi-bin/token?grant_type=client_credential&appid=" + wxCFG.appid + "&secret=" + wxCFG.secret);
                 mRequest.Method = "GET";
                 mRequest.ContentType = "text/html;charset=UTF-8";
                 HttpWebResponse response = (HttpWebResponse)mRequest.GetResponse();
@@ -398,12 +398,12 @@ namespace DALMERO.ApplicationService
                 string access_token = Back.access_token;
                 string postdata = @"{""scene"": ""ShareNo=" + ShareNo + @""",""page"":""" + ActUrl + @"""}";
 
-                string retObj = Api_Post("https://api.weixin.qq.com/wxa/getwxacodeunlimit?access_token=" + access_token, postdata, ShareNo);
+                string retObj = Api_Post(WeixinConfig.ApiUrl + "wxa/getwxacodeunlimit?access_token=" + access_token, postdata, ShareNo);
                 if (!string.IsNullOrEmpty(retObj))
                 {
                     //将地址存到数据库中
-                    micDAO.SetActSunQrCode(ShareNo, "https://www.school-portal.example/" + retObj);
-                    hanler.ResponseJSON(new { Code = "0", msg = "ok", NewFile = "https://www.school-portal.example/" + retObj });
+                    micDAO.SetActSunQrCode(ShareNo, FileUrl + retObj);
+                    hanler.ResponseJSON(new { Code = "0", msg = "ok", NewFile = FileUrl + retObj });
                 }
                 else
                 {
@@ -432,7 +432,7 @@ namespace DALMERO.ApplicationService
             #endregion
             var wxCFG = GetWxCodeConfig(MicCode.ToUpper());
             // 向微信服务器,用户的code,AppID,AppSecret
-            HttpWebRequest mRequest = (HttpWebRequest)WebRequest.Create("https://api.weixin.qq.com/cgi-bin/token?grant_type=client_credential&appid=YOUR_APP_ID&secret=YOUR_APP_SECRET");
+            HttpWebRequest mRequest = (HttpWebRequest)WebRequest.Create(WeixinConfig.ApiUrl + "cgi-bin/token?grant_type=client_credential&appid=" + wxCFG.appid + "&secret=" + wxCFG.secret);
             mRequest.Method = "GET";
             mRequest.ContentType = "text/html;charset=UTF-8";
             HttpWebResponse response = (HttpWebResponse)mRequest.GetResponse();
@@ -445,12 +445,12 @@ namespace DALMERO.ApplicationService
             string access_token = Back.access_token;
             string postdata = @"{""scene"": ""ActCode=" + ActCode + @""",""page"":""" + ActUrl + @"""}";
 
-            string retObj = Api_Post("https://api.weixin.qq.com/wxa/getwxacodeunlimit?access_token=" + access_token, postdata, ActCode);
+            string retObj = Api_Post(WeixinConfig.ApiUrl + "wxa/getwxacodeunlimit?access_token=" + access_token, postdata, ActCode);
             if (!string.IsNullOrEmpty(retObj))
             {
                 //将地址存到数据库中
-                new MicSchoolDAO(tmpUser).SetActSunQrCodeByActCode(ActCode, "https://www.school-portal.example/" + retObj);
-                hanler.ResponseJSON(new { Code = "0", msg = "ok", NewFile = "https://www.school-portal.example/" + retObj });
+                new MicSchoolDAO(tmpUser).SetActSunQrCodeByActCode(ActCode, FileUrl + retObj);
+                hanler.ResponseJSON(new { Code = "0", msg = "ok", NewFile = FileUrl + retObj });
             }
             else
             {
@@ -487,7 +487,7 @@ namespace DALMERO.ApplicationService
                 myResponseStream = (request.GetResponse() as HttpWebResponse).GetResponseStream();
 
                 // b输出到文件 
-                string ActImgUrl = @"E:\WebSiteFiles\Campus\WebSiteResourcesFiles\WeChatSP\ActSunErCode\";
+                string ActImgUrl = FileRoot + "WeChatSP/ActSunErCode/";
                 string ResPath = "WeChatSP/ActSunErCode/";
 
                 if (!Directory.Exists(ActImgUrl))
@@ -526,7 +526,7 @@ namespace DALMERO.ApplicationService
                 if (!string.IsNullOrEmpty(access_token))
                 {
                     string postdata = JsonConvert.SerializeObject(new { content = msg });
-                    string Api = "https://api.weixin.qq.com/wxa/msg_sec_check?access_token=" + access_token;
+                    string Api = WeixinConfig.ApiUrl + "wxa/msg_sec_check?access_token=" + access_token;
 
                     WebHeaderCollection PostHead = null;
                     Stream requestStream = null, myResponseStream = null;
@@ -601,8 +601,8 @@ namespace DALMERO.ApplicationService
             string OldName = FrontFile.FileName.Substring(0, lenStart);
             string LastFile = OldName + filetype + FullFileType;
 
-            string BasePath = @"E:\WebSiteFiles\Campus\WebSiteResourcesFiles\WeChatFrontPage\" + MicCode + @"\";
-            string ResTempPath = @"https://www.school-portal.example/WeChatFrontPage/" + MicCode + @"/";
+            string BasePath = FileRoot + "WeChatFrontPage/" + MicCode + "/";
+            string ResTempPath = FileUrl + "WeChatFrontPage/" + MicCode + @"/";
             string ActImgNew = BasePath + LastFile;
 
 
@@ -701,7 +701,7 @@ namespace DALMERO.ApplicationService
             var wxCFG = GetWxCodeConfig(MicCode.ToUpper());
 
             // 1、向微信服务器,用户的code,AppID,AppSecret
-            HttpWebRequest mRequest = (HttpWebRequest)WebRequest.Create("https://api.weixin.qq.com/sns/jscode2session?appid=" + wxCFG.appid + "&secret=" + wxCFG.secret + "&js_code=" + js_code + "&grant_type=authorization_code");
+            HttpWebRequest mRequest = (HttpWebRequest)WebRequest.Create(WeixinConfig.ApiUrl + "sns/jscode2session?appid=" + wxCFG.appid + "&secret=" + wxCFG.secret + "&js_code=" + js_code + "&grant_type=authorization_code");
             mRequest.Method = "GET";
             mRequest.ContentType = "text/html;charset=UTF-8";
             HttpWebResponse response = (HttpWebResponse)mRequest.GetResponse();

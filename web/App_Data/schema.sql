@@ -436,7 +436,8 @@ create table TS13_03_WeChart_Activity_Content (
 create table TS13_02_WeChart_Activity_ShareLog (
     TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
     CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
-    ActID nvarchar(36) COLLATE NOCASE, ShareNo nvarchar(20) COLLATE NOCASE, SharePersonID nvarchar(36) COLLATE NOCASE, ShareSchoolID nvarchar(36) COLLATE NOCASE, MicCode nvarchar(50) COLLATE NOCASE
+    ActID nvarchar(36) COLLATE NOCASE, ShareNo nvarchar(20) COLLATE NOCASE, SharePersonID nvarchar(36) COLLATE NOCASE, ShareSchoolID nvarchar(36) COLLATE NOCASE, MicCode nvarchar(50) COLLATE NOCASE,
+    SunQrCode nvarchar(200) COLLATE NOCASE
 );
 
 -- 活动参与记录

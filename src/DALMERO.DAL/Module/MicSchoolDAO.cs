@@ -426,5 +426,31 @@ namespace DALMERO.DAL.Module
                 union all select SchoolID from MS15_MicSchoolWeb where IsDelete=0 and MicCode=@MicCode", new { MicCode });
         }
         #endregion
+
+        #region 小程序码（WxManageHandler）
+        /// <summary>
+        /// 分享码的小程序码地址：Tables[0].Rows[0][0]（无记录或为空表示尚未生成）
+        /// </summary>
+        public DataSet GetActSunQrCode(string ShareNo)
+        {
+            return ExecuteDataSet("select SunQrCode from TS13_02_WeChart_Activity_ShareLog where IsDelete=0 and ShareNo=@ShareNo", new { ShareNo });
+        }
+
+        /// <summary>
+        /// 保存分享码的小程序码地址
+        /// </summary>
+        public void SetActSunQrCode(string ShareNo, string url)
+        {
+            ExecuteNonQuery("update TS13_02_WeChart_Activity_ShareLog set SunQrCode=@url where IsDelete=0 and ShareNo=@ShareNo", new { ShareNo, url });
+        }
+
+        /// <summary>
+        /// 保存活动（模板）的小程序码地址
+        /// </summary>
+        public void SetActSunQrCodeByActCode(string ActCode, string url)
+        {
+            ExecuteNonQuery("update MS13_WeChart_Activity set TempQrCode=@url where IsDelete=0 and ActCode=@ActCode", new { ActCode, url });
+        }
+        #endregion
     }
 }

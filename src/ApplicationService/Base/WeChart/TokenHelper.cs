@@ -1,0 +1,60 @@
+using System;
+using System.Net;
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+namespace DALMERO.ApplicationService.Base.WeChart.WeixinConfig
+{
+    /// <summary>
+    /// 公众号的 access_token 与 JS-SDK 票据（jsapi_ticket），取得后缓存 6000 秒
+    /// </summary>
+    public class TokenHelper
+    {
+        private const int CacheSeconds = 6000;
+
+        private readonly string appId;
+
+        private readonly string appSecret;
+
+        private string ticket;
+
+        private DateTime ticketTime;
+
+        public TokenHelper(string pAppID, string pAppSecret)
+        {
+            this.appId = pAppID;
+            this.appSecret = pAppSecret;
+        }
+
+        #region 方法
+        /// <summary>
+        /// JS-SDK 票据：先取 access_token，再取 jsapi 票据；微信应答无票据时为空字符串
+        /// </summary>
+        /// <param name="forceRefresh">为 true 时不用缓存</param>
+        public string GetJSTickect(bool forceRefresh)
+        {
+            lock (this)
+            {
+                if (forceRefresh || string.IsNullOrEmpty(ticket) || (DateTime.Now - ticketTime).TotalSeconds > CacheSeconds)
+                {
+                    string token = (string)Get("cgi-bin/token?grant_type=client_credential&appid=" + Uri.EscapeDataString(appId) + "&secret=" + Uri.EscapeDataString(appSecret))["access_token"];
+                    ticket = (string)Get("cgi-bin/ticket/getticket?type=jsapi&access_token=" + Uri.EscapeDataString(token ?? ""))["ticket"] ?? "";
+                    ticketTime = DateTime.Now;
+                }
+                return ticket;
+            }
+        }
+
+        /// <summary>
+        /// GET 微信服务器 API，返回应答 JSON
+        /// </summary>
+        private static JObject Get(string pPathAndQuery)
+        {
+            using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                return JObject.Parse(client.DownloadString(DALMERO.ApplicationService.Base.WeixinConfig.ApiUrl + pPathAndQuery));
+            }
+        }
+        #endregion
+    }
+}
