@@ -28,6 +28,7 @@ http {
     scgi_temp_path $run/tmp;
     server {
         listen 127.0.0.1:$PORT;
+        client_max_body_size 4m;
         root $root/web;
         location / {
             fastcgi_pass 127.0.0.1:$FCGI_PORT;
