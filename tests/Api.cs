@@ -27,6 +27,7 @@ namespace DALMERO.Tests
             Factory = DbProviderFactories.GetFactory(Setting.ProviderName);
             RuntimeHelpers.RunClassConstructor(typeof(BaseDAO).TypeHandle);
             RuntimeHelpers.RunClassConstructor(typeof(ApplicationService.WeChat.SendMsg).TypeHandle);
+            RuntimeHelpers.RunClassConstructor(typeof(ApplicationService.Base.WeixinConfig).TypeHandle);
         }
 
         private static readonly ConnectionStringSettings Setting;
