@@ -21,6 +21,7 @@ namespace WeChatApi
     /// Endpoints: GET /cgi-bin/token (access token), POST /cgi-bin/message/template/send (template message),
     /// GET /cgi-bin/ticket/getticket (JS-SDK ticket, one per appid), GET /sns/jscode2session (openid and session_key derived from the code),
     /// POST /wxa/img_sec_check and /wxa/msg_sec_check (content checks), POST /wxa/getwxacodeunlimit (a QR code of the scene, JPEG),
+    /// POST /cgi-bin/media/upload and GET /cgi-bin/media/get (temporary media: multipart field "media" kept, then given back),
     /// and, for tests and tries, GET /stub/sent (the template messages received, oldest first).
     /// Errors come as WeChat gives them: HTTP 200 with errcode/errmsg.
     /// </summary>
@@ -32,6 +33,9 @@ namespace WeChatApi
 
         /// <summary>Content holding this word is flagged as risky.</summary>
         public const string RiskyMarker = "RISKY";
+
+        /// <summary>Temporary media uploaded, by media_id.</summary>
+        private readonly Dictionary<string, byte[]> _media = new Dictionary<string, byte[]>();
 
         /// <summary>Template messages received (the JSON bodies).</summary>
         public List<JObject> Sent { get; } = new List<JObject>();
@@ -103,6 +107,12 @@ namespace WeChatApi
                         break;
                     case "POST /wxa/getwxacodeunlimit":
                         answer = WxaCode(request.QueryString["access_token"], Encoding.UTF8.GetString(ReadBody(request)));
+                        break;
+                    case "POST /cgi-bin/media/upload":
+                        answer = MediaUpload(request.QueryString["access_token"], request.QueryString["type"], request.ContentType, ReadBody(request));
+                        break;
+                    case "GET /cgi-bin/media/get":
+                        answer = MediaGet(request.QueryString["access_token"], request.QueryString["media_id"]);
                         break;
                     case "GET /stub/sent":
                         answer = Sent;
@@ -272,6 +282,40 @@ namespace WeChatApi
                 bitmap.Save(image, ImageFormat.Jpeg);
                 return image.ToArray();
             }
+        }
+        #endregion
+
+        #region Temporary media
+        /// <summary>Keeps the file of the multipart field "media"; answers its media_id.</summary>
+        private object MediaUpload(string token, string type, string contentType, byte[] body)
+        {
+            if (token == null || !_tokens.ContainsKey(token))
+            {
+                return InvalidToken();
+            }
+            Encoding latin1 = Encoding.GetEncoding("ISO-8859-1");
+            string text = latin1.GetString(body);
+            int boundary = (contentType ?? "").IndexOf("boundary=");
+            int field = text.IndexOf("name=\"media\"");
+            int start = field < 0 ? -1 : text.IndexOf("\r\n\r\n", field);
+            int end = start < 0 || boundary < 0 ? -1 : text.IndexOf("\r\n--" + contentType.Substring(boundary + 9).Trim('"'), start);
+            if (end < 0)
+            {
+                return Error(41005, "media data missing");
+            }
+            string id = "media-" + Guid.NewGuid().ToString("N");
+            _media.Add(id, body.Skip(start + 4).Take(end - start - 4).ToArray());
+            return new { type, media_id = id, created_at = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+        }
+
+        /// <summary>The file of an uploaded media_id.</summary>
+        private object MediaGet(string token, string mediaId)
+        {
+            if (token == null || !_tokens.ContainsKey(token))
+            {
+                return InvalidToken();
+            }
+            return mediaId != null && _media.ContainsKey(mediaId) ? (object)_media[mediaId] : Error(40007, "invalid media_id");
         }
         #endregion
 

@@ -172,7 +172,7 @@ create table Fenvobex_Student (
     StudentStatus nvarchar(10) COLLATE NOCASE, Photo_Url nvarchar(200) COLLATE NOCASE, CreateTime datetime, IsEnabled int,
     IsActivation int, ActivateEndDate datetime, Student_Addr1 nvarchar(200) COLLATE NOCASE,
     Gardian2_Name nvarchar(50) COLLATE NOCASE, Gardian2_Tel nvarchar(50) COLLATE NOCASE, RecommendStudentID nvarchar(36) COLLATE NOCASE,
-    Integral int default 0, AcAmount decimal(18,2) default 0, IsRenew int default 0, ThisPayDate datetime, NextPayDate datetime
+    Integral int default 0, AcAmount decimal(18,2) default 0, IsRenew int default 0, ThisPayDate datetime, NextPayDate datetime, IsFormal int
 );
 
 create table School_Course (
@@ -189,7 +189,7 @@ create table School_Class_Profile (
 create table School_Class_Student (
     TID nvarchar(36) COLLATE NOCASE primary key, Class_ID int, StudentID nvarchar(36) COLLATE NOCASE, IsDelete int, StudyType int,
     CreateDateTime datetime, OriginalOrderID int, SchoolID nvarchar(36) COLLATE NOCASE, ClassPrice decimal(18,2),
-    ClassNum int, ClassAmount decimal(18,2)
+    ClassNum int, ClassAmount decimal(18,2), Selected int, ExpireStatus nvarchar(20) COLLATE NOCASE, LastUpdateDateTime datetime
 );
 
 -- ==== Issue 14: 总部客户服务日志与产品销售 ====
@@ -397,7 +397,7 @@ create table MS84_CwModel (
     TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
     CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
     CwNo nvarchar(20) COLLATE NOCASE, CwTitle nvarchar(100) COLLATE NOCASE, CwType nvarchar(20) COLLATE NOCASE, Describe nvarchar(500) COLLATE NOCASE,
-    Label nvarchar(500) COLLATE NOCASE, IsRes int, CwStatus nvarchar(20) COLLATE NOCASE, EditionNo nvarchar(20) COLLATE NOCASE
+    Label nvarchar(500) COLLATE NOCASE, IsRes int, CwStatus nvarchar(20) COLLATE NOCASE, EditionNo nvarchar(20) COLLATE NOCASE, RM1 nvarchar(500) COLLATE NOCASE
 );
 
 create table TS84_01_CwModelDetail (

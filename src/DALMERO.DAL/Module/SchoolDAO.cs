@@ -312,5 +312,23 @@ namespace DALMERO.DAL.Module
                 ) as t", new { SchoolID = pSchoolID, CurrentUserInfo.PersonID }, pTran);
         }
         #endregion
+
+        #region 上传处理程序（UpLoadsHandler）
+        /// <summary>
+        /// 执行调用方拼好的语句（可为多条语句，不在事务中）
+        /// </summary>
+        public void SaveUrl(string pSql)
+        {
+            ExecuteNonQuery(pSql);
+        }
+
+        /// <summary>
+        /// 执行调用方拼好的查询
+        /// </summary>
+        public DataSet GetDataSet(string pSql)
+        {
+            return ExecuteDataSet(pSql);
+        }
+        #endregion
     }
 }

@@ -164,7 +164,7 @@ namespace DALMERO.ApplicationService
             //存本地的活动ID，有传进来的，没有就生成
             ID = string.IsNullOrEmpty(ID) ? Guid.NewGuid().ToString() : ID;
 
-            var url = "E:\\WebSiteFiles\\selvevo\\WebSiteResourcesFiles\\Activity\\" + ID + "\\";
+            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/Activity/" + ID + "/";
             string relativeUrl = "WebSiteResourcesFiles\\Activity\\" + ID + "\\";
             string pathZip = url + fileZipName;
             string pathImg = url + fileImgName;
@@ -232,7 +232,7 @@ namespace DALMERO.ApplicationService
             string mediaId = context.Request["voiceId"];
             string BasePath = TokenHelper.GetToken(false);
             //存amr文件路径
-            var url = "E:\\WebSiteFiles\\selvevo\\WebSiteResourcesFiles\\Community\\Audio\\";
+            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/Community/Audio/";
             if (!Directory.Exists(url))
             {
                 Directory.CreateDirectory(url);
@@ -261,7 +261,7 @@ namespace DALMERO.ApplicationService
             //设置最终的图片名
             string fileImgName = "Img" + st + SuffixImg;
             //储存的物理路径
-            var url = "E:\\WebSiteFiles\\selvevo\\WebSiteResourcesFiles\\Community\\Img\\";
+            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/Community/Img/";
             //返回的相对路径
             string relative = "WebSiteResourcesFiles\\Community\\Img\\";
             string pathImg = url + fileImgName;
@@ -352,7 +352,7 @@ namespace DALMERO.ApplicationService
             string SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg);
 
             string fileImgName = "Img" + st + SuffixImg;
-            var url = "E:\\WebSiteFiles\\selvevo\\WebSiteResourcesFiles\\SchoolServerLog\\Img\\";
+            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/SchoolServerLog/Img/";
             var path = "WebSiteResourcesFiles\\SchoolServerLog\\Img\\";
             string pathImg = url + fileImgName;
             if (!Directory.Exists(url))
@@ -399,7 +399,7 @@ namespace DALMERO.ApplicationService
             string SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg);
 
             string fileName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
-            var url = "E:\\WebSiteFiles\\selvevo\\WebSiteResourcesFiles\\SchoolServerLog\\File\\";
+            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/SchoolServerLog/File/";
             var path = "WebSiteResourcesFiles\\SchoolServerLog\\File\\";
             string pathImg = url + fileName;
             if (!Directory.Exists(url))
@@ -445,7 +445,7 @@ namespace DALMERO.ApplicationService
             string SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg);
 
             string fileImgName = "Img" + st + SuffixImg;
-            var url = "E:\\WebSiteFiles\\selvevo\\WebSiteResourcesFiles\\StudentServerLog\\Img\\";
+            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/StudentServerLog/Img/";
             var path = "WebSiteResourcesFiles\\StudentServerLog\\Img\\";
             string pathImg = url + fileImgName;
             if (!Directory.Exists(url))
@@ -491,7 +491,7 @@ namespace DALMERO.ApplicationService
             string SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg);
 
             string fileName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
-            var url = "E:\\WebSiteFiles\\selvevo\\WebSiteResourcesFiles\\StudentServerLog\\File\\";
+            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/StudentServerLog/File/";
             var path = "WebSiteResourcesFiles\\StudentServerLog\\File\\";
             string pathImg = url + fileName;
             if (!Directory.Exists(url))
@@ -535,7 +535,7 @@ namespace DALMERO.ApplicationService
 
             string fileImgName = "Img" + st + SuffixImg;
 
-            var url = "E:\\WebSiteFiles\\selvevo\\Admin\\StudentUpLoadImages\\" + SchoolCode + "\\Img\\";
+            var url = UpLoadsConfig.FileRoot + "Admin/StudentUpLoadImages/" + SchoolCode + "/Img/";
             var path = "../StudentUpLoadImages//" + SchoolCode + "//Img//";
 
             string pathImg = url + fileImgName;
@@ -568,7 +568,7 @@ namespace DALMERO.ApplicationService
             string ImgUrl = condition.ImgUrl;
             if (ImgUrl.IndexOf("qlogo") > 0)
             {//是微信的头像
-                var url = "E:\\WebSiteFiles\\selvevo\\Admin\\StudentUpLoadImages\\" + SchoolCode + "\\Img\\";
+                var url = UpLoadsConfig.FileRoot + "Admin/StudentUpLoadImages/" + SchoolCode + "/Img/";
                 var path = "../StudentUpLoadImages//" + SchoolCode + "//Img//";
 
                 var name = DateTime.Now.ToString("yyyyMMddhhmmssfff") + ".jpg";
@@ -683,10 +683,10 @@ namespace DALMERO.ApplicationService
             userInfo.PersonID = "";
             DALMERO.DAL.Module.SchoolDAO dao = new DALMERO.DAL.Module.SchoolDAO(userInfo);
 
-            var Sql = @"select * from WX.dbo.Fenvobex_Student where StudentStatus='A' 
-                and ClientID='" + SqlValue(ClassID) + "'";
+            var Sql = @"select StudentID,StudentName,Sex,Photo_Url,CreateTime from WX.dbo.Fenvobex_Student where StudentStatus='A' and IsFormal=0
+                and StudentID in (select StudentID from WX.dbo.School_Class_Student where Class_ID='" + SqlValue(ClassID) + "')";
             DataTable dt = dao.GetDataSet(Sql.ToString()).Tables[0];
-            hanler.ResponseJSON(new { Error = "0", Message = "ok" });
+            hanler.ResponseJSON(new { Error = "0", Message = "ok", Data = dt });
         }
 
 
@@ -742,19 +742,19 @@ namespace DALMERO.ApplicationService
 
             var fileImgName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
 
-            var ImgRule = ".bmp.jpg.png.tif.gif.pcx.tga.exif.fpx.svg.psd.cdr.pcd.dxf.ufo.eps.ai.raw.WMF.webp";
+            var ImgRule = ".bmp.jpg.png.tif.gif.pcx.tga.exif.fpx.svg.psd.cdr.pcd.dxf.ufo.eps.ai.raw.wmf.webp";
             var AudioRule = ".cda.wav.mp3.wma.ra.midi.ogg.ape.flac.aac";
             var FileType = "File";
             if (ImgRule.IndexOf(SuffixImg) >= 0)
             {
                 FileType = "Img";
             }
-            else if (AudioRule.IndexOf(SuffixImg) > 0)
+            else if (AudioRule.IndexOf(SuffixImg) >= 0)
             {
                 FileType = "Audio";
             }
             var PathTime = FileType + DateTime.Now.ToString("yyyyMM");
-            var url = "E:\\WebSiteFiles\\selvevo\\WebSiteResourcesFiles\\QuestionBank\\" + PathTime + "\\";
+            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/QuestionBank/" + PathTime + "/";
             var path = "WebSiteResourcesFiles\\QuestionBank\\" + PathTime + "\\";
             string pathImg = url + fileImgName;
             if (!Directory.Exists(url))
@@ -783,8 +783,8 @@ namespace DALMERO.ApplicationService
 
             var fileImgName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
 
-            var url = "E:\\WebSiteFiles\\selvevo\\WebSiteResourcesFiles\\QuestionBank\\Edition\\";
-            var path = "http://www.school-site.example//WebSiteResourcesFiles//QuestionBank//Edition//";
+            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/QuestionBank/Edition/";
+            var path = UpLoadsConfig.FileUrl + "WebSiteResourcesFiles//QuestionBank//Edition//";
 
             string pathImg = url + fileImgName;
             if (!Directory.Exists(url))
@@ -813,7 +813,7 @@ namespace DALMERO.ApplicationService
 
             var fileImgName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
 
-            var url = "E:\\WebSiteFiles\\selvevo\\Admin\\SchoolUpLoadImages\\";
+            var url = UpLoadsConfig.FileRoot + "Admin/SchoolUpLoadImages/";
             var path = "..//SchoolUpLoadImages//";
             string pathImg = url + fileImgName;
             if (!Directory.Exists(url))
@@ -842,7 +842,7 @@ namespace DALMERO.ApplicationService
 
             var fileImgName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
 
-            var url = "E:\\WebSiteFiles\\selvevo\\Admin\\TeacherUpLoadImages\\";
+            var url = UpLoadsConfig.FileRoot + "Admin/TeacherUpLoadImages/";
             var path = "..//TeacherUpLoadImages//";
             string pathImg = url + fileImgName;
             if (!Directory.Exists(url))
@@ -871,7 +871,7 @@ namespace DALMERO.ApplicationService
 
             var fileImgName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
 
-            var url = "E:\\WebSiteFiles\\selvevo\\Admin\\MicCourseUploadImages\\";
+            var url = UpLoadsConfig.FileRoot + "Admin/MicCourseUploadImages/";
             var path = "..//MicCourseUploadImages//";
             string pathImg = url + fileImgName;
             if (!Directory.Exists(url))
@@ -900,7 +900,7 @@ namespace DALMERO.ApplicationService
 
             var fileImgName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
 
-            var url = "E:\\WebSiteFiles\\selvevo\\Admin\\StudentStyleUpLoadImages\\";
+            var url = UpLoadsConfig.FileRoot + "Admin/StudentStyleUpLoadImages/";
             var path = "..//StudentStyleUpLoadImages//";
             string pathImg = url + fileImgName;
             if (!Directory.Exists(url))
@@ -930,8 +930,8 @@ namespace DALMERO.ApplicationService
 
             var fileImgName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
 
-            var url = "E:\\WebSiteFiles\\selvevo\\WebSiteResourcesFiles\\EmployeeImgs\\";
-            var path = "http://www.school-site.example//WebSiteResourcesFiles//EmployeeImgs//";
+            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/EmployeeImgs/";
+            var path = UpLoadsConfig.FileUrl + "WebSiteResourcesFiles//EmployeeImgs//";
             string pathImg = url + fileImgName;
             if (!Directory.Exists(url))
             {
@@ -976,8 +976,8 @@ namespace DALMERO.ApplicationService
 
             var fileImgName = st + SuffixImg;
 
-            var url = "E:\\WebSiteFiles\\selvevo\\WebSiteResourcesFiles\\" + S + "\\LMS\\" + FileType_ + "\\";
-            var path = "http://www.school-site.example//WebSiteResourcesFiles//" + S + "//LMS//" + FileType_ + "//";
+            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/" + S + "/LMS/" + FileType_ + "/";
+            var path = UpLoadsConfig.FileUrl + "WebSiteResourcesFiles//" + S + "//LMS//" + FileType_ + "//";
 
             string pathImg = url + fileImgName;
             if (!Directory.Exists(url))

@@ -20,6 +20,12 @@ namespace DALMERO.ApplicationService.Base.WeChart.WeixinConfig
 
         private DateTime ticketTime;
 
+        private static readonly object tokenLock = new object();
+
+        private static string token;
+
+        private static DateTime tokenTime;
+
         public TokenHelper(string pAppID, string pAppSecret)
         {
             this.appId = pAppID;
@@ -42,6 +48,24 @@ namespace DALMERO.ApplicationService.Base.WeChart.WeixinConfig
                     ticketTime = DateTime.Now;
                 }
                 return ticket;
+            }
+        }
+
+        /// <summary>
+        /// 公众号（WeixinConfig 的凭据）的 access_token；微信应答无 access_token 时为 null
+        /// </summary>
+        /// <param name="forceRefresh">为 true 时不用缓存</param>
+        public static string GetToken(bool forceRefresh)
+        {
+            DALMERO.ApplicationService.Base.WeixinConfig.Register();
+            lock (tokenLock)
+            {
+                if (forceRefresh || string.IsNullOrEmpty(token) || (DateTime.Now - tokenTime).TotalSeconds > CacheSeconds)
+                {
+                    token = (string)Get("cgi-bin/token?grant_type=client_credential&appid=" + Uri.EscapeDataString(DALMERO.ApplicationService.Base.WeixinConfig.AppID) + "&secret=" + Uri.EscapeDataString(DALMERO.ApplicationService.Base.WeixinConfig.AppSecret))["access_token"];
+                    tokenTime = DateTime.Now;
+                }
+                return token;
             }
         }
 
