@@ -126,6 +126,21 @@ namespace SqlServer
                 }
             }
 
+            /// <summary>convert(nvarchar(n), d, 120) (ODBC date text, cut to n characters) → substr(d, 1, n): dates are stored in that form.</summary>
+            public override void Visit(ConvertCall node)
+            {
+                var style = node.Style as IntegerLiteral;
+                var type = node.DataType as SqlDataTypeReference;
+                if (style == null || style.Value != "120" || type == null || type.Parameters.Count != 1)
+                {
+                    throw new NotSupportedException("The SQL Server stand-in supports only convert(nvarchar(n), d, 120).");
+                }
+                Blank(node.FirstTokenIndex, node.Parameter.FirstTokenIndex - 1);
+                Blank(node.Parameter.LastTokenIndex + 1, node.LastTokenIndex);
+                _replace[node.FirstTokenIndex] = "substr(";
+                _replace[node.LastTokenIndex] = ",1," + type.Parameters[0].Value + ")";
+            }
+
             /// <summary>right(s, n) → tsql_right(s, n) (RIGHT is a keyword in SQLite).</summary>
             public override void Visit(RightFunctionCall node)
             {

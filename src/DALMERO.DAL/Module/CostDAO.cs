@@ -49,6 +49,42 @@ namespace DALMERO.DAL.Module
             return ExecuteDataSet(sql, new { CurrentUserInfo.SchoolID, LabelDate = pLabelDate ?? "", TypeID = pTypeID, Begin = pBegin, End = pEnd });
         }
 
+        #region 报表
+        /// <summary>
+        /// @BeginMonth（含）至 @EndLimit（不含）各费用类型的金额（空为不限）
+        /// </summary>
+        internal const string CostByTypeSql = @"select isnull(ty.TypeName,'') as TypeName,sum(d.CostMoney) as CostMoney from MS44_SchoolCostDetail d
+                left join MS45_SchoolCostType ty on ty.SchoolID=d.SchoolID and ty.TypeID=d.CostType and ty.IsDelete=0
+                where d.SchoolID=@SchoolID and d.IsDelete=0 and (@BeginMonth='' or d.LabelDate>=@BeginMonth) and (@EndLimit='' or d.LabelDate<@EndLimit)
+                group by ty.TypeName";
+
+        /// <summary>
+        /// 某月费用饼图：Tables[0] 各类型金额，Tables[1] 当月合计
+        /// </summary>
+        /// <param name="month">yyyy-MM</param>
+        public DataSet TableForFeeInMonthPie(string month)
+        {
+            return ExecuteDataSet("select * from (" + CostByTypeSql + ") c order by CostMoney desc\n select isnull(sum(CostMoney),0) as CostMoney from (" + CostByTypeSql + ") c",
+                new { CurrentUserInfo.SchoolID, BeginMonth = ReportToExcelDAO.MonthOf(month, 0), EndLimit = ReportToExcelDAO.MonthOf(month, 1) });
+        }
+
+        /// <summary>
+        /// 某月费用明细：Tables[0] 为第 (begin, end] 条，Tables[1] 为条数，Tables[2] 为合计金额
+        /// </summary>
+        public DataSet TableForFeeInMonthList(string month, int rn1, int rn2)
+        {
+            DataSet ds = GetCostDetailList(month ?? "", 0, false, rn1, rn2);
+            DataTable total = ds.Tables[1];
+            ds.Tables.Remove(total);
+            DataTable count = ExecuteDataTable("select count(*) from MS44_SchoolCostDetail where SchoolID=@SchoolID and IsDelete=0 and LabelDate like @LabelDate + '%'",
+                new { CurrentUserInfo.SchoolID, LabelDate = month ?? "" }).Copy();
+            count.TableName = "Count";
+            ds.Tables.Add(count);
+            ds.Tables.Add(total);
+            return ds;
+        }
+        #endregion
+
         /// <summary>
         /// 当前学校最大的费用类型ID（没有时为 0）
         /// </summary>

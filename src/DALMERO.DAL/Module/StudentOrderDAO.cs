@@ -20,6 +20,18 @@ namespace DALMERO.DAL.Module
         private const string Balances = @" (select row_number() over (partition by StudentID order by CreateDateTime desc) as __rn,StudentID,surplusAmount
                 from MS28_StudentCapital where IsDelete=0 and SchoolID=@SchoolID) b";
 
+        /// <summary>
+        /// 当前学校的账户订单（含学生姓名、电话、经办人与实收 NetReceiptsAmount）
+        /// </summary>
+        internal const string OrderSql = @"select o.OrderID,o.OrderNo,o.OrderType,o.OrderLabel,o.TotalAmount,o.CreateDate,o.StudentID
+                    ,s.StudentName,s.Gardian_Tel as PhoneNo,p.RealName as CreatePersonName
+                    ,isnull((select sum(r.PayMoney) from WX.dbo.Student_Order_Receipts r
+                        inner join WX.dbo.Student_Order_Receivable v on v.ReceivableID=r.ReceivableID where v.OrderID=o.OrderID),0) as NetReceiptsAmount
+                from WX.dbo.Student_Order o
+                    left join WX.dbo.Fenvobex_Student s on s.StudentID=o.StudentID
+                    left join MS07_CMSPersonInfo p on p.TID=o.CreateMan
+                where o.ClientID=@SchoolID";
+
         #region 查询
         /// <summary>
         /// 账户订单列表：Tables[0] 为第 (begin, end] 条（新的在前），Tables[1] 为总数，Tables[2] 为订单总额
@@ -27,14 +39,7 @@ namespace DALMERO.DAL.Module
         /// <param name="pFilter">别名 t 上的条件（以 and 开头）</param>
         public DataSet GetOrderList(string pFilter, int pBegin, int pEnd)
         {
-            string from = @" from (select o.OrderID,o.OrderNo,o.OrderType,o.OrderLabel,o.TotalAmount,o.CreateDate,o.StudentID
-                    ,s.StudentName,s.Gardian_Tel as PhoneNo,p.RealName as CreatePersonName
-                    ,isnull((select sum(r.PayMoney) from WX.dbo.Student_Order_Receipts r
-                        inner join WX.dbo.Student_Order_Receivable v on v.ReceivableID=r.ReceivableID where v.OrderID=o.OrderID),0) as NetReceiptsAmount
-                from WX.dbo.Student_Order o
-                    left join WX.dbo.Fenvobex_Student s on s.StudentID=o.StudentID
-                    left join MS07_CMSPersonInfo p on p.TID=o.CreateMan
-                where o.ClientID=@SchoolID) t where 1=1" + pFilter;
+            string from = " from (" + OrderSql + ") t where 1=1" + pFilter;
             string sql = @"select * from (select row_number() over (order by t.CreateDate desc) as __rn,t.*" + from + @") p
                 where __rn>@Begin and __rn<=@End order by __rn
                 select count(*)" + from + @"

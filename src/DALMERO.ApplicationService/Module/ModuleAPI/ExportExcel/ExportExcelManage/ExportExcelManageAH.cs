@@ -737,7 +737,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             string BeginDate = pRequest.Parameters.BeginDate;
             string EndDate = pRequest.Parameters.EndDate;
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForChannel(BeginDate, EndDate).Tables[0];
+            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, 0, 1000000, " OrderDate desc").Tables[0];
 
             List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
 
