@@ -219,7 +219,7 @@ namespace DALMERO.Tests
         /// <summary>
         /// 最简的寄宿请求：POST 的请求体与内容类型，应答写入 Output
         /// </summary>
-        private class WorkerRequest : HttpWorkerRequest
+        internal class WorkerRequest : HttpWorkerRequest
         {
             private readonly string query;
             private readonly byte[] body;

@@ -90,5 +90,46 @@ namespace DALMERO.BLL.Module
             }
             return ExportFolder + "/" + name;
         }
+
+        #region 导入模板
+        /// <summary>
+        /// 写出导入模板：名为配置 text 的数据表（表头为导入规则各列）及“导入规则”表；配置中没有 pName 时只有“导入规则”表
+        /// </summary>
+        /// <param name="pConfigSet">ETCLConfig.xml</param>
+        /// <param name="pImportRoleSet">ImportRole.xml</param>
+        /// <param name="pPath">.xlsx 文件路径（目录已存在）</param>
+        public void AddImportRole(IWorkbook pWorkbook, DataSet pConfigSet, DataSet pImportRoleSet, string pName, string pPath)
+        {
+            string id = "id='" + pName.Replace("'", "''") + "'";
+            DataRow[] config = pConfigSet.Tables[0].Select(id);
+            DataRow[] rules = config.Length == 0 ? new DataRow[0] : pImportRoleSet.Tables[0].Select(id);
+            if (config.Length > 0)
+            {
+                IRow head = pWorkbook.CreateSheet(config[0]["text"].ToString()).CreateRow(0);
+                for (int i = 0; i < rules.Length; i++)
+                {
+                    head.CreateCell(i).SetCellValue(rules[i]["column"].ToString());
+                }
+            }
+            ISheet ruleSheet = pWorkbook.CreateSheet("导入规则");
+            string[] titles = { "列名", "是否必填", "说明" };
+            IRow title = ruleSheet.CreateRow(0);
+            for (int c = 0; c < titles.Length; c++)
+            {
+                title.CreateCell(c).SetCellValue(titles[c]);
+            }
+            for (int i = 0; i < rules.Length; i++)
+            {
+                IRow row = ruleSheet.CreateRow(i + 1);
+                row.CreateCell(0).SetCellValue(rules[i]["column"].ToString());
+                row.CreateCell(1).SetCellValue(rules[i]["required"].ToString() == "1" ? "是" : "否");
+                row.CreateCell(2).SetCellValue(rules[i]["remark"].ToString());
+            }
+            using (FileStream stream = new FileStream(pPath, FileMode.Create))
+            {
+                pWorkbook.Write(stream);
+            }
+        }
+        #endregion
     }
 }

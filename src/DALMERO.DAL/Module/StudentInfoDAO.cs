@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using DALMERO.DAL.Base;
 using DALMERO.Infrastructure.Utility.App;
@@ -154,6 +155,15 @@ namespace DALMERO.DAL.Module
         public DataSet GetStudentList(int pBegin, int pEnd, string pEveryWhere, string pOrderBy)
         {
             return ExecutePage(StudentListFrom(pEveryWhere), pOrderBy, pBegin, pEnd, new { CurrentUserInfo.SchoolID });
+        }
+
+        /// <summary>
+        /// 已被学生使用的登录名（逗号分隔的登录名中，任一学校）
+        /// </summary>
+        public DataSet GetExistUserName(string pUserNames)
+        {
+            var args = new Dictionary<string, object>();
+            return ExecuteDataSet("select UserName from WX.dbo.Fenvobex_Student where UserName in " + InList(pUserNames, args), args);
         }
 
         /// <summary>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="DALMERO.ApplicationService.ETCL.ETCLEntryHandler" %>
