@@ -111,11 +111,11 @@ namespace DALMERO.Tests
             var first = Report("TableForStudentNamingMain", new { BeginDate = "2026-12-01", EndDate = "2026-12-31", PageIndex = 1, PageNum = 1, OrderBy = "SumNamingNum desc" });
             Assert.Equal("12", (string)first["count"]);
             Assert.Equal(3, (int)first["rows"].Single()["SumNamingNum"]);
-            Assert.Equal(4, (int)first["totalData"][0]["NamingNum"]);
+            Assert.Equal(4, (int)first["totalData"][0]["SumNamingNum"]);
             var second = Report("TableForStudentNamingMain", new { BeginDate = "2026-12-01", EndDate = "2026-12-31", PageIndex = 2, PageNum = 1, OrderBy = "SumNamingNum desc" });
             Assert.Equal(1, (int)second["rows"].Single()["SumNamingNum"]);
             var all = Report("TableForStudentNamingMain", new { PageIndex = 1, PageNum = 10 });
-            Assert.Equal(5, (int)all["totalData"][0]["NamingNum"]);
+            Assert.Equal(5, (int)all["totalData"][0]["SumNamingNum"]);
             Assert.Equal("0", (string)Report("TableForStudentNamingMain", new { PageIndex = 1, PageNum = 10, ClassStatus = "off" })["count"]);
             var surplus = Report("TableForClassSurplusNaming", new { PageIndex = 1, PageNum = 10, ClassStatus = "on", OrderBy = "ClassName" })["rows"].Single(r => (string)r["ClassName"] == "钢琴班");
             Assert.Equal(15, (int)surplus["SuplusNamingNum"]);

@@ -99,7 +99,8 @@ namespace DALMERO.DAL.Module
         /// </summary>
         private static string TeacherNaming(string pKeys)
         {
-            return "select g.*,g.ClassCount as ClassNum from (" + NamingGroup(pKeys, " and t.TeacherID is not null") + ") g";
+            return "select " + pKeys.Replace("t.", "g.") + @",g.PersonName,g.ClassCount as ClassNum,g.StudentNum,g.LessonNum,g.NamingNum,g.AttendNum,g.NamingAmount
+                ,g.ClassAmount,g.SuplusNum,g.SuplusAmount from (" + NamingGroup(pKeys, " and t.TeacherID is not null") + ") g";
         }
 
         /// <summary>
@@ -107,7 +108,7 @@ namespace DALMERO.DAL.Module
         /// </summary>
         private static string StudentNaming(string pKeys, string pWhere)
         {
-            return @"select g.*,g.LessonNum as SumClassNum,g.NamingNum as SumNamingNum,g.SuplusNum as SumSuplusNum
+            return "select " + pKeys.Replace("t.", "g.") + @",g.StudentName,g.UserName,g.PhoneNo,g.ClassCount,g.ClassAmount,g.LessonNum as SumClassNum,g.NamingNum as SumNamingNum,g.SuplusNum as SumSuplusNum
                 ,g.ClassAmount as SumClassAmount,g.NamingAmount as SumNamingAmount,g.SuplusAmount as SumSuplusAmount
                 from (" + NamingGroup(pKeys, pWhere) + ") g";
         }
@@ -235,7 +236,8 @@ namespace DALMERO.DAL.Module
         public DataSet TableForStudentNamingMain(string beginDate, string endDate, int rn1, int rn2, string orderBy, string classStatusWhere)
         {
             return Page(StudentNaming("t.StudentID", " " + classStatusWhere), "", orderBy, rn1, rn2, Args(beginDate, endDate),
-                NamingTotals + ",sum(SumSuplusNum) as SumSuplusNum,sum(SumSuplusAmount) as SumSuplusAmount");
+                string.Join(",", new[] { "SumClassNum", "SumNamingNum", "SumSuplusNum", "SumClassAmount", "SumNamingAmount", "SumSuplusAmount" }.Select(c => "sum(" + c + ") as " + c))
+                + ",count(*) as RowNum");
         }
 
         /// <summary>
@@ -449,18 +451,19 @@ namespace DALMERO.DAL.Module
         }
 
         /// <summary>
-        /// 每月实收、费用、工资
+        /// 每月实收（不含退费单）、退费、费用、工资
         /// </summary>
         public DataSet MonthFinancialAmount(string beginDate, string endDate)
         {
-            return ExecuteDataSet(@"select StatisticsMonth,sum(IncomeAmount) as IncomeAmount,sum(CostAmount) as CostAmount,sum(SalaryAmount) as SalaryAmount from (
-                    select convert(nvarchar(7),t.CreateDate,120) as StatisticsMonth,t.NetReceiptsAmount*1.0 as IncomeAmount,0.0 as CostAmount,0.0 as SalaryAmount
+            return ExecuteDataSet(@"select StatisticsMonth,sum(IncomeAmount) as IncomeAmount,sum(ReturnAmount) as ReturnAmount,sum(CostAmount) as CostAmount,sum(SalaryAmount) as SalaryAmount from (
+                    select convert(nvarchar(7),t.CreateDate,120) as StatisticsMonth,case when t.OrderType in " + RefundTypes + @" then 0 else t.NetReceiptsAmount end*1.0 as IncomeAmount
+                        ,case when t.OrderType in " + RefundTypes + @" then t.TotalAmount else 0 end*1.0 as ReturnAmount,0.0 as CostAmount,0.0 as SalaryAmount
                     from (" + StudentOrderDAO.OrderSql + ") t where " + InPeriod("t.CreateDate") + @"
                     union all
-                    select convert(nvarchar(7),d.LabelDate,120),0.0,d.CostMoney,0.0 from MS44_SchoolCostDetail d where d.SchoolID=@SchoolID and d.IsDelete=0
+                    select convert(nvarchar(7),d.LabelDate,120),0.0,0.0,d.CostMoney,0.0 from MS44_SchoolCostDetail d where d.SchoolID=@SchoolID and d.IsDelete=0
                         and (@BeginMonth='' or d.LabelDate>=@BeginMonth) and (@EndLimit='' or d.LabelDate<@EndLimit)
                     union all
-                    select convert(nvarchar(7),e.LabelDate,120),0.0,0.0,e.TotalSalary from MS41_EmployeeSalary e where e.SchoolID=@SchoolID and e.IsDelete=0
+                    select convert(nvarchar(7),e.LabelDate,120),0.0,0.0,0.0,e.TotalSalary from MS41_EmployeeSalary e where e.SchoolID=@SchoolID and e.IsDelete=0
                         and (@BeginMonth='' or e.LabelDate>=@BeginMonth) and (@EndLimit='' or e.LabelDate<@EndLimit)
                 ) x group by StatisticsMonth order by StatisticsMonth", Args(beginDate, endDate));
         }
