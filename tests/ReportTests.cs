@@ -157,6 +157,27 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void Sales_conversion_counts_leads_trial_visits_and_signed_orders_and_the_course_and_channel_filters_apply()
+        {
+            string[] leads = new[] { "13500000001", "13500000002" }.Select(tel =>
+            {
+                var answer = Api.Call("ModuleAPI", "Sale.ConsultManage", new { SchoolID = school, PersonID = teacher, Behavior = "SaveConsult",
+                    Parameters = new { SaveData = new { StudentName = "客户" + tel, ParentTel = tel, ConsultType = 1, ChannelID = 1, ListCourseName = "钢琴" } } });
+                return (string)answer["Data"]["Datas"];
+            }).ToArray();
+            Api.Sql(string.Format("update MS46_SaleConsult set StudentID='{0}',FollowPersonID='{1}' where TID='{2}'", students[0], teacher, leads[0]));
+            Api.Call("ModuleAPI", "Sale.ConsultManage", new { SchoolID = school, PersonID = teacher, Behavior = "SaveAppointClass",
+                Parameters = new { SaveAppoint = new { ConsultID = leads[0], ClassID = 1, IsAttend = 1, AppointDate = "2026-12-20" } } });
+
+            var mine = Report("TableForSaleInfoInCourse", new { PageIndex = 1, PageNum = 10, CourseID = "钢琴" })["Item1"].Single(r => (string)r["PersonID"] == teacher);
+            Assert.Equal(new[] { 1, 1, 1, 1, 100 }, new[] { "ConsultCount", "YuyueCount", "ShitingCount", "QianDanCount", "QianDanRate" }.Select(c => (int)mine[c]));
+            Assert.Equal(500m, (decimal)mine["OrderAmount"]);
+            Assert.Equal("2", (string)Report("TableForSaleInfoInChannel", new { PageIndex = 1, PageNum = 10 })["Item1"].Single()["ConsultCount"]);
+            Assert.Empty(Report("TableForSaleInfoInCourse", new { PageIndex = 1, PageNum = 10, ChannelID = "2" })["Item1"]);
+            Assert.Empty(Report("TableForSaleInfoInCourse", new { PageIndex = 1, PageNum = 10, CourseID = "舞蹈" })["Item1"]);
+        }
+
+        [Fact]
         public void Every_report_behavior_answers()
         {
             foreach (string behavior in ("ReportForStudentNaming ReportForSuplusNaming ReportForStudentEnter ReportForChannel ReportForOrderRefundInfo ReportForSaleInfo "
