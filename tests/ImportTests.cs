@@ -18,7 +18,7 @@ namespace DALMERO.Tests
     {
         private readonly string school = Guid.NewGuid().ToString();
 
-        private const string Folder = "E://WebSiteFiles//schoolsite//ImportTemp//";
+        private static readonly string Folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WebSiteFiles", "schoolsite", "ImportTemp") + "/";
 
         static ImportTests()
         {
@@ -74,7 +74,7 @@ namespace DALMERO.Tests
             var answer = Send("DownloadTemplate", Encoding.UTF8.GetBytes("{\"name\":\"Student\"}"), "application/json");
             Assert.Equal("200", (string)answer["code"]);
             IWorkbook book;
-            using (var stream = File.OpenRead(Folder + "Model//" + ((string)answer["path"]).Split('/').Last()))
+            using (var stream = File.OpenRead(Folder + "Model/" + ((string)answer["path"]).Split('/').Last()))
             {
                 book = new XSSFWorkbook(stream);
             }
@@ -129,7 +129,7 @@ namespace DALMERO.Tests
             Assert.True((bool)answer["results"][0]["IsExistsData"]);
             Assert.Equal(1, Students());
             ISheet marked;
-            using (var stream = File.OpenRead(Folder + "Import//" + ((string)answer["dbPath"]).Split('/').Last()))
+            using (var stream = File.OpenRead(Folder + "Import/" + ((string)answer["dbPath"]).Split('/').Last()))
             {
                 marked = new XSSFWorkbook(stream).GetSheet("学生");
             }

@@ -80,8 +80,8 @@ namespace DALMERO.ApplicationService.ETCL
                 }
 
                 string filename = text + "_" + group + ".xlsx";
-                string folderpath = "E://WebSiteFiles//schoolsite//ImportTemp//Model//";
-                string folderurl = "www.schoolsite.example//ImportTemp//Model//";
+                string folderpath = ImportConfig.FileRoot + "ImportTemp/Model/";
+                string folderurl = ImportConfig.FileUrl + "ImportTemp/Model/";
                 string path = folderpath + filename;
                 string dburl = folderurl + filename;
                 if (!Directory.Exists(folderpath))
@@ -124,7 +124,7 @@ namespace DALMERO.ApplicationService.ETCL
             }
 
             //检查虚拟路径是否存在，若不存在则创建
-            string tempPath = "E://WebSiteFiles//schoolsite//ImportTemp//Import//";
+            string tempPath = ImportConfig.FileRoot + "ImportTemp/Import/";
             if (!Directory.Exists(tempPath))
             {
                 Directory.CreateDirectory(tempPath);
@@ -148,7 +148,7 @@ namespace DALMERO.ApplicationService.ETCL
             HttpPostedFile upfile = context.Request.Files["fileExcel"];
             string fileName = DateTime.Now.ToString("yyyyMMddHHmmssfff") + Path.GetExtension(upfile.FileName);
             string uploadPath = tempPath + fileName;
-            string url = "www.schoolsite.example//ImportTemp//Import//" + fileName;
+            string url = ImportConfig.FileUrl + "ImportTemp/Import/" + fileName;
             if (upfile != null)
             {
                 upfile.SaveAs(uploadPath);
