@@ -238,6 +238,18 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void Amounts_with_cents_keep_them_after_a_whole_number_row()
+        {
+            string ann = Staff("Ann"), bob = Staff("Bob");
+            Call("Salary", "SaveSalary", new { SaveData = new { PersonID = ann, LabelDate = "2026-10", Salary = 3000m } });
+            Call("Salary", "SaveSalary", new { SaveData = new { PersonID = bob, LabelDate = "2026-10", Salary = 2500.5m } });
+
+            var rows = Call("Salary", "GetSalaryList", new { LabelDate = "2026-10", PageIndex = 1, PageNum = 10, OrderBy = "TotalSalary desc" })["Table"];
+            Assert.Equal(new[] { 3000m, 2500.5m }, rows.Select(r => (decimal)r["Salary"]));
+            Assert.Equal(2500.5m, (decimal)rows[1]["TotalSalary"]);
+        }
+
+        [Fact]
         public void A_group_is_saved_with_its_members_listed_and_deleted()
         {
             string boss = Staff("Boss"), ann = Staff("Ann"), bob = Staff("Bob");

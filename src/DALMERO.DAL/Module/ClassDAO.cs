@@ -19,7 +19,7 @@ namespace DALMERO.DAL.Module
         /// </summary>
         internal const string ClassSql = @"select p.Class_ID as ClassID,p.Class_Name as ClassName,p.ClassTypeID,ct.TypeName as ClassTypeName
                 ,p.CourseID,co.CourseName,co.TypeID as CourseTypeID,cty.TypeName as SeriesName,p.Class_Status as OpenStatus
-                ,p.BeginDate,p.EndDate,isnull(p.Class_Price,0)*1.0 as ClassPrice,isnull(p.Class_Number,0) as ClassNum,p.Class_Capacity as ClassCapacity
+                ,p.BeginDate,p.EndDate,isnull(p.Class_Price,0) as ClassPrice,isnull(p.Class_Number,0) as ClassNum,p.Class_Capacity as ClassCapacity
                 ,p.ClassPA,pa.RealName as ClassPaName,p.TeacherID,te.RealName as TeacherName,p.ClassPeriod,p.IsCommon
             from WX.dbo.School_Class_Profile p
             left join WX.dbo.School_Class_Profile_Type ct on ct.SchoolID=p.School_ID and ct.TypeID=p.ClassTypeID
@@ -33,7 +33,7 @@ namespace DALMERO.DAL.Module
         /// 当前学校未删除的班级学生（别名 cs 为班级学生表）：购买课次 BuyNum、金额 ClassAmount、点名次数 NamingNum、出勤次数 AttendNum
         /// </summary>
         internal const string MemberSql = @"select cs.TID as MemberID,cs.Class_ID as ClassID,cs.StudentID,isnull(cs.StudyType,1) as StudyType,cs.CreateDateTime as JoinDate
-                ,isnull(cs.ClassNum,isnull(cp.Class_Number,0)) as BuyNum,isnull(cs.ClassAmount,isnull(cs.ClassPrice,0))*1.0 as ClassAmount
+                ,isnull(cs.ClassNum,isnull(cp.Class_Number,0)) as BuyNum,isnull(cs.ClassAmount,isnull(cs.ClassPrice,0)) as ClassAmount
                 ,(select count(*) from WX.dbo.School_Class_Naming n where n.Class_ID=cs.Class_ID and n.StudentID=cs.StudentID and n.IsDelete=0) as NamingNum
                 ,(select count(*) from WX.dbo.School_Class_Naming n where n.Class_ID=cs.Class_ID and n.StudentID=cs.StudentID and n.IsDelete=0 and n.IsAttend=1) as AttendNum
             from WX.dbo.School_Class_Student cs
@@ -132,15 +132,15 @@ namespace DALMERO.DAL.Module
         {
             string sql = @"select c.ClassID,c.ClassName,c.ClassPaName,c.TeacherName,c.CourseName,c.SeriesName,c.ClassTypeName
                     ,cast(c.BeginDate as nvarchar(30)) + '~' + cast(c.EndDate as nvarchar(30)) as ClassDate,c.ClassPrice,c.ClassNum
-                    ,isnull(pk.ClassPrice,0)*1.0 as PackClassPrice,isnull(pk.ClassNum,0) as PackClassNum
+                    ,isnull(pk.ClassPrice,0) as PackClassPrice,isnull(pk.ClassNum,0) as PackClassNum
                     ,case when m.StudentID is null then 0 else 1 end as IsAttend,case when c.BeginDate<=getdate() then 1 else 0 end as IsBegin
                     ,isnull(m.NamingNum,0) as NamingNum,isnull(m.BuyNum-m.NamingNum,0) as SurplusNum
-                    ,isnull(case when m.BuyNum>0 then m.ClassAmount*(m.BuyNum-m.NamingNum)/m.BuyNum end,0)*1.0 as SurplusAmount,c.ClassPeriod
+                    ,isnull(case when m.BuyNum>0 then m.ClassAmount*(m.BuyNum-m.NamingNum)/m.BuyNum end,0) as SurplusAmount,c.ClassPeriod
                 from (" + ClassSql + " and p.Class_ID in " + pClassIdList + @") c
                 left join MS06_ClassProduct pk on pk.ClassID=c.ClassID and pk.ProductID=@ProductID and pk.SchoolID=@SchoolID and pk.IsDelete=0
                 left join (" + MemberSql + @" and cs.StudentID=@StudentID) m on m.ClassID=c.ClassID
                 order by c.ClassID
-                select f.Class_ID as ClassID,f.FeesType,f.FeesName,isnull(f.FeesPrice,0)*1.0 as FeesPrice from WX.dbo.School_Class_Fees f
+                select f.Class_ID as ClassID,f.FeesType,f.FeesName,isnull(f.FeesPrice,0) as FeesPrice from WX.dbo.School_Class_Fees f
                 where f.SchoolID=@SchoolID and f.IsDelete=0 and f.Class_ID in " + pClassIdList;
             return ExecuteDataSet(sql, new { CurrentUserInfo.SchoolID, ProductID = pProductID ?? "", StudentID = pStudentID ?? "" });
         }
@@ -153,7 +153,7 @@ namespace DALMERO.DAL.Module
         public DataSet GetPackageList(int pBegin, int pEnd, string pWhere)
         {
             string from = @"(select k.ProductID,max(k.ProductName) as ProductName,max(k.BeginDate) as BeginDate,max(k.EndDate) as EndDate
-                    ,count(*) as ClassCount,sum(isnull(k.ClassPrice,0))*1.0 as TotalPrice,sum(isnull(k.ClassNum,0)) as TotalNum,max(k.CreateDateTime) as CreateDateTime
+                    ,count(*) as ClassCount,sum(isnull(k.ClassPrice,0)) as TotalPrice,sum(isnull(k.ClassNum,0)) as TotalNum,max(k.CreateDateTime) as CreateDateTime
                 from MS06_ClassProduct k
                 where k.SchoolID=@SchoolID and k.IsDelete=0 and k.IsPackage=1
                     and exists(select 1 from MS06_ClassProduct x join (" + ClassSql + @") c on c.ClassID=x.ClassID

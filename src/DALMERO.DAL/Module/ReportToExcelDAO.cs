@@ -137,15 +137,15 @@ namespace DALMERO.DAL.Module
         /// </summary>
         private static readonly string OrderRowsSql = @"select t.OrderID,t.OrderNo,t.OrderType,t.CreateDate as OrderDate,t.CreateDate as ReturnDate
                 ,t.StudentID,t.StudentName,t.PhoneNo,s.Sex,datediff(year,s.Birthday,getdate()) as Age,t.OrderLabel as ClassName
-                ,t.TotalAmount*1.0 as TotalAmount,t.TotalAmount*1.0 as ClassOrderAmount,t.TotalAmount*1.0 as OrderAmount
-                ,isnull((select sum(v.Amount) from WX.dbo.Student_Order_Receivable v where v.OrderID=t.OrderID),0)*1.0 as ReceivableAmount
-                ,isnull((select sum(v.Amount) from WX.dbo.Student_Order_Receivable v where v.OrderID=t.OrderID),0)*1.0 as ClassAmount
-                ,t.NetReceiptsAmount*1.0 as NetReceiptsAmount,t.NetReceiptsAmount*1.0 as TureReceptMoney
-                ,case when t.OrderType in " + RefundTypes + @" then t.TotalAmount else 0 end*1.0 as ReturnMoney
-                ,case when t.OrderType in " + RefundTypes + @" then t.TotalAmount else 0 end*1.0 as ReturnAmount
-                ,case when t.OrderType in " + RefundTypes + @" then t.TotalAmount else 0 end*1.0 as RollOutAmount
-                ,case when t.OrderType=N'杂费' then t.TotalAmount else 0 end*1.0 as Fees
-                ,isnull((select sum(case when m.BuyNum>0 then m.ClassAmount*m.NamingNum/m.BuyNum else 0 end) from (" + ClassDAO.MemberSql + @") m where m.StudentID=t.StudentID),0)*1.0 as NamingAmount
+                ,t.TotalAmount as TotalAmount,t.TotalAmount as ClassOrderAmount,t.TotalAmount as OrderAmount
+                ,isnull((select sum(v.Amount) from WX.dbo.Student_Order_Receivable v where v.OrderID=t.OrderID),0) as ReceivableAmount
+                ,isnull((select sum(v.Amount) from WX.dbo.Student_Order_Receivable v where v.OrderID=t.OrderID),0) as ClassAmount
+                ,t.NetReceiptsAmount as NetReceiptsAmount,t.NetReceiptsAmount as TureReceptMoney
+                ,case when t.OrderType in " + RefundTypes + @" then t.TotalAmount else 0 end as ReturnMoney
+                ,case when t.OrderType in " + RefundTypes + @" then t.TotalAmount else 0 end as ReturnAmount
+                ,case when t.OrderType in " + RefundTypes + @" then t.TotalAmount else 0 end as RollOutAmount
+                ,case when t.OrderType=N'杂费' then t.TotalAmount else 0 end as Fees
+                ,isnull((select sum(case when m.BuyNum>0 then m.ClassAmount*m.NamingNum/m.BuyNum else 0 end) from (" + ClassDAO.MemberSql + @") m where m.StudentID=t.StudentID),0) as NamingAmount
                 ,(select max(ch.ChannelName) from MS46_SaleConsult c join WX.dbo.Student_Channel ch on ch.SchoolID=c.SchoolID and ch.ChannelID=c.ChannelID
                     where c.SchoolID=@SchoolID and c.IsDelete=0 and c.StudentID=t.StudentID) as ChannelName
                 ,(select max(mp.RealName) from MS46_SaleConsult c join MS07_CMSPersonInfo mp on mp.TID=c.FollowPersonID
@@ -168,7 +168,7 @@ namespace DALMERO.DAL.Module
                 ,case when exists(select 1 from TS46_04_AppointClass x where x.ConsultID=c.TID and x.IsDelete=0) then 1 else 0 end as IsYuyue
                 ,case when exists(select 1 from TS46_04_AppointClass x where x.ConsultID=c.TID and x.IsDelete=0 and x.IsAttend=1) then 1 else 0 end as IsShiting
                 ,isnull((select sum(o.TotalAmount) from WX.dbo.Student_Order o where o.ClientID=c.SchoolID and o.StudentID=c.StudentID
-                    and o.OrderType in " + SignTypes + @"),0)*1.0 as OrderAmount
+                    and o.OrderType in " + SignTypes + @"),0) as OrderAmount
             from MS46_SaleConsult c
             left join WX.dbo.Student_Channel ch on ch.SchoolID=c.SchoolID and ch.ChannelID=c.ChannelID
             left join Sale_Dictionary d on d.DictType='ConsultType' and d.DictID=c.ConsultType and (d.SchoolID is null or d.SchoolID=c.SchoolID)
@@ -202,12 +202,12 @@ namespace DALMERO.DAL.Module
         /// </summary>
         private static readonly string FinanceLabelSql = @"select x.OrderAmount,x.NetReceiptsAmount,x.ReturnAmount,y.CostAmount,z.SalaryAmount
                 ,x.NetReceiptsAmount-x.ReturnAmount-y.CostAmount-z.SalaryAmount as ProfitAmount
-            from (select isnull(sum(case when t.OrderType in " + RefundTypes + @" then 0 else t.TotalAmount end),0)*1.0 as OrderAmount
-                    ,isnull(sum(case when t.OrderType in " + RefundTypes + @" then 0 else t.NetReceiptsAmount end),0)*1.0 as NetReceiptsAmount
-                    ,isnull(sum(case when t.OrderType in " + RefundTypes + @" then t.TotalAmount else 0 end),0)*1.0 as ReturnAmount
+            from (select isnull(sum(case when t.OrderType in " + RefundTypes + @" then 0 else t.TotalAmount end),0) as OrderAmount
+                    ,isnull(sum(case when t.OrderType in " + RefundTypes + @" then 0 else t.NetReceiptsAmount end),0) as NetReceiptsAmount
+                    ,isnull(sum(case when t.OrderType in " + RefundTypes + @" then t.TotalAmount else 0 end),0) as ReturnAmount
                 from (" + StudentOrderDAO.OrderSql + ") t where " + InPeriod("t.CreateDate") + @") x
-            ,(select isnull(sum(CostMoney),0)*1.0 as CostAmount from (" + CostDAO.CostByTypeSql + @") c) y
-            ,(select isnull(sum(e.TotalSalary),0)*1.0 as SalaryAmount from MS41_EmployeeSalary e where e.SchoolID=@SchoolID and e.IsDelete=0
+            ,(select isnull(sum(CostMoney),0) as CostAmount from (" + CostDAO.CostByTypeSql + @") c) y
+            ,(select isnull(sum(e.TotalSalary),0) as SalaryAmount from MS41_EmployeeSalary e where e.SchoolID=@SchoolID and e.IsDelete=0
                 and (@BeginMonth='' or e.LabelDate>=@BeginMonth) and (@EndLimit='' or e.LabelDate<@EndLimit)) z";
         #endregion
 
@@ -456,8 +456,8 @@ namespace DALMERO.DAL.Module
         public DataSet MonthFinancialAmount(string beginDate, string endDate)
         {
             return ExecuteDataSet(@"select StatisticsMonth,sum(IncomeAmount) as IncomeAmount,sum(ReturnAmount) as ReturnAmount,sum(CostAmount) as CostAmount,sum(SalaryAmount) as SalaryAmount from (
-                    select convert(nvarchar(7),t.CreateDate,120) as StatisticsMonth,case when t.OrderType in " + RefundTypes + @" then 0 else t.NetReceiptsAmount end*1.0 as IncomeAmount
-                        ,case when t.OrderType in " + RefundTypes + @" then t.TotalAmount else 0 end*1.0 as ReturnAmount,0.0 as CostAmount,0.0 as SalaryAmount
+                    select convert(nvarchar(7),t.CreateDate,120) as StatisticsMonth,case when t.OrderType in " + RefundTypes + @" then 0 else t.NetReceiptsAmount end as IncomeAmount
+                        ,case when t.OrderType in " + RefundTypes + @" then t.TotalAmount else 0 end as ReturnAmount,0.0 as CostAmount,0.0 as SalaryAmount
                     from (" + StudentOrderDAO.OrderSql + ") t where " + InPeriod("t.CreateDate") + @"
                     union all
                     select convert(nvarchar(7),d.LabelDate,120),0.0,0.0,d.CostMoney,0.0 from MS44_SchoolCostDetail d where d.SchoolID=@SchoolID and d.IsDelete=0
@@ -493,7 +493,7 @@ namespace DALMERO.DAL.Module
         public DataSet TableForTeacherList(string beginDate, string endDate, int rn1, int rn2, string cond, string orderBy)
         {
             return Page(@"select p.ContactPersonId as TeacherID,p.Username,p.Telephone,p.RealName,isnull(g.ClassCount,0) as ClassNum,isnull(g.StudentNum,0) as StudentNum
-                    ,isnull(g.NamingNum,0) as NamingNum,isnull(g.NamingAmount,0)*1.0 as NamingAmount,isnull(g.NamingAmount,0)*1.0 as AllMoney
+                    ,isnull(g.NamingNum,0) as NamingNum,isnull(g.NamingAmount,0) as NamingAmount,isnull(g.NamingAmount,0) as AllMoney
                 from IAS.dbo.Fenvobex_ContactPerson p left join (" + NamingGroup("t.TeacherID", "") + @") g on g.TeacherID=p.ContactPersonId
                 where p.ClientId=@SchoolID", cond, orderBy, rn1, rn2, Args(beginDate, endDate), NamingTotals.Replace("ClassAmount", "AllMoney"));
         }
@@ -520,7 +520,7 @@ namespace DALMERO.DAL.Module
         public DataSet TableForSaleList(string beginDate, string endDate, int rn1, int rn2, string cond, string orderBy)
         {
             return Page(@"select p.TID as PersonID,p.LoginName as Username,p.Telephone,p.RealName as PersonName,isnull(g.ConsultCount,0) as ConsultCount
-                    ,isnull(g.QianDanCount,0) as QianDanCount,isnull(g.QianDanRate,0) as QianDanRate,isnull(g.OrderAmount,0)*1.0 as TotalMoney
+                    ,isnull(g.QianDanCount,0) as QianDanCount,isnull(g.QianDanRate,0) as QianDanRate,isnull(g.OrderAmount,0) as TotalMoney
                 from MS07_CMSPersonInfo p left join (" + SaleGroup("a.PersonID") + @") g on g.PersonID=p.TID
                 where p.SchoolID=@SchoolID and p.IsDelete=0", cond, orderBy, rn1, rn2, Args(beginDate, endDate),
                 "count(*) as RowNum,sum(ConsultCount) as ConsultCount,sum(QianDanCount) as QianDanCount,sum(TotalMoney) as TotalMoney");
@@ -542,8 +542,8 @@ namespace DALMERO.DAL.Module
         /// 期间内开课的班级及其学生、金额与期间课消
         /// </summary>
         private static readonly string CourseListSql = @"select c.ClassID as Class_ID,c.ClassName as Class_Name,c.ClassTypeName,c.CourseName,c.TeacherName,c.OpenStatus as ClassStatus
-                ,c.BeginDate,c.EndDate,c.ClassPrice,c.ClassNum,isnull(g.StudentNum,0) as StudentNum,isnull(g.ClassAmount,0)*1.0 as ClassAmount
-                ,isnull(g.NamingNum,0) as NamingNum,isnull(g.NamingAmount,0)*1.0 as NamingAmount
+                ,c.BeginDate,c.EndDate,c.ClassPrice,c.ClassNum,isnull(g.StudentNum,0) as StudentNum,isnull(g.ClassAmount,0) as ClassAmount
+                ,isnull(g.NamingNum,0) as NamingNum,isnull(g.NamingAmount,0) as NamingAmount
             from (" + ClassDAO.ClassSql + ") c left join (" + NamingGroup("t.ClassID", "") + @") g on g.ClassID=c.ClassID
             where (@BeginDate='' or isnull(c.EndDate,@BeginDate)>=@BeginDate) and (@EndDate='' or isnull(c.BeginDate,@EndDate)<dateadd(day,1,@EndDate))";
 
@@ -602,7 +602,7 @@ namespace DALMERO.DAL.Module
             return Page(@"select s.StudentID,s.StudentName,s.UserName as Username,s.Gardian_Tel,s.Sex,s.CreateTime
                     ,isnull(g.ClassCount,0) as ClassCount,isnull(g.NamingNum,0) as NamingNum,isnull(g.SuplusNum,0) as SuplusNum
                     ,isnull((select sum(r.PayMoney) from WX.dbo.Student_Order_Receipts r join WX.dbo.Student_Order_Receivable v on v.ReceivableID=r.ReceivableID
-                        join WX.dbo.Student_Order o on o.OrderID=v.OrderID where o.StudentID=s.StudentID and " + InPeriod("r.CreateDate") + @"),0)*1.0 as AlreadyMoney
+                        join WX.dbo.Student_Order o on o.OrderID=v.OrderID where o.StudentID=s.StudentID and " + InPeriod("r.CreateDate") + @"),0) as AlreadyMoney
                 from WX.dbo.Fenvobex_Student s left join (" + NamingGroup("t.StudentID", "") + @") g on g.StudentID=s.StudentID
                 where s.ClientId=@SchoolID", cond, orderBy, rn1, rn2, Args(beginDate, endDate),
                 "count(*) as StudentNum,sum(NamingNum) as NamingNum,sum(AlreadyMoney) as AlreadyMoney");

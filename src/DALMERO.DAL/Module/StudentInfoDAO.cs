@@ -42,7 +42,7 @@ namespace DALMERO.DAL.Module
         /// </summary>
         private const string StudentColumns = @"select s.StudentID,s.UserName,s.Password,s.StudentName,s.Sex,s.Birthday,datediff(year,s.Birthday,getdate()) as Age
                 ,s.Gardian_Name,s.Gardian_Tel,s.Gardian2_Name,s.Gardian2_Tel,r.StudentName as RecommendPersonName,s.Photo_Url,s.StudentStatus,s.CreateTime
-                ,isnull(s.Integral,0) as Integral,isnull(s.AcAmount,0)*1.0 as AcAmount,case when s.IsEnabled=1 then '正常' else '停用' end as AccountType
+                ,isnull(s.Integral,0) as Integral,isnull(s.AcAmount,0) as AcAmount,case when s.IsEnabled=1 then '正常' else '停用' end as AccountType
                 ,case when s.IsRenew=1 then '是' else '否' end as IsRenewName,s.ThisPayDate,s.NextPayDate";
 
         /// <summary>
@@ -189,8 +189,8 @@ namespace DALMERO.DAL.Module
         /// </summary>
         public DataSet GetStudentStudyInfo(string pStudentID)
         {
-            string sql = @"select s.StudentID,s.UserName,s.StudentName,isnull(s.Integral,0) as Integral,isnull(s.AcAmount,0)*1.0 as AcAmount
-                    ,isnull(sum(m.ClassAmount),0)*1.0 as ClassAmount,isnull(sum(m.BuyNum),0) as BuyNum,isnull(sum(m.NamingNum),0) as NamingNum
+            string sql = @"select s.StudentID,s.UserName,s.StudentName,isnull(s.Integral,0) as Integral,isnull(s.AcAmount,0) as AcAmount
+                    ,isnull(sum(m.ClassAmount),0) as ClassAmount,isnull(sum(m.BuyNum),0) as BuyNum,isnull(sum(m.NamingNum),0) as NamingNum
                 from WX.dbo.Fenvobex_Student s left join (" + ClassDAO.MemberSql + @") m on m.StudentID=s.StudentID
                 where s.ClientId=@SchoolID and s.StudentID=@StudentID
                 group by s.StudentID,s.UserName,s.StudentName,s.Integral,s.AcAmount
@@ -222,7 +222,7 @@ namespace DALMERO.DAL.Module
         {
             string from = StudentListFrom(pEveryWhere);
             DataSet ds = ExecutePage(from, pOrderBy, pBegin, pEnd, new { CurrentUserInfo.SchoolID });
-            DataTable head = ExecuteDataTable("select count(*) as StudentNum,isnull(sum(t.Integral),0) as Integral,isnull(sum(t.AcAmount),0)*1.0 as AcAmount from " + from,
+            DataTable head = ExecuteDataTable("select count(*) as StudentNum,isnull(sum(t.Integral),0) as Integral,isnull(sum(t.AcAmount),0) as AcAmount from " + from,
                 new { CurrentUserInfo.SchoolID });
             head.DataSet.Tables.Remove(head);
             head.TableName = "Head";

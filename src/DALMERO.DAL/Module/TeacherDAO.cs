@@ -46,7 +46,7 @@ namespace DALMERO.DAL.Module
         public DataSet GetSchoolAchieve(string pBeginDate, string pEndDate)
         {
             return ExecuteDataSet(@"select o.TID as OrgID,o.OrgName,count(distinct cs.StudentID) as StudentNum,count(*) as EnrolNum
-                    ,isnull(sum(isnull(cs.ClassAmount,cs.ClassPrice)),0)*1.0 as EnrolAmount
+                    ,isnull(sum(isnull(cs.ClassAmount,cs.ClassPrice)),0) as EnrolAmount
                 from SMS07_PersonOrg po
                 join SMS05_Organization o on o.TID=po.OrgID and o.IsDelete=0
                 join WX.dbo.School_Class_Profile p on p.ClassPA=po.PersonID and p.School_ID=@SchoolID and p.IsDelete=0
