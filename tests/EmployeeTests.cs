@@ -52,13 +52,13 @@ namespace DALMERO.Tests
         }
 
         /// <summary>
-        /// 学校充值：自由资金（productID 为空）或专用于某产品的资金
+        /// 学校充值：自由资金（productID 为空）或专用于某产品的资金（资源产品已载入）
         /// </summary>
-        private void Recharge(decimal money, string productID = null)
+        internal static void Recharge(string schoolID, decimal money, string productID = null)
         {
             string order = Guid.NewGuid().ToString();
             Api.Sql(string.Format(@"insert into WX.dbo.School_Order(OrderID,ClientID,CreateDate,OrderType) values('{0}','{1}',getdate(),'充值')
-                insert into WX.dbo.{2}(OrderID,ProductID,AddAmount) values('{0}','{3}',{4})", order, school, productID == null ? "School_Order_Dtl" : "School_Order_Special", productID ?? "CZ", money));
+                insert into WX.dbo.{2}(OrderID,ProductID,AddAmount) values('{0}','{3}',{4})", order, schoolID, productID == null ? "School_Order_Dtl" : "School_Order_Special", productID ?? "CZ", money));
         }
 
         private decimal Balance(string table)
@@ -147,7 +147,7 @@ namespace DALMERO.Tests
             Org("ActivateTeacher", new { ListPersonID = ann });
             Assert.Null(NextPayDate(ann));
 
-            Recharge(150m);
+            Recharge(school, 150m);
             Org("ActivateTeacher", new { ListPersonID = ann + "," + bob });
 
             Assert.Equal(DateTime.Today.AddMonths(12), NextPayDate(ann));
@@ -170,13 +170,25 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void An_account_opening_is_listed_with_its_amount_in_the_purchase_account()
+        {
+            Recharge(school, 100m);
+            Org("ActivateTeacher", new { ListPersonID = TeacherAccount("Ann") });
+
+            var orders = Api.Call("ModuleAPI", "SchoolOrder.Order", school, "GetAccOrderList", new { PageIndex = 1, PageNum = 10, OrderType = "开通账号" })["Data"]["Datas"];
+            Assert.Equal(100m, (decimal)orders["dt"].Single()["OrderAmount"]);
+            var line = Api.Call("ModuleAPI", "SchoolOrder.Order", school, "GetAccOrderDetail", new { OrderID = (string)orders["dt"][0]["OrderID"] })["Data"]["Datas"].Single();
+            Assert.Equal(100m, (decimal)line["OrderAmount"]);
+        }
+
+        [Fact]
         public void Renewal_uses_dedicated_money_first_and_extends_a_future_end_date()
         {
             string ann = TeacherAccount("Ann");
-            Recharge(100m);
+            Recharge(school, 100m);
             Org("ActivateTeacher", new { ListPersonID = ann });
-            Recharge(100m, "P379");
-            Recharge(100m, "P380");
+            Recharge(school, 100m, "P379");
+            Recharge(school, 100m, "P380");
 
             Org("RenewTeacher", new { ListPersonID = ann });
             Org("RenewTeacher", new { ListPersonID = ann });
@@ -192,7 +204,7 @@ namespace DALMERO.Tests
         {
             string id = Guid.NewGuid().ToString();
             Api.Sql(string.Format("insert into Fenvobex_Student(StudentID,ClientId,UserName,StudentName) values('{0}','{1}','s{2}','小明')", id, school, id.Substring(0, 8)));
-            Recharge(100m);
+            Recharge(school, 100m);
             Org("ActivateStudent", new { ListPersonID = id });
 
             var students = Org("GetActivateStudentList", new { CommonCondition = "小明", PageIndex = 1, PageNum = 10 });

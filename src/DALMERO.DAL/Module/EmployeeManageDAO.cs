@@ -274,9 +274,9 @@ namespace DALMERO.DAL.Module
         /// </summary>
         private void Charge(string pLineTable, decimal pAllMoney, decimal pPrice, string pProductID, IDbTransaction pTran)
         {
-            ExecuteNonQuery(@"insert into WX.dbo.School_Order(OrderID,ClientID,OrderDate,CreateDate,OrderType,MinusAmount,CurrentBalance)
-                    values(@OrderID,@SchoolID,getdate(),getdate(),'开通账号',@Price,@Balance)
-                insert into WX.dbo." + pLineTable + "(OrderID,ProductID,MinusAmount) values(@OrderID,@ProductID,@Price)",
+            ExecuteNonQuery(@"insert into WX.dbo.School_Order(OrderID,ClientID,OrderDate,CreateDate,OrderType,OrderAmount,MinusAmount,CurrentBalance)
+                    values(@OrderID,@SchoolID,getdate(),getdate(),'开通账号',@Price,@Price,@Balance)
+                insert into WX.dbo." + pLineTable + "(OrderID,ProductID,OrderAmount,MinusAmount) values(@OrderID,@ProductID,@Price,@Price)",
                 new { OrderID = Guid.NewGuid(), CurrentUserInfo.SchoolID, Price = pPrice, Balance = pAllMoney - pPrice, ProductID = pProductID }, pTran);
         }
 
