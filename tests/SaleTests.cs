@@ -104,6 +104,17 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void A_member_of_a_school_department_is_offered_as_a_follow_person()
+        {
+            string ann = Guid.NewGuid().ToString();
+            Api.Sql(string.Format("insert into MS07_CMSPersonInfo(TID,SchoolID,IsDelete,LoginName,RealName) values('{0}','{1}',0,'ann','Ann')", ann, school));
+            string dept = (string)Api.Call("ModuleAPI", "Employee.OrgManage", school, "SaveOrg", new { SaveData = new { OrgName = "销售部", Level = "2", ParentID = school, sort = 1 } })["Data"]["Datas"];
+            Api.Call("ModuleAPI", "Employee.OrgManage", school, "SaveOrgPerson", new { SavePerson = new { OrgID = dept, PersonID = ann } });
+
+            Assert.Equal(ann, (string)Consult("GetFollowManList", new { OrgID = dept, Condition = "" }).Single()["PersonID"]);
+        }
+
+        [Fact]
         public void An_assigned_lead_shows_in_the_assignees_list_and_a_follow_up_with_a_next_date_in_that_days_reminders()
         {
             string lead = SaveLead("丁", "13600000001");

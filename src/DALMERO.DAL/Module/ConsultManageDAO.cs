@@ -138,7 +138,7 @@ namespace DALMERO.DAL.Module
         {
             return ExecuteDataSet(@"select p.TID as PersonID,p.RealName,p.LoginName from MS07_CMSPersonInfo p
                 where p.SchoolID=@SchoolID and p.IsDelete=0
-                    and (@OrgID='' or @OrgID='-1' or p.TID in (select PersonID from SMS07_PersonOrg where OrgID=@OrgID and IsDelete=0))
+                    and (@OrgID='' or @OrgID='-1' or p.TID in (select PersonID from TS05_02_Person_Org where OrgID=@OrgID and IsDelete=0))
                     and (@Condition='' or p.RealName like '%'+@Condition+'%') order by p.RealName",
                 new { CurrentUserInfo.SchoolID, OrgID = pOrgID ?? "", Condition = pCondition ?? "" });
         }
