@@ -183,6 +183,21 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void The_student_list_shows_the_account_balance_and_the_membership_pay_dates()
+        {
+            string student = Students()[0];
+            Api.Call("ModuleAPI", "StudentOrder.OrderManage", school, "AddCaptialInfo", new { SaveData = new { OrderType = "充值", TotalAmount = 500m, Balance = 0m, payinfo = new object[0], student = new { StudentID = student } } });
+            Api.Call("ModuleAPI", "StudentOrder.OrderManage", school, "CashCaptial", new { StudentID = student, TotalAmount = 100m });
+            EmployeeTests.Recharge(school, 100m);
+            Api.Call("ModuleAPI", "Employee.OrgManage", school, "ActivateStudent", new { ListPersonID = student });
+
+            var row = Call("StudentManage", "GetStuList", new { PageIndex = 1, PageNum = 20 })["data"].Single(r => (string)r["StudentID"] == student);
+            Assert.Equal(400m, (decimal)row["AcAmount"]);
+            Assert.Equal(DateTime.Today.AddMonths(12), (DateTime)row["NextPayDate"]);
+            Assert.Equal("是", (string)row["IsRenewName"]);
+        }
+
+        [Fact]
         public void The_renewal_pool_holds_classes_ending_soon_students_are_read_and_deleted_and_the_exports_hold_the_listed_rows()
         {
             string[] students = Students();

@@ -172,7 +172,7 @@ create table Fenvobex_Student (
     StudentStatus nvarchar(10) COLLATE NOCASE, Photo_Url nvarchar(200) COLLATE NOCASE, CreateTime datetime, IsEnabled int,
     IsActivation int, ActivateEndDate datetime, Student_Addr1 nvarchar(200) COLLATE NOCASE,
     Gardian2_Name nvarchar(50) COLLATE NOCASE, Gardian2_Tel nvarchar(50) COLLATE NOCASE, RecommendStudentID nvarchar(36) COLLATE NOCASE,
-    Integral int default 0, AcAmount decimal(18,2) default 0, IsRenew int default 0, ThisPayDate datetime, NextPayDate datetime, IsFormal int
+    IsFormal int
 );
 
 create table School_Course (

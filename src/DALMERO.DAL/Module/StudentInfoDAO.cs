@@ -42,15 +42,23 @@ namespace DALMERO.DAL.Module
         /// </summary>
         private const string StudentColumns = @"select s.StudentID,s.UserName,s.Password,s.StudentName,s.Sex,s.Birthday,datediff(year,s.Birthday,getdate()) as Age
                 ,s.Gardian_Name,s.Gardian_Tel,s.Gardian2_Name,s.Gardian2_Tel,r.StudentName as RecommendPersonName,s.Photo_Url,s.StudentStatus,s.CreateTime
-                ,isnull(s.Integral,0) as Integral,isnull(s.AcAmount,0) as AcAmount,case when s.IsEnabled=1 then '正常' else '停用' end as AccountType
-                ,case when s.IsRenew=1 then '是' else '否' end as IsRenewName,s.ThisPayDate,s.NextPayDate";
+                ,isnull(sc.Integral,0) as Integral,isnull(b.surplusAmount,0) as AcAmount,case when s.IsEnabled=1 then '正常' else '停用' end as AccountType
+                ,case when pr.IsRenew=1 then '是' else '否' end as IsRenewName,pr.LastUpdateDateTime as ThisPayDate,pr.NextPayDate";
+
+        /// <summary>
+        /// 学生 s 的账户：余额 b（学生账户流水）、积分 sc（旧积分记录）、学生会员开通记录 pr
+        /// </summary>
+        private const string StudentAccountJoins = @"
+            left join" + StudentOrderDAO.Balances + @" on b.StudentID=s.StudentID and b.__rn=1
+            left join (select StudentID,sum(Score) as Integral from WX.dbo.Student_Score_Record where SchoolID=@SchoolID group by StudentID) sc on sc.StudentID=s.StudentID
+            left join MS62_Person_Resources pr on pr.PersonID=s.StudentID and pr.PType=N'学生会员' and pr.SchoolID=@SchoolID and pr.IsDelete=0";
 
         /// <summary>
         /// 学生表 s 及推荐人 r（当前学校）
         /// </summary>
         private const string StudentFrom = @"
             from WX.dbo.Fenvobex_Student s
-            left join WX.dbo.Fenvobex_Student r on r.StudentID=s.RecommendStudentID
+            left join WX.dbo.Fenvobex_Student r on r.StudentID=s.RecommendStudentID" + StudentAccountJoins + @"
             where s.ClientId=@SchoolID";
 
         /// <summary>
@@ -189,11 +197,11 @@ namespace DALMERO.DAL.Module
         /// </summary>
         public DataSet GetStudentStudyInfo(string pStudentID)
         {
-            string sql = @"select s.StudentID,s.UserName,s.StudentName,isnull(s.Integral,0) as Integral,isnull(s.AcAmount,0) as AcAmount
+            string sql = @"select s.StudentID,s.UserName,s.StudentName,isnull(sc.Integral,0) as Integral,isnull(b.surplusAmount,0) as AcAmount
                     ,isnull(sum(m.ClassAmount),0) as ClassAmount,isnull(sum(m.BuyNum),0) as BuyNum,isnull(sum(m.NamingNum),0) as NamingNum
-                from WX.dbo.Fenvobex_Student s left join (" + ClassDAO.MemberSql + @") m on m.StudentID=s.StudentID
+                from WX.dbo.Fenvobex_Student s left join (" + ClassDAO.MemberSql + @") m on m.StudentID=s.StudentID" + StudentAccountJoins + @"
                 where s.ClientId=@SchoolID and s.StudentID=@StudentID
-                group by s.StudentID,s.UserName,s.StudentName,s.Integral,s.AcAmount
+                group by s.StudentID,s.UserName,s.StudentName,sc.Integral,b.surplusAmount
                 " + MemberClassSql("", " and m.StudyType<>2") + @"
                 " + MemberClassSql("", @" and m.StudyType<>2 and exists(select 1 from WX.dbo.School_Class_Student e
                     join WX.dbo.School_Class_Profile ep on ep.Class_ID=e.Class_ID

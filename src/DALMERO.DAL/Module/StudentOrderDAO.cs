@@ -17,7 +17,7 @@ namespace DALMERO.DAL.Module
         /// <summary>
         /// 当前学校各学生的最新流水（别名 b，__rn = 1 为最新一笔，surplusAmount 即余额）
         /// </summary>
-        private const string Balances = @" (select row_number() over (partition by StudentID order by CreateDateTime desc) as __rn,StudentID,surplusAmount
+        internal const string Balances = @" (select row_number() over (partition by StudentID order by CreateDateTime desc) as __rn,StudentID,surplusAmount
                 from MS28_StudentCapital where IsDelete=0 and SchoolID=@SchoolID) b";
 
         /// <summary>
