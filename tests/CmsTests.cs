@@ -159,9 +159,9 @@ namespace DALMERO.Tests
             Assert.Equal("B", (string)Cms("CmsClass", "GetCwRoomList", new { TreeID = unit })["ware"].Single()["Title"]);
 
             string code = Guid.NewGuid().ToString("N").Substring(0, 10);
-            Api.Sql(string.Format(@"insert into MS72_ExamPaper(TID,IsDelete,ExamCode,TestName,[Type],Mode,EditionType,IsUse) values(newid(),0,'{0}1','Unit test','T1','M1','E1,E2',1)
-                insert into MS72_ExamPaper(TID,IsDelete,ExamCode,TestName,[Type],Mode,EditionType,IsUse) values(newid(),0,'{0}2','Unit test','T2','M1','E2',1)
-                insert into MS72_ExamPaper(TID,IsDelete,ExamCode,TestName,[Type],Mode,EditionType,IsUse) values(newid(),0,'{0}3','Unit test','T1','M1','E2',0)", code));
+            Api.Sql(string.Format(@"insert into MS72_ExamPaper(TID,SchoolID,IsDelete,ExamCode,TestName,[Type],Mode,EditionType,IsUse) values(newid(),'{1}',0,'{0}1','Unit test','T1','M1','E1,E2',1)
+                insert into MS72_ExamPaper(TID,SchoolID,IsDelete,ExamCode,TestName,[Type],Mode,EditionType,IsUse) values(newid(),'{1}',0,'{0}2','Unit test','T2','M1','E2',1)
+                insert into MS72_ExamPaper(TID,SchoolID,IsDelete,ExamCode,TestName,[Type],Mode,EditionType,IsUse) values(newid(),'{1}',0,'{0}3','Unit test','T1','M1','E2',0)", code, school));
             var exams = Cms("CwModel", "GetExamList", new { Condition = code, ExamType = "T1", EditionType = "E2", PageIndex = 1, PageNum = 10 });
             Assert.Equal(code + "1", (string)exams["CwModelList"].Single()["ExamCode"]);
             Assert.Equal("2", (string)Cms("CwModel", "GetExamList", new { Condition = code, PageIndex = 2, PageNum = 1 })["TotalNum"]);

@@ -23,11 +23,11 @@ namespace DALMERO.DAL.Module
         /// <param name="pWhere">条件片段（以 and 开头）</param>
         public DataSet GetExamListForCwSelected(string pWhere, int pResultFrom, int pResultTo)
         {
-            string papers = " from MS72_ExamPaper t where t.IsDelete=0" + pWhere;
+            string papers = " from MS72_ExamPaper t where t.SchoolID=@SchoolID and t.IsDelete=0" + pWhere;
             return ExecuteDataSet(@"select * from (select row_number() over (order by t.CreateDateTime desc,t.ExamCode) as __rn,
                     t.TID,t.ExamCode,t.TestName,t.[Type],t.Mode,t.EditionType" + papers + @") p
                 where __rn>@From and __rn<=@To order by __rn
-                select count(*)" + papers, new { From = pResultFrom, To = pResultTo });
+                select count(*)" + papers, new { CurrentUserInfo.SchoolID, From = pResultFrom, To = pResultTo });
         }
         #endregion
 
