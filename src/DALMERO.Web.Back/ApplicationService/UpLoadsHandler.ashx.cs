@@ -683,7 +683,7 @@ namespace DALMERO.ApplicationService
             userInfo.PersonID = "";
             DALMERO.DAL.Module.SchoolDAO dao = new DALMERO.DAL.Module.SchoolDAO(userInfo);
 
-            var Sql = @"select StudentID,StudentName,Sex,Photo_Url,CreateTime from WX.dbo.Fenvobex_Student where StudentStatus='A' and IsFormal=0
+            var Sql = @"select * from WX.dbo.Fenvobex_Student where StudentStatus='A' and IsFormal=0
                 and StudentID in (select StudentID from WX.dbo.School_Class_Student where Class_ID='" + SqlValue(ClassID) + "')";
             DataTable dt = dao.GetDataSet(Sql.ToString()).Tables[0];
             hanler.ResponseJSON(new { Error = "0", Message = "ok", Data = dt });
