@@ -126,6 +126,7 @@ namespace DALMERO.Tests
             var uploads = new[]
             {
                 new { Action = "UpLoadCommunityImg", Field = "Img", Name = "a.png", Url = "WebSiteResourcesFiles\\Community\\Img\\Img", Folder = "WebSiteResourcesFiles/Community/Img" },
+                new { Action = "UpLoadNevesTestingImg", Field = "Img", Name = "n.jpg", Url = "WebSiteResourcesFiles\\NevesTesting\\Img\\Img", Folder = "WebSiteResourcesFiles/NevesTesting/Img" },
                 new { Action = "UpLoadQsBankFile", Field = "File", Name = "tone.CDA", Url = "WebSiteResourcesFiles\\QuestionBank\\Audio" + month + "\\tone-", Folder = "WebSiteResourcesFiles/QuestionBank/Audio" + month },
                 new { Action = "UpLoadQsBankFile", Field = "File", Name = "map.WMF", Url = "WebSiteResourcesFiles\\QuestionBank\\Img" + month + "\\map-", Folder = "WebSiteResourcesFiles/QuestionBank/Img" + month },
                 new { Action = "UpLoadQsBankFile", Field = "File", Name = "notes.docx", Url = "WebSiteResourcesFiles\\QuestionBank\\File" + month + "\\notes-", Folder = "WebSiteResourcesFiles/QuestionBank/File" + month },
@@ -159,7 +160,6 @@ namespace DALMERO.Tests
             }
 
             Assert.Equal("", Send("UpLoadNothing", new byte[0], "application/json"));
-            Assert.Equal("{\"Error\":\"0\",\"Message\":\"ok\"}", Send("UpLoadNevesTestingImg", new byte[0], "application/json"));
         }
 
         [Fact]

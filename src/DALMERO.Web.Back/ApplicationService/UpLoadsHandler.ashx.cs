@@ -250,7 +250,8 @@ namespace DALMERO.ApplicationService
         /// 图片上传
         /// </summary>
         /// <param name="context"></param>
-        private void UpLoadCommunityImg(HttpContext context)
+        /// <param name="folder">WebSiteResourcesFiles 下存图片的文件夹</param>
+        private void UpLoadCommunityImg(HttpContext context, string folder = "Community")
         {
             HttpPostedFile posted = context.Request.Files["Img"];
             int imgLength = posted.ContentLength;
@@ -261,9 +262,9 @@ namespace DALMERO.ApplicationService
             //设置最终的图片名
             string fileImgName = "Img" + st + SuffixImg;
             //储存的物理路径
-            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/Community/Img/";
+            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/" + folder + "/Img/";
             //返回的相对路径
-            string relative = "WebSiteResourcesFiles\\Community\\Img\\";
+            string relative = "WebSiteResourcesFiles\\" + folder + "\\Img\\";
             string pathImg = url + fileImgName;
             if (!Directory.Exists(url))
             {
@@ -281,7 +282,7 @@ namespace DALMERO.ApplicationService
         /// <param name="context"></param>
         private void UpLoadNevesTestingImg(HttpContext context)
         {
-            hanler.ResponseJSON(new { Error = "0", Message = "ok"});
+            UpLoadCommunityImg(context, "NevesTesting");
         }
 
         /// <summary>
