@@ -125,6 +125,16 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void A_saved_photo_shows_in_the_employee_list()
+        {
+            string ann = Staff("Ann");
+            string photo = "http://www.school-site.example/WebSiteResourcesFiles//EmployeeImgs//ann-20260101.png";
+            Assert.Equal(ann, (string)Call("PersonManage", "SavePersonInfo", new { SaveData = new { PersonID = ann, ImgUrl = photo, Salary = 3000 } }));
+            var row = Call("PersonManage", "GetEmployeeList", new { OrganizationID = "", PageIndex = 1, PageNum = 10 })["Table"].Single();
+            Assert.Equal(photo, (string)row["PhotoUrl"]);
+        }
+
+        [Fact]
         public void Invalidating_an_account_removes_its_memberships()
         {
             string dept = SaveOrg("教务部", "2", school, 1);

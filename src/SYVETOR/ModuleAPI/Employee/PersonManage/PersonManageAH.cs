@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using DALMERO.ApplicationService.Base;
 using DALMERO.BLL.Module;
@@ -49,6 +50,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.PersonManage
             {
                 try
                 {
+                    DALMERO.DAL.MS07_CMSPersonInfoDAO dal = new DALMERO.DAL.MS07_CMSPersonInfoDAO(this.CurrentUserInfo);
+                    dal.UpdateNotNull(new MS07_CMSPersonInfoInfo { TID = Guid.Parse(pInfo.PersonID), PhotoUrl = pInfo.ImgUrl }, trans);
+                    personStr = pInfo.PersonID;
                     trans.Commit();
                 }
                 catch (DALMERO.BLL.Common.OperationExpection ex)
