@@ -211,6 +211,17 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void Resource_products_come_back_grouped_by_type()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            Api.Sql(string.Format(@"insert into Res_Product(ProductID,ProductName,EnglishName,ProductDuration,ProductNumber,ResourcesTypeName) values
+                ('{0}1','绘本{0}','Book',12,1,'绘本'),('{0}2','动画{0}','Cartoon',6,2,'动画'),('{0}3','绘本二{0}','Book 2',12,1,'绘本')", tag));
+            var groups = Call("ResourceOrder", "GetProductOL", new { Condition = tag });
+            Assert.Equal(new[] { "动画", "绘本" }, groups.Select(g => (string)g["ResourcesTypeName"]));
+            Assert.Equal(new[] { tag + "1", tag + "3" }, groups[1]["Data"].Select(p => (string)p["ProductID"]));
+        }
+
+        [Fact]
         public void The_series_check_answers_yes_only_for_a_series_the_student_holds_unexpired()
         {
             Api.Sql(string.Format(@"insert into MS53_StudentCourseRight(TID,SchoolID,IsDelete,StudentID,SeriesID,EndDate) values ('{0}','{1}',0,'stu-9','S1','2999-01-01 00:00:00.000');

@@ -40,6 +40,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ResourceOrder
                     ReturnData = DeleteOrder(pRequest);
                     break;
                 case "GetProductOL":               
+                    ReturnData = GetProductForTeacher(pRequest);
                     break;
             }
 
