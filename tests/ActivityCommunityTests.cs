@@ -107,11 +107,21 @@ namespace DALMERO.Tests
             Assert.Equal(new[] { "作业求助（已解决）" }, list("")["List"].Select(r => (string)r["Title"]));
         }
 
+        /// <summary>
+        /// 新建学校（带在班级中的示例学生），student 为其中一名
+        /// </summary>
+        private static string NewSchool(out string student)
+        {
+            string created = (string)Api.Call("SystemAPI", "Page.School", Guid.NewGuid().ToString(), "SaveInfo", new { SaveData = new { UserName = "s" + Guid.NewGuid().ToString("N").Substring(0, 10), Password = "pw", ClientName = "点赞学校", ContactsName = "王老师", ContactsPhone = "13700000000", ClientRights = "" } })["Data"]["Datas"];
+            student = (string)Api.Scalar("select min(StudentID) from School_Class_Student where SchoolID='" + created + "' ");
+            return created;
+        }
+
         [Fact]
         public void A_liked_homework_rewards_its_classed_student_for_the_first_three_likes_only()
         {
-            string created = (string)Api.Call("SystemAPI", "Page.School", Guid.NewGuid().ToString(), "SaveInfo", new { SaveData = new { UserName = "s" + Guid.NewGuid().ToString("N").Substring(0, 10), Password = "pw", ClientName = "点赞学校", ContactsName = "王老师", ContactsPhone = "13700000000", ClientRights = "" } })["Data"]["Datas"];
-            string student = (string)Api.Scalar("select min(StudentID) from School_Class_Student where SchoolID='" + created + "' ");
+            string student;
+            string created = NewSchool(out student);
             string homework = Guid.NewGuid().ToString(), lonely = Guid.NewGuid().ToString();
             Api.Sql(string.Format("insert into MS75_StudentExamingLog(TID,SchoolID,IsDelete,StudentID) values('{0}','{2}',0,'{3}'),('{1}','{2}',0,'no-class')", homework, lonely, created, student));
 
@@ -127,6 +137,22 @@ namespace DALMERO.Tests
             Assert.Equal(3L, Api.Scalar("select sum(score) from TS11_01_PersonScore where SchoolID='" + created + "' and PersonID='" + student + "' and ModuleType='homework'"));
             Assert.Equal(3L, Api.Scalar("select sum(Score) from Student_Score_Record where SchoolID='" + created + "' and StudentID='" + student + "' and ClassID is not null"));
             Assert.Equal(0L, Api.Scalar("select count(*) from TS11_01_PersonScore where PersonID='no-class'"));
+        }
+
+        [Fact]
+        public void A_shared_homework_rewards_its_classed_student_once_in_the_points_list()
+        {
+            string student;
+            string created = NewSchool(out student);
+            string homework = Guid.NewGuid().ToString();
+            Api.Sql(string.Format("insert into MS75_StudentExamingLog(TID,SchoolID,IsDelete,StudentID) values('{0}','{1}',0,'{2}')", homework, created, student));
+
+            Call("Lauds.LaudsManage", "HomeworkShare", new { RecordID = homework, RType = "homework", PersonID = "p1" });
+            Call("Lauds.LaudsManage", "HomeworkShare", new { RecordID = homework, RType = "homework", PersonID = "p2" });
+
+            var points = Call("Score.ScoreManage", "GetCashScoreList", new { StudentID = student }, schoolID: created)["Datas"].Single();
+            Assert.Equal(new[] { "作业被分享", "1", homework }, new[] { "ScoreName", "score", "ModuleID" }.Select(c => (string)points[c]));
+            Assert.Equal(1L, Api.Scalar("select sum(Score) from Student_Score_Record where SchoolID='" + created + "' and StudentID='" + student + "'"));
         }
 
         [Fact]

@@ -267,7 +267,7 @@ namespace DALMERO.Tests
             var created = Api.Call("SystemAPI", "Page.School", school, "SaveInfo", new { SaveData = new { UserName = code, Password = "pw", ClientName = "积分学校", ContactsName = "王", ContactsPhone = "1", ClientRights = "" } });
             string newSchool = (string)created["Data"]["Datas"];
             var rules = Call("Score.ScoreManage", "GetSystem", new { Type = "homework" }, newSchool);
-            Assert.Equal(new[] { "完成测试作业", "完成口语作业", "作业被点赞" }, rules.Select(r => (string)r["ScoreName"]));
+            Assert.Equal(new[] { "完成测试作业", "完成口语作业", "作业被点赞", "作业被分享" }, rules.Select(r => (string)r["ScoreName"]));
             Api.Sql(string.Format("insert into TS11_01_PersonScore(TID,SchoolID,IsDelete,PersonID,ScoreID,score,ModuleType,CreateDateTime) values ('{0}','{1}',0,'stu-1','{2}',10,'homework','2026-01-01')",
                 Guid.NewGuid(), newSchool, rules[0]["TID"]));
             Api.Sql(string.Format("insert into TS11_01_PersonScore(TID,SchoolID,IsDelete,PersonID,score) values ('{0}','{1}',0,'stu-2',5)", Guid.NewGuid(), newSchool));

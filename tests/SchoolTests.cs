@@ -84,7 +84,7 @@ namespace DALMERO.Tests
             Assert.Equal(3, Count(@"select count(*) from Fenvobex_ContactPerson p where p.ClientId='{0}'", id));
             Assert.Equal(1, Count(@"select count(*) from Fenvobex_ContactPerson p join School_Position o on o.PositionID=p.PositionID and o.SchoolID='{0}'
                 join School_Position_Right r on r.PositionID=o.PositionID where p.ClientId='{0}'", id));
-            Assert.Equal(3, Count("select count(*) from MS11_ScoreSet where SchoolID='{0}'", id));
+            Assert.Equal(4, Count("select count(*) from MS11_ScoreSet where SchoolID='{0}'", id));
             Assert.Equal(1, Count("select count(*) from Fenvobex_Client where ClientId='{0}' and ClientStatus='on'", id));
         }
 

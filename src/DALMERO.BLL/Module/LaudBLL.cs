@@ -25,11 +25,11 @@ namespace DALMERO.BLL.Module
         }
 
         /// <summary>
-        /// 被点赞记录的班级与积分规则（Tables[0]）及此前的点赞数（Tables[1]）
+        /// 被点赞（或分享）记录的班级与名为 pScoreName 的积分规则（Tables[0]）及此前的点赞数（Tables[1]）
         /// </summary>
-        public DataSet GetClassAndScoreByRecord(string pRecordID, string pRType)
+        public DataSet GetClassAndScoreByRecord(string pRecordID, string pRType, string pScoreName = "作业被点赞")
         {
-            return dao.GetClassAndScoreByRecord(pRecordID, pRType);
+            return dao.GetClassAndScoreByRecord(pRecordID, pRType, pScoreName);
         }
     }
 }

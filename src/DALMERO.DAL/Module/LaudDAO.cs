@@ -25,19 +25,20 @@ namespace DALMERO.DAL.Module
         }
 
         /// <summary>
-        /// 被点赞的作业（MS75_StudentExamingLog）的学生、学校、班级（不在班级时为 -1）及该校“作业被点赞”的积分规则；
-        /// 学校没有该规则时 Tables[0] 为空。Tables[1] 为此前的点赞数
+        /// 被点赞（或分享）的作业（MS75_StudentExamingLog）的学生、学校、班级（不在班级时为 -1）及该校名为 pScoreName 的作业积分规则；
+        /// 学校没有该规则、或该作业已按该规则记过积分（ModuleID 为作业）时 Tables[0] 为空。Tables[1] 为此前的点赞数
         /// </summary>
-        public DataSet GetClassAndScoreByRecord(string pRecordID, string pRType)
+        public DataSet GetClassAndScoreByRecord(string pRecordID, string pRType, string pScoreName = "作业被点赞")
         {
             return ExecuteDataSet(@"select isnull(cast((select min(cs.Class_ID) from WX.dbo.School_Class_Student cs
                         where cs.StudentID=l.StudentID and cs.IsDelete=0) as nvarchar(20)),'-1') as ClassID
                     ,l.SchoolID,l.StudentID,s.TID as ScoreID,s.Score
                 from MS75_StudentExamingLog l
-                join MS11_ScoreSet s on s.SchoolID=l.SchoolID and s.IsDelete=0 and s.ScoreType='homework' and s.ScoreName='作业被点赞'
+                join MS11_ScoreSet s on s.SchoolID=l.SchoolID and s.IsDelete=0 and s.ScoreType='homework' and s.ScoreName=@ScoreName
                 where l.TID=@RecordID and l.IsDelete=0
+                    and not exists (select 1 from TS11_01_PersonScore ps where ps.ScoreID=s.TID and ps.ModuleID=l.TID and ps.IsDelete=0)
                 select count(*) from MS33_DoLaud where RecordID=@RecordID and RType=@RType and IsDelete=0",
-                new { RecordID = pRecordID, RType = pRType });
+                new { RecordID = pRecordID, RType = pRType, ScoreName = pScoreName });
         }
         #endregion
 

@@ -309,6 +309,8 @@ namespace DALMERO.DAL.Module
                     select 'homework','完成口语作业',10,2
                     union all
                     select 'homework','作业被点赞',1,3
+                    union all
+                    select 'homework','作业被分享',1,4
                 ) as t", new { SchoolID = pSchoolID, CurrentUserInfo.PersonID }, pTran);
         }
         #endregion

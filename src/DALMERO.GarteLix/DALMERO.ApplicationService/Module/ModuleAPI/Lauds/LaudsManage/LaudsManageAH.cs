@@ -80,26 +80,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Lauds.LaudsManage
 
                     // 点赞获得奖励
                     if(dtClass.Rows.Count>0 && Convert.ToInt32(dtNum.Rows[0][0])<=2 && dtClass.Rows[0]["ClassID"].ToString() != "-1"){
-
-                        TS11_01_PersonScoreDAO PSDao = new TS11_01_PersonScoreDAO(CurrentUserInfo);
-                        TS11_01_PersonScoreInfo Score = new TS11_01_PersonScoreInfo();
-                        Score.TID = Guid.NewGuid();
-
-                        this.CurrentUserInfo.SchoolID = dtClass.Rows[0]["SchoolID"].ToString();// 实例化学校时有用到
-                        Score.ClassID = dtClass.Rows[0]["ClassID"].ToString();
-                        Score.PersonID = dtClass.Rows[0]["StudentID"].ToString();   
-                        Score.ScoreID = dtClass.Rows[0]["ScoreID"].ToString();        
-
-                        // 获取加分
-                        Score.score = Convert.ToInt32(dtClass.Rows[0]["Score"]);
-
-                        // 获取模块类型
-                        Score.ModuleType = "homework";
-                        Score.ModuleID = tsinfo.TID.ToString();
-
-                        PSDao.Create(Score, currentTransaction);
-
-                        new LaudDAO(CurrentUserInfo).SaveOldScore(Score.PersonID,Score.score.Value, dtClass.Rows[0]["ClassID"].ToString(), currentTransaction);
+                        SaveHomeworkScore(dtClass, tsinfo.TID.ToString(), currentTransaction);
                     }
 
                     currentTransaction.Commit();
@@ -126,7 +107,70 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Lauds.LaudsManage
         /// </summary>
         public object DoShareHomeworkGetScore(APIRequest<LaudsManageRP> pRequest)
         { 
+            /*查询参数*/
+            string recordId = pRequest.Parameters.RecordID;
+            string RType = pRequest.Parameters.RType;
+
+            DataTable dtClass = new LaudBLL(CurrentUserInfo).GetClassAndScoreByRecord(recordId, RType, "作业被分享").Tables[0];
+
+            TransactionHelper th = new TransactionHelper(this.CurrentUserInfo);
+
+            IDbTransaction currentTransaction = th.CreateTransaction();
+            using (currentTransaction.Connection)
+            {
+                try
+                {
+                    // 分享获得奖励（每条作业一次）
+                    if (dtClass.Rows.Count > 0 && dtClass.Rows[0]["ClassID"].ToString() != "-1")
+                    {
+                        SaveHomeworkScore(dtClass, recordId, currentTransaction);
+                    }
+
+                    currentTransaction.Commit();
+                }
+                catch (OperationExpection ex)
+                {
+
+                    if (currentTransaction.Connection != null && currentTransaction.Connection.State == ConnectionState.Open)
+                    {
+                        currentTransaction.Rollback();
+                        currentTransaction.Dispose();
+                    }
+                    throw new APIException(ex.ErrorCode, ex.Message);
+                }
+                finally
+                {
+                    currentTransaction.Dispose();
+                }
+            }
             return new EmptyResponseData();
+        }
+        /// <summary>
+        /// 给作业的学生记作业积分（积分明细与旧积分）
+        /// </summary>
+        /// <param name="dtClass">作业的学生、学校、班级与积分规则</param>
+        /// <param name="moduleID">积分来源记录</param>
+        private void SaveHomeworkScore(DataTable dtClass, string moduleID, IDbTransaction currentTransaction)
+        {
+            TS11_01_PersonScoreDAO PSDao = new TS11_01_PersonScoreDAO(CurrentUserInfo);
+            TS11_01_PersonScoreInfo Score = new TS11_01_PersonScoreInfo();
+            Score.TID = Guid.NewGuid();
+
+            this.CurrentUserInfo.SchoolID = dtClass.Rows[0]["SchoolID"].ToString();// 实例化学校时有用到
+            Score.ClassID = dtClass.Rows[0]["ClassID"].ToString();
+            Score.PersonID = dtClass.Rows[0]["StudentID"].ToString();   
+            Score.ScoreID = dtClass.Rows[0]["ScoreID"].ToString();        
+
+            // 获取加分
+            Score.score = Convert.ToInt32(dtClass.Rows[0]["Score"]);
+
+            // 获取模块类型
+            Score.ModuleType = "homework";
+            Score.ModuleID = moduleID;
+
+            PSDao.Create(Score, currentTransaction);
+
+            new LaudDAO(CurrentUserInfo).SaveOldScore(Score.PersonID,Score.score.Value, dtClass.Rows[0]["ClassID"].ToString(), currentTransaction);
         }
     }
 }
