@@ -113,34 +113,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Lauds.LaudsManage
 
             DataTable dtClass = new LaudBLL(CurrentUserInfo).GetClassAndScoreByRecord(recordId, RType, "作业被分享").Tables[0];
 
-            TransactionHelper th = new TransactionHelper(this.CurrentUserInfo);
-
-            IDbTransaction currentTransaction = th.CreateTransaction();
-            using (currentTransaction.Connection)
+            // 分享获得奖励（每条作业一次）
+            if (dtClass.Rows.Count > 0 && dtClass.Rows[0]["ClassID"].ToString() != "-1")
             {
-                try
+                IDbTransaction currentTransaction = new TransactionHelper(this.CurrentUserInfo).CreateTransaction();
+                using (currentTransaction.Connection)
                 {
-                    // 分享获得奖励（每条作业一次）
-                    if (dtClass.Rows.Count > 0 && dtClass.Rows[0]["ClassID"].ToString() != "-1")
-                    {
-                        SaveHomeworkScore(dtClass, recordId, currentTransaction);
-                    }
-
+                    SaveHomeworkScore(dtClass, recordId, currentTransaction);
                     currentTransaction.Commit();
-                }
-                catch (OperationExpection ex)
-                {
-
-                    if (currentTransaction.Connection != null && currentTransaction.Connection.State == ConnectionState.Open)
-                    {
-                        currentTransaction.Rollback();
-                        currentTransaction.Dispose();
-                    }
-                    throw new APIException(ex.ErrorCode, ex.Message);
-                }
-                finally
-                {
-                    currentTransaction.Dispose();
                 }
             }
             return new EmptyResponseData();
