@@ -186,6 +186,20 @@ namespace DALMERO.Tests
             Assert.Equal(new[] { "庚" }, ReadColumn((string)Consult("ExcelFortOrderForSale", new { }, "sales-1"), 2));
         }
 
+        [Fact]
+        public void The_lists_sort_by_a_column_they_offer_and_otherwise_by_their_default_order()
+        {
+            SaveLead("子", "13200000001");
+            SaveLead("丑", "13200000002");
+            Func<JToken, string[]> inOrder = list => list.Select(r => (string)r["StudentName"]).ToArray();
+
+            Assert.Equal(new[] { "子", "丑" }, inOrder(Consult("GetConsultList", new { PageIndex = 1, PageNum = 10, OrderBy = "StudentName desc" })["List"]));
+            Assert.Equal(new[] { "丑", "子" }, inOrder(Consult("GetConsultListForSale", new { PageIndex = 1, PageNum = 10, OrderBy = "a.StudentName asc, CreateDate" })["List"]));
+            Assert.Equal(new[] { "丑", "子" }, inOrder(Consult("GetConsultList", new { PageIndex = 1, PageNum = 10, OrderBy = "Grade desc" })["List"]));
+            Assert.Equal(new[] { "丑", "子" }, inOrder(Consult("GetConsultListForSale", new { PageIndex = 1, PageNum = 10, OrderBy = "Grade" })["List"]));
+            Assert.Equal(new[] { "丑", "子" }, ReadColumn((string)Consult("ExcelConsultListForSale", new { OrderBy = "Grade desc" }), 3));
+        }
+
         private static string[] ReadColumn(string url, int column)
         {
             using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, url)))

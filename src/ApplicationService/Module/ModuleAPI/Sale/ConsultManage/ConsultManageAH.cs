@@ -70,6 +70,39 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
         }
 
         /// <summary>
+        /// 咨询列表的列（排序可用）
+        /// </summary>
+        private static readonly string[] OrderColumns = { "TID", "OrderNo", "CustomSource", "StudentID", "StudentName", "Sex", "ParentName", "ParentTel",
+            "ParentMobile", "WeChatNo", "Birthday", "Age", "ChannelID", "ChannelName", "ConsultType", "ConsultTypeName", "IntroducePersonID", "IntentionLevel",
+            "IntentionLevelName", "Content", "FollowPersonID", "FollowPersonName", "ListCourseID", "ListCourseName", "OldSchoolName", "InvitationPerson",
+            "Stage", "Institution", "CallNum", "FollowContent", "FollowDate", "LastFollowType", "FollowTypeName", "ShareDate", "CreateDateTime",
+            "CreateDate", "CreateDateTime1", "CreatePersonID", "CreatePersonName" };
+
+        /// <summary>
+        /// 排序："列名[ asc|desc]"，多列以逗号分隔，列名可带别名 a.；由列表的列名与方向重新组成，有不认识的部分时返回空（用默认排序）
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        private static string SafeOrderBy(string value)
+        {
+            List<string> items = new List<string>();
+            foreach (string item in (value ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] parts = item.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                string column = parts.Length == 0 ? null : OrderColumns.FirstOrDefault(c => string.Equals(c, parts[0], StringComparison.OrdinalIgnoreCase)
+                    || string.Equals("a." + c, parts[0], StringComparison.OrdinalIgnoreCase));
+                string direction = parts.Length == 1 ? "" : parts.Length != 2 ? null
+                    : new[] { " asc", " desc" }.FirstOrDefault(d => string.Equals(d.Trim(), parts[1], StringComparison.OrdinalIgnoreCase));
+                if (column == null || direction == null)
+                {
+                    return "";
+                }
+                items.Add("a." + column + direction);
+            }
+            return string.Join(",", items);
+        }
+
+        /// <summary>
         /// 销售市场判断
         /// getLogin
         /// </summary>
@@ -267,7 +300,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             double EndAge = pRequest.Parameters.EndAge;
 
             string Condition = pRequest.Parameters.Condition;
-            string OrderBy = pRequest.Parameters.OrderBy;
+            string OrderBy = SafeOrderBy(pRequest.Parameters.OrderBy);
 
             string Conditions = "";
             if (!string.IsNullOrEmpty(PersonID) && PersonID != "-1")
@@ -368,7 +401,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             string SearchType = pRequest.Parameters.SearchType;
             string FollowPersonID = pRequest.Parameters.FollowPersonID;
 
-            string OrderBy = pRequest.Parameters.OrderBy;
+            string OrderBy = SafeOrderBy(pRequest.Parameters.OrderBy);
 
             string Conditions = "";
             if (!string.IsNullOrEmpty(PersonID) && PersonID != "-1")
@@ -1458,7 +1491,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
                 Conditions += " and DATEDIFF(month, isnull(ms46.Birthday, GETDATE()),getdate())<=" + (EndAge * 12);
             }
 
-            string OrderBy = pRequest.Parameters.OrderBy;
+            string OrderBy = SafeOrderBy(pRequest.Parameters.OrderBy);
             if (string.IsNullOrEmpty(OrderBy))
             {
                 OrderBy = " a.ShareDate desc,a.CreateDate desc";
