@@ -187,6 +187,25 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void A_follow_date_range_may_be_left_open_in_the_lists_and_the_export()
+        {
+            string today = DateTime.Today.ToString("yyyy-MM-dd");
+            string lead = SaveLead("壬", "13300000001");
+            SaveLead("癸", "13300000002");
+            Consult("SaveFollowRecord", new { SaveData = new { TID = lead, FollowRecord = "已联系", FollowType = 9, NextConsultDate = today } });
+
+            foreach (var filter in new object[] { new { FollowBeginDate = today }, new { FollowBeginDate = today, FollowEndDate = "" } })
+            {
+                var list = JObject.FromObject(new { PageIndex = 1, PageNum = 10 });
+                list.Merge(JObject.FromObject(filter));
+                Assert.Equal(new[] { "壬" }, Names(Consult("GetConsultList", list)["List"]));
+                Assert.Equal(new[] { "壬" }, Names(Consult("GetConsultListForSale", list)["List"]));
+                Assert.Equal(new[] { "壬" }, ReadColumn((string)Consult("ExcelConsultListForSale", filter), 3));
+            }
+            Assert.Empty(Consult("GetConsultList", new { PageIndex = 1, PageNum = 10, FollowEndDate = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd") })["List"]);
+        }
+
+        [Fact]
         public void The_lists_sort_by_a_column_they_offer_and_otherwise_by_their_default_order()
         {
             SaveLead("子", "13200000001");

@@ -322,6 +322,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             if (!string.IsNullOrEmpty(FollowBeginDate))
             {
                 Conditions += " and ms46.LastFollowDate>='" + SafeSql(FollowBeginDate) + "'";
+            }
+            if (!string.IsNullOrEmpty(FollowEndDate))
+            {
                 Conditions += " and ms46.LastFollowDate<'" + Convert.ToDateTime(FollowEndDate).AddDays(1).ToString("yyyy-MM-dd") + "'";
             }
             if (!string.IsNullOrEmpty(Label) && Label != "-1")
@@ -443,6 +446,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             if (!string.IsNullOrEmpty(FollowBeginDate))
             {
                 Conditions += " and ms46.LastFollowDate>='" + SafeSql(FollowBeginDate) + "'";
+            }
+            if (!string.IsNullOrEmpty(FollowEndDate))
+            {
                 Conditions += " and ms46.LastFollowDate<'" + Convert.ToDateTime(FollowEndDate).AddDays(1).ToString("yyyy-MM-dd") + "'";
             }
             if (!string.IsNullOrEmpty(Label) && Label != "-1")
@@ -1471,6 +1477,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             if (!string.IsNullOrEmpty(FollowBeginDate))
             {
                 Conditions += " and ms46.LastFollowDate>='" + SafeSql(FollowBeginDate) + "'";
+            }
+            if (!string.IsNullOrEmpty(FollowEndDate))
+            {
                 Conditions += " and ms46.LastFollowDate<'" + Convert.ToDateTime(FollowEndDate).AddDays(1).ToString("yyyy-MM-dd") + "'";
             }
             if (!string.IsNullOrEmpty(Label) && Label != "-1")
