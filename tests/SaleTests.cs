@@ -187,6 +187,23 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void The_export_keeps_the_sales_lists_filters()
+        {
+            string lead = SaveLead("壬", "13300000001", new { Stage = "小学" });
+            SaveLead("癸", "13300000002", new { ChannelID = 2 });
+            Consult("SaveFollowMan", new { SaveData = new { TID = lead, FollowPersonID = "sales-1" } });
+            Consult("SaveFollowRecord", new { SaveData = new { TID = lead, FollowRecord = "已联系", FollowType = 9 } }, "sales-1");
+
+            foreach (var filter in new object[] { new { ChannelID = "1" }, new { Stage = "小学" }, new { Condition = "0001" }, new { FollowPersonID = "sales-1" }, new { bFollowNum = 1 } })
+            {
+                var list = JObject.FromObject(new { PageIndex = 1, PageNum = 10 });
+                list.Merge(JObject.FromObject(filter));
+                Assert.Equal(new[] { "壬" }, Names(Consult("GetConsultListForSale", list)["List"]));
+                Assert.Equal(new[] { "壬" }, ReadColumn((string)Consult("ExcelConsultListForSale", filter), 3));
+            }
+        }
+
+        [Fact]
         public void A_follow_date_range_may_be_left_open_in_the_lists_and_the_export()
         {
             string today = DateTime.Today.ToString("yyyy-MM-dd");

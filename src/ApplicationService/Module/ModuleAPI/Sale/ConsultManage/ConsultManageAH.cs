@@ -1441,12 +1441,21 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             string FollowType = pRequest.Parameters.FollowType;
             string ConsultType = pRequest.Parameters.ConsultType;
             string Label = pRequest.Parameters.Label;
+            string Stage = pRequest.Parameters.Stage;
+
+            int bFollowNum = pRequest.Parameters.bFollowNum;
+            int eFollowNum = pRequest.Parameters.eFollowNum;
 
             string FollowBeginDate = pRequest.Parameters.FollowBeginDate;
             string FollowEndDate = pRequest.Parameters.FollowEndDate;
 
             string ShareBeginDate = pRequest.Parameters.ShareBeginDate;
             string ShareEndDate = pRequest.Parameters.ShareEndDate;
+
+            string ChannelID = pRequest.Parameters.ChannelID;
+
+            string Condition = pRequest.Parameters.Condition;
+            string FollowPersonID = pRequest.Parameters.FollowPersonID;
 
             string Conditions = "";
             if (!string.IsNullOrEmpty(PersonID) && PersonID != "-1")
@@ -1464,6 +1473,22 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             if (!string.IsNullOrEmpty(ConsultType) && ConsultType != "-1")
             {
                 Conditions += " and ms46.ConsultType='" + SafeSql(ConsultType) + "'";
+            }
+            if (!string.IsNullOrEmpty(ChannelID) && ChannelID != "-1")
+            {
+                Conditions += " and ms46.ChannelID='" + SafeSql(ChannelID) + "'";
+            }
+            if (!string.IsNullOrEmpty(Stage) && Stage != "-1")
+            {
+                Conditions += " and ms46.Stage='" + SafeSql(Stage) + "'";
+            }
+            if (bFollowNum > 0)
+            {
+                Conditions += " and isnull(ms46.CallNum,0)>=" + bFollowNum;
+            }
+            if (eFollowNum > 0)
+            {
+                Conditions += " and isnull(ms46.CallNum,0)<=" + eFollowNum;
             }
 
             if (!string.IsNullOrEmpty(ShareBeginDate) && !string.IsNullOrEmpty(ShareEndDate))
@@ -1498,6 +1523,16 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             if (EndAge != 0)
             {
                 Conditions += " and DATEDIFF(month, isnull(ms46.Birthday, GETDATE()),getdate())<=" + (EndAge * 12);
+            }
+            if (!string.IsNullOrEmpty(Condition))
+            {
+                Conditions += " and (ms46.StudentName like '%" + SafeSql(Condition) + "%' or ms46.ParentTel like '%" + SafeSql(Condition) + "%'";
+                Conditions += "    or ms46.Content like '%" + SafeSql(Condition) + "%' or c.RealName like '%" + SafeSql(Condition) + "%'";
+                Conditions += "    or ms46.OldSchoolName like '%" + SafeSql(Condition) + "%')";
+            }
+            if (!string.IsNullOrEmpty(FollowPersonID))
+            {
+                Conditions += " and ms46.FollowPersonID= '" + SafeSql(FollowPersonID) + "'";
             }
 
             string OrderBy = SafeOrderBy(pRequest.Parameters.OrderBy);
