@@ -93,6 +93,14 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void A_recharge_adds_to_the_balance_of_the_ledger_not_to_the_one_the_client_last_saw()
+        {
+            string student = StudentOf(Add("", "充值", 100m, 0m, pays: 100m));
+            Add(student, "充值", 50m, 0m, pays: 50m);
+            Assert.Equal(150m, Balance(student));
+        }
+
+        [Fact]
         public void The_order_list_is_filtered_by_type_groups_and_text_and_totalled_within_the_school()
         {
             string student = StudentOf(Add("", "充值", 100m, 0m, "暑期", "王五", 60m, 40m));

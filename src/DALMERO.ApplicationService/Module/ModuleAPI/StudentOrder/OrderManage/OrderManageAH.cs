@@ -324,6 +324,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.StudentOrder.OrderManage
                     {
                         new StudentOrderDAO(CurrentUserInfo).AddReceipts(ReceivableID, item.PayMoney, item.PayAccount, item.InvoiceNo, item.PayType, tran);
                     }
+                    //账户余额（最新一笔流水）
+                    System.Data.DataTable dt = new StudentOrderDAO(CurrentUserInfo).GetStudentBalance(studentID).Tables[0];
+                    decimal Balance = dt.Rows.Count > 0 ? Convert.ToDecimal(dt.Rows[0]["surplusAmount"]) : 0;
                     //生成账户流水明细
                     MS28_StudentCapitalDAO studentCapitalDAO = new MS28_StudentCapitalDAO(CurrentUserInfo);
                     MS28_StudentCapitalInfo studentCapitalInfo = new MS28_StudentCapitalInfo()
@@ -334,7 +337,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.StudentOrder.OrderManage
                         StudentID = studentID,
                         DoType = SaveData.OrderType,
                         DoAmount = SaveData.OrderType == "充值" ? System.Math.Abs(SaveData.TotalAmount) : System.Math.Abs(SaveData.TotalAmount) * -1,  //(充值+;提现-)
-                        surplusAmount = (SaveData.OrderType == "充值" ? System.Math.Abs(SaveData.TotalAmount) : System.Math.Abs(SaveData.TotalAmount) * -1) + SaveData.Balance //余额
+                        surplusAmount = (SaveData.OrderType == "充值" ? System.Math.Abs(SaveData.TotalAmount) : System.Math.Abs(SaveData.TotalAmount) * -1) + Balance //余额
                     };
                     studentCapitalDAO.Create(studentCapitalInfo, tran);
 
