@@ -101,6 +101,15 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void Each_student_made_from_a_phone_number_gets_a_password_of_its_own()
+        {
+            Func<string, string> password = orderID => (string)Api.Scalar("select s.Password from Fenvobex_Student s inner join Student_Order o on o.StudentID=s.StudentID where o.OrderID='" + orderID + "'");
+            string first = password(Add("", "充值", 10m, 0m, name: "孙一"));
+            Assert.Equal(8, first.Length);
+            Assert.NotEqual(first, password(Add("", "充值", 10m, 0m, name: "孙二")));
+        }
+
+        [Fact]
         public void The_order_list_is_filtered_by_type_groups_and_text_and_totalled_within_the_school()
         {
             string student = StudentOf(Add("", "充值", 100m, 0m, "暑期", "王五", 60m, 40m));

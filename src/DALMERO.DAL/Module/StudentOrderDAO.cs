@@ -94,15 +94,15 @@ namespace DALMERO.DAL.Module
 
         #region 写入（在事务中执行）
         /// <summary>
-        /// 新建当前学校的学生（账号为家长手机号），返回学生ID
+        /// 新建当前学校的学生（账号为家长手机号，密码为随机的 8 位），返回学生ID
         /// </summary>
         public string AddStudent(string pStudentName, string pSex, string pParentName, string pPhoneNo, string pBirthday, IDbTransaction pTran)
         {
             string studentID = Guid.NewGuid().ToString();
             ExecuteNonQuery(@"insert into WX.dbo.Fenvobex_Student(StudentID,ClientId,UserName,Password,StudentName,Sex,Birthday,Gardian_Name,Gardian_Tel,StudentStatus,CreateTime,IsEnabled)
-                values(@StudentID,@SchoolID,@PhoneNo,'123456',@StudentName,@Sex,@Birthday,@ParentName,@PhoneNo,'A',getdate(),1)", new
+                values(@StudentID,@SchoolID,@PhoneNo,@Password,@StudentName,@Sex,@Birthday,@ParentName,@PhoneNo,'A',getdate(),1)", new
             {
-                StudentID = studentID, CurrentUserInfo.SchoolID, PhoneNo = pPhoneNo, StudentName = pStudentName, Sex = pSex,
+                StudentID = studentID, CurrentUserInfo.SchoolID, PhoneNo = pPhoneNo, Password = Guid.NewGuid().ToString("N").Substring(0, 8), StudentName = pStudentName, Sex = pSex,
                 Birthday = string.IsNullOrEmpty(pBirthday) ? null : pBirthday, ParentName = pParentName
             }, pTran);
             return studentID;
