@@ -105,6 +105,19 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void A_student_made_for_a_completed_order_gets_a_password_of_its_own()
+        {
+            Func<string, string> password = phone =>
+            {
+                Complete(Place(phone, series + "-3"), phone);
+                return (string)Api.Scalar("select Password from Fenvobex_Student where UserName='" + phone + "'");
+            };
+            string first = password("136" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Assert.Equal(8, first.Length);
+            Assert.NotEqual(first, password("136" + Guid.NewGuid().ToString("N").Substring(0, 8)));
+        }
+
+        [Fact]
         public void A_deleted_order_leaves_the_lists_with_its_lines()
         {
             string phone = "137" + Guid.NewGuid().ToString("N").Substring(0, 8);

@@ -388,13 +388,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.OnlineOrder
                                     insert into WX.dbo.Fenvobex_Student(
                                         StudentID,ClientId,Username,Password,StudentName,Sex,Birthday 
 	                                    ,Student_Addr1,Gardian_Name,Gardian_Tel,StudentStatus,IsActivation,ActivateEndDate)
-	                                values( @StudentID,@ClientId,@Username,'123456',@StudentName,@Sex,@Birthday 
+	                                values( @StudentID,@ClientId,@Username,@Password,@StudentName,@Sex,@Birthday 
 	                                    ,@Student_Addr1,@Gardian_Name,@Gardian_Tel,'A',1,'2050-01-01')
                                 ");
                                 System.Data.SqlClient.SqlParameter[] args = {
                                                                         new System.Data.SqlClient.SqlParameter("@StudentID",_newstu_id),
                                                                         new System.Data.SqlClient.SqlParameter("@ClientId",CurrentUserInfo.SchoolID),
                                                                         new System.Data.SqlClient.SqlParameter("@Username",saveData.PhoneNo),
+                                                                        new System.Data.SqlClient.SqlParameter("@Password",Guid.NewGuid().ToString("N").Substring(0, 8)),
                                                                         new System.Data.SqlClient.SqlParameter("@StudentName",saveData.OpenName),
                                                                         new System.Data.SqlClient.SqlParameter("@Sex",saveData.Sex),
                                                                         new System.Data.SqlClient.SqlParameter("@Birthday",_birthday),
