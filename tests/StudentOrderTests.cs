@@ -150,6 +150,18 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void Revoking_an_earlier_order_takes_its_amount_out_of_the_later_balances()
+        {
+            string student = StudentOf(Add("", "充值", 100m, 0m, pays: 100m));
+            string second = Add(student, "充值", 50m, 100m, pays: 50m);
+            Add(student, "充值", 20m, 150m, pays: 20m);
+
+            Order("DeleteOrderCaptial", new { OrderID = second });
+            Assert.Equal(120m, Balance(student));
+            Assert.Equal(new[] { 120m, 100m }, Order("GetPersonalCaptial", new { StudentID = student, PageIndex = 1, PageNum = 10 })["dt"].Select(r => (decimal)r["surplusAmount"]));
+        }
+
+        [Fact]
         public void The_student_list_shows_balances_and_the_export_writes_the_ledger_to_xlsx()
         {
             string student = StudentOf(Add("", "充值", 80m, 0m, "", "陈七", 80m));

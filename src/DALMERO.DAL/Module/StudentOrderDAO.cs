@@ -149,13 +149,16 @@ namespace DALMERO.DAL.Module
         }
 
         /// <summary>
-        /// 删除（撤销）当前学校的账户订单及其应收、实收和账户流水
+        /// 删除（撤销）当前学校的账户订单及其应收、实收和账户流水（其后各笔流水的余额减去该笔金额）
         /// </summary>
         public void DeleteOrderCaptial(string pOrderID, IDbTransaction pTran)
         {
             ExecuteNonQuery(@"delete from WX.dbo.Student_Order_Receipts where ReceivableID in (select v.ReceivableID from WX.dbo.Student_Order_Receivable v
                     inner join WX.dbo.Student_Order o on o.OrderID=v.OrderID where o.OrderID=@OrderID and o.ClientID=@SchoolID)
                 delete from WX.dbo.Student_Order_Receivable where OrderID in (select OrderID from WX.dbo.Student_Order where OrderID=@OrderID and ClientID=@SchoolID)
+                update MS28_StudentCapital set surplusAmount=surplusAmount-(select d.DoAmount from MS28_StudentCapital d where d.OrderID=@OrderID and d.SchoolID=@SchoolID and d.IsDelete=0)
+                    where SchoolID=@SchoolID and IsDelete=0 and exists(select 1 from MS28_StudentCapital d where d.OrderID=@OrderID and d.SchoolID=@SchoolID and d.IsDelete=0
+                        and d.StudentID=MS28_StudentCapital.StudentID and d.CreateDateTime<MS28_StudentCapital.CreateDateTime)
                 update MS28_StudentCapital set IsDelete=1,LastUpdateDateTime=getdate(),LastUpdatePersonID=@PersonID where OrderID=@OrderID and SchoolID=@SchoolID and IsDelete=0
                 delete from WX.dbo.Student_Order where OrderID=@OrderID and ClientID=@SchoolID", new { OrderID = pOrderID, CurrentUserInfo.SchoolID, CurrentUserInfo.PersonID }, pTran);
         }
