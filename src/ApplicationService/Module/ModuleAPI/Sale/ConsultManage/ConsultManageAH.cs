@@ -806,13 +806,12 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
                         OrderNo = OrderNo.Substring(2, OrderNo.Length - 2);
                         SaveMS46_SaleConsult.OrderNo = OrderNo;
                         SaveMS46_SaleConsult.LastFollowType = 1;
+                        SaveMS46_SaleConsult.CustomSource = "新增";
 
                         SaveTS46_03_FollowTypeLog.TID = Guid.NewGuid();
                         SaveTS46_03_FollowTypeLog.ConsultID = SaveMS46_SaleConsult.TID.ToString();
                         SaveTS46_03_FollowTypeLog.FollowType = 1;
                     }
-
-                    SaveMS46_SaleConsult.CustomSource = "新增";
 
                     if (!string.IsNullOrEmpty(SaveData.StudentID))
                     {
