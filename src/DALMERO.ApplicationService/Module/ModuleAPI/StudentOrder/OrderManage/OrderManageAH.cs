@@ -340,6 +340,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.StudentOrder.OrderManage
                         surplusAmount = (SaveData.OrderType == "充值" ? System.Math.Abs(SaveData.TotalAmount) : System.Math.Abs(SaveData.TotalAmount) * -1) + Balance //余额
                     };
                     studentCapitalDAO.Create(studentCapitalInfo, tran);
+                    tran.Commit();
 
                     if (openidlist.Count > 0)
                     {
@@ -360,8 +361,6 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.StudentOrder.OrderManage
                             sendMsg.OrderReminder(ref msginfo);
                         }
                     }
-
-                    tran.Commit();
                 }
                 catch (OperationExpection exp)
                 {
@@ -452,6 +451,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.StudentOrder.OrderManage
                         surplusAmount = TotalBalance - System.Math.Abs(TotalAmount)
                     };
                     studentCapitalDAO.Create(studentCapitalInfo, tran);
+                    tran.Commit();
 
                     //发送微信模板消息
                     SendMsg sendMsg = new SendMsg();
@@ -472,8 +472,6 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.StudentOrder.OrderManage
                             sendMsg.OrderReminder(ref msginfo);
                         }
                     }
-
-                    tran.Commit();
                 }
                 catch (OperationExpection exp)
                 {
