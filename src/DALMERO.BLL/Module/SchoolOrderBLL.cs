@@ -21,11 +21,11 @@ namespace DALMERO.BLL.Module
 
         #region 开通账号（Issue 6）
         /// <summary>
-        /// 记录人员的产品订单，并新建开通记录（activateID 为空时）或把开通记录延至 endDate
+        /// 记录人员的产品订单，并新建开通记录（activateID 为空时）或把开通记录延至 endDate；返回订单号
         /// </summary>
-        public void CreateOrderForPersonInSchool(string pActivateID, string pEndDate, string pProductID, string pPersonID, string pType, decimal pPrice, int pDuration, IDbTransaction pTran)
+        public string CreateOrderForPersonInSchool(string pActivateID, string pEndDate, string pProductID, string pPersonID, string pType, decimal pPrice, int pDuration, IDbTransaction pTran)
         {
-            new OrderOnLineDAO(userInfo).CreatePersonOrder(pPersonID, pProductID, pPrice, pTran);
+            string orderNo = new OrderOnLineDAO(userInfo).CreatePersonOrder(pPersonID, pProductID, pPrice, pTran);
             MS62_Person_ResourcesDAO dao = new MS62_Person_ResourcesDAO(userInfo);
             MS62_Person_ResourcesInfo info = new MS62_Person_ResourcesInfo { NextPayDate = Convert.ToDateTime(pEndDate) };
             if (string.IsNullOrEmpty(pActivateID))
@@ -41,6 +41,7 @@ namespace DALMERO.BLL.Module
                 info.TID = Guid.Parse(pActivateID);
                 dao.UpdateNotNull(info, pTran);
             }
+            return orderNo;
         }
 
         /// <summary>

@@ -38,16 +38,18 @@ namespace DALMERO.DAL.Module
         }
 
         /// <summary>
-        /// 记录人员购买产品的已付订单及其明细行（一份）
+        /// 记录人员购买产品的已付订单及其明细行（一份），返回订单号
         /// </summary>
-        public void CreatePersonOrder(string pPersonID, string pProductID, decimal pPrice, IDbTransaction pTran)
+        public string CreatePersonOrder(string pPersonID, string pProductID, decimal pPrice, IDbTransaction pTran)
         {
+            string orderNo = DateTime.Now.ToString("yyyyMMddHHmmssfff");
             ExecuteNonQuery(@"insert into MS61_OrderOnline(TID,SchoolID,CreateDateTime,CreatePersonID,LastUpdateDateTime,LastUpdatePersonID,IsDelete,OrderNo,OrderDate,IsPay,OrderAmount,PayDate,StudentID)
                     values(@OrderID,@SchoolID,getdate(),@Operator,getdate(),@Operator,0,@OrderNo,getdate(),1,@Price,getdate(),@PersonID)
                 insert into TS61_01_OrderDetail(TID,SchoolID,CreateDateTime,CreatePersonID,LastUpdateDateTime,LastUpdatePersonID,IsDelete,OrderID,ProductID,ProductName,BuyNum,BuyPrice,CostPrice)
                     values(newid(),@SchoolID,getdate(),@Operator,getdate(),@Operator,0,@OrderID,@ProductID
                         ,(select ProductName from WX.dbo.Res_Product where ProductID=@ProductID),1,@Price,@Price)",
-                new { OrderID = Guid.NewGuid(), OrderNo = DateTime.Now.ToString("yyyyMMddHHmmssfff"), CurrentUserInfo.SchoolID, Operator = CurrentUserInfo.PersonID, Price = pPrice, PersonID = pPersonID, ProductID = pProductID }, pTran);
+                new { OrderID = Guid.NewGuid(), OrderNo = orderNo, CurrentUserInfo.SchoolID, Operator = CurrentUserInfo.PersonID, Price = pPrice, PersonID = pPersonID, ProductID = pProductID }, pTran);
+            return orderNo;
         }
         #endregion
 

@@ -229,7 +229,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ResourceOrder
                     EffectiveDate = DateTime.Now.AddMonths(ProductDuration).ToString("yyyy-MM-dd");
 
                     //处理业务
-                    new SchoolOrderBLL(this.CurrentUserInfo).CreateOrderForPersonInSchool(strActivatID, EffectiveDate, saveData.ProductID, saveData.PersonID, saveData.PType, CostPrice, ProductDuration, tran);
+                    OrderNO = new SchoolOrderBLL(this.CurrentUserInfo).CreateOrderForPersonInSchool(strActivatID, EffectiveDate, saveData.ProductID, saveData.PersonID, saveData.PType, CostPrice, ProductDuration, tran);
 
                     tran.Commit();
                 }
