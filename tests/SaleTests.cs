@@ -186,6 +186,56 @@ namespace DALMERO.Tests
             Assert.Equal(new[] { "庚" }, ReadColumn((string)Consult("ExcelFortOrderForSale", new { }, "sales-1"), 2));
         }
 
+        [Fact]
+        public void The_export_keeps_the_sales_lists_filters()
+        {
+            string lead = SaveLead("壬", "13300000001", new { Stage = "小学" });
+            SaveLead("癸", "13300000002", new { ChannelID = 2 });
+            Consult("SaveFollowMan", new { SaveData = new { TID = lead, FollowPersonID = "sales-1" } });
+            Consult("SaveFollowRecord", new { SaveData = new { TID = lead, FollowRecord = "已联系", FollowType = 9 } }, "sales-1");
+
+            foreach (var filter in new object[] { new { ChannelID = "1" }, new { Stage = "小学" }, new { Condition = "0001" }, new { FollowPersonID = "sales-1" }, new { bFollowNum = 1 } })
+            {
+                var list = JObject.FromObject(new { PageIndex = 1, PageNum = 10 });
+                list.Merge(JObject.FromObject(filter));
+                Assert.Equal(new[] { "壬" }, Names(Consult("GetConsultListForSale", list)["List"]));
+                Assert.Equal(new[] { "壬" }, ReadColumn((string)Consult("ExcelConsultListForSale", filter), 3));
+            }
+        }
+
+        [Fact]
+        public void A_follow_date_range_may_be_left_open_in_the_lists_and_the_export()
+        {
+            string today = DateTime.Today.ToString("yyyy-MM-dd");
+            string lead = SaveLead("壬", "13300000001");
+            SaveLead("癸", "13300000002");
+            Consult("SaveFollowRecord", new { SaveData = new { TID = lead, FollowRecord = "已联系", FollowType = 9, NextConsultDate = today } });
+
+            foreach (var filter in new object[] { new { FollowBeginDate = today }, new { FollowBeginDate = today, FollowEndDate = "" } })
+            {
+                var list = JObject.FromObject(new { PageIndex = 1, PageNum = 10 });
+                list.Merge(JObject.FromObject(filter));
+                Assert.Equal(new[] { "壬" }, Names(Consult("GetConsultList", list)["List"]));
+                Assert.Equal(new[] { "壬" }, Names(Consult("GetConsultListForSale", list)["List"]));
+                Assert.Equal(new[] { "壬" }, ReadColumn((string)Consult("ExcelConsultListForSale", filter), 3));
+            }
+            Assert.Empty(Consult("GetConsultList", new { PageIndex = 1, PageNum = 10, FollowEndDate = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd") })["List"]);
+        }
+
+        [Fact]
+        public void The_lists_sort_by_a_column_they_offer_and_otherwise_by_their_default_order()
+        {
+            SaveLead("子", "13200000001");
+            SaveLead("丑", "13200000002");
+            Func<JToken, string[]> inOrder = list => list.Select(r => (string)r["StudentName"]).ToArray();
+
+            Assert.Equal(new[] { "子", "丑" }, inOrder(Consult("GetConsultList", new { PageIndex = 1, PageNum = 10, OrderBy = "StudentName desc" })["List"]));
+            Assert.Equal(new[] { "丑", "子" }, inOrder(Consult("GetConsultListForSale", new { PageIndex = 1, PageNum = 10, OrderBy = "a.StudentName asc, CreateDate" })["List"]));
+            Assert.Equal(new[] { "丑", "子" }, inOrder(Consult("GetConsultList", new { PageIndex = 1, PageNum = 10, OrderBy = "Grade desc" })["List"]));
+            Assert.Equal(new[] { "丑", "子" }, inOrder(Consult("GetConsultListForSale", new { PageIndex = 1, PageNum = 10, OrderBy = "Grade" })["List"]));
+            Assert.Equal(new[] { "丑", "子" }, ReadColumn((string)Consult("ExcelConsultListForSale", new { OrderBy = "Grade desc" }), 3));
+        }
+
         private static string[] ReadColumn(string url, int column)
         {
             using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, url)))

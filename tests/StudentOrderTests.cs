@@ -93,6 +93,23 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void A_recharge_adds_to_the_balance_of_the_ledger_not_to_the_one_the_client_last_saw()
+        {
+            string student = StudentOf(Add("", "充值", 100m, 0m, pays: 100m));
+            Add(student, "充值", 50m, 0m, pays: 50m);
+            Assert.Equal(150m, Balance(student));
+        }
+
+        [Fact]
+        public void Each_student_made_from_a_phone_number_gets_a_password_of_its_own()
+        {
+            Func<string, string> password = orderID => (string)Api.Scalar("select s.Password from Fenvobex_Student s inner join Student_Order o on o.StudentID=s.StudentID where o.OrderID='" + orderID + "'");
+            string first = password(Add("", "充值", 10m, 0m, name: "孙一"));
+            Assert.Equal(8, first.Length);
+            Assert.NotEqual(first, password(Add("", "充值", 10m, 0m, name: "孙二")));
+        }
+
+        [Fact]
         public void The_order_list_is_filtered_by_type_groups_and_text_and_totalled_within_the_school()
         {
             string student = StudentOf(Add("", "充值", 100m, 0m, "暑期", "王五", 60m, 40m));
@@ -130,6 +147,18 @@ namespace DALMERO.Tests
             Assert.Equal(0, count("select count(*) from MS28_StudentCapital where OrderID='{0}' and IsDelete=0"));
             Assert.Equal(100m, Balance(student));
             Assert.Equal("1", (string)List("充值")["totalcount"]);
+        }
+
+        [Fact]
+        public void Revoking_an_earlier_order_takes_its_amount_out_of_the_later_balances()
+        {
+            string student = StudentOf(Add("", "充值", 100m, 0m, pays: 100m));
+            string second = Add(student, "充值", 50m, 100m, pays: 50m);
+            Add(student, "充值", 20m, 150m, pays: 20m);
+
+            Order("DeleteOrderCaptial", new { OrderID = second });
+            Assert.Equal(120m, Balance(student));
+            Assert.Equal(new[] { 120m, 100m }, Order("GetPersonalCaptial", new { StudentID = student, PageIndex = 1, PageNum = 10 })["dt"].Select(r => (decimal)r["surplusAmount"]));
         }
 
         [Fact]

@@ -94,15 +94,15 @@ namespace DALMERO.DAL.Module
 
         #region 写入（在事务中执行）
         /// <summary>
-        /// 新建当前学校的学生（账号为家长手机号），返回学生ID
+        /// 新建当前学校的学生（账号为家长手机号，密码为随机的 8 位），返回学生ID
         /// </summary>
         public string AddStudent(string pStudentName, string pSex, string pParentName, string pPhoneNo, string pBirthday, IDbTransaction pTran)
         {
             string studentID = Guid.NewGuid().ToString();
             ExecuteNonQuery(@"insert into WX.dbo.Fenvobex_Student(StudentID,ClientId,UserName,Password,StudentName,Sex,Birthday,Gardian_Name,Gardian_Tel,StudentStatus,CreateTime,IsEnabled)
-                values(@StudentID,@SchoolID,@PhoneNo,'123456',@StudentName,@Sex,@Birthday,@ParentName,@PhoneNo,'A',getdate(),1)", new
+                values(@StudentID,@SchoolID,@PhoneNo,@Password,@StudentName,@Sex,@Birthday,@ParentName,@PhoneNo,'A',getdate(),1)", new
             {
-                StudentID = studentID, CurrentUserInfo.SchoolID, PhoneNo = pPhoneNo, StudentName = pStudentName, Sex = pSex,
+                StudentID = studentID, CurrentUserInfo.SchoolID, PhoneNo = pPhoneNo, Password = Guid.NewGuid().ToString("N").Substring(0, 8), StudentName = pStudentName, Sex = pSex,
                 Birthday = string.IsNullOrEmpty(pBirthday) ? null : pBirthday, ParentName = pParentName
             }, pTran);
             return studentID;
@@ -149,13 +149,16 @@ namespace DALMERO.DAL.Module
         }
 
         /// <summary>
-        /// 删除（撤销）当前学校的账户订单及其应收、实收和账户流水
+        /// 删除（撤销）当前学校的账户订单及其应收、实收和账户流水（其后各笔流水的余额减去该笔金额）
         /// </summary>
         public void DeleteOrderCaptial(string pOrderID, IDbTransaction pTran)
         {
             ExecuteNonQuery(@"delete from WX.dbo.Student_Order_Receipts where ReceivableID in (select v.ReceivableID from WX.dbo.Student_Order_Receivable v
                     inner join WX.dbo.Student_Order o on o.OrderID=v.OrderID where o.OrderID=@OrderID and o.ClientID=@SchoolID)
                 delete from WX.dbo.Student_Order_Receivable where OrderID in (select OrderID from WX.dbo.Student_Order where OrderID=@OrderID and ClientID=@SchoolID)
+                update MS28_StudentCapital set surplusAmount=surplusAmount-(select d.DoAmount from MS28_StudentCapital d where d.OrderID=@OrderID and d.SchoolID=@SchoolID and d.IsDelete=0)
+                    where SchoolID=@SchoolID and IsDelete=0 and exists(select 1 from MS28_StudentCapital d where d.OrderID=@OrderID and d.SchoolID=@SchoolID and d.IsDelete=0
+                        and d.StudentID=MS28_StudentCapital.StudentID and d.CreateDateTime<MS28_StudentCapital.CreateDateTime)
                 update MS28_StudentCapital set IsDelete=1,LastUpdateDateTime=getdate(),LastUpdatePersonID=@PersonID where OrderID=@OrderID and SchoolID=@SchoolID and IsDelete=0
                 delete from WX.dbo.Student_Order where OrderID=@OrderID and ClientID=@SchoolID", new { OrderID = pOrderID, CurrentUserInfo.SchoolID, CurrentUserInfo.PersonID }, pTran);
         }

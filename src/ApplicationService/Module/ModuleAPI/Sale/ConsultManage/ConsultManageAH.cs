@@ -70,6 +70,39 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
         }
 
         /// <summary>
+        /// 咨询列表的列（排序可用）
+        /// </summary>
+        private static readonly string[] OrderColumns = { "TID", "OrderNo", "CustomSource", "StudentID", "StudentName", "Sex", "ParentName", "ParentTel",
+            "ParentMobile", "WeChatNo", "Birthday", "Age", "ChannelID", "ChannelName", "ConsultType", "ConsultTypeName", "IntroducePersonID", "IntentionLevel",
+            "IntentionLevelName", "Content", "FollowPersonID", "FollowPersonName", "ListCourseID", "ListCourseName", "OldSchoolName", "InvitationPerson",
+            "Stage", "Institution", "CallNum", "FollowContent", "FollowDate", "LastFollowType", "FollowTypeName", "ShareDate", "CreateDateTime",
+            "CreateDate", "CreateDateTime1", "CreatePersonID", "CreatePersonName" };
+
+        /// <summary>
+        /// 排序："列名[ asc|desc]"，多列以逗号分隔，列名可带别名 a.；由列表的列名与方向重新组成，有不认识的部分时返回空（用默认排序）
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        private static string SafeOrderBy(string value)
+        {
+            List<string> items = new List<string>();
+            foreach (string item in (value ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] parts = item.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                string column = parts.Length == 0 ? null : OrderColumns.FirstOrDefault(c => string.Equals(c, parts[0], StringComparison.OrdinalIgnoreCase)
+                    || string.Equals("a." + c, parts[0], StringComparison.OrdinalIgnoreCase));
+                string direction = parts.Length == 1 ? "" : parts.Length != 2 ? null
+                    : new[] { " asc", " desc" }.FirstOrDefault(d => string.Equals(d.Trim(), parts[1], StringComparison.OrdinalIgnoreCase));
+                if (column == null || direction == null)
+                {
+                    return "";
+                }
+                items.Add("a." + column + direction);
+            }
+            return string.Join(",", items);
+        }
+
+        /// <summary>
         /// 销售市场判断
         /// getLogin
         /// </summary>
@@ -267,7 +300,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             double EndAge = pRequest.Parameters.EndAge;
 
             string Condition = pRequest.Parameters.Condition;
-            string OrderBy = pRequest.Parameters.OrderBy;
+            string OrderBy = SafeOrderBy(pRequest.Parameters.OrderBy);
 
             string Conditions = "";
             if (!string.IsNullOrEmpty(PersonID) && PersonID != "-1")
@@ -289,6 +322,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             if (!string.IsNullOrEmpty(FollowBeginDate))
             {
                 Conditions += " and ms46.LastFollowDate>='" + SafeSql(FollowBeginDate) + "'";
+            }
+            if (!string.IsNullOrEmpty(FollowEndDate))
+            {
                 Conditions += " and ms46.LastFollowDate<'" + Convert.ToDateTime(FollowEndDate).AddDays(1).ToString("yyyy-MM-dd") + "'";
             }
             if (!string.IsNullOrEmpty(Label) && Label != "-1")
@@ -368,7 +404,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             string SearchType = pRequest.Parameters.SearchType;
             string FollowPersonID = pRequest.Parameters.FollowPersonID;
 
-            string OrderBy = pRequest.Parameters.OrderBy;
+            string OrderBy = SafeOrderBy(pRequest.Parameters.OrderBy);
 
             string Conditions = "";
             if (!string.IsNullOrEmpty(PersonID) && PersonID != "-1")
@@ -410,6 +446,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             if (!string.IsNullOrEmpty(FollowBeginDate))
             {
                 Conditions += " and ms46.LastFollowDate>='" + SafeSql(FollowBeginDate) + "'";
+            }
+            if (!string.IsNullOrEmpty(FollowEndDate))
+            {
                 Conditions += " and ms46.LastFollowDate<'" + Convert.ToDateTime(FollowEndDate).AddDays(1).ToString("yyyy-MM-dd") + "'";
             }
             if (!string.IsNullOrEmpty(Label) && Label != "-1")
@@ -767,13 +806,12 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
                         OrderNo = OrderNo.Substring(2, OrderNo.Length - 2);
                         SaveMS46_SaleConsult.OrderNo = OrderNo;
                         SaveMS46_SaleConsult.LastFollowType = 1;
+                        SaveMS46_SaleConsult.CustomSource = "新增";
 
                         SaveTS46_03_FollowTypeLog.TID = Guid.NewGuid();
                         SaveTS46_03_FollowTypeLog.ConsultID = SaveMS46_SaleConsult.TID.ToString();
                         SaveTS46_03_FollowTypeLog.FollowType = 1;
                     }
-
-                    SaveMS46_SaleConsult.CustomSource = "新增";
 
                     if (!string.IsNullOrEmpty(SaveData.StudentID))
                     {
@@ -1402,12 +1440,21 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             string FollowType = pRequest.Parameters.FollowType;
             string ConsultType = pRequest.Parameters.ConsultType;
             string Label = pRequest.Parameters.Label;
+            string Stage = pRequest.Parameters.Stage;
+
+            int bFollowNum = pRequest.Parameters.bFollowNum;
+            int eFollowNum = pRequest.Parameters.eFollowNum;
 
             string FollowBeginDate = pRequest.Parameters.FollowBeginDate;
             string FollowEndDate = pRequest.Parameters.FollowEndDate;
 
             string ShareBeginDate = pRequest.Parameters.ShareBeginDate;
             string ShareEndDate = pRequest.Parameters.ShareEndDate;
+
+            string ChannelID = pRequest.Parameters.ChannelID;
+
+            string Condition = pRequest.Parameters.Condition;
+            string FollowPersonID = pRequest.Parameters.FollowPersonID;
 
             string Conditions = "";
             if (!string.IsNullOrEmpty(PersonID) && PersonID != "-1")
@@ -1426,6 +1473,22 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             {
                 Conditions += " and ms46.ConsultType='" + SafeSql(ConsultType) + "'";
             }
+            if (!string.IsNullOrEmpty(ChannelID) && ChannelID != "-1")
+            {
+                Conditions += " and ms46.ChannelID='" + SafeSql(ChannelID) + "'";
+            }
+            if (!string.IsNullOrEmpty(Stage) && Stage != "-1")
+            {
+                Conditions += " and ms46.Stage='" + SafeSql(Stage) + "'";
+            }
+            if (bFollowNum > 0)
+            {
+                Conditions += " and isnull(ms46.CallNum,0)>=" + bFollowNum;
+            }
+            if (eFollowNum > 0)
+            {
+                Conditions += " and isnull(ms46.CallNum,0)<=" + eFollowNum;
+            }
 
             if (!string.IsNullOrEmpty(ShareBeginDate) && !string.IsNullOrEmpty(ShareEndDate))
             {
@@ -1438,6 +1501,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             if (!string.IsNullOrEmpty(FollowBeginDate))
             {
                 Conditions += " and ms46.LastFollowDate>='" + SafeSql(FollowBeginDate) + "'";
+            }
+            if (!string.IsNullOrEmpty(FollowEndDate))
+            {
                 Conditions += " and ms46.LastFollowDate<'" + Convert.ToDateTime(FollowEndDate).AddDays(1).ToString("yyyy-MM-dd") + "'";
             }
             if (!string.IsNullOrEmpty(Label) && Label != "-1")
@@ -1457,8 +1523,18 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
             {
                 Conditions += " and DATEDIFF(month, isnull(ms46.Birthday, GETDATE()),getdate())<=" + (EndAge * 12);
             }
+            if (!string.IsNullOrEmpty(Condition))
+            {
+                Conditions += " and (ms46.StudentName like '%" + SafeSql(Condition) + "%' or ms46.ParentTel like '%" + SafeSql(Condition) + "%'";
+                Conditions += "    or ms46.Content like '%" + SafeSql(Condition) + "%' or c.RealName like '%" + SafeSql(Condition) + "%'";
+                Conditions += "    or ms46.OldSchoolName like '%" + SafeSql(Condition) + "%')";
+            }
+            if (!string.IsNullOrEmpty(FollowPersonID))
+            {
+                Conditions += " and ms46.FollowPersonID= '" + SafeSql(FollowPersonID) + "'";
+            }
 
-            string OrderBy = pRequest.Parameters.OrderBy;
+            string OrderBy = SafeOrderBy(pRequest.Parameters.OrderBy);
             if (string.IsNullOrEmpty(OrderBy))
             {
                 OrderBy = " a.ShareDate desc,a.CreateDate desc";
