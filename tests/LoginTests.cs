@@ -53,20 +53,24 @@ namespace DALMERO.Tests
         }
 
         [Fact]
-        public void SyLogin_checks_the_password_without_case_and_refuses_an_account_past_its_end_date()
+        public void SyLogin_checks_the_password_exactly_and_refuses_an_account_past_its_end_date()
         {
             string school = Guid.NewGuid().ToString(), name = NewName();
             Api.Sql(string.Format("insert into Fenvobex_Client(ClientId,UserName,ClientName,ClientStatus) values('{0}','C9001','示范学校','on')", school));
             Api.Sql(string.Format(@"insert into Fenvobex_ContactPerson(ContactPersonId,ClientId,AccountType,Username,Password,RealName,Sex,AccountStatus,IsEnabled,Pic_Url)
                 values('{0}','{1}','普通账号','{2}','abc123','示范教师','female','on',1,'')", Guid.NewGuid(), school, name));
 
-            var expired = Api.Call("SystemAPI", "Login.SyLogin", new { Parameters = new { UserName = name, Password = "ABC123" } });
+            var expired = Api.Call("SystemAPI", "Login.SyLogin", new { Parameters = new { UserName = name, Password = "abc123" } });
             var wrong = Api.Call("SystemAPI", "Login.SyLogin", new { Parameters = new { UserName = name, Password = "abc124" } });
+            var otherCase = Api.Call("SystemAPI", "Login.SyLogin", new { Parameters = new { UserName = name, Password = "ABC123" } });
+            var missing = Api.Call("SystemAPI", "Login.SyLogin", new { Parameters = new { UserName = name } });
             var unknown = Api.Call("SystemAPI", "Login.SyLogin", new { Parameters = new { UserName = NewName(), Password = "abc123" } });
 
             Assert.Equal(105, (int)expired["ResultCode"]);
             Assert.Equal("权限已到期", (string)expired["Message"]);
             Assert.Equal(100, (int)wrong["ResultCode"]);
+            Assert.Equal(100, (int)otherCase["ResultCode"]);
+            Assert.Equal(100, (int)missing["ResultCode"]);
             Assert.Equal(101, (int)unknown["ResultCode"]);
         }
     }

@@ -30,7 +30,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Login.SyLogin
             if (userInfo.Rows.Count > 0)
             {
                 //判断密码是否正确
-                bool isSameUser = string.Equals(password.ToUpper(), userInfo.Rows[0]["Password"].ToString().ToUpper());
+                bool isSameUser = password != null && string.Equals(password, userInfo.Rows[0]["Password"] as string);
                 if (isSameUser)
                 {
                     //判断校外账户是否到期
