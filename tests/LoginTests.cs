@@ -53,6 +53,16 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void CheckLogin_refuses_an_account_without_a_stored_password()
+        {
+            string name = NewName();
+            Api.Sql(string.Format("insert into MS07_CMSPersonInfo(TID,SchoolID,IsDelete,LoginName,RealName,AccountStatus) values('{0}','{1}',0,'{2}','张老师','on')", Guid.NewGuid(), Guid.NewGuid(), name));
+
+            Assert.Equal(100, (int)Api.Call("SystemAPI", "Login.CheckLogin", new { Parameters = new { UserName = name, Password = "" } })["ResultCode"]);
+            Assert.Equal(100, (int)Api.Call("SystemAPI", "Login.CheckLogin", new { Parameters = new { UserName = name } })["ResultCode"]);
+        }
+
+        [Fact]
         public void SyLogin_checks_the_password_exactly_and_refuses_an_account_past_its_end_date()
         {
             string school = Guid.NewGuid().ToString(), name = NewName();

@@ -19,7 +19,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Login.CheckLogin
             CheckLoginRD rd = new CheckLoginRD();
             if (dt.Rows.Count > 0)
             {
-                if (Password == dt.Rows[0]["Password"].ToString())
+                if (Password != null && string.Equals(Password, dt.Rows[0]["Password"] as string))
                 {
                     rd.SchoolID = dt.Rows[0]["SchoolID"].ToString();
                     rd.PersonID = dt.Rows[0]["PersonID"].ToString();
