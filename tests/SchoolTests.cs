@@ -50,7 +50,7 @@ namespace DALMERO.Tests
         }
 
         [Fact]
-        public void A_created_school_is_listed_and_read_back_with_its_rights_and_its_administrator_logs_in()
+        public void A_created_school_is_listed_and_read_back_with_its_rights_and_its_accounts_have_its_password()
         {
             string code = NewName();
             string id = SaveSchool(code, "R1,R2");
@@ -63,9 +63,12 @@ namespace DALMERO.Tests
             Assert.Equal("on", (string)school["baseInfo"].Single()["SchoolStatus"]);
             Assert.Equal(new[] { "R1", "R2" }, school["authorityInfo"].Select(r => (string)r["RID"]).OrderBy(r => r));
 
-            var login = CheckLogin(code, "123456");
+            var login = CheckLogin(code, "pw");
             Assert.True(0 == (int)login["ResultCode"], login.ToString());
             Assert.Equal(id, (string)login["Data"]["SchoolID"]);
+            Assert.Equal(100, (int)CheckLogin(code, "123456")["ResultCode"]);
+            Assert.Equal(18, Count(@"select (select count(*) from Fenvobex_ContactPerson where ClientId='{0}' and Password='pw')
+                + (select count(*) from Fenvobex_Student where ClientId='{0}' and Password='pw')", id));
         }
 
         [Fact]

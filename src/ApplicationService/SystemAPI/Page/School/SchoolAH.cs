@@ -224,7 +224,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                         Info.ValidTime_Ed = Convert.ToDateTime("2099-01-01");
                         dao.Create(Info, pTran);
                         //基础信息初始化
-                        InitSchool(ids, parameters.UserName, parameters.ContactsName, parameters.ContactsPhone, parameters.ClientRights, pTran);
+                        InitSchool(ids, parameters.UserName, parameters.ContactsName, parameters.ContactsPhone, parameters.ClientRights, Info.Password, pTran);
 
                         //新增同步教师库
                         string syncInfo = @"insert into IAS.dbo.Fenvobex_Client(ClientId,UserName,Password,ClientName,InsertName,Telephone,CreateTime,CreateMan,ValidTime_St,
@@ -260,12 +260,13 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                             TID,SchoolID,CreateDateTime,CreatePersonID,LastUpdateDateTime,LastUpdatePersonID,IsDelete
                             ,LoginName,Password,RealName,Position,AccountStatus,EntryDate) 
                         values(newid(),@SchoolID,getdate(),@CreatePersonID,getdate(),@CreatePersonID,0
-                            ,@LoginName,'123456',@RealName,@Position,'on',getdate()    )";
+                            ,@LoginName,@Password,@RealName,@Position,'on',getdate()    )";
                         SqlParameter[] parameters1 = new SqlParameter[]
                         {
                             new SqlParameter("@SchoolID",Info.TID),
                             new SqlParameter("@CreatePersonID",((BasicUserInfo)(CurrentUserInfo)).PersonID),
                             new SqlParameter("@LoginName",Info.UserName),
+                            new SqlParameter("@Password",Info.Password),
                             new SqlParameter("@RealName","管理员"),
                             new SqlParameter("@Position","07651b34-f63a-4bf3-83d7-6ab3075ac84d")//超级教师位置
                         };
@@ -347,7 +348,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
             return ids;
         }
 
-        public void InitSchool(string SchoolID,string SchoolCode, string ContactsName, string ContactsPhone, string ClientRights, IDbTransaction pTran)
+        public void InitSchool(string SchoolID,string SchoolCode, string ContactsName, string ContactsPhone, string ClientRights, string Password, IDbTransaction pTran)
         {
             SchoolDAO setIni = new SchoolDAO(CurrentUserInfo);
             StringBuilder sb = new StringBuilder();
@@ -404,11 +405,11 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     sb.AppendFormat(@" 
                         insert into IAS.dbo.Fenvobex_ContactPerson(ContactPersonId,ClientId,AccountType,Username
 	                        ,Password,RealName,Sex,CreateTime,CreateMan,AccountStatus,IsEnabled,Authority,Pic_Url,PositionID,Telephone)
-                        select '{0}','{1}','普通账号','{2}','123456','{3}','male',GETDATE(),'{4}','on'
+                        select '{0}','{1}','普通账号','{2}',@Password,'{3}','male',GETDATE(),'{4}','on'
                             ,1,'DAP#IAS#班级设定#','../TeacherUpLoadImages/defaltPhoto.png','{5}','{6}'
                     ", personID, SchoolID, SchoolCode, ContactsName,
                               ((BasicUserInfo)(CurrentUserInfo)).PersonID, i, ContactsPhone);
-                    setIni.InitSchool(sb.ToString(), pTran);
+                    setIni.SyncOldSchool(sb.ToString(), new SqlParameter[] { new SqlParameter("@Password", Password) }, pTran);
                 }
             }
 
@@ -528,12 +529,12 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
             sb.AppendFormat(@"
                    insert into IAS.dbo.Fenvobex_ContactPerson(ContactPersonId,ClientId,AccountType,Username
 	                    ,Password,RealName,Sex,CreateTime,CreateMan,AccountStatus,IsEnabled,Authority,Pic_Url)
-                    select '{0}','{1}','普通账号','{4}sy001','123456','示范销售','male',GETDATE(),'{2}','on',1,'DAP#IAS#班级设定#','../TeacherUpLoadImages/defaltPhoto.png'
+                    select '{0}','{1}','普通账号','{4}sy001',@Password,'示范销售','male',GETDATE(),'{2}','on',1,'DAP#IAS#班级设定#','../TeacherUpLoadImages/defaltPhoto.png'
                     union all
-                    select '{3}','{1}','普通账号','{4}ty001','123456','示范教师','female',GETDATE(),'{2}','on',1,'DAP#IAS#班级设定#','../TeacherUpLoadImages/defaltPhoto.png'
+                    select '{3}','{1}','普通账号','{4}ty001',@Password,'示范教师','female',GETDATE(),'{2}','on',1,'DAP#IAS#班级设定#','../TeacherUpLoadImages/defaltPhoto.png'
                 ", ysPerson, SchoolID,
                               ((BasicUserInfo)(CurrentUserInfo)).PersonID, tyPerson, SchoolCode);
-            setIni.InitSchool(sb.ToString(), pTran);
+            setIni.SyncOldSchool(sb.ToString(), new SqlParameter[] { new SqlParameter("@Password", Password) }, pTran);
 
             sb = new StringBuilder();
             sb.AppendFormat(@"
@@ -559,16 +560,16 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
             sb.AppendFormat(@"
                    insert into WX.dbo.Fenvobex_Student(StudentID,ClientId,UserName,Password,StudentName,Sex,Birthday
 	                    ,Gardian_Name,Gardian_Tel,StudentStatus,Photo_Url,CreateTime,IsEnabled)
-                    select '{1}','{0}','{4}s001','123456','小智','male','2013-05-08' 
+                    select '{1}','{0}','{4}s001',@Password,'小智','male','2013-05-08' 
 	                    ,'妈妈','13721011111','A','../StudentUpLoadImages/defaltPhoto.png',GETDATE(),1
                     union all
-                    select '{2}','{0}','{4}s002','123456','小丹','female','2014-05-08' 
+                    select '{2}','{0}','{4}s002',@Password,'小丹','female','2014-05-08' 
 	                    ,'妈妈','13721011112','A','../StudentUpLoadImages/defaltPhoto.png',GETDATE(),1
                     union all
-                    select '{3}','{0}','{4}s003','123456','艾比','male','2012-05-08' 
+                    select '{3}','{0}','{4}s003',@Password,'艾比','male','2012-05-08' 
 	                    ,'妈妈','13721011113','A','../StudentUpLoadImages/defaltPhoto.png',GETDATE(),1
                 ", SchoolID, rs1, rs2, rs3, SchoolCode);
-            setIni.InitSchool(sb.ToString(), pTran);
+            setIni.SyncOldSchool(sb.ToString(), new SqlParameter[] { new SqlParameter("@Password", Password) }, pTran);
 
 
             //初始化课程类型
@@ -666,10 +667,10 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                 sb.AppendFormat(@"
                         insert into WX.dbo.Fenvobex_Student(StudentID,ClientId,UserName,Password,StudentName,Sex,Birthday
 	                        ,Gardian_Name,Gardian_Tel,StudentStatus,Photo_Url,CreateTime,IsEnabled)
-                        select '{0}','{1}','{2}','123456','{3}','male','2013-05-08' 
+                        select '{0}','{1}','{2}',@Password,'{3}','male','2013-05-08' 
 	                        ,'妈妈','{4}','A','../StudentUpLoadImages/defaltPhoto.png',GETDATE(),1 
                     ", studentID, SchoolID, userName, studentName, gardianTel);
-                setIni.InitSchool(sb.ToString(), pTran);
+                setIni.SyncOldSchool(sb.ToString(), new SqlParameter[] { new SqlParameter("@Password", Password) }, pTran);
 
                 sb = new StringBuilder();
                 sb.AppendFormat(@"
