@@ -88,6 +88,7 @@ namespace DALMERO.Tests
         [Fact]
         public void LoginBindsOpenIDThenLogsInByIt()
         {
+            Api.Call("SystemAPI", "Page.School", Guid.NewGuid().ToString(), "SaveInfo", new { SaveData = new { UserName = code, Password = "Mp9k", ClientName = "星桥学校" } });
             var mic = Api.Call("ModuleAPI", "WxProgram.MicSchool", "", "SaveMicWeb", new { SaveData = new { MicCode = code, SchoolName = "星桥学校" } });
             Assert.True(0 == (int)mic["ResultCode"], mic.ToString());
             string openid = (string)Session("js-1", code)["openid"];
@@ -102,7 +103,7 @@ namespace DALMERO.Tests
             Assert.Equal("您的密码错误", (string)nobody["msg"]);
             Assert.Null(Wx("LoginByOpenID", new { openid })["Data"].Value<string>());
 
-            var login = Wx("WxLogin", new { username = code, password = "111111", openid, MicCode = code });
+            var login = Wx("WxLogin", new { username = code, password = "Mp9k", openid, MicCode = code });
             Answers("0", login);
             Assert.Equal(openid, (string)login["Data"]["OpenID"]);
             Assert.Equal("teacher", (string)login["Data"]["AccType"]);

@@ -454,7 +454,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.MicSchool
                         MS10_WeChart_PersonInfo p10info = new MS10_WeChart_PersonInfo();
                         p10info.TID = Guid.NewGuid();
                         p10info.UserName = info.MicCode;
-                        p10info.Password = "111111";
+                        MS02_SchoolInfoInfo school = new MS02_SchoolInfoDAO(CurrentUserInfo).GetByID(Guid.Parse(info.SchoolID));
+                        p10info.Password = school == null ? null : school.Password;
                         p10info.AccType = "teacher";
                         p10info.MicCode = info.MicCode;
 
