@@ -174,6 +174,20 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void Accounts_made_from_phone_numbers_get_a_password_each_that_an_update_keeps()
+        {
+            string first = (string)Wx("SaveWxAccount", new { AccountData = new { PersonID = "", PhoneNo = "13800000011", OpenID = "o11", MicCode = code } })["PersonID"];
+            string second = (string)Wx("SaveWxAccount", new { AccountData = new { PersonID = "", PhoneNo = "13800000012", OpenID = "o12", MicCode = code } })["PersonID"];
+            Func<string, string> password = id => (string)Api.Scalar(string.Format("select Password from MS10_WeChart_Person where TID='{0}'", id));
+            string kept = password(second);
+
+            Assert.Matches("^[0-9a-f]{8}$", kept);
+            Assert.NotEqual(password(first), kept);
+            Wx("SaveWxAccount", new { AccountData = new { PersonID = second, PhoneNo = "13800000013", MicCode = code } });
+            Assert.Equal(kept, password(second));
+        }
+
+        [Fact]
         public void A_micro_site_shows_its_shown_teachers_and_courses_and_its_code_is_reserved()
         {
             string mic = (string)Mic("SaveMicWeb", new { SaveData = new { MicCode = code, SchoolName = "星桥学校", ContactPerson = "王老师" } });

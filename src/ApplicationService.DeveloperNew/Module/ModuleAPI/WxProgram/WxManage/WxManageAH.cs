@@ -2482,7 +2482,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                             entity.AccType = "student";
                             entity.Remark = "wechat";
                             entity.UserName = sData.PhoneNo;
-                            entity.Password = "123456";
+                            entity.Password = PersonID == "" ? Guid.NewGuid().ToString("N").Substring(0, 8) : null;
 
                             if (PersonID == "")
                             {
