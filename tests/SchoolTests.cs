@@ -107,6 +107,21 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void Editing_keeps_a_schools_whitelist_and_a_disabled_staff_account_disabled()
+        {
+            string code = NewName(), name = NewName();
+            string id = SaveSchool(code, "R1");
+            School("ChangeIsWhite", new { SchoolID = id, IsWhite = "1" });
+            SaveSchool(code, "R1", id, "星桥学校二部");
+            string person = SavePerson(name, "abc");
+            School("ChangePersonStatus", new { PersonID = person, AccountStatus = "off" });
+            School("SavePersonInfo", new { SavePersonData = new { TID = person, LoginName = name, RealName = "李明" } });
+
+            Assert.Equal(id, (string)SchoolList(new { PageIndex = 1, PageNum = 10, IsWhite = "1" })["List"].Single()["TID"]);
+            Assert.Equal(101, (int)CheckLogin(name, "abc")["ResultCode"]);
+        }
+
+        [Fact]
         public void The_school_list_filters_by_status_whitelist_and_name_and_pages()
         {
             string a = SaveSchool(NewName(), "", name: "东城校区"), b = SaveSchool(NewName(), "", name: "西城校区");

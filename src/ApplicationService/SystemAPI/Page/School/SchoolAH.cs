@@ -213,10 +213,10 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     Info.Postcode = parameters.Postcode;
                     Info.Remark = parameters.Remark;
                     Info.Password = parameters.Password;
-                    Info.IsWhiteList = 0;
                     ids = Info.TID.ToString();
                     if (string.IsNullOrEmpty(parameters.TID))
                     {
+                        Info.IsWhiteList = 0;
                         Info.IsSync = "1";
                         Info.ClientStatus = "on";
                         Info.IsValidUser = "Y";
@@ -813,10 +813,10 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                         Info.EntryDate = Convert.ToDateTime(parameters.EntryDate);
                     }
                     Info.PhotoUrl = parameters.PhotoUrl;
-                    Info.AccountStatus = "on";
                     ids = Info.TID.ToString();
                     if (string.IsNullOrEmpty(parameters.TID))
                     {
+                        Info.AccountStatus = "on";
                         dao.Create(Info, pTran);
                     }
                     else
