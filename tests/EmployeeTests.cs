@@ -260,6 +260,16 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void A_new_salary_entry_keeps_the_total_it_was_saved_with()
+        {
+            string ann = Staff("Ann");
+            Call("Salary", "SaveSalary", new { SaveData = new { PersonID = ann, LabelDate = "2026-09", Salary = 3000m, BonusMoney = 200m, TotalSalary = 2800m } });
+
+            var rows = Call("Salary", "GetSalaryList", new { LabelDate = "2026-09", PageIndex = 1, PageNum = 10 })["Table"];
+            Assert.Equal(2800m, (decimal)rows.Single(r => (string)r["TID"] != "")["TotalSalary"]);
+        }
+
+        [Fact]
         public void Amounts_with_cents_keep_them_after_a_whole_number_row()
         {
             string ann = Staff("Ann"), bob = Staff("Bob");

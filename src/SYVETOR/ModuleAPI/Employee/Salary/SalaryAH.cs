@@ -135,13 +135,12 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.Salary
                     saveInfo.PayPersonID = CurrentUserInfo.PersonID;
                     saveInfo.AuditDate = DateTime.Now;
                     saveInfo.AuditPersonID = CurrentUserInfo.PersonID;
+                    if (data.TotalSalary != 0)
+                    {
+                        saveInfo.TotalSalary = data.TotalSalary;
+                    }
                     if (info != null)
                     {
-                        if (data.TotalSalary != 0)
-                        {
-                            saveInfo.TotalSalary = data.TotalSalary;
-                        }
-                        
                         dal.UpdateNotNull(saveInfo, trans);
                     }
                     else
