@@ -145,6 +145,19 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void Client_products_match_every_classification_filter_given()
+        {
+            string[] seed = SeedOrders();
+            string two = Api.Scalar("select Classification2 from Res_Product where ProductID='" + seed[1] + "'").ToString();
+            string other = Insert("insert into School_Product_Struct(StructName,ParentID,StructLevel) values('" + prefix + "其他',0,1)");
+
+            var both = Log("GetClientProductDetail", new { ClientID = schoolA, PageIndex = 1, PageNum = 10, Classification1 = seed[0], Classification2 = two });
+            var none = Log("GetClientProductDetail", new { ClientID = schoolA, PageIndex = 1, PageNum = 10, Classification1 = other, Classification2 = two });
+            Assert.Equal("2", (string)both["count"]);
+            Assert.Equal("0", (string)none["count"]);
+        }
+
+        [Fact]
         public void Category_sales_and_a_product_buyers_match_the_order_lines()
         {
             string[] seed = SeedOrders();

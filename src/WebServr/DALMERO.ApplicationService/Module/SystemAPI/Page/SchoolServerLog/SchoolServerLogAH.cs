@@ -565,11 +565,11 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
             }
             if (!string.IsNullOrEmpty(c2)&&c2!="-1")
             {
-                condition = " and Classification2 = '" + c2 + "'";
+                condition = condition + " and Classification2 = '" + c2 + "'";
             }
             if (!string.IsNullOrEmpty(c3)&&c3!="-1")
             {
-                condition = " and Classification3 = '" + c3 + "'";
+                condition = condition + " and Classification3 = '" + c3 + "'";
             }
             if (!string.IsNullOrEmpty(common))
             {
