@@ -157,6 +157,15 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void A_front_video_whose_file_name_has_no_hyphen_keeps_that_name()
+        {
+            string page = (string)Wx("GetFrontPageDetail", new { MicCode = code })["TID"];
+            Wx("SaveFrontVideo", new { FrontData = new { WePageID = page, Title = "开学", VideoUrl = "http://x/v/open.mp4" } });
+
+            Assert.Equal("open.mp4", (string)Wx("GetFrontPageVideo", new { MicCode = code }).Single()["VideoName"]);
+        }
+
+        [Fact]
         public void A_phone_registers_one_fan_and_a_staff_login_binds_with_its_password()
         {
             string person = (string)Wx("SaveWxAccount", new { AccountData = new { PersonID = "", PhoneNo = "13800000001", OpenID = "o9", WeName = "丙", MicCode = code } })["PersonID"];

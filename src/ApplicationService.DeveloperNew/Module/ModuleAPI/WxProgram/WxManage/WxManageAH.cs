@@ -2297,7 +2297,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                         var strs = str.Split('.');
                         var fileType = strs[strs.Length-1];
                         var startIndex = str.LastIndexOf('-');
-                        string VideoName = str.Substring(0, startIndex) + "." + fileType;
+                        string VideoName = startIndex < 0 ? str : str.Substring(0, startIndex) + "." + fileType;
                         entity.VideoName = VideoName;
                     }
 
