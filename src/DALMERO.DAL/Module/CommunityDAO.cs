@@ -63,7 +63,7 @@ namespace DALMERO.DAL.Module
             string sql = tree + @"select * from (
                     select row_number() over (order by case when c.TID=@TID then 0 else 1 end,c.CreateDateTime) as __rn," + NoteColumns + @"
                     from tree t join MS31_SchoolCommunity c on c.TID=t.TID" + NoteJoins + @") p
-                where __rn>@Begin and __rn<=@End order by __rn
+                where __rn>@Begin and __rn<=@End order by __rn;
                 " + tree + "select count(*) from tree";
             return ExecuteDataSet(sql, new { CurrentUserInfo.SchoolID, CurrentUserInfo.PersonID, TID = pTID, Begin = pBegin, End = pEnd });
         }
