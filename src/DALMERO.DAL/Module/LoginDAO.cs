@@ -24,13 +24,13 @@ namespace DALMERO.DAL.Module
         }
 
         /// <summary>
-        /// 小程序账户：账户、所属机构、部门与账户到期日（无到期日时视为已到期）
+        /// 小程序账户：账户、所属机构、部门（属多个部门时取其一）与账户到期日（无到期日时视为已到期）
         /// </summary>
         public DataTable GetSmallSystemLoginInfo(string pUserName)
         {
             return ExecuteDataTable(@"select p.ContactPersonId,p.ClientId as ClientID,p.Username,p.Password,p.RealName,p.AccountType,p.Pic_Url,p.Sex
                     ,isnull(p.ActivateEndDate,'1900-01-01') as SyEndDate,c.ClientName,c.UserName as ClientAccount
-                    ,isnull((select o.OrgName from WSchool.dbo.SMS07_PersonOrg po
+                    ,isnull((select min(o.OrgName) from WSchool.dbo.SMS07_PersonOrg po
                         join WSchool.dbo.SMS05_Organization o on o.TID=po.OrgID and o.IsDelete=0
                         where po.PersonID=p.ContactPersonId and po.IsDelete=0),'') as OrgName
                 from IAS.dbo.Fenvobex_ContactPerson p
