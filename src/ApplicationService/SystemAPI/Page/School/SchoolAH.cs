@@ -249,7 +249,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                             new SqlParameter("@Address_Detail",Info.Address_Detail),
                             new SqlParameter("@ClientType",Info.ClientType),
                             new SqlParameter("@SuperiorOrganization",Info.ParentID),
-                            new SqlParameter("@Distributor",Info.ParentID),
+                            new SqlParameter("@Distributor",Info.Distributor),
                             new SqlParameter("@Remark",Info.Remark),
                         };
 
@@ -661,7 +661,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
             {
                 studentID = Guid.NewGuid().ToString();
                 userName = SchoolCode + "ysc" + n.ToString("00");
-                gardianTel = "137210111" + n;
+                gardianTel = "137210111" + n.ToString("00");
                 studentName = n + "号";
                 sb = new StringBuilder();
                 sb.AppendFormat(@"
