@@ -332,7 +332,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolProduct
             {
                 foreach (DataRow drRow in dtOne.Rows)
                 {
-                    DataRow[] drSec = dtSec.Select(" StructName='" + drRow["StructName"].ToString()+"'");
+                    DataRow[] drSec = dtSec.Select(" StructName='" + EscapeSql(drRow["StructName"].ToString())+"'");
                     listInfoSec = new List<Object>();
                     if (drSec.Length > 0)
                     {
