@@ -449,7 +449,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                     TS05_01_Menu_OrgInfo menuInfo = new TS05_01_Menu_OrgInfo();
                     TS05_01_Menu_OrgDAO pmenuDAO = new TS05_01_Menu_OrgDAO(CurrentUserInfo);
                     //删除之前的机构菜单关系
-                    pmenuDAO.DeleteByOrgID(saveModel.OrgID.ToString(), pTran);
+                    pmenuDAO.DeleteByOrgID(saveModel.OrgID, pTran);
                     if (!string.IsNullOrEmpty(saveModel.OrgID) && !string.IsNullOrEmpty(saveModel.MenuID))
                     {
                         foreach (string menuStr in saveModel.MenuID.Split(','))
@@ -494,7 +494,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                     TS05_02_Person_OrgDAO pOrgDao = new TS05_02_Person_OrgDAO(CurrentUserInfo);
                     //删除之前的机构人员关系
                     List<string> pidList = new List<string>();
-                    foreach (string pid in saveModel.PersonID.Split(','))
+                    foreach (string pid in (saveModel.PersonID ?? "").Split(','))
                     {
                         pidList.Add(pid);
                     }
