@@ -50,7 +50,7 @@ namespace DALMERO.Tests
         }
 
         [Fact]
-        public void A_created_school_is_listed_and_read_back_with_its_rights_and_its_administrator_logs_in()
+        public void A_created_school_is_listed_and_read_back_with_its_rights_and_its_accounts_have_its_password()
         {
             string code = NewName();
             string id = SaveSchool(code, "R1,R2");
@@ -63,9 +63,12 @@ namespace DALMERO.Tests
             Assert.Equal("on", (string)school["baseInfo"].Single()["SchoolStatus"]);
             Assert.Equal(new[] { "R1", "R2" }, school["authorityInfo"].Select(r => (string)r["RID"]).OrderBy(r => r));
 
-            var login = CheckLogin(code, "123456");
+            var login = CheckLogin(code, "pw");
             Assert.True(0 == (int)login["ResultCode"], login.ToString());
             Assert.Equal(id, (string)login["Data"]["SchoolID"]);
+            Assert.Equal(100, (int)CheckLogin(code, "123456")["ResultCode"]);
+            Assert.Equal(18, Count(@"select (select count(*) from Fenvobex_ContactPerson where ClientId='{0}' and Password='pw')
+                + (select count(*) from Fenvobex_Student where ClientId='{0}' and Password='pw')", id));
         }
 
         [Fact]
@@ -101,6 +104,21 @@ namespace DALMERO.Tests
             Assert.Equal("R3", (string)school["authorityInfo"].Single()["RID"]);
             Assert.Equal("星桥学校二部", (string)Api.Scalar(string.Format("select ClientName from Fenvobex_Client where ClientId='{0}'", id)));
             Assert.Equal(1, Count("select count(*) from MS02_SchoolInfo where TID='{0}'", id));
+        }
+
+        [Fact]
+        public void Editing_keeps_a_schools_whitelist_and_a_disabled_staff_account_disabled()
+        {
+            string code = NewName(), name = NewName();
+            string id = SaveSchool(code, "R1");
+            School("ChangeIsWhite", new { SchoolID = id, IsWhite = "1" });
+            SaveSchool(code, "R1", id, "星桥学校二部");
+            string person = SavePerson(name, "abc");
+            School("ChangePersonStatus", new { PersonID = person, AccountStatus = "off" });
+            School("SavePersonInfo", new { SavePersonData = new { TID = person, LoginName = name, RealName = "李明" } });
+
+            Assert.Equal(id, (string)SchoolList(new { PageIndex = 1, PageNum = 10, IsWhite = "1" })["List"].Single()["TID"]);
+            Assert.Equal(101, (int)CheckLogin(name, "abc")["ResultCode"]);
         }
 
         [Fact]

@@ -157,6 +157,15 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void A_front_video_whose_file_name_has_no_hyphen_keeps_that_name()
+        {
+            string page = (string)Wx("GetFrontPageDetail", new { MicCode = code })["TID"];
+            Wx("SaveFrontVideo", new { FrontData = new { WePageID = page, Title = "开学", VideoUrl = "http://x/v/open.mp4" } });
+
+            Assert.Equal("open.mp4", (string)Wx("GetFrontPageVideo", new { MicCode = code }).Single()["VideoName"]);
+        }
+
+        [Fact]
         public void A_phone_registers_one_fan_and_a_staff_login_binds_with_its_password()
         {
             string person = (string)Wx("SaveWxAccount", new { AccountData = new { PersonID = "", PhoneNo = "13800000001", OpenID = "o9", WeName = "丙", MicCode = code } })["PersonID"];
@@ -171,6 +180,20 @@ namespace DALMERO.Tests
 
             Assert.Equal(1L, Convert.ToInt64(Api.Scalar("select count(*) from MS10_WeChart_Person where IsDelete=0 and OpenID='o9'")));
             Assert.Equal("李老师", (string)Api.Scalar(string.Format("select OrgPersonName from MS10_WeChart_Person where TID='{0}' and MicCode='{1}'", bound, code)));
+        }
+
+        [Fact]
+        public void Accounts_made_from_phone_numbers_get_a_password_each_that_an_update_keeps()
+        {
+            string first = (string)Wx("SaveWxAccount", new { AccountData = new { PersonID = "", PhoneNo = "13800000011", OpenID = "o11", MicCode = code } })["PersonID"];
+            string second = (string)Wx("SaveWxAccount", new { AccountData = new { PersonID = "", PhoneNo = "13800000012", OpenID = "o12", MicCode = code } })["PersonID"];
+            Func<string, string> password = id => (string)Api.Scalar(string.Format("select Password from MS10_WeChart_Person where TID='{0}'", id));
+            string kept = password(second);
+
+            Assert.Matches("^[0-9a-f]{8}$", kept);
+            Assert.NotEqual(password(first), kept);
+            Wx("SaveWxAccount", new { AccountData = new { PersonID = second, PhoneNo = "13800000013", MicCode = code } });
+            Assert.Equal(kept, password(second));
         }
 
         [Fact]

@@ -2084,7 +2084,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                         TS13_02_WeChart_Activity_ShareLogInfo entity = new TS13_02_WeChart_Activity_ShareLogInfo();
                         entity.TID = Guid.NewGuid();
                         entity.ActID = sData.ActID;
-                        var ShareNo = DateTime.Now.ToString("yyyyMMddhhmmssfff").ToString();
+                        var ShareNo = DateTime.Now.ToString("yyyyMMddHHmmssfff").ToString();
                         entity.ShareNo = ShareNo.Substring(2, ShareNo.Length - 2);
                         entity.SharePersonID = CurrentUserInfo.PersonID;
                         entity.ShareSchoolID = CurrentUserInfo.SchoolID;
@@ -2297,7 +2297,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                         var strs = str.Split('.');
                         var fileType = strs[strs.Length-1];
                         var startIndex = str.LastIndexOf('-');
-                        string VideoName = str.Substring(0, startIndex) + "." + fileType;
+                        string VideoName = startIndex < 0 ? str : str.Substring(0, startIndex) + "." + fileType;
                         entity.VideoName = VideoName;
                     }
 
@@ -2482,7 +2482,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                             entity.AccType = "student";
                             entity.Remark = "wechat";
                             entity.UserName = sData.PhoneNo;
-                            entity.Password = "123456";
+                            entity.Password = PersonID == "" ? Guid.NewGuid().ToString("N").Substring(0, 8) : null;
 
                             if (PersonID == "")
                             {
