@@ -140,6 +140,21 @@ namespace DALMERO.Tests
             Answers("400", Wx("CheckMsg", new { msg = "内容 " + WeChatServer.RiskyMarker }));
         }
 
+        [Fact]
+        public void UploadsTakeOnlyTheirMediaTypesAndOnlyTheNameOfAFileSentWithItsFolder()
+        {
+            Answers("400", Upload("UpLoadActFiles", "ActFiles", "notes.txt", Png));
+            Answers("400", Upload("UpLoadInActFiles", "ActFiles", "notes.txt", Png));
+            Answers("400", Upload("UpLoadFrontPageFiles", "File", "notes.txt", Png, code));
+
+            string name = Guid.NewGuid().ToString("N");
+            Answers("0", Upload("UpLoadActFiles", "ActFiles", "photos/" + name + ".png", Png));
+            Assert.Single(Directory.GetFiles(Path.Combine(Files, "WeChatSP", "Activity"), name + "*-1.png"));
+            string front = (string)Upload("UpLoadFrontPageFiles", "File", "photos/" + name + ".png", Png, code)["NewFile"];
+            Assert.Matches("^https://www.school-portal.example/WeChatFrontPage/" + code + "/" + name + "-[0-9]{17}\\.png$", front);
+            Assert.True(File.Exists(Path.Combine(Files, "WeChatFrontPage", code, front.Split('/').Last())));
+        }
+
         /// <summary>
         /// 24 位 BMP（随机像素）
         /// </summary>

@@ -155,9 +155,14 @@ namespace DALMERO.ApplicationService
 
             if (ActFile.ContentLength > 0)
             {
+                if (!UpLoadRules.HasExtension(ActFile.FileName, UpLoadRules.MediaExts))
+                {
+                    hanler.ResponseJSON(new { Code = "400", msg = "不支持的文件类型" });
+                    return;
+                }
                 int lenStart = ActFile.FileName.LastIndexOf(".");
                 string FullFileType = ActFile.FileName.Substring(lenStart, (ActFile.FileName.Length - lenStart)).ToLower();
-                string OldName = ActFile.FileName.Substring(0, lenStart);
+                string OldName = Path.GetFileNameWithoutExtension(ActFile.FileName);
 
                 string NewFileName = Guid.NewGuid().ToString().Replace("-", "") + filetype + FullFileType;
                 string ActImgNew = ActImgUrl + NewFileName;
@@ -334,6 +339,11 @@ namespace DALMERO.ApplicationService
 
             if (ActFile.ContentLength > 0)
             {
+                if (!UpLoadRules.HasExtension(ActFile.FileName, UpLoadRules.MediaExts))
+                {
+                    hanler.ResponseJSON(new { Code = "400", msg = "不支持的文件类型" });
+                    return;
+                }
                 int lenStart = ActFile.FileName.LastIndexOf(".");
                 string FullFileType = ActFile.FileName.Substring(lenStart, (ActFile.FileName.Length - lenStart));
                 string OldName = ActFile.FileName.Substring(0, lenStart);
@@ -495,6 +505,10 @@ namespace DALMERO.ApplicationService
                     Directory.CreateDirectory(ActImgUrl);
                 }
                 string aa = ActImgUrl + ShareNo + ".jpg";
+                if (!UpLoadRules.IsUnder(aa, ActImgUrl))
+                {
+                    throw new ArgumentException("分享码不正确", "ShareNo");
+                }
                 byte[] fileBytes = StreamToBytes(myResponseStream);
                 File.WriteAllBytes(aa, fileBytes);
 
@@ -596,14 +610,24 @@ namespace DALMERO.ApplicationService
             int ContentLength = FrontFile.ContentLength;
             string filetype = "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
 
+            if (!UpLoadRules.HasExtension(FrontFile.FileName, UpLoadRules.ImgExts + UpLoadRules.VideoExts))
+            {
+                hanler.ResponseJSON(new { Code = "400", msg = "不支持的文件类型" });
+                return;
+            }
             int lenStart = FrontFile.FileName.LastIndexOf(".");
             string FullFileType = FrontFile.FileName.Substring(lenStart, (FrontFile.FileName.Length - lenStart)).ToLower();
-            string OldName = FrontFile.FileName.Substring(0, lenStart);
+            string OldName = Path.GetFileNameWithoutExtension(FrontFile.FileName);
             string LastFile = OldName + filetype + FullFileType;
 
             string BasePath = FileRoot + "WeChatFrontPage/" + MicCode + "/";
             string ResTempPath = FileUrl + "WeChatFrontPage/" + MicCode + @"/";
             string ActImgNew = BasePath + LastFile;
+            if (!UpLoadRules.IsUnder(ActImgNew, FileRoot + "WeChatFrontPage/"))
+            {
+                hanler.ResponseJSON(new { Code = "400", msg = "学校代码不正确" });
+                return;
+            }
 
 
             if (!Directory.Exists(BasePath))
