@@ -152,14 +152,32 @@ namespace DALMERO.Tests
             Assert.Matches("//ppt//[0-9a-f-]{36}\\.pptx$", (string)Upload("UpLoadCwFiles", new { FileType = "ppt" }, File("File", "Unit 1.pptx", Png))["FileUrl"]);
 
             string log = Guid.NewGuid().ToString();
-            foreach (var table in new[] { "TS38_01_SchoolServerLog_Img:UpLoadServerLogImg:Img:ImgUrl", "TS38_02_SchoolServerLog_Files:UpLoadServerLogFile:File:FilesUrl",
-                "TS51_01_StudentServerLog_Img:UpLoadStudentServerLogImg:Img:ImgUrl", "TS51_02_StudentServerLog_Files:UpLoadStudentServerLogFile:File:FilesUrl" }.Select(t => t.Split(':')))
+            foreach (var table in new[] { "TS38_01_SchoolServerLog_Img:UpLoadServerLogImg:Img:ImgUrl:png", "TS38_02_SchoolServerLog_Files:UpLoadServerLogFile:File:FilesUrl:docx",
+                "TS51_01_StudentServerLog_Img:UpLoadStudentServerLogImg:Img:ImgUrl:png", "TS51_02_StudentServerLog_Files:UpLoadStudentServerLogFile:File:FilesUrl:docx" }.Select(t => t.Split(':')))
             {
-                var answer = Upload(table[1], new { SchoolID = school, PersonID = "p-1", LogID = log }, File(table[2], "plan's.docx", Png));
+                var answer = Upload(table[1], new { SchoolID = school, PersonID = "p-1", LogID = log }, File(table[2], "plan's." + table[4], Png));
                 Assert.Equal((string)answer["FileUrl"], (string)Api.Scalar(string.Format("select {0} from {1} where TID='{2}' and LogID='{3}' and SchoolID='{4}' and CreatePersonID='p-1' and IsDelete=0", table[3], table[0], answer["PKID"], log, school)));
             }
 
             Assert.Equal("", Send("UpLoadNothing", new byte[0], "application/json"));
+        }
+
+        [Fact]
+        public void An_upload_takes_only_the_file_types_of_its_action_and_only_the_name_of_a_file_sent_with_its_folder()
+        {
+            foreach (var u in new[] { "UpLoadCommunityImg:Img", "UpLoadServerLogImg:Img", "UpLoadUnFormalStudentImg:Img", "UpLoadMicSchool:File", "UpLoadEmployee:File", "UpLoadCwFiles:File" }.Select(a => a.Split(':')))
+            {
+                var refused = Upload(u[0], new { SchoolCode = "C9001" }, File(u[1], u[0] == "UpLoadCwFiles" ? "setup.exe" : "notes.txt", Png));
+                Assert.Equal(new[] { "1", "不支持的文件类型" }, new[] { (string)refused["Error"], (string)refused["Message"] });
+            }
+            Assert.Equal("1", (string)Upload("UpLoadActivityInfo", new { ContentUrl = "http://www.school-site.example/a", TID = "" }, File("ZipFile", "act.zip", Png), File("Img", "cover.txt", Png))["Error"]);
+
+            string file = (string)Upload("UpLoadServerLogFile", new { SchoolID = school, PersonID = "p-1", LogID = "l-1" }, File("File", "docs/plan.docx", Png))["FileUrl"];
+            Assert.Matches("^WebSiteResourcesFiles\\\\SchoolServerLog\\\\File\\\\plan[0-9]{17}\\.docx$", file);
+            Assert.Equal(Png, System.IO.File.ReadAllBytes(Local("WebSiteResourcesFiles/SchoolServerLog/File", file)));
+            string logo = (string)Upload("UpLoadMicSchool", new { }, File("File", "photos/logo.png", Png))["FileUrl"];
+            Assert.StartsWith("..//SchoolUpLoadImages//logo-", logo);
+            Assert.Equal(Png, System.IO.File.ReadAllBytes(Local("Admin/SchoolUpLoadImages", logo)));
         }
 
         [Fact]

@@ -136,6 +136,19 @@ namespace DALMERO.ApplicationService
         }
 
         /// <summary>
+        /// 上传文件的扩展名是此动作所收的（exts，见 UpLoadRules）时为 true；否则答复不支持的文件类型
+        /// </summary>
+        private bool Accepts(HttpPostedFile posted, string exts)
+        {
+            if (UpLoadRules.HasExtension(posted.FileName, exts))
+            {
+                return true;
+            }
+            hanler.ResponseJSON(new { Error = "1", Message = "不支持的文件类型" });
+            return false;
+        }
+
+        /// <summary>
         /// 保存上传活动的内容
         /// 
         /// </summary>
@@ -152,6 +165,10 @@ namespace DALMERO.ApplicationService
             #endregion
 
             #region 存zip压缩包
+            if (!Accepts(postedZip, ".zip") || !Accepts(postedImg, UpLoadRules.ImgExts))
+            {
+                return;
+            }
             string st = DateTime.Now.ToString("yyyyMMddhhmmssfff");
             int indexZip = postedZip.FileName.LastIndexOf(".");
             int indexImg = postedImg.FileName.LastIndexOf(".");
@@ -168,6 +185,11 @@ namespace DALMERO.ApplicationService
             string relativeUrl = "WebSiteResourcesFiles\\Activity\\" + ID + "\\";
             string pathZip = url + fileZipName;
             string pathImg = url + fileImgName;
+            if (!UpLoadRules.IsUnder(url, UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/Activity/"))
+            {
+                hanler.ResponseJSON(new { Error = "1", Message = "活动ID不正确" });
+                return;
+            }
             if (!Directory.Exists(url))
             {
                 Directory.CreateDirectory(url);//判断文件夹是否存在不存在就创建
@@ -255,6 +277,10 @@ namespace DALMERO.ApplicationService
         {
             HttpPostedFile posted = context.Request.Files["Img"];
             int imgLength = posted.ContentLength;
+            if (!Accepts(posted, UpLoadRules.ImgExts))
+            {
+                return;
+            }
             //获取时间戳
             string st = DateTime.Now.ToString("yyyyMMddhhmmssfff");
             int indexImg = posted.FileName.LastIndexOf(".");
@@ -347,6 +373,10 @@ namespace DALMERO.ApplicationService
             string LogID = context.Request["LogID"];
             HttpPostedFile posted = context.Request.Files["Img"];
             int imgLength = posted.ContentLength;
+            if (!Accepts(posted, UpLoadRules.ImgExts))
+            {
+                return;
+            }
             string st = DateTime.Now.ToString("yyyyMMddhhmmssfff");
             int indexImg = posted.FileName.LastIndexOf(".");
 
@@ -394,12 +424,16 @@ namespace DALMERO.ApplicationService
             string LogID = context.Request["LogID"];
             HttpPostedFile posted = context.Request.Files["File"];
             int imgLength = posted.ContentLength;
+            if (!Accepts(posted, UpLoadRules.FileExts))
+            {
+                return;
+            }
             string st = DateTime.Now.ToString("yyyyMMddhhmmssfff");
             int indexImg = posted.FileName.LastIndexOf(".");
 
             string SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg);
 
-            string fileName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
+            string fileName = Path.GetFileNameWithoutExtension(posted.FileName) + st + SuffixImg;
             var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/SchoolServerLog/File/";
             var path = "WebSiteResourcesFiles\\SchoolServerLog\\File\\";
             string pathImg = url + fileName;
@@ -440,6 +474,10 @@ namespace DALMERO.ApplicationService
             string LogID = context.Request["LogID"];
             HttpPostedFile posted = context.Request.Files["Img"];
             int imgLength = posted.ContentLength;
+            if (!Accepts(posted, UpLoadRules.ImgExts))
+            {
+                return;
+            }
             string st = DateTime.Now.ToString("yyyyMMddhhmmssfff");
             int indexImg = posted.FileName.LastIndexOf(".");
 
@@ -486,12 +524,16 @@ namespace DALMERO.ApplicationService
             string LogID = context.Request["LogID"];
             HttpPostedFile posted = context.Request.Files["File"];
             int imgLength = posted.ContentLength;
+            if (!Accepts(posted, UpLoadRules.FileExts))
+            {
+                return;
+            }
             string st = DateTime.Now.ToString("yyyyMMddhhmmssfff");
             int indexImg = posted.FileName.LastIndexOf(".");
 
             string SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg);
 
-            string fileName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
+            string fileName = Path.GetFileNameWithoutExtension(posted.FileName) + st + SuffixImg;
             var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/StudentServerLog/File/";
             var path = "WebSiteResourcesFiles\\StudentServerLog\\File\\";
             string pathImg = url + fileName;
@@ -529,6 +571,10 @@ namespace DALMERO.ApplicationService
             string SchoolCode = context.Request["SchoolCode"];
             HttpPostedFile posted = context.Request.Files["Img"];
             int imgLength = posted.ContentLength;
+            if (!Accepts(posted, UpLoadRules.ImgExts))
+            {
+                return;
+            }
             string st = DateTime.Now.ToString("yyyyMMddhhmmssfff");
             int indexImg = posted.FileName.LastIndexOf(".");
 
@@ -540,6 +586,11 @@ namespace DALMERO.ApplicationService
             var path = "../StudentUpLoadImages//" + SchoolCode + "//Img//";
 
             string pathImg = url + fileImgName;
+            if (!UpLoadRules.IsUnder(url, UpLoadsConfig.FileRoot + "Admin/StudentUpLoadImages/"))
+            {
+                hanler.ResponseJSON(new { Error = "1", Message = "学校代码不正确" });
+                return;
+            }
             if (!Directory.Exists(url))
             {
                 Directory.CreateDirectory(url);//判断文件夹是否存在不存在就创建
@@ -571,6 +622,11 @@ namespace DALMERO.ApplicationService
             {//是微信的头像
                 var url = UpLoadsConfig.FileRoot + "Admin/StudentUpLoadImages/" + SchoolCode + "/Img/";
                 var path = "../StudentUpLoadImages//" + SchoolCode + "//Img//";
+                if (!UpLoadRules.IsUnder(url, UpLoadsConfig.FileRoot + "Admin/StudentUpLoadImages/"))
+                {
+                    hanler.ResponseJSON(new { Error = "1", Message = "学校代码不正确" });
+                    return;
+                }
 
                 var name = DateTime.Now.ToString("yyyyMMddhhmmssfff") + ".jpg";
                 string pathImg = url + name;
@@ -736,12 +792,16 @@ namespace DALMERO.ApplicationService
         {
             HttpPostedFile posted = context.Request.Files["File"];
             int imgLength = posted.ContentLength;
+            if (!Accepts(posted, UpLoadRules.FileExts))
+            {
+                return;
+            }
             var st = "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
             int indexImg = posted.FileName.LastIndexOf(".");
 
             var SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg).ToLower();
 
-            var fileImgName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
+            var fileImgName = Path.GetFileNameWithoutExtension(posted.FileName) + st + SuffixImg;
 
             var ImgRule = ".bmp.jpg.png.tif.gif.pcx.tga.exif.fpx.svg.psd.cdr.pcd.dxf.ufo.eps.ai.raw.wmf.webp";
             var AudioRule = ".cda.wav.mp3.wma.ra.midi.ogg.ape.flac.aac";
@@ -777,12 +837,16 @@ namespace DALMERO.ApplicationService
         {
             HttpPostedFile posted = context.Request.Files["File"];
             int imgLength = posted.ContentLength;
+            if (!Accepts(posted, UpLoadRules.ImgExts))
+            {
+                return;
+            }
             var st = "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
             int indexImg = posted.FileName.LastIndexOf(".");
 
             var SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg).ToLower();
 
-            var fileImgName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
+            var fileImgName = Path.GetFileNameWithoutExtension(posted.FileName) + st + SuffixImg;
 
             var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/QuestionBank/Edition/";
             var path = UpLoadsConfig.FileUrl + "WebSiteResourcesFiles//QuestionBank//Edition//";
@@ -807,12 +871,16 @@ namespace DALMERO.ApplicationService
         {
             HttpPostedFile posted = context.Request.Files["File"];
             int imgLength = posted.ContentLength;
+            if (!Accepts(posted, UpLoadRules.ImgExts))
+            {
+                return;
+            }
             var st = "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
             int indexImg = posted.FileName.LastIndexOf(".");
 
             var SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg).ToLower();
 
-            var fileImgName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
+            var fileImgName = Path.GetFileNameWithoutExtension(posted.FileName) + st + SuffixImg;
 
             var url = UpLoadsConfig.FileRoot + "Admin/SchoolUpLoadImages/";
             var path = "..//SchoolUpLoadImages//";
@@ -836,12 +904,16 @@ namespace DALMERO.ApplicationService
         {
             HttpPostedFile posted = context.Request.Files["File"];
             int imgLength = posted.ContentLength;
+            if (!Accepts(posted, UpLoadRules.ImgExts))
+            {
+                return;
+            }
             var st = "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
             int indexImg = posted.FileName.LastIndexOf(".");
 
             var SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg).ToLower();
 
-            var fileImgName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
+            var fileImgName = Path.GetFileNameWithoutExtension(posted.FileName) + st + SuffixImg;
 
             var url = UpLoadsConfig.FileRoot + "Admin/TeacherUpLoadImages/";
             var path = "..//TeacherUpLoadImages//";
@@ -865,12 +937,16 @@ namespace DALMERO.ApplicationService
         {
             HttpPostedFile posted = context.Request.Files["File"];
             int imgLength = posted.ContentLength;
+            if (!Accepts(posted, UpLoadRules.ImgExts))
+            {
+                return;
+            }
             var st = "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
             int indexImg = posted.FileName.LastIndexOf(".");
 
             var SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg).ToLower();
 
-            var fileImgName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
+            var fileImgName = Path.GetFileNameWithoutExtension(posted.FileName) + st + SuffixImg;
 
             var url = UpLoadsConfig.FileRoot + "Admin/MicCourseUploadImages/";
             var path = "..//MicCourseUploadImages//";
@@ -894,12 +970,16 @@ namespace DALMERO.ApplicationService
         {
             HttpPostedFile posted = context.Request.Files["File"];
             int imgLength = posted.ContentLength;
+            if (!Accepts(posted, UpLoadRules.ImgExts))
+            {
+                return;
+            }
             var st = "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
             int indexImg = posted.FileName.LastIndexOf(".");
 
             var SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg).ToLower();
 
-            var fileImgName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
+            var fileImgName = Path.GetFileNameWithoutExtension(posted.FileName) + st + SuffixImg;
 
             var url = UpLoadsConfig.FileRoot + "Admin/StudentStyleUpLoadImages/";
             var path = "..//StudentStyleUpLoadImages//";
@@ -924,12 +1004,16 @@ namespace DALMERO.ApplicationService
         {
             HttpPostedFile posted = context.Request.Files["File"];
             int imgLength = posted.ContentLength;
+            if (!Accepts(posted, UpLoadRules.ImgExts))
+            {
+                return;
+            }
             var st = "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
             int indexImg = posted.FileName.LastIndexOf(".");
 
             var SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg).ToLower();
 
-            var fileImgName = posted.FileName.Substring(0, indexImg) + st + SuffixImg;
+            var fileImgName = Path.GetFileNameWithoutExtension(posted.FileName) + st + SuffixImg;
 
             var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/EmployeeImgs/";
             var path = UpLoadsConfig.FileUrl + "WebSiteResourcesFiles//EmployeeImgs//";
@@ -965,6 +1049,10 @@ namespace DALMERO.ApplicationService
                 FileType_ = FileType;
             }
             int imgLength = posted.ContentLength;
+            if (!Accepts(posted, UpLoadRules.FileExts))
+            {
+                return;
+            }
             var st = FileType_ + "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
             if (FileType_.ToLower() == "ppt")
             {
@@ -981,6 +1069,11 @@ namespace DALMERO.ApplicationService
             var path = UpLoadsConfig.FileUrl + "WebSiteResourcesFiles//" + S + "//LMS//" + FileType_ + "//";
 
             string pathImg = url + fileImgName;
+            if (!UpLoadRules.IsUnder(url, UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/") || !UpLoadRules.IsUnder(pathImg, url))
+            {
+                hanler.ResponseJSON(new { Error = "1", Message = "学校代码或文件类型不正确" });
+                return;
+            }
             if (!Directory.Exists(url))
             {
                 Directory.CreateDirectory(url);//判断文件夹是否存在不存在就创建
