@@ -226,6 +226,21 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void Each_signed_up_student_gets_its_own_password_and_a_photo_off_the_WeChat_avatar_host_is_kept_as_its_link()
+        {
+            string phone = "137" + DateTime.Now.Ticks.ToString().Substring(10);
+            Func<string, string> password = tel => (string)Api.Scalar("select Password from Fenvobex_Student where UserName='" + tel + "' and ClientId='" + school + "'");
+            Json("SaveUnFormalStudentInfo", new { SchoolID = school, SchoolCode = "C9003", ClassID = 1, StudentName = "小华", PhoneNo = phone + "1", Sex = "男", ImgUrl = "../me.png" });
+            Json("SaveUnFormalStudentInfo", new { SchoolID = school, SchoolCode = "C9003", ClassID = 1, StudentName = "小丽", PhoneNo = phone + "2", Sex = "女", ImgUrl = "../me.png" });
+            Assert.Matches("^[0-9a-f]{8}$", password(phone + "1"));
+            Assert.NotEqual(password(phone + "1"), password(phone + "2"));
+
+            string photo = "http://files.example/qlogo-frame.png";
+            Assert.Equal("0", (string)Json("SaveUnFormalStudentInfo", new { SchoolID = school, SchoolCode = "C9003", ClassID = 1, StudentName = "小刚", PhoneNo = phone + "3", Sex = "男", ImgUrl = photo })["Error"]);
+            Assert.Equal(photo, (string)Api.Scalar("select Photo_Url from Fenvobex_Student where UserName='" + phone + "3' and ClientId='" + school + "'"));
+        }
+
+        [Fact]
         public void The_converter_callback_completes_a_ppt_model_with_its_H5_link_or_marks_it_failed()
         {
             Func<string> model = () => (string)Api.Call("ModuleAPI", "CMS.CwModel", school, "SaveModelOne", new { SaveData = new { CwTitle = "Unit 1", CwType = "ppt", FileUrl = "http://files.example/u1.pptx", FstImgUrl = "c.png" } })["Data"]["Datas"];

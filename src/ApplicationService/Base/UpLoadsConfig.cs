@@ -4,7 +4,7 @@ using System.IO;
 namespace DALMERO.ApplicationService.Base
 {
     /// <summary>
-    /// 上传处理程序（UpLoadsHandler.ashx）的设置：文件根目录与其公开地址前缀（appSettings）
+    /// 上传处理程序（UpLoadsHandler.ashx）的设置：文件根目录与其公开地址前缀、微信头像的主机（appSettings）
     /// </summary>
     public static class UpLoadsConfig
     {
@@ -18,6 +18,11 @@ namespace DALMERO.ApplicationService.Base
         /// 根目录对外的地址前缀（UpFilesUrl），以 / 结尾
         /// </summary>
         public static readonly string FileUrl = WeixinConfig.Settings["UpFilesUrl"];
+
+        /// <summary>
+        /// 微信头像的主机（WeChatAvatarHost，含其子域名）：报名时只从这里下载头像
+        /// </summary>
+        public static readonly string AvatarHost = WeixinConfig.Settings["WeChatAvatarHost"] ?? "qlogo.cn";
         #endregion
     }
 }

@@ -319,9 +319,10 @@ namespace DALMERO.DAL.Module
         /// <summary>
         /// 执行调用方拼好的语句（可为多条语句，不在事务中）
         /// </summary>
-        public void SaveUrl(string pSql)
+        /// <param name="pArgs">参数对象：每个属性对应一个 @参数</param>
+        public void SaveUrl(string pSql, object pArgs = null)
         {
-            ExecuteNonQuery(pSql);
+            ExecuteNonQuery(pSql, pArgs);
         }
 
         /// <summary>

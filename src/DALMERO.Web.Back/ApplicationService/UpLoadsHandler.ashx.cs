@@ -618,7 +618,8 @@ namespace DALMERO.ApplicationService
             string Age = condition.Age;
             string Sex = (condition.Sex == "男" ? "male" : "female");
             string ImgUrl = condition.ImgUrl;
-            if (ImgUrl.IndexOf("qlogo") > 0)
+            Uri ImgUri;
+            if (ImgUrl.IndexOf("qlogo") > 0 && Uri.TryCreate(ImgUrl, UriKind.Absolute, out ImgUri) && ("." + ImgUri.Host).EndsWith("." + UpLoadsConfig.AvatarHost))
             {//是微信的头像
                 var url = UpLoadsConfig.FileRoot + "Admin/StudentUpLoadImages/" + SchoolCode + "/Img/";
                 var path = "../StudentUpLoadImages//" + SchoolCode + "//Img//";
@@ -683,11 +684,11 @@ namespace DALMERO.ApplicationService
                         StudentID,ClientId,UserName,Password,StudentName
                         ,Sex,Gardian_Name,Gardian_Tel,IsEnabled,IsFormal,StudentStatus,Photo_Url,CreateTime
                     ) 
-                    select '{5}' as StudentID,'{0}','{1}' as UserName,'123456' as Password,'{2}' StudentName
+                    select '{5}' as StudentID,'{0}','{1}' as UserName,@Password as Password,'{2}' StudentName
                         ,'{3}' as Sex,'{2}'+'家长' as Gardian_Name,'{1}' as Gardian_Tel,1 as IsEnabled,0 as IsFormal,'A' as StudentStatus
                         ,'{4}' as Photo_Url,getdate()  
                 ", SqlValue(SchoolID), SqlValue(PhoneNo), SqlValue(StudentName), Sex, SqlValue(ImgUrl), GUID);
-                dao.SaveUrl(sb.ToString());
+                dao.SaveUrl(sb.ToString(), new { Password = Guid.NewGuid().ToString("N").Substring(0, 8) });
 
                 Sql = @"
                     insert into WX.dbo.School_Class_Student(
