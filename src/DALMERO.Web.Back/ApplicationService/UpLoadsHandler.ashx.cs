@@ -772,7 +772,10 @@ namespace DALMERO.ApplicationService
                 return null;
             }
 
-            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(HttpWResp.GetResponseStream());
+            MemoryStream body = new MemoryStream();
+            HttpWResp.GetResponseStream().CopyTo(body);
+            body.Position = 0;
+            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(body);
             HttpWResp.Close();
             HttpWReq.Abort();
 
