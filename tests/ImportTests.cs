@@ -48,7 +48,7 @@ namespace DALMERO.Tests
         /// <summary>
         /// 上传工作簿（表单字段 SchoolID、PersonID，文件 fileExcel）
         /// </summary>
-        private JObject Import(IWorkbook book, string schoolID = null)
+        private JObject Import(IWorkbook book, string schoolID = null, string fileName = "students.xlsx")
         {
             string boundary = "----b" + Guid.NewGuid().ToString("N");
             var body = new MemoryStream();
@@ -57,7 +57,7 @@ namespace DALMERO.Tests
             {
                 text("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + field[0] + "\"\r\n\r\n" + field[1] + "\r\n");
             }
-            text("--" + boundary + "\r\nContent-Disposition: form-data; name=\"fileExcel\"; filename=\"students.xlsx\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+            text("--" + boundary + "\r\nContent-Disposition: form-data; name=\"fileExcel\"; filename=\"" + fileName + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
             var file = new MemoryStream();
             book.Write(file);
             byte[] data = file.ToArray();
@@ -146,6 +146,17 @@ namespace DALMERO.Tests
             Assert.Equal("系统EXCEL配置模板中不包含 老师", (string)answer["results"].Single(r => !(bool)r["success"])["msg"]);
             Assert.Equal("202", (string)Import(Template(), "")["code"]);
             Assert.Equal("201", (string)Send("DownloadTemplate", Encoding.UTF8.GetBytes("{\"name\":\"\"}"), "application/json")["code"]);
+        }
+
+        [Fact]
+        public void Only_an_Excel_workbook_is_taken_and_the_second_import_entry_needs_a_school_and_a_person()
+        {
+            var answer = Import(Template(new[] { "赵一", "", "", "", Phone() }), null, "students.csv");
+            Assert.Equal(new[] { "202", "请上传 Excel 文件（.xls、.xlsx）." }, new[] { (string)answer["code"], (string)answer["error"] });
+            Assert.Equal(0, Students());
+
+            answer = Send("ProcessETCL1", new byte[0], "application/x-www-form-urlencoded");
+            Assert.Equal(new[] { "202", "学校ID不能为空." }, new[] { (string)answer["code"], (string)answer["error"] });
         }
     }
 }

@@ -146,6 +146,11 @@ namespace DALMERO.ApplicationService.ETCL
             }
 
             HttpPostedFile upfile = context.Request.Files["fileExcel"];
+            if (upfile == null || !UpLoadRules.HasExtension(upfile.FileName, ".xls.xlsx"))
+            {
+                hanler.ResponseJSON(new { code = "202", error = "请上传 Excel 文件（.xls、.xlsx）." });
+                return;
+            }
             string fileName = DateTime.Now.ToString("yyyyMMddHHmmssfff") + Path.GetExtension(upfile.FileName);
             string uploadPath = tempPath + fileName;
             string url = ImportConfig.FileUrl + "ImportTemp/Import/" + fileName;
@@ -187,6 +192,11 @@ namespace DALMERO.ApplicationService.ETCL
                         });
                         doc.Save(uploadPath);
                     }
+                    else
+                    {
+                        isSuccess = false;
+                        results.Add(new { success = false, msg = $"系统EXCEL配置的处理类 {rows[0]["name"]} 无法加载", sheetText = doc.Worksheets[i].Name });
+                    }
 
                 }
             }
@@ -209,8 +219,8 @@ namespace DALMERO.ApplicationService.ETCL
             importRoleSet.ReadXml(importRolePath);
 
             var userInfo = new WSUserInfo();
-            string SchoolID = "a7c2e178-fb18-40c8-9e16-e118a6a796bf";
-            string PersonID = "596d5b37-5200-45e9-a94d-b1798dcf318d";
+            string SchoolID = context.Request["SchoolID"];
+            string PersonID = context.Request["PersonID"];
             userInfo.SchoolID = SchoolID;
             userInfo.PersonID = PersonID;
             if (string.IsNullOrEmpty(SchoolID))
@@ -258,6 +268,11 @@ namespace DALMERO.ApplicationService.ETCL
                             sheetText = doc.Worksheets[i].Name
                         });
                         doc.Save(path);
+                    }
+                    else
+                    {
+                        isSuccess = false;
+                        results.Add(new { success = false, msg = $"系统EXCEL配置的处理类 {rows[0]["name"]} 无法加载", sheetText = doc.Worksheets[i].Name });
                     }
 
                 }
