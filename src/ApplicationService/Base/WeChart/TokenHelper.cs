@@ -34,7 +34,7 @@ namespace DALMERO.ApplicationService.Base.WeChart.WeixinConfig
 
         #region 方法
         /// <summary>
-        /// JS-SDK 票据：先取 access_token，再取 jsapi 票据；微信应答无票据时为空字符串
+        /// JS-SDK 票据：先取 access_token（GetToken 缓存的那个：新取的会使之前的失效），再取 jsapi 票据；微信应答无票据时为空字符串
         /// </summary>
         /// <param name="forceRefresh">为 true 时不用缓存</param>
         public string GetJSTickect(bool forceRefresh)
@@ -43,7 +43,7 @@ namespace DALMERO.ApplicationService.Base.WeChart.WeixinConfig
             {
                 if (forceRefresh || string.IsNullOrEmpty(ticket) || (DateTime.Now - ticketTime).TotalSeconds > CacheSeconds)
                 {
-                    string token = (string)Get("cgi-bin/token?grant_type=client_credential&appid=" + Uri.EscapeDataString(appId) + "&secret=" + Uri.EscapeDataString(appSecret))["access_token"];
+                    string token = GetToken(forceRefresh);
                     ticket = (string)Get("cgi-bin/ticket/getticket?type=jsapi&access_token=" + Uri.EscapeDataString(token ?? ""))["ticket"] ?? "";
                     ticketTime = DateTime.Now;
                 }
