@@ -151,6 +151,41 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void A_teacher_opens_changes_and_deletes_only_their_own_service_logs_as_the_log_list_shows_them()
+        {
+            string student = Students()[0];
+            string log = (string)Call("StudentServer", "SaveServerLog", new { SaveData = new { StudentID = student, Title = "家访", Content = "进步明显" } });
+            string img = Guid.NewGuid().ToString(), file = Guid.NewGuid().ToString();
+            Api.Sql(string.Format("insert into TS51_01_StudentServerLog_Img(TID,SchoolID,IsDelete,LogID,ImgUrl) values('{0}','{1}',0,'{2}','a.png')", img, school, log));
+            Api.Sql(string.Format("insert into TS51_02_StudentServerLog_Files(TID,SchoolID,IsDelete,LogID,FilesUrl) values('{0}','{1}',0,'{2}','plan.docx')", file, school, log));
+
+            Assert.Empty(Call("StudentServer", "GetServerLogDetail", new { LogID = log }, "teacher-1"));
+            Assert.Equal(200, Code("SaveServerLog", new { SaveData = new { TID = log, StudentID = student, Title = "改写", Content = "x" } }));
+            Assert.Equal(200, Code("DeleteLogImg", new { ImgID = img }));
+            Assert.Equal(200, Code("DeleteLogFile", new { FileID = file }));
+            Assert.Equal(200, Code("DeleteServerLogInfo", new { LogID = log }));
+            var detail = Call("StudentServer", "GetServerLogDetail", new { LogID = log }).Single();
+            Assert.Equal("家访", (string)detail["Title"]);
+            Assert.Single(detail["ImgUrl"]);
+            Assert.Single(detail["FileUrl"]);
+            Assert.Equal(principal, Scalar("select PersonID from MS51_StudentServerLog where TID='" + log + "'"));
+
+            string own = (string)Call("StudentServer", "SaveServerLog", new { SaveData = new { StudentID = student, Title = "电话回访", Content = "已约下次" } }, "teacher-1");
+            Call("StudentServer", "SaveServerLog", new { SaveData = new { TID = own, StudentID = student, Title = "电话回访（补记）", Content = "已约下次" } }, "teacher-1");
+            Assert.Equal("电话回访（补记）", (string)Call("StudentServer", "GetServerLogDetail", new { LogID = own }, "teacher-1").Single()["Title"]);
+            Call("StudentServer", "DeleteServerLogInfo", new { LogID = own }, "teacher-1");
+            Assert.Equal("0", (string)Call("StudentServer", "GetServerLog", new { StudentID = student, PageIndex = 1, PageNum = 10 }, "teacher-1")["TotalCount"]);
+        }
+
+        /// <summary>
+        /// 以 teacher-1 调用学生服务日志，返回应答码
+        /// </summary>
+        private int Code(string behavior, object parameters)
+        {
+            return (int)Api.Call("ModuleAPI", "Class.StudentServer", new { SchoolID = school, PersonID = "teacher-1", Behavior = behavior, Parameters = parameters })["ResultCode"];
+        }
+
+        [Fact]
         public void The_PA_dashboard_counts_classes_students_and_department_enrolment_and_remind_flags_are_set_and_cleared()
         {
             Api.Sql(string.Format("update School_Class_Profile set ClassPA='{0}' where Class_ID={1}", principal, commonClass));

@@ -180,6 +180,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
         public object GetServerLogDetail(APIRequest<StudentServerRP> pRequest)
         {
             string LogID = pRequest.Parameters.LogID;//日志ID
+            if (!IsOwnLog(LogID))
+            {
+                return new List<object>();
+            }
             DataSet ds = new StudentInfoDAO(CurrentUserInfo).GetServerLogDetail(LogID);
             DataTable dtInfo = ds.Tables[0];
             DataTable dtImg = ds.Tables[1];
@@ -247,6 +251,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
                     MS51_StudentServerLogInfo IBInfo = new MS51_StudentServerLogInfo();
                     if (!string.IsNullOrEmpty(saveData.TID))
                     {
+                        if (!IsOwnLog(saveData.TID)) throw new APIException(Const.ERROR_CODES.INVALID_REQUEST_PARAMETER, "只能操作自己的日志");
                         IBInfo = dao.GetByID(Guid.Parse(saveData.TID));
                     }
                     else
@@ -303,6 +308,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
                     MS51_StudentServerLogInfo IBInfo = new MS51_StudentServerLogInfo();
                     if (!string.IsNullOrEmpty(LogID))
                     {
+                        if (!IsOwnLog(LogID)) throw new APIException(Const.ERROR_CODES.INVALID_REQUEST_PARAMETER, "只能操作自己的日志");
                         IBInfo = dao.GetByID(Guid.Parse(LogID));
                         dao.Delete(IBInfo, trans);
                     }
@@ -342,6 +348,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
                     if (!string.IsNullOrEmpty(ImgID))
                     {
                         IBInfo = dao.GetByID(Guid.Parse(ImgID));
+                        if (!IsOwnLog(IBInfo?.LogID)) throw new APIException(Const.ERROR_CODES.INVALID_REQUEST_PARAMETER, "只能操作自己的日志");
                         dao.Delete(IBInfo, trans);
                     }
                     trans.Commit();
@@ -380,6 +387,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
                     if (!string.IsNullOrEmpty(FileID))
                     {
                         IBInfo = dao.GetByID(Guid.Parse(FileID));
+                        if (!IsOwnLog(IBInfo?.LogID)) throw new APIException(Const.ERROR_CODES.INVALID_REQUEST_PARAMETER, "只能操作自己的日志");
                         dao.Delete(IBInfo, trans);
                     }
                     trans.Commit();
@@ -399,6 +407,18 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
                 }
             }
             return new EmptyResponseData();
+        }
+        /// <summary>
+        /// 日志是否当前用户可查看、修改：与日志列表相同，为本校的日志，非校长只限自己记录的日志
+        /// </summary>
+        /// <param name="pLogID">日志ID</param>
+        /// <returns></returns>
+        private bool IsOwnLog(string pLogID)
+        {
+            Guid logID;
+            MS51_StudentServerLogInfo log = Guid.TryParse(pLogID, out logID) ? new MS51_StudentServerLogDAO(CurrentUserInfo).GetByID(logID) : null;
+            return log != null && string.Equals(log.SchoolID, CurrentUserInfo.SchoolID, StringComparison.OrdinalIgnoreCase)
+                && (string.Equals(log.PersonID, CurrentUserInfo.PersonID, StringComparison.OrdinalIgnoreCase) || new UserInfoDAO(CurrentUserInfo).CheckIsPrincipal());
         }
         #endregion
     }
