@@ -78,6 +78,17 @@ namespace DALMERO.Tests
             }
         }
 
+        /// <summary>
+        /// 导出文件第一张表第 r 行的各单元格
+        /// </summary>
+        private static string[] Cells(string url, int r)
+        {
+            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, url)))
+            {
+                return new XSSFWorkbook(stream).GetSheetAt(0).GetRow(r).Cells.Select(c => c.StringCellValue).ToArray();
+            }
+        }
+
         [Fact]
         public void The_seeded_types_classes_and_students_come_back_and_a_package_keeps_its_prices_lessons_and_fees()
         {
@@ -265,7 +276,10 @@ namespace DALMERO.Tests
             Assert.Equal("15", (string)all["totalCount"]);
             Assert.Equal(15, (int)all["Head"].Single()["StudentNum"]);
             Assert.Equal(2, RowCount((string)Call("StudentManage", "ExportStudentForOverClass", new { BeginDate = "2026-12-01", EndDate = "2026-12-31" })));
-            Assert.Equal(13, RowCount((string)Call("StudentManage", "ExportStudentByClassID", new { ClassID = commonClass.ToString() })));
+            string byClass = (string)Call("StudentManage", "ExportStudentByClassID", new { ClassID = commonClass.ToString() });
+            Assert.Equal(13, RowCount(byClass));
+            Assert.DoesNotContain("密码", Cells(byClass, 0));
+            Assert.DoesNotContain(Scalar("select min(Password) from Fenvobex_Student where ClientId='{0}'"), Cells(byClass, 1));
 
             Call("StudentManage", "DeleteStuInfo", new { StudentID = students[0] });
             Assert.Equal("14", (string)Call("StudentManage", "GetStuList", new { PageIndex = 1, PageNum = 5 })["totalCount"]);

@@ -514,7 +514,6 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             List<BLL.Module.ExportBLL.HeadColumns> _HeadColumns_firstRow_ = new List<BLL.Module.ExportBLL.HeadColumns>();
             _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
             _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "密码", colspan = 1, rowspan = 1, HeadID = "Password" });
             _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "生日", colspan = 1, rowspan = 1, HeadID = "Birthday" });
             _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
             _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
