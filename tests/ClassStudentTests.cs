@@ -276,6 +276,8 @@ namespace DALMERO.Tests
             Assert.Equal("15", (string)all["totalCount"]);
             Assert.Equal(15, (int)all["Head"].Single()["StudentNum"]);
             Assert.Equal(2, RowCount((string)Call("StudentManage", "ExportStudentForOverClass", new { BeginDate = "2026-12-01", EndDate = "2026-12-31" })));
+            Assert.Equal("1", (string)Call("StudentManage", "GetStudentForOverClass", new { Common = "思维", PageIndex = 1, PageNum = 10 })["totalCount"]);
+            Assert.Equal(2, RowCount((string)Call("StudentManage", "ExportStudentForOverClass", new { Common = "思维" })));
             string byClass = (string)Call("StudentManage", "ExportStudentByClassID", new { ClassID = commonClass.ToString() });
             Assert.Equal(13, RowCount(byClass));
             Assert.DoesNotContain("密码", Cells(byClass, 0));

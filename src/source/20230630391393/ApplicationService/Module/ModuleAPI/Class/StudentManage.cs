@@ -440,7 +440,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             string everyWhere = "";
             if (!string.IsNullOrEmpty(common))
             {
-                everyWhere += " and (t.StudentUserName like '%" + common + "%' or t.StudentName like '%" + common + "%')";
+                everyWhere += " and (t.StudentUserName like '%" + common + "%' or t.StudentName like '%" + common + "%'";
+                everyWhere += " or t.ClassName like '%" + common + "%' or t.TeacherName like '%" + common + "%'";
+                everyWhere += " or t.ClassPaName like '%" + common + "%' )";
 
             }
             everyWhere += " and t.SurplusNum >= " + beginClassNum;
