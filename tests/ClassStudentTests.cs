@@ -130,6 +130,18 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void A_begin_date_without_an_end_date_lists_the_classes_and_packages_beginning_from_it()
+        {
+            int english = AddClass("英语A班", "2027-01-31");
+            Join(english, Students()[0], 10);
+            Call("ClassManage", "SavePackage", new { SaveData = new { ProductName = "英语套餐", Children = new[] { new { ClassID = english, ClassPrice = 500m, ClassNum = 10 } } } });
+            var where = new { BeginDate = "2026-09-01", PageIndex = 1, PageNum = 10 };
+            Assert.Equal(english, (int)Call("ClassManage", "GetClassListForChoose", where)["dtResult"].Single()["ClassID"]);
+            Assert.Equal(english, (int)Call("ClassManage", "GetStudentClassList", where)["dtResult"].Single()["ClassID"]);
+            Assert.Equal("英语套餐", (string)Call("ClassManage", "GetPackageList", where)["dtResult"].Single()["ProductName"]);
+        }
+
+        [Fact]
         public void A_service_log_lists_and_opens_with_its_image_is_scoped_to_its_author_and_counts_as_served()
         {
             string student = Students()[0];

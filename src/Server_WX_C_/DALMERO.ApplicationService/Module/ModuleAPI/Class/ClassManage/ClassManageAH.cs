@@ -125,7 +125,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.ClassManage
             }
             if (!string.IsNullOrEmpty(beginDate))
             {
-                where += " and c.BeginDate>='" + SqlEscape(beginDate) + "' and c.BeginDate<DATEADD(DAY,1,'" + SqlEscape(endDate) + "')";
+                where += " and c.BeginDate>='" + SqlEscape(beginDate) + "'";
+                if (!string.IsNullOrEmpty(endDate))
+                {
+                    where += " and c.BeginDate<DATEADD(DAY,1,'" + SqlEscape(endDate) + "')";
+                }
             }
             if (!string.IsNullOrEmpty(studentID))
             {
@@ -222,7 +226,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.ClassManage
             }
             if (!string.IsNullOrEmpty(beginDate))
             {
-                where += " and c.BeginDate>='" + SqlEscape(beginDate) + "' and c.BeginDate<DATEADD(DAY,1,'" + SqlEscape(endDate) + "')";
+                where += " and c.BeginDate>='" + SqlEscape(beginDate) + "'";
+                if (!string.IsNullOrEmpty(endDate))
+                {
+                    where += " and c.BeginDate<DATEADD(DAY,1,'" + SqlEscape(endDate) + "')";
+                }
             }
             if (!string.IsNullOrEmpty(studentID) && studentID != "-1")
             {
@@ -298,7 +306,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.ClassManage
             }
             if (!string.IsNullOrEmpty(beginDate))
             {
-                where += " and c.BeginDate>='" + SqlEscape(beginDate) + "' and c.BeginDate<DATEADD(DAY,1,'" + SqlEscape(endDate) + "')";
+                where += " and c.BeginDate>='" + SqlEscape(beginDate) + "'";
+                if (!string.IsNullOrEmpty(endDate))
+                {
+                    where += " and c.BeginDate<DATEADD(DAY,1,'" + SqlEscape(endDate) + "')";
+                }
             }
             var dsResult = new ClassDAO(CurrentUserInfo).GetPackageList(minRn, maxRn, where);
 
