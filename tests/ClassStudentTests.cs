@@ -256,6 +256,16 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void A_students_age_counts_the_years_up_to_their_last_birthday()
+        {
+            string student = Students()[0];
+            Api.Sql(string.Format("update Fenvobex_Student set Birthday='{0:yyyy-MM-dd}' where StudentID='{1}'", DateTime.Today.AddYears(-8).AddDays(1), student));
+            Assert.Equal(7, (int)Call("StudentManage", "GetStudentInfo", new { StudentID = student, PageIndex = 1, PageNum = 10 })["data"].Single()["Age"]);
+            Api.Sql(string.Format("update Fenvobex_Student set Birthday='{0:yyyy-MM-dd}' where StudentID='{1}'", DateTime.Today.AddYears(-8), student));
+            Assert.Equal(8, (int)Call("StudentManage", "GetStudentInfo", new { StudentID = student, PageIndex = 1, PageNum = 10 })["data"].Single()["Age"]);
+        }
+
+        [Fact]
         public void The_renewal_pool_holds_classes_ending_soon_students_are_read_and_deleted_and_the_exports_hold_the_listed_rows()
         {
             string[] students = Students();

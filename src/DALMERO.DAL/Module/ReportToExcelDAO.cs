@@ -136,7 +136,7 @@ namespace DALMERO.DAL.Module
         /// 期间内的账户订单：金额、实收、退费、杂费，学生信息与其咨询的渠道、销售
         /// </summary>
         private static readonly string OrderRowsSql = @"select t.OrderID,t.OrderNo,t.OrderType,t.CreateDate as OrderDate,t.CreateDate as ReturnDate
-                ,t.StudentID,t.StudentName,t.PhoneNo,s.Sex,datediff(year,s.Birthday,getdate()) as Age,t.OrderLabel as ClassName
+                ,t.StudentID,t.StudentName,t.PhoneNo,s.Sex," + StudentInfoDAO.StudentAge + @" as Age,t.OrderLabel as ClassName
                 ,t.TotalAmount as TotalAmount,t.TotalAmount as ClassOrderAmount,t.TotalAmount as OrderAmount
                 ,isnull((select sum(v.Amount) from WX.dbo.Student_Order_Receivable v where v.OrderID=t.OrderID),0) as ReceivableAmount
                 ,isnull((select sum(v.Amount) from WX.dbo.Student_Order_Receivable v where v.OrderID=t.OrderID),0) as ClassAmount

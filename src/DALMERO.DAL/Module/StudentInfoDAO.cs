@@ -38,9 +38,14 @@ namespace DALMERO.DAL.Module
         }
 
         /// <summary>
+        /// 学生 s 的周岁：跨过的年数，今年生日未到时减一
+        /// </summary>
+        internal const string StudentAge = "datediff(year,s.Birthday,getdate())-case when dateadd(year,datediff(year,s.Birthday,getdate()),s.Birthday)>getdate() then 1 else 0 end";
+
+        /// <summary>
         /// 当前学校的学生（别名 s）的列
         /// </summary>
-        private const string StudentColumns = @"select s.StudentID,s.UserName,s.Password,s.StudentName,s.Sex,s.Birthday,datediff(year,s.Birthday,getdate()) as Age
+        private const string StudentColumns = @"select s.StudentID,s.UserName,s.Password,s.StudentName,s.Sex,s.Birthday," + StudentAge + @" as Age
                 ,s.Gardian_Name,s.Gardian_Tel,s.Gardian2_Name,s.Gardian2_Tel,r.StudentName as RecommendPersonName,s.Photo_Url,s.StudentStatus,s.CreateTime
                 ,isnull(sc.Integral,0) as Integral,isnull(b.surplusAmount,0) as AcAmount,case when s.IsEnabled=1 then '正常' else '停用' end as AccountType
                 ,case when pr.IsRenew=1 then '是' else '否' end as IsRenewName,pr.LastUpdateDateTime as ThisPayDate,pr.NextPayDate";
