@@ -120,6 +120,9 @@ namespace DALMERO.Tests
             var surplus = Report("TableForClassSurplusNaming", new { PageIndex = 1, PageNum = 10, ClassStatus = "on", OrderBy = "ClassName" })["rows"].Single(r => (string)r["ClassName"] == "钢琴班");
             Assert.Equal(15, (int)surplus["SuplusNamingNum"]);
             Assert.Equal(750m, (decimal)surplus["SuplusNamingAmount"]);
+            var sheet = Open(Report("ReportForSuplusNaming", December)).GetSheetAt(0);
+            var piano = Enumerable.Range(1, sheet.LastRowNum).Select(sheet.GetRow).Single(r => r.GetCell(0).StringCellValue == "钢琴班");
+            Assert.Equal(new[] { "已耗课时", "4", "已耗金额", "200" }, new[] { sheet.GetRow(0).GetCell(4), piano.GetCell(4), sheet.GetRow(0).GetCell(5), piano.GetCell(5) }.Select(c => c.StringCellValue));
         }
 
         [Fact]

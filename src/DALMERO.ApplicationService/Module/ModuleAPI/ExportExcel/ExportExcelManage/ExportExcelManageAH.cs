@@ -635,8 +635,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级总课时", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
             lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级收入", colspan = 1, rowspan = 1, HeadID = "ClassAmount" });
             lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "平均课时费", colspan = 1, rowspan = 1, HeadID = "AvgNamingPrice" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗课时", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗金额", colspan = 1, rowspan = 1, HeadID = "NamingNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗课时", colspan = 1, rowspan = 1, HeadID = "NamingNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗金额", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
             lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "未耗课时", colspan = 1, rowspan = 1, HeadID = "SuplusNamingNum" });
             lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "未耗金额", colspan = 1, rowspan = 1, HeadID = "SuplusNamingAmount" });
 
