@@ -597,7 +597,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
 
             lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "序号", colspan = 2, rowspan = 1, HeadID = "__rn" });
             lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生信息", colspan = 1, rowspan = 4, HeadID = "" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单信息", colspan = 1, rowspan = 7, HeadID = "" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单信息", colspan = 1, rowspan = 10, HeadID = "" });
 
             List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
             lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "序号", colspan = 1, rowspan = 1, HeadID = "__rn" });
@@ -655,7 +655,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
 
             lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "名单来源", colspan = 2, rowspan = 1, HeadID = "ChannelName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总计", colspan = 1, rowspan = 6, HeadID = "" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总计", colspan = 1, rowspan = 9, HeadID = "" });
 
             List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
 
