@@ -178,6 +178,12 @@ namespace DALMERO.Tests
             Assert.Equal("2", (string)Report("TableForSaleInfoInChannel", new { PageIndex = 1, PageNum = 10 })["Item1"].Single()["ConsultCount"]);
             Assert.Empty(Report("TableForSaleInfoInCourse", new { PageIndex = 1, PageNum = 10, ChannelID = "2" })["Item1"]);
             Assert.Empty(Report("TableForSaleInfoInCourse", new { PageIndex = 1, PageNum = 10, CourseID = "舞蹈" })["Item1"]);
+
+            Api.Sql(string.Format("insert into School_Course(TypeID,SchoolId,CourseName,sort) values(1,'{0}','钢琴',99)", school));
+            var sheet = Open(Report("ReportForSaleInfoInCourse", new { })).GetSheetAt(0);
+            Assert.Equal("钢琴", sheet.GetRow(0).GetCell(5).StringCellValue);
+            var row = Enumerable.Range(2, sheet.LastRowNum - 1).Select(sheet.GetRow).Single(r => r.GetCell(0).StringCellValue == "示范教师");
+            Assert.Equal(new[] { "1", "500", "1", "1", "100" }, new[] { 1, 4, 5, 6, 7 }.Select(c => row.GetCell(c).StringCellValue));
         }
 
         [Fact]

@@ -175,9 +175,14 @@ namespace DALMERO.DAL.Module
             where c.SchoolID=@SchoolID and c.IsDelete=0 and " + InPeriod("c.CreateDateTime") + ") a where 1=1 ";
 
         /// <summary>
-        /// 销售转化：按 pKeys（咨询 a 的列）分组的咨询、约课、试听、签单数及比率（%）与签单金额
+        /// 咨询 a 的意向课程 co（意向课程名中含有的本校课程）
         /// </summary>
-        private static string SaleGroup(string pKeys, string pWhere = "")
+        private const string ConsultCourseJoin = " join WX.dbo.School_Course co on co.SchoolId=@SchoolID and a.ConsultCourse like '%'+co.CourseName+'%'";
+
+        /// <summary>
+        /// 销售转化：按 pKeys（咨询 a 的列，或 pJoin 连接的列）分组的咨询、约课、试听、签单数及比率（%）与签单金额
+        /// </summary>
+        private static string SaleGroup(string pKeys, string pWhere = "", string pJoin = "")
         {
             const string signed = "sum(case when a.OrderAmount>0 then 1 else 0 end)";
             return "select " + pKeys + @",max(a.PersonName) as PersonName,max(a.ChannelName) as ChannelName,max(a.ConsultTypeName) as ConsultTypeName
@@ -185,7 +190,7 @@ namespace DALMERO.DAL.Module
                 ,sum(a.IsShiting) as ShitingCount,sum(a.IsShiting)*100/count(*) as ShitingRate
                 ," + signed + " as QianDanCount," + signed + @"*100/count(*) as QianDanRate,sum(a.OrderAmount) as OrderAmount
                 ,case when " + signed + ">0 then sum(a.OrderAmount)/" + signed + @" else 0.0 end as AvgOrderAmount
-            from (" + ConsultSql + pWhere + ") a group by " + pKeys;
+            from (" + ConsultSql + pWhere + ") a" + pJoin + " group by " + pKeys;
         }
 
         private const string SaleTotals = @"count(*) as RowNum,sum(ConsultCount) as ConsultCount,sum(YuyueCount) as YuyueCount,sum(ShitingCount) as ShitingCount
@@ -354,13 +359,29 @@ namespace DALMERO.DAL.Module
         }
 
         /// <summary>
+        /// 导出：各销售的转化合计
+        /// </summary>
+        private static readonly string SalePersonSql = "select PersonID,PersonName,ConsultCount as ConsultNum,QianDanCount as SaleNum,QianDanRate as AllRate,OrderAmount from ("
+            + SaleGroup("a.PersonID") + ") g order by PersonName";
+
+        /// <summary>
         /// 导出：各销售按渠道的转化（T0 销售，T1 销售×渠道，T2 渠道）
         /// </summary>
         public DataSet ReportForSaleInfoInChannel(string beginDate, string endDate)
         {
-            return ExecuteDataSet("select PersonID,PersonName,ConsultCount as ConsultNum,QianDanCount as SaleNum,QianDanRate as AllRate from (" + SaleGroup("a.PersonID") + @") g order by PersonName
+            return ExecuteDataSet(SalePersonSql + @"
                 select PersonID,ChannelID,ConsultCount as conNum,QianDanCount as orNum,QianDanRate as Rate from (" + SaleGroup("a.PersonID,a.ChannelID") + @") g
                 select ChannelID,max(ChannelName) as ChannelName from (" + ConsultSql + ") a group by ChannelID order by ChannelID", Args(beginDate, endDate));
+        }
+
+        /// <summary>
+        /// 导出：各销售按意向课程的转化（T0 销售，T1 销售×课程，T2 课程）
+        /// </summary>
+        public DataSet ReportForSaleInfoInCourse(string beginDate, string endDate)
+        {
+            return ExecuteDataSet(SalePersonSql + @"
+                select PersonID,CourseID,ConsultCount as conNum,QianDanCount as orNum,QianDanRate as Rate from (" + SaleGroup("a.PersonID,co.CourseID", "", ConsultCourseJoin) + @") g
+                select co.CourseID,max(co.CourseName) as CourseName from (" + ConsultSql + ") a" + ConsultCourseJoin + " group by co.CourseID order by co.CourseID", Args(beginDate, endDate));
         }
         #endregion
 

@@ -820,45 +820,45 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             string BeginDate = pRequest.Parameters.BeginDate;
             string EndDate = pRequest.Parameters.EndDate;
 
-            DataSet data = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForTeacherNaming(BeginDate, EndDate);
+            DataSet data = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForSaleInfoInCourse(BeginDate, EndDate);
             DataTable rows = data.Tables[0];
             DataTable details = data.Tables[1];
             DataTable headers = data.Tables[2];
 
             List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "教师名称", colspan = 2, rowspan = 1, HeadID = "PersonName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级数", colspan = 2, rowspan = 1, HeadID = "ClassNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生数", colspan = 2, rowspan = 1, HeadID = "StudentNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "点名次数", colspan = 2, rowspan = 1, HeadID = "NamingNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课耗", colspan = 2, rowspan = 1, HeadID = "NamingAmount" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 2, rowspan = 1, HeadID = "PersonName" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "新增咨询学员数(总)", colspan = 2, rowspan = 1, HeadID = "ConsultNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名学员人次(总)", colspan = 2, rowspan = 1, HeadID = "SaleNum" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "转化率(总)", colspan = 2, rowspan = 1, HeadID = "AllRate" });
+            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单金额(总)", colspan = 2, rowspan = 1, HeadID = "OrderAmount" });
 
             List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "教师名称", colspan = 1, rowspan = 1, HeadID = "PersonName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "班级数", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名次数", colspan = 1, rowspan = 1, HeadID = "NamingNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数(总)", colspan = 1, rowspan = 1, HeadID = "ConsultNum" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次(总)", colspan = 1, rowspan = 1, HeadID = "SaleNum" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率(总)", colspan = 1, rowspan = 1, HeadID = "AllRate" });
+            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单金额(总)", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
 
             int i = 0;
             foreach (DataRow dr in headers.Rows)
             {
-                lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ClassName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名人数", colspan = 1, rowspan = 1, HeadID = "NamingNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "课耗", colspan = 1, rowspan = 1, HeadID = "NamingMoney" + i });
+                lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["CourseName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数", colspan = 1, rowspan = 1, HeadID = "conNum" + i });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次", colspan = 1, rowspan = 1, HeadID = "orNum" + i });
+                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率", colspan = 1, rowspan = 1, HeadID = "Rate" + i });
 
-                rows.Columns.Add("StudentNum" + i);
-                rows.Columns.Add("NamingNum" + i);
-                rows.Columns.Add("NamingMoney" + i);
+                rows.Columns.Add("conNum" + i);
+                rows.Columns.Add("orNum" + i);
+                rows.Columns.Add("Rate" + i);
 
                 foreach (DataRow dr2 in rows.Rows)
                 {
-                    DataRow[] drs = details.Select(" TeacherID='" + dr2["TeacherID"].ToString() + "' and ClassId=" + dr["ClassId"].ToString() + "");
+                    DataRow[] drs = details.Select(" PersonID='" + dr2["PersonID"].ToString() + "' and CourseID=" + dr["CourseID"].ToString() + "");
                     if (drs.Length > 0)
                     {
-                        dr2["StudentNum" + i] = drs[0]["StudentNum"].ToString();
-                        dr2["NamingNum" + i] = drs[0]["NamingNum"].ToString();
-                        dr2["NamingMoney" + i] = drs[0]["NamingAmount"].ToString();
+                        dr2["conNum" + i] = drs[0]["conNum"].ToString();
+                        dr2["orNum" + i] = drs[0]["orNum"].ToString();
+                        dr2["Rate" + i] = drs[0]["Rate"].ToString();
                     }
                 }
 
@@ -868,7 +868,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
             heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
             heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("教师课耗表", heads, rows);
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("课程签单分析表", heads, rows);
         }
 
         #endregion
