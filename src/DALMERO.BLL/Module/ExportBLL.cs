@@ -47,13 +47,14 @@ namespace DALMERO.BLL.Module
         }
 
         /// <summary>
-        /// 导出 Excel：表头各行从第 0 列起依次排列，数据列为最后一行表头的 HeadID（__rn 为行号）
+        /// 导出 Excel：表头各行从第 0 列起依次排列，数据列为最后一行表头的 HeadID（__rn 为行号）；
+        /// 表名、文件名取自标题，去掉表名、文件名中不允许的字符
         /// </summary>
         /// <returns>文件的下载地址</returns>
         public object ExportToExcel(string pTitle, List<Head> pHeads, DataTable pData)
         {
             IWorkbook book = new XSSFWorkbook();
-            ISheet sheet = book.CreateSheet(pTitle);
+            ISheet sheet = book.CreateSheet(WorkbookUtil.CreateSafeSheetName(pTitle));
             for (int r = 0; r < pHeads.Count; r++)
             {
                 IRow row = sheet.GetRow(r) ?? sheet.CreateRow(r);
@@ -81,7 +82,7 @@ namespace DALMERO.BLL.Module
                     row.CreateCell(c).SetCellValue(value);
                 }
             }
-            string name = pTitle + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xlsx";
+            string name = string.Join("_", pTitle.Split(Path.GetInvalidFileNameChars())) + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".xlsx";
             string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ExportFolder);
             Directory.CreateDirectory(folder);
             using (FileStream stream = new FileStream(Path.Combine(folder, name), FileMode.Create))
