@@ -78,6 +78,17 @@ namespace DALMERO.Tests
             }
         }
 
+        /// <summary>
+        /// 导出文件第一张表第 r 行的各单元格
+        /// </summary>
+        private static string[] Cells(string url, int r)
+        {
+            using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, url)))
+            {
+                return new XSSFWorkbook(stream).GetSheetAt(0).GetRow(r).Cells.Select(c => c.StringCellValue).ToArray();
+            }
+        }
+
         [Fact]
         public void The_seeded_types_classes_and_students_come_back_and_a_package_keeps_its_prices_lessons_and_fees()
         {
@@ -119,6 +130,18 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void A_begin_date_without_an_end_date_lists_the_classes_and_packages_beginning_from_it()
+        {
+            int english = AddClass("英语A班", "2027-01-31");
+            Join(english, Students()[0], 10);
+            Call("ClassManage", "SavePackage", new { SaveData = new { ProductName = "英语套餐", Children = new[] { new { ClassID = english, ClassPrice = 500m, ClassNum = 10 } } } });
+            var where = new { BeginDate = "2026-09-01", PageIndex = 1, PageNum = 10 };
+            Assert.Equal(english, (int)Call("ClassManage", "GetClassListForChoose", where)["dtResult"].Single()["ClassID"]);
+            Assert.Equal(english, (int)Call("ClassManage", "GetStudentClassList", where)["dtResult"].Single()["ClassID"]);
+            Assert.Equal("英语套餐", (string)Call("ClassManage", "GetPackageList", where)["dtResult"].Single()["ProductName"]);
+        }
+
+        [Fact]
         public void A_service_log_lists_and_opens_with_its_image_is_scoped_to_its_author_and_counts_as_served()
         {
             string student = Students()[0];
@@ -148,6 +171,41 @@ namespace DALMERO.Tests
 
             Call("StudentServer", "DeleteServerLogInfo", new { LogID = log });
             Assert.Empty(Call("StudentServer", "GetServerLog", new { StudentID = student, PageIndex = 1, PageNum = 10 })["Data"]);
+        }
+
+        [Fact]
+        public void A_teacher_opens_changes_and_deletes_only_their_own_service_logs_as_the_log_list_shows_them()
+        {
+            string student = Students()[0];
+            string log = (string)Call("StudentServer", "SaveServerLog", new { SaveData = new { StudentID = student, Title = "家访", Content = "进步明显" } });
+            string img = Guid.NewGuid().ToString(), file = Guid.NewGuid().ToString();
+            Api.Sql(string.Format("insert into TS51_01_StudentServerLog_Img(TID,SchoolID,IsDelete,LogID,ImgUrl) values('{0}','{1}',0,'{2}','a.png')", img, school, log));
+            Api.Sql(string.Format("insert into TS51_02_StudentServerLog_Files(TID,SchoolID,IsDelete,LogID,FilesUrl) values('{0}','{1}',0,'{2}','plan.docx')", file, school, log));
+
+            Assert.Empty(Call("StudentServer", "GetServerLogDetail", new { LogID = log }, "teacher-1"));
+            Assert.Equal(200, Code("SaveServerLog", new { SaveData = new { TID = log, StudentID = student, Title = "改写", Content = "x" } }));
+            Assert.Equal(200, Code("DeleteLogImg", new { ImgID = img }));
+            Assert.Equal(200, Code("DeleteLogFile", new { FileID = file }));
+            Assert.Equal(200, Code("DeleteServerLogInfo", new { LogID = log }));
+            var detail = Call("StudentServer", "GetServerLogDetail", new { LogID = log }).Single();
+            Assert.Equal("家访", (string)detail["Title"]);
+            Assert.Single(detail["ImgUrl"]);
+            Assert.Single(detail["FileUrl"]);
+            Assert.Equal(principal, Scalar("select PersonID from MS51_StudentServerLog where TID='" + log + "'"));
+
+            string own = (string)Call("StudentServer", "SaveServerLog", new { SaveData = new { StudentID = student, Title = "电话回访", Content = "已约下次" } }, "teacher-1");
+            Call("StudentServer", "SaveServerLog", new { SaveData = new { TID = own, StudentID = student, Title = "电话回访（补记）", Content = "已约下次" } }, "teacher-1");
+            Assert.Equal("电话回访（补记）", (string)Call("StudentServer", "GetServerLogDetail", new { LogID = own }, "teacher-1").Single()["Title"]);
+            Call("StudentServer", "DeleteServerLogInfo", new { LogID = own }, "teacher-1");
+            Assert.Equal("0", (string)Call("StudentServer", "GetServerLog", new { StudentID = student, PageIndex = 1, PageNum = 10 }, "teacher-1")["TotalCount"]);
+        }
+
+        /// <summary>
+        /// 以 teacher-1 调用学生服务日志，返回应答码
+        /// </summary>
+        private int Code(string behavior, object parameters)
+        {
+            return (int)Api.Call("ModuleAPI", "Class.StudentServer", new { SchoolID = school, PersonID = "teacher-1", Behavior = behavior, Parameters = parameters })["ResultCode"];
         }
 
         [Fact]
@@ -198,6 +256,16 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void A_students_age_counts_the_years_up_to_their_last_birthday()
+        {
+            string student = Students()[0];
+            Api.Sql(string.Format("update Fenvobex_Student set Birthday='{0:yyyy-MM-dd}' where StudentID='{1}'", DateTime.Today.AddYears(-8).AddDays(1), student));
+            Assert.Equal(7, (int)Call("StudentManage", "GetStudentInfo", new { StudentID = student, PageIndex = 1, PageNum = 10 })["data"].Single()["Age"]);
+            Api.Sql(string.Format("update Fenvobex_Student set Birthday='{0:yyyy-MM-dd}' where StudentID='{1}'", DateTime.Today.AddYears(-8), student));
+            Assert.Equal(8, (int)Call("StudentManage", "GetStudentInfo", new { StudentID = student, PageIndex = 1, PageNum = 10 })["data"].Single()["Age"]);
+        }
+
+        [Fact]
         public void The_renewal_pool_holds_classes_ending_soon_students_are_read_and_deleted_and_the_exports_hold_the_listed_rows()
         {
             string[] students = Students();
@@ -230,7 +298,12 @@ namespace DALMERO.Tests
             Assert.Equal("15", (string)all["totalCount"]);
             Assert.Equal(15, (int)all["Head"].Single()["StudentNum"]);
             Assert.Equal(2, RowCount((string)Call("StudentManage", "ExportStudentForOverClass", new { BeginDate = "2026-12-01", EndDate = "2026-12-31" })));
-            Assert.Equal(13, RowCount((string)Call("StudentManage", "ExportStudentByClassID", new { ClassID = commonClass.ToString() })));
+            Assert.Equal("1", (string)Call("StudentManage", "GetStudentForOverClass", new { Common = "思维", PageIndex = 1, PageNum = 10 })["totalCount"]);
+            Assert.Equal(2, RowCount((string)Call("StudentManage", "ExportStudentForOverClass", new { Common = "思维" })));
+            string byClass = (string)Call("StudentManage", "ExportStudentByClassID", new { ClassID = commonClass.ToString() });
+            Assert.Equal(13, RowCount(byClass));
+            Assert.DoesNotContain("密码", Cells(byClass, 0));
+            Assert.DoesNotContain(Scalar("select min(Password) from Fenvobex_Student where ClientId='{0}'"), Cells(byClass, 1));
 
             Call("StudentManage", "DeleteStuInfo", new { StudentID = students[0] });
             Assert.Equal("14", (string)Call("StudentManage", "GetStuList", new { PageIndex = 1, PageNum = 5 })["totalCount"]);

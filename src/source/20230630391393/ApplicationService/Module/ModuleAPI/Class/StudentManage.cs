@@ -440,7 +440,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             string everyWhere = "";
             if (!string.IsNullOrEmpty(common))
             {
-                everyWhere += " and (t.StudentUserName like '%" + common + "%' or t.StudentName like '%" + common + "%')";
+                everyWhere += " and (t.StudentUserName like '%" + common + "%' or t.StudentName like '%" + common + "%'";
+                everyWhere += " or t.ClassName like '%" + common + "%' or t.TeacherName like '%" + common + "%'";
+                everyWhere += " or t.ClassPaName like '%" + common + "%' )";
 
             }
             everyWhere += " and t.SurplusNum >= " + beginClassNum;
@@ -514,7 +516,6 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             List<BLL.Module.ExportBLL.HeadColumns> _HeadColumns_firstRow_ = new List<BLL.Module.ExportBLL.HeadColumns>();
             _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
             _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "密码", colspan = 1, rowspan = 1, HeadID = "Password" });
             _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "生日", colspan = 1, rowspan = 1, HeadID = "Birthday" });
             _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
             _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
