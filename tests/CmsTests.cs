@@ -146,6 +146,14 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void The_class_tree_is_empty_when_no_room_is_under_a_step_of_the_school()
+        {
+            string otherStep = (string)Cms("CwCloud", "SaveStep", new { SaveData = new { FstName = "Level 1" } }, Guid.NewGuid().ToString());
+            Cms("CwCloud", "SaveCwRoom", new { SaveCwRoom = new { TreeID = otherStep, Title = "A", PannelType = "Common" } });
+            Assert.Empty(Cms("CmsClass", "GetCwTree", new { }));
+        }
+
+        [Fact]
         public void Rooms_are_sorted_and_locked_and_exam_papers_are_filtered_for_a_step()
         {
             string unit = SaveStep("Unit 1", SaveStep("Level 1"));

@@ -146,6 +146,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CmsClass
                         }
                     }
                 }
+                if (list.Count == 0)
+                {
+                    return returnJson;
+                }
 
                 string filtLst = "";
                 foreach (string sstr in list)
