@@ -216,6 +216,21 @@ namespace DALMERO.Tests
         }
 
         [Fact]
+        public void Editions_added_in_one_transaction_get_their_own_codes()
+        {
+            var user = new Infrastructure.Utility.App.BasicUserInfo { SchoolID = school, PersonID = "person-1" };
+            var dao = new DAL.MS73_ExamPaper_EditionDAO(user);
+            var trans = new DAL.Base.TransactionHelper(user).CreateTransaction();
+            using (trans.Connection)
+            {
+                dao.AddEdition("人教版", null, 1, null, trans);
+                dao.AddEdition("外研版", null, 1, null, trans);
+                trans.Commit();
+            }
+            Assert.Equal(new[] { "0001", "0002" }, Paper("GetEditionList", new { }).Select(e => (string)e["ECode"]).OrderBy(c => c));
+        }
+
+        [Fact]
         public void A_plan_picks_questions_and_syncs_a_mode_into_a_paper_that_fills_its_quota()
         {
             string type = Guid.NewGuid().ToString();

@@ -17,13 +17,14 @@ namespace DALMERO.DAL
         }
 
         /// <summary>
-        /// 新增版本节点：编码为学校内下一个 4 位序号（序号在独立连接上读，事务的第一条语句即为写）
+        /// 新增版本节点：编码为学校内下一个 4 位序号（在事务内由插入语句本身取得，同时新增的节点不会同号）
         /// </summary>
         public void AddEdition(string pEName, string pParentCode, int pLevel, string pImgUrl, IDbTransaction pTran)
         {
-            int next = System.Convert.ToInt32(ExecuteDataTable("select isnull(max(cast(ECode as int)),0)+1 from MS73_ExamPaper_Edition where SchoolID=@SchoolID",
-                new { CurrentUserInfo.SchoolID }).Rows[0][0]);
-            Create(new MS73_ExamPaper_EditionInfo { ECode = next.ToString("0000"), EName = pEName, ParentCode = pParentCode, lvl = pLevel, ImgUrl = pImgUrl }, pTran);
+            ExecuteNonQuery(@"insert into MS73_ExamPaper_Edition(TID,SchoolID,CreateDateTime,CreatePersonID,LastUpdateDateTime,LastUpdatePersonID,IsDelete,ECode,EName,ParentCode,lvl,ImgUrl)
+                select newid(),@SchoolID,getdate(),@PersonID,getdate(),@PersonID,0,case when n<10000 then right('000'+cast(n as varchar(10)),4) else cast(n as varchar(10)) end,@EName,@ParentCode,@lvl,@ImgUrl
+                from (select isnull(max(cast(ECode as int)),0)+1 as n from MS73_ExamPaper_Edition where SchoolID=@SchoolID) t",
+                new { CurrentUserInfo.SchoolID, CurrentUserInfo.PersonID, EName = pEName, ParentCode = pParentCode, lvl = pLevel, ImgUrl = pImgUrl }, pTran);
         }
 
         /// <summary>
