@@ -100,7 +100,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPlan
                 qsNum.Columns.Add(column);
                 foreach (DataRow row in planFirstQsTypeID.Rows)
                 {
-                    if (row["KCode"].ToString().Contains(kInfo.Rows[i]["KCode"].ToString()))
+                    if (("," + row["KCode"] + ",").Contains("," + kInfo.Rows[i]["KCode"] + ","))
                     {
                         qsNum.Rows[0][column] = "1";
                         break;
@@ -612,7 +612,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPlan
                             examPaperInfo.TID = Guid.NewGuid();
                             newGuid = examPaperInfo.TID.ToString();
                             examPaperInfo.IsUse = 0;
-                            string examcode = DateTime.Now.ToString("yyyyMMddhhmmssfff");
+                            string examcode = DateTime.Now.ToString("yyyyMMddHHmmssfff");
                             examcode = examcode.Substring(2, examcode.Length - 2);
                             examCode = examcode;
                             examPaperInfo.ExamCode = examcode;
@@ -675,6 +675,12 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPlan
                             modeDao.UpdateNotNull(modeInfo, trans);
 
                             new MS76_ExamPlanDAO(CurrentUserInfo).ChangeIsCompleteByModeDetailID(saveData.ModeDetailID, trans);
+                        }
+                        else if (string.IsNullOrEmpty(saveData.ExamID))
+                        {
+                            //没有试题时不建试卷，也不返回试卷
+                            newGuid = "";
+                            examCode = "";
                         }
                     }
                     trans.Commit();
