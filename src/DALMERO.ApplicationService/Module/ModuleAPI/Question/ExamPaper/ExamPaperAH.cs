@@ -238,7 +238,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
                     string[] cols = EditionT.Split(new char[] { ',' });
                     if (cols.Length > 0)
                     {
-                        for (int i = 0; i < cols.Length; i++)
+                        for (int i = 0; i < cols.Length && i < 5; i++)
                         {
                             DataRow[] review = Edition.Select(" ECode='" + cols[i] + "'");
                             if (review.Length > 0)
@@ -518,7 +518,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
                     TID = _mS72_ExamPaperInfo.TID.ToString();
                     _mS72_ExamPaperInfo.IsEnabled = 0;
                     _mS72_ExamPaperInfo.IsUse = 0;
-                    String time = DateTime.Now.ToString("yyyyMMddhhmmssfff");
+                    String time = DateTime.Now.ToString("yyyyMMddHHmmssfff");
                     time = time.Substring(2,time.Length-2);
                     _mS72_ExamPaperInfo.ExamCode = time;
                     _mS72_ExamPaperDAO.Create(_mS72_ExamPaperInfo, trans);
@@ -779,7 +779,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
                         strStatus = _mS72_ExamPaperInfo.TID.ToString();
                         _mS72_ExamPaperInfo.IsEnabled = 1;
                         _mS72_ExamPaperInfo.IsUse = 0;
-                        String time = DateTime.Now.ToString("yyyyMMddhhmmssfff");
+                        String time = DateTime.Now.ToString("yyyyMMddHHmmssfff");
                         time = time.Substring(2, time.Length - 2);
                         _mS72_ExamPaperInfo.ExamCode = time;
                         _mS72_ExamPaperInfo.TestName = BasicInfoTable.Rows[0]["TestName"].ToString() + "----复制";
