@@ -418,7 +418,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
                     else
                     {
                         model.TID = Guid.NewGuid();
-                        string time = DateTime.Now.ToString("yyyyMMddhhmmssfff");
+                        string time = DateTime.Now.ToString("yyyyMMddHHmmssfff");
                         model.CwNo = time.Substring(2, time.Length - 2);
                         model.IsRes = 0;
                         if (data.CwType.ToLower() == "ppt")
@@ -516,7 +516,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
                     else
                     {
                         model.TID = Guid.NewGuid();
-                        string time = DateTime.Now.ToString("yyyyMMddhhmmssfff");
+                        string time = DateTime.Now.ToString("yyyyMMddHHmmssfff");
                         model.CwNo = time.Substring(2, time.Length - 2);
                         model.IsRes = 0;
                         if (data.CwType.ToLower() == "ppt")
@@ -725,7 +725,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
                         entity.IsRes = isRelease;
                         if (isRelease == 1)
                         {
-                            string time = DateTime.Now.ToString("yyyyMMddhhmmssfff");
+                            string time = DateTime.Now.ToString("yyyyMMddHHmmssfff");
                             entity.EditionNo = "RS" + time.Substring(2, time.Length - 2);
                         }
 
@@ -823,7 +823,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
                         {
                             throw new DALMERO.ApplicationService.Base.APIException(400, "标签已经存在");
                         }
-                        DataTable dtnew = new DAL.Module.CwCloudDAO(CurrentUserInfo).CreateCwLabel(data.SchoolCode, data.LabelName, _transaction).Tables[0];
+                        DataTable dtnew = new DAL.Module.CwCloudDAO(CurrentUserInfo).CreateCwLabel(data.SchoolCode, data.LabelName.Trim(), _transaction).Tables[0];
                         if (dtnew.Rows.Count > 0)
                         {
                             labelNo = dtnew.Rows[0]["LabelNo"].ToString();
