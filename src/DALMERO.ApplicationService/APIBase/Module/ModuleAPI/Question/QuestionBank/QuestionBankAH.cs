@@ -601,7 +601,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
 
             if (!string.IsNullOrEmpty(knowledge) && knowledge != "-1")
             {
-                cond += " and t.knowCode like '%" + EscapeSql(knowledge) + "%'";
+                cond += " and ','+t.knowCode+',' like '%," + EscapeSql(knowledge) + ",%'";
             }
 
             if (!string.IsNullOrEmpty(Condition))
@@ -633,7 +633,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                 dt.Columns.Add(strKcode);
                 foreach (DataRow item in dt.Rows)
                 {
-                    if (item["knowCode"].ToString().Contains(dt2.Rows[i]["KCode"].ToString()))
+                    if (("," + item["knowCode"] + ",").Contains("," + dt2.Rows[i]["KCode"] + ","))
                     {
                         item[strKcode] = "1";
                     }
@@ -659,7 +659,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                     string[] arred = ed.Split(',');
                     if (arred.Length > 0)
                     {
-                        for (int i = 0; i < arred.Length; i++)
+                        for (int i = 0; i < arred.Length && i < 5; i++)
                         {
                             DataRow[] drrs = dt1.Select(" ECode='" + arred[i] + "'");
                             if (drrs.Length > 0)
@@ -736,7 +736,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
             }
             //获取对话单词
             List<Object> wordData = new List<Object>();
-            string[] talkword = Regex.Replace(dt1.Rows[0]["EN_Title"].ToString(), "[\\-_*×――(^)（^）$%~!@#$…&%￥—+=<>《》!！??？:：•`·、。，；,.;\"‘’“”-]", "").Split(' ');
+            string[] talkword = Regex.Replace(dt1.Rows.Count > 0 ? dt1.Rows[0]["EN_Title"].ToString() : "", "[\\-_*×――(^)（^）$%~!@#$…&%￥—+=<>《》!！??？:：•`·、。，；,.;\"‘’“”-]", "").Split(' ');
             string word = "";
             for (int i = 0; i < dt4.Rows.Count; i++)
             {
@@ -1098,7 +1098,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                             skeyInfo.sort = id;
                             skeyInfo.Value = saveData.VowelType;
                             skeyInfo.Remark = "题库元素类--元音";
-                            skeydao.Create(skeyInfo);
+                            skeydao.Create(skeyInfo, trans);
                         }
                     }
                     if (!string.IsNullOrEmpty(saveData.ConsonantType))
@@ -1122,7 +1122,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                             skeyInfo.sort = id;
                             skeyInfo.Value = saveData.ConsonantType;
                             skeyInfo.Remark = "题库元素类--辅音";
-                            skeydao.Create(skeyInfo);
+                            skeydao.Create(skeyInfo, trans);
                         }
                     }
                     if (!string.IsNullOrEmpty(saveData.TenseType))
@@ -1278,7 +1278,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                     qsInfo.IsShowImg = savedata.IsShowImg;
                     qsInfo.IsShowTitle = savedata.IsShowTitle;
                     qsInfo.IsEnabled = 0;
-                    string strcode = System.DateTime.Now.ToString("yyyyMMddhhmmssfff").ToString();
+                    string strcode = System.DateTime.Now.ToString("yyyyMMddHHmmssfff").ToString();
                     qsInfo.QsCode = strcode.Substring(2, strcode.Length - 2);
                     qsInfo.Remark = savedata.Remark;
                     qsInfo.IsSync = 0;
@@ -1462,7 +1462,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                         qsInfo.IsShowImg = savedata.IsShowImg;
                         qsInfo.IsShowTitle = savedata.IsShowTitle;
                         qsInfo.IsEnabled = 0;
-                        string id = System.DateTime.Now.ToString("yyyyMMddhhmmssfff").ToString();
+                        string id = System.DateTime.Now.ToString("yyyyMMddHHmmssfff").ToString();
                         qsInfo.QsCode = (Convert.ToInt64(id.Substring(2, id.Length - 2)) + i).ToString();
                         qsInfo.Remark = savedata.Remark;
                         qsInfo.IsSync = 0;
