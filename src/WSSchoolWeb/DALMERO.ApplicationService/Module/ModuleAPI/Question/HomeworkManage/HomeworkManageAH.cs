@@ -191,7 +191,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
                     mmodel.StudentID = Logs.StudentID;
                     mmodel.HomeworkID = Logs.HomeworkID;
                     mmodel.CourseUnitName = Logs.CourseUnitName;
-                    string sCode = DateTime.Now.ToString("yyyyMMddhhmmssfff");
+                    string sCode = DateTime.Now.ToString("yyyyMMddHHmmssfff");
                     sCode = sCode.Substring(2, sCode.Length - 2);
                     mmodel.SubmitCode = sCode;
                     SubmitCode = sCode;
@@ -506,7 +506,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
                     model.TID = Guid.NewGuid();
                     model.StudentID = "1FEE6342-C784-4420-9D24-6260A6880F47";
                     model.HomeworkID = "-1";
-                    string sCode = DateTime.Now.ToString("yyyyMMddhhmmssfff");
+                    string sCode = DateTime.Now.ToString("yyyyMMddHHmmssfff");
                     model.SubmitCode = sCode.Substring(2, (sCode.Length - 2));
                     model.CourseUnitName = testName;
                     outSubmitCode = model.SubmitCode;
