@@ -50,7 +50,7 @@ namespace DALMERO.ApplicationService.Base
                 {
                     AppID = Settings["WeChatAppID"] ?? "";
                     AppSecret = Settings["WeChatAppSecret"] ?? "";
-                    TokenHelper = new TokenHelper(AppID, AppSecret);
+                    TokenHelper = new TokenHelper();
                 }
             }
         }

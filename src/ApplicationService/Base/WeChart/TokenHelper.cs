@@ -12,10 +12,6 @@ namespace DALMERO.ApplicationService.Base.WeChart.WeixinConfig
     {
         private const int CacheSeconds = 6000;
 
-        private readonly string appId;
-
-        private readonly string appSecret;
-
         private string ticket;
 
         private DateTime ticketTime;
@@ -25,12 +21,6 @@ namespace DALMERO.ApplicationService.Base.WeChart.WeixinConfig
         private static string token;
 
         private static DateTime tokenTime;
-
-        public TokenHelper(string pAppID, string pAppSecret)
-        {
-            this.appId = pAppID;
-            this.appSecret = pAppSecret;
-        }
 
         #region 方法
         /// <summary>
