@@ -151,7 +151,7 @@ namespace DALMERO.ApplicationService
             string AudioExt = ".cda.wav.mp3.wma.ra.midi.ogg.ape.flac.aac";
 
 
-            string filetype = DateTime.Now.ToString("yyyyMMddhhmmssfff");
+            string timeStamp = DateTime.Now.ToString("yyyyMMddhhmmssfff");
 
             if (ActFile.ContentLength > 0)
             {
@@ -164,9 +164,9 @@ namespace DALMERO.ApplicationService
                 string FullFileType = ActFile.FileName.Substring(lenStart, (ActFile.FileName.Length - lenStart)).ToLower();
                 string OldName = Path.GetFileNameWithoutExtension(ActFile.FileName);
 
-                string NewFileName = Guid.NewGuid().ToString().Replace("-", "") + filetype + FullFileType;
+                string NewFileName = Guid.NewGuid().ToString().Replace("-", "") + timeStamp + FullFileType;
                 string ActImgNew = ActImgUrl + NewFileName;
-                string ActImgNew1 = ActImgUrl + OldName + filetype + "-1" + FullFileType;
+                string ActImgCompressed = ActImgUrl + OldName + timeStamp + "-1" + FullFileType;
                 ActFile.SaveAs(ActImgNew);
                 if (ImgExt.IndexOf(FullFileType) >= 0)
                 {
@@ -176,10 +176,10 @@ namespace DALMERO.ApplicationService
                     tmpUser.PersonID = "";
                     #endregion
                     //图片进行压缩
-                    new WxManageBLL(tmpUser).CompressImage(ActImgNew, ActImgNew1, 90, 1024, true);
+                    new WxManageBLL(tmpUser).CompressImage(ActImgNew, ActImgCompressed, 90, 1024, true);
 
                     //图片鉴黄
-                    string url = ActImgNew1;
+                    string url = ActImgCompressed;
                     byte[] Bytes = SaveImage(url);
                     string access_token = GetAccessToken();
                     if (!string.IsNullOrEmpty(access_token))
@@ -213,9 +213,9 @@ namespace DALMERO.ApplicationService
         public byte[] SaveImage(string path)
         {
             FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
-            byte[] buffur = (new BinaryReader(fs)).ReadBytes((int)fs.Length);
+            byte[] buffer = (new BinaryReader(fs)).ReadBytes((int)fs.Length);
             fs.Close();
-            return buffur;
+            return buffer;
         }
 
         /// <summary> 
@@ -335,7 +335,7 @@ namespace DALMERO.ApplicationService
             {
                 Directory.CreateDirectory(ActImgUrl);
             }
-            string filetype = DateTime.Now.ToString("yyyyMMddhhmmssfff");
+            string timeStamp = DateTime.Now.ToString("yyyyMMddhhmmssfff");
 
             if (ActFile.ContentLength > 0)
             {
@@ -348,7 +348,7 @@ namespace DALMERO.ApplicationService
                 string FullFileType = ActFile.FileName.Substring(lenStart, (ActFile.FileName.Length - lenStart));
                 string OldName = ActFile.FileName.Substring(0, lenStart);
 
-                string NewFileName = Guid.NewGuid().ToString().Replace("-", "") + filetype + FullFileType;
+                string NewFileName = Guid.NewGuid().ToString().Replace("-", "") + timeStamp + FullFileType;
                 string ActImgNew = ActImgUrl + NewFileName;
                 file = ResPath + NewFileName;
                 ActFile.SaveAs(ActImgNew);
@@ -504,13 +504,13 @@ namespace DALMERO.ApplicationService
                 {
                     Directory.CreateDirectory(ActImgUrl);
                 }
-                string aa = ActImgUrl + ShareNo + ".jpg";
-                if (!UpLoadRules.IsUnder(aa, ActImgUrl))
+                string imgPath = ActImgUrl + ShareNo + ".jpg";
+                if (!UpLoadRules.IsUnder(imgPath, ActImgUrl))
                 {
                     throw new ArgumentException("分享码不正确", "ShareNo");
                 }
                 byte[] fileBytes = StreamToBytes(myResponseStream);
-                File.WriteAllBytes(aa, fileBytes);
+                File.WriteAllBytes(imgPath, fileBytes);
 
                 retObj = ResPath + ShareNo + ".jpg";
             }
@@ -608,7 +608,7 @@ namespace DALMERO.ApplicationService
             HttpPostedFile FrontFile = context.Request.Files["File"];
             string MicCode = context.Request["MicCode"];
             int ContentLength = FrontFile.ContentLength;
-            string filetype = "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
+            string timeStamp = "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
 
             if (!UpLoadRules.HasExtension(FrontFile.FileName, UpLoadRules.ImgExts + UpLoadRules.VideoExts))
             {
@@ -618,7 +618,7 @@ namespace DALMERO.ApplicationService
             int lenStart = FrontFile.FileName.LastIndexOf(".");
             string FullFileType = FrontFile.FileName.Substring(lenStart, (FrontFile.FileName.Length - lenStart)).ToLower();
             string OldName = Path.GetFileNameWithoutExtension(FrontFile.FileName);
-            string LastFile = OldName + filetype + FullFileType;
+            string LastFile = OldName + timeStamp + FullFileType;
 
             string BasePath = FileRoot + "WeChatFrontPage/" + MicCode + "/";
             string ResTempPath = FileUrl + "WeChatFrontPage/" + MicCode + @"/";
