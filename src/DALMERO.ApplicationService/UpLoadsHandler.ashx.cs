@@ -210,9 +210,8 @@ namespace DALMERO.ApplicationService
             enCoder.QRCodeScale = 4;//大小
             enCoder.QRCodeVersion = 0;//版本
             enCoder.QRCodeErrorCorrect = ThoughtWorks.QRCode.Codec.QRCodeEncoder.ERROR_CORRECTION.M;//纠错
-            string id = URL;
 
-            Bitmap img = enCoder.Encode(id);
+            Bitmap img = enCoder.Encode(URL);
             FileStream fs = new FileStream(url + QRCodeImgName, FileMode.OpenOrCreate, FileAccess.Write);//存本地
             img.Save(fs, ImageFormat.Jpeg);
             fs.Close();

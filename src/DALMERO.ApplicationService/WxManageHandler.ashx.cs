@@ -179,8 +179,7 @@ namespace DALMERO.ApplicationService
                     new WxManageBLL(tmpUser).CompressImage(ActImgNew, ActImgCompressed, 90, 1024, true);
 
                     //图片鉴黄
-                    string url = ActImgCompressed;
-                    byte[] Bytes = SaveImage(url);
+                    byte[] Bytes = SaveImage(ActImgCompressed);
                     string access_token = GetAccessToken();
                     if (!string.IsNullOrEmpty(access_token))
                     {

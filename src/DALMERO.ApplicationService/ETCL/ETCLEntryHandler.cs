@@ -133,8 +133,7 @@ namespace DALMERO.ApplicationService.ETCL
             {
                 var files = Directory.GetFiles(tempPath).Select((filePath) =>
                 {
-                    var file = new FileInfo(filePath);
-                    return file;
+                    return new FileInfo(filePath);
                 });
                 foreach (var file in files)
                 {
