@@ -648,7 +648,7 @@ namespace DALMERO.ApplicationService
             string GUID = System.Guid.NewGuid().ToString();
             StringBuilder sb = new StringBuilder();
             string Sql = @"select * from WX.dbo.Fenvobex_Student where StudentStatus='A' and ClientID='" + SqlValue(SchoolID) + "' and Username='" + SqlValue(PhoneNo) + "' and IsFormal=0";
-            DataTable dt = dao.GetDataSet(Sql.ToString()).Tables[0];
+            DataTable dt = dao.GetDataSet(Sql).Tables[0];
             if (dt.Rows.Count > 0)
             {//属于已经有数据的存在
                 GUID = dt.Rows[0]["StudentID"].ToString();
@@ -660,7 +660,7 @@ namespace DALMERO.ApplicationService
                 dao.SaveUrl(sb.ToString());
 
                 Sql = @"select * from WX.dbo.School_Class_Student where StudentID='" + SqlValue(GUID) + "' and SchoolID='" + SqlValue(SchoolID) + "' and Class_ID='" + SqlValue(ClassID) + "'";
-                dt = dao.GetDataSet(Sql.ToString()).Tables[0];
+                dt = dao.GetDataSet(Sql).Tables[0];
                 if (dt.Rows.Count <= 0)
                 {
                     sb = new StringBuilder();
@@ -702,7 +702,7 @@ namespace DALMERO.ApplicationService
                 dao.SaveUrl(sb.ToString());
 
                 string Sql1 = @"select * from WSchool.dbo.MS46_SaleConsult where IsDelete=0 and SchoolID='" + SqlValue(SchoolID) + "' and ParentTel='" + SqlValue(PhoneNo) + "'";
-                if (dao.GetDataSet(Sql1.ToString()).Tables[0].Rows.Count <= 0)
+                if (dao.GetDataSet(Sql1).Tables[0].Rows.Count <= 0)
                 {
                     string OrderNo = DateTime.Now.ToString("yyyyMMddhhmmssfff");
 
@@ -742,7 +742,7 @@ namespace DALMERO.ApplicationService
 
             var Sql = @"select * from WX.dbo.Fenvobex_Student where StudentStatus='A' and IsFormal=0
                 and StudentID in (select StudentID from WX.dbo.School_Class_Student where Class_ID='" + SqlValue(ClassID) + "')";
-            DataTable dt = dao.GetDataSet(Sql.ToString()).Tables[0];
+            DataTable dt = dao.GetDataSet(Sql).Tables[0];
             hanler.ResponseJSON(new { Error = "0", Message = "ok", Data = dt });
         }
 
