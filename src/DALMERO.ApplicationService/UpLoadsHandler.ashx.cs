@@ -251,7 +251,7 @@ namespace DALMERO.ApplicationService
         private void UpLoadCommunityAudio(HttpContext context)
         {
             string mediaId = context.Request["voiceId"];
-            string BasePath = TokenHelper.GetToken(false);
+            string accessToken = TokenHelper.GetToken(false);
             //存amr文件路径
             var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/Community/Audio/";
             if (!Directory.Exists(url))
@@ -259,13 +259,13 @@ namespace DALMERO.ApplicationService
                 Directory.CreateDirectory(url);
             }
             string audioName = Guid.NewGuid().ToString() + ".amr";
-            string path = MediaHelper.DownloadFile(BasePath, mediaId, url, audioName);
+            string path = MediaHelper.DownloadFile(accessToken, mediaId, url, audioName);
 
             //给前台用户返回可以访问的文件路径
-            string path1 = "WebSiteResourcesFiles\\Community\\Audio\\" + audioName.Replace("amr", "mp3");
+            string relativeMp3 = "WebSiteResourcesFiles\\Community\\Audio\\" + audioName.Replace("amr", "mp3");
             AudioHelper.ConvertToMP3(path, path.Replace("amr", "mp3"));//播放器只支持mp3格式的，所以要转一下
 
-            hanler.ResponseJSON(new { Error = "0", Message = "ok", Url = path1 });
+            hanler.ResponseJSON(new { Error = "0", Message = "ok", Url = relativeMp3 });
         }
         /// <summary>
         /// 图片上传
@@ -701,8 +701,8 @@ namespace DALMERO.ApplicationService
                 sb.AppendFormat(Sql, SqlValue(ClassID), GUID, SqlValue(SchoolID));
                 dao.SaveUrl(sb.ToString());
 
-                string Sql1 = @"select * from WSchool.dbo.MS46_SaleConsult where IsDelete=0 and SchoolID='" + SqlValue(SchoolID) + "' and ParentTel='" + SqlValue(PhoneNo) + "'";
-                if (dao.GetDataSet(Sql1).Tables[0].Rows.Count <= 0)
+                string ConsultSql = @"select * from WSchool.dbo.MS46_SaleConsult where IsDelete=0 and SchoolID='" + SqlValue(SchoolID) + "' and ParentTel='" + SqlValue(PhoneNo) + "'";
+                if (dao.GetDataSet(ConsultSql).Tables[0].Rows.Count <= 0)
                 {
                     string OrderNo = DateTime.Now.ToString("yyyyMMddhhmmssfff");
 
@@ -1041,35 +1041,35 @@ namespace DALMERO.ApplicationService
             HttpPostedFile posted = context.Request.Files["File"];
             string SchoolCode = context.Request["SchoolCode"];
             string FileType = context.Request["FileType"];
-            string S = "C0064";
-            string FileType_ = "files";
+            string SchoolFolder = "C0064";
+            string TypeFolder = "files";
             if (!string.IsNullOrEmpty(SchoolCode))
             {
-                S = SchoolCode;
+                SchoolFolder = SchoolCode;
             }
             if (!string.IsNullOrEmpty(FileType))
             {
-                FileType_ = FileType;
+                TypeFolder = FileType;
             }
             int imgLength = posted.ContentLength;
             if (!Accepts(posted, UpLoadRules.FileExts))
             {
                 return;
             }
-            var st = FileType_ + "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
-            if (FileType_.ToLower() == "ppt")
+            var st = TypeFolder + "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
+            if (TypeFolder.ToLower() == "ppt")
             {
                 st = Guid.NewGuid().ToString();
             }
-            var tr = posted.FileName;
+            var OldName = posted.FileName;
             int indexImg = posted.FileName.LastIndexOf(".");
 
             var SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg).ToLower();
 
             var fileImgName = st + SuffixImg;
 
-            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/" + S + "/LMS/" + FileType_ + "/";
-            var path = UpLoadsConfig.FileUrl + "WebSiteResourcesFiles//" + S + "//LMS//" + FileType_ + "//";
+            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/" + SchoolFolder + "/LMS/" + TypeFolder + "/";
+            var path = UpLoadsConfig.FileUrl + "WebSiteResourcesFiles//" + SchoolFolder + "//LMS//" + TypeFolder + "//";
 
             string pathImg = url + fileImgName;
             if (!UpLoadRules.IsUnder(url, UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/") || !UpLoadRules.IsUnder(pathImg, url))
@@ -1084,7 +1084,7 @@ namespace DALMERO.ApplicationService
             //存文件
             posted.SaveAs(pathImg);
 
-            hanler.ResponseJSON(new { Error = "0", Message = "ok", FileUrl = path + fileImgName, FileName = tr });
+            hanler.ResponseJSON(new { Error = "0", Message = "ok", FileUrl = path + fileImgName, FileName = OldName });
 
         }
 
