@@ -1,3 +1,4 @@
+using DALMERO.ApplicationService.Const;
 using Xunit;
 
 namespace DALMERO.Tests
@@ -29,7 +30,7 @@ namespace DALMERO.Tests
         {
             var answer = Api.Call("ModuleAPI", "Cost.CostManage", "school-x", "NoSuchBehavior", new { });
 
-            Assert.Equal(0, (int)answer["ResultCode"]);
+            Assert.Equal(ERROR_CODES.SUCCESS, (int)answer["ResultCode"]);
             Assert.Equal(Newtonsoft.Json.Linq.JTokenType.Null, answer["Data"]["Datas"].Type);
         }
     }

@@ -8,6 +8,7 @@ using System.Text;
 using System.Web;
 using DALMERO.ApplicationService;
 using DALMERO.ApplicationService.Base;
+using DALMERO.ApplicationService.Const;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using WeChatApi;
@@ -90,7 +91,7 @@ namespace DALMERO.Tests
         {
             Api.Call("SystemAPI", "Page.School", Guid.NewGuid().ToString(), "SaveInfo", new { SaveData = new { UserName = code, Password = "Mp9k", ClientName = "星桥学校" } });
             var mic = Api.Call("ModuleAPI", "WxProgram.MicSchool", "", "SaveMicWeb", new { SaveData = new { MicCode = code, SchoolName = "星桥学校" } });
-            Assert.True(0 == (int)mic["ResultCode"], mic.ToString());
+            Assert.True(ERROR_CODES.SUCCESS == (int)mic["ResultCode"], mic.ToString());
             string openid = (string)Session("js-1", code)["openid"];
             Assert.StartsWith("o", openid);
             Assert.NotEqual(openid, (string)Session("js-2", code)["openid"]);
