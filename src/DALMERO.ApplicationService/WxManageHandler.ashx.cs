@@ -107,7 +107,7 @@ namespace DALMERO.ApplicationService
             string WeImgUrl = Condition.WeImgUrl;
             string MicCode = Condition.MicCode;
 
-            object obj = new object();
+            object wxUser = new object();
             int CheckCode = 0;
             #region 默认用户
             WSUserInfo tmpUser = new WSUserInfo();
@@ -117,7 +117,7 @@ namespace DALMERO.ApplicationService
 
             if (!string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(password))
             {
-                obj = new WxManageBLL(tmpUser).AccountLogin(MicCode, openid, username, password, ref CheckCode);
+                wxUser = new WxManageBLL(tmpUser).AccountLogin(MicCode, openid, username, password, ref CheckCode);
             }
 
 
@@ -133,7 +133,7 @@ namespace DALMERO.ApplicationService
                 return;
             }
 
-            hanler.ResponseJSON(new { Code = "0", msg = "ok", Data = obj });
+            hanler.ResponseJSON(new { Code = "0", msg = "ok", Data = wxUser });
         }
         private void UpLoadActFiles(HttpContext context)
         {
@@ -765,7 +765,7 @@ namespace DALMERO.ApplicationService
             string openid = Condition.openid;
             string WeName = Condition.WeName;
             string WeImgUrl = Condition.WeImgUrl;
-            object obj = new object();
+            object wxUser = new object();
 
             #region 默认用户
             WSUserInfo tmpUser = new WSUserInfo();
@@ -773,9 +773,9 @@ namespace DALMERO.ApplicationService
             tmpUser.PersonID = "";
             #endregion
 
-            obj = new WxManageBLL(tmpUser).LoginByOpenID(openid, WeName, WeImgUrl);
+            wxUser = new WxManageBLL(tmpUser).LoginByOpenID(openid, WeName, WeImgUrl);
 
-            hanler.ResponseJSON(new { Code = "0", msg = "ok", Data = obj });
+            hanler.ResponseJSON(new { Code = "0", msg = "ok", Data = wxUser });
         }
 
         private void GetConfig(HttpContext context)
