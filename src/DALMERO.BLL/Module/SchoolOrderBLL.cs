@@ -19,7 +19,7 @@ namespace DALMERO.BLL.Module
             this.userInfo = pUserInfo;
         }
 
-        #region 开通账号（Issue 6）
+        #region 开通账号
         /// <summary>
         /// 记录人员的产品订单，并新建开通记录（activateID 为空时）或把开通记录延至 endDate；返回订单号
         /// </summary>
