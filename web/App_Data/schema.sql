@@ -192,7 +192,7 @@ create table School_Class_Student (
     ClassNum int, ClassAmount decimal(18,2), Selected int, ExpireStatus nvarchar(20) COLLATE NOCASE, LastUpdateDateTime datetime
 );
 
--- ==== Issue 14: 总部客户服务日志与产品销售 ====
+-- ==== 总部客户服务日志与产品销售 ====
 -- 校区服务日志及其图片、附件（图片、附件按列序插入，列须正好如下）
 create table MS38_SchoolServerLog (
     TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
@@ -237,7 +237,7 @@ insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) va
 insert into SMS05_Organization(TID, IsDelete, OrgName, sort, ParentID, Level) values ('2d5a491c-df06-4ff0-b534-7f06fc354307', 0, '教务主管', 3, '0EE30540-6857-4458-A274-AB557E9A38EE', '2');
 insert into School_Position_Template(TemplateName) values ('校长');
 
--- ==== Issue 11: Homework and courseware: homework, CMS classes and statistics, the courseware cloud, courseware models, page tree ====
+-- ==== Homework and courseware: homework, CMS classes and statistics, the courseware cloud, courseware models, page tree ====
 -- X-World（YOYO）课程内容：单元、模板（题型页）、模板内容（各校共用）
 create table CMS_S_YOYO_Unit (
     Unit_Id integer primary key, Course_Id int, Unit_Name nvarchar(100) COLLATE NOCASE, EBookUrl nvarchar(200) COLLATE NOCASE, Sort int
@@ -321,7 +321,7 @@ create table TS75_03_TalkDetailLog (
     StudentAudioUrl nvarchar(200) COLLATE NOCASE, QsTitle nvarchar(500) COLLATE NOCASE, SysAudioUrl nvarchar(200) COLLATE NOCASE
 );
 
--- ==== Issue 12: Activities and community: activity templates, the level game, the campus community, likes, notices ====
+-- ==== Activities and community: activity templates, the level game, the campus community, likes, notices ====
 -- 活动页：TempType = template 的行为模板（SchoolID 为空时各校共用），其余为本人由模板生成的活动
 create table MS30_ActivityTemplate (
     TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
@@ -457,7 +457,7 @@ create table CMS_TablePages (
     CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
     PageName nvarchar(100) COLLATE NOCASE, PageUrl nvarchar(200) COLLATE NOCASE, ImgUrl nvarchar(200) COLLATE NOCASE, sort int, RM2 nvarchar(36) COLLATE NOCASE
 );
--- ==== Issue 13: WeChat mini-program management and the micro-site ====
+-- ==== WeChat mini-program management and the micro-site ====
 -- 小程序活动及活动模板（IsTemp = 1）：ActType = common、card（好友助力解锁）、show
 create table MS13_WeChart_Activity (
     TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
@@ -623,9 +623,9 @@ create table MS61_OrderOnline (
 -- Colago 产品目录：活动模板作为产品出售（ProductPrice 由总部定价，未定价不可购买；ProductDuration 为月数）
 create table Colago_Product (ProductID nvarchar(50) COLLATE NOCASE primary key, ProductName nvarchar(100) COLLATE NOCASE, ProductPrice decimal(18,2), ProductDuration int);
 
--- WX：学校账户订单，CurrentBalance 为该笔订单后的账户余额（最新一笔即当前余额；表见 Issue 14）
+-- WX：学校账户订单，CurrentBalance 为该笔订单后的账户余额（最新一笔即当前余额；表见上文）
 
--- ==== Issue 6: Employees: departments and accounts, persons, salaries, department groups ====
+-- ==== Employees: departments and accounts, persons, salaries, department groups ====
 -- 学校部门（一级部门的 ParentID 为学校ID，Level "2"；下级部门 Level "3"）
 create table MS05_Organization (
     TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
@@ -693,7 +693,7 @@ create table School_Order_Special (
     OutNum int default 0, OrderAmount decimal(18,2) default 0
 );
 
--- ==== Issue 7: Classes and students ====
+-- ==== Classes and students ====
 -- 班级产品/套餐（IsPackage = 1 为套餐中的一个班级，ClassID 即 School_Class_Profile.Class_ID）
 create table MS06_ClassProduct (
     TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
@@ -740,7 +740,7 @@ create table School_Class_Naming (
     NamingDate datetime, IsAttend int, IsDelete int default 0
 );
 
--- ==== Issue 9: Orders: online shop orders, the school's purchase account, student prepaid accounts ====
+-- ==== Orders: online shop orders, the school's purchase account, student prepaid accounts ====
 -- 在线订单、明细及跟进记录
 create table TS61_01_OrderDetail (
     TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
@@ -790,7 +790,7 @@ create table Student_Order_Receipts (
     ReceiptsID nvarchar(36) COLLATE NOCASE primary key, ReceivableID nvarchar(36) COLLATE NOCASE, PayMoney decimal(18,2), PayAccount nvarchar(100) COLLATE NOCASE,
     InvoiceNo nvarchar(50) COLLATE NOCASE, PayType nvarchar(10) COLLATE NOCASE, CreateDate datetime
 );
--- ==== Issue 10: Questions and exams: the question bank, exam papers, exam plans, reward points ====
+-- ==== Questions and exams: the question bank, exam papers, exam plans, reward points ====
 -- 题库元素（单词、句子）
 create table MS70_Questions_Element (
     TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
@@ -906,7 +906,7 @@ create table TS32_01_NoticeRead (
     CreateDateTime datetime, CreatePersonID nvarchar(36) COLLATE NOCASE, LastUpdateDateTime datetime, LastUpdatePersonID nvarchar(36) COLLATE NOCASE, IsDelete int default 0,
     PersonID nvarchar(36) COLLATE NOCASE, NoteID nvarchar(36) COLLATE NOCASE, Type nvarchar(20) COLLATE NOCASE, DoCount int
 );
--- ==== Issue 8: Sales: consultations and leads, the sales workbench, resource orders ====
+-- ==== Sales: consultations and leads, the sales workbench, resource orders ====
 -- 销售咨询（客资）；CreatePersonID 为 'sync' 的是扫码报名自动生成的咨询
 create table MS46_SaleConsult (
     TID nvarchar(36) COLLATE NOCASE primary key, SchoolID nvarchar(36) COLLATE NOCASE,
