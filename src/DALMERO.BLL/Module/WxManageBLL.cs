@@ -92,12 +92,12 @@ namespace DALMERO.BLL.Module
 
         #region 图片
         /// <summary>
-        /// 图片压缩：不大于 size KB 时原样复制到 dFile，否则按质量 flag 重新编码为 JPEG，仍过大时降低质量并缩小后再压
+        /// 图片压缩：不大于 size KB 时原样复制到 dFile，否则按质量 quality 重新编码为 JPEG，仍过大时降低质量并缩小后再压
         /// </summary>
-        /// <param name="flag">JPEG 质量（1-100）</param>
+        /// <param name="quality">JPEG 质量（1-100）</param>
         /// <param name="size">最大 KB 数</param>
         /// <param name="sfsc">是否第一次调用（第一次不缩小尺寸）</param>
-        public bool CompressImage(string sFile, string dFile, int flag, int size, bool sfsc)
+        public bool CompressImage(string sFile, string dFile, int quality, int size, bool sfsc)
         {
             if (sfsc && new FileInfo(sFile).Length <= size * 1024L)
             {
@@ -106,17 +106,17 @@ namespace DALMERO.BLL.Module
             }
             using (Image source = Image.FromFile(sFile))
             {
-                double scale = sfsc ? 1 : flag / 100.0;
+                double scale = sfsc ? 1 : quality / 100.0;
                 using (Bitmap bitmap = new Bitmap(source, Math.Max(1, (int)(source.Width * scale)), Math.Max(1, (int)(source.Height * scale))))
                 using (EncoderParameters parameters = new EncoderParameters(1))
                 {
-                    parameters.Param[0] = new EncoderParameter(Encoder.Quality, (long)flag);
+                    parameters.Param[0] = new EncoderParameter(Encoder.Quality, (long)quality);
                     bitmap.Save(dFile, ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Jpeg.Guid), parameters);
                 }
             }
-            if (new FileInfo(dFile).Length > size * 1024L && flag > 10)
+            if (new FileInfo(dFile).Length > size * 1024L && quality > 10)
             {
-                return CompressImage(sFile, dFile, flag - 10, size, false);
+                return CompressImage(sFile, dFile, quality - 10, size, false);
             }
             return true;
         }
