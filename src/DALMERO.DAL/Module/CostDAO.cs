@@ -71,9 +71,9 @@ namespace DALMERO.DAL.Module
         /// <summary>
         /// 某月费用明细：Tables[0] 为第 (begin, end] 条，Tables[1] 为条数，Tables[2] 为合计金额
         /// </summary>
-        public DataSet TableForFeeInMonthList(string month, int rn1, int rn2)
+        public DataSet TableForFeeInMonthList(string month, int begin, int end)
         {
-            DataSet ds = GetCostDetailList(month ?? "", 0, false, rn1, rn2);
+            DataSet ds = GetCostDetailList(month ?? "", 0, false, begin, end);
             DataTable total = ds.Tables[1];
             ds.Tables.Remove(total);
             DataTable count = ExecuteDataTable("select count(*) from MS44_SchoolCostDetail where SchoolID=@SchoolID and IsDelete=0 and LabelDate like @LabelDate + '%'",

@@ -220,27 +220,27 @@ namespace DALMERO.DAL.Module
         /// <summary>
         /// 教师课消（分页）
         /// </summary>
-        public DataSet TableForTeacherNamingMain(string beginDate, string endDate, int rn1, int rn2, string orderBy)
+        public DataSet TableForTeacherNamingMain(string beginDate, string endDate, int begin, int end, string orderBy)
         {
-            return Page(TeacherNaming("t.TeacherID"), "", orderBy, rn1, rn2, Args(beginDate, endDate), NamingTotals + ",sum(StudentNum) as StudentNum");
+            return Page(TeacherNaming("t.TeacherID"), "", orderBy, begin, end, Args(beginDate, endDate), NamingTotals + ",sum(StudentNum) as StudentNum");
         }
 
         /// <summary>
         /// 教师课消明细（点名记录，分页）
         /// </summary>
-        public DataSet TableForTeacherNamingDetail(string beginDate, string endDate, int rn1, int rn2, string teacherID)
+        public DataSet TableForTeacherNamingDetail(string beginDate, string endDate, int begin, int end, string teacherID)
         {
             var args = Args(beginDate, endDate);
             args["TeacherID"] = teacherID ?? "";
-            return Page(NamingDetailSql, "and t.TeacherID=@TeacherID", "NamingDate desc,TID", rn1, rn2, args, "count(*) as NamingNum,isnull(sum(NamingAmount),0) as NamingAmount");
+            return Page(NamingDetailSql, "and t.TeacherID=@TeacherID", "NamingDate desc,TID", begin, end, args, "count(*) as NamingNum,isnull(sum(NamingAmount),0) as NamingAmount");
         }
 
         /// <summary>
         /// 学生课消（分页）；pClassStatus 为别名 t 上的班级状态条件
         /// </summary>
-        public DataSet TableForStudentNamingMain(string beginDate, string endDate, int rn1, int rn2, string orderBy, string classStatusWhere)
+        public DataSet TableForStudentNamingMain(string beginDate, string endDate, int begin, int end, string orderBy, string classStatusWhere)
         {
-            return Page(StudentNaming("t.StudentID", " " + classStatusWhere), "", orderBy, rn1, rn2, Args(beginDate, endDate),
+            return Page(StudentNaming("t.StudentID", " " + classStatusWhere), "", orderBy, begin, end, Args(beginDate, endDate),
                 string.Join(",", new[] { "SumClassNum", "SumNamingNum", "SumSuplusNum", "SumClassAmount", "SumNamingAmount", "SumSuplusAmount" }.Select(c => "sum(" + c + ") as " + c))
                 + ",count(*) as RowNum");
         }
@@ -248,22 +248,22 @@ namespace DALMERO.DAL.Module
         /// <summary>
         /// 学生课消明细（点名记录，分页）
         /// </summary>
-        public DataSet TableForStudentNamingDetail(string beginDate, string endDate, int rn1, int rn2, string studentID)
+        public DataSet TableForStudentNamingDetail(string beginDate, string endDate, int begin, int end, string studentID)
         {
             var args = Args(beginDate, endDate);
             args["StudentID"] = studentID ?? "";
-            return Page(NamingDetailSql, "and t.StudentID=@StudentID", "NamingDate desc,TID", rn1, rn2, args, "count(*) as NamingNum,isnull(sum(NamingAmount),0) as NamingAmount");
+            return Page(NamingDetailSql, "and t.StudentID=@StudentID", "NamingDate desc,TID", begin, end, args, "count(*) as NamingNum,isnull(sum(NamingAmount),0) as NamingAmount");
         }
 
         /// <summary>
         /// 班级剩余课时（分页）；班级ID、状态为空或 -1 时不限
         /// </summary>
-        public DataSet TableForClassSurplusNaming(string beginDate, string endDate, int rn1, int rn2, string classID, string classStatus, string orderBy)
+        public DataSet TableForClassSurplusNaming(string beginDate, string endDate, int begin, int end, string classID, string classStatus, string orderBy)
         {
             var args = Args(beginDate, endDate);
             args["ClassID"] = classID == "-1" ? "" : classID ?? "";
             args["ClassStatus"] = classStatus == "-1" ? "" : classStatus ?? "";
-            return Page(ClassSurplusSql, "", orderBy, rn1, rn2, args,
+            return Page(ClassSurplusSql, "", orderBy, begin, end, args,
                 NamingTotals + ",sum(ClassNum) as ClassNum,sum(SuplusNamingNum) as SuplusNamingNum,sum(SuplusNamingAmount) as SuplusNamingAmount");
         }
 
@@ -303,25 +303,25 @@ namespace DALMERO.DAL.Module
         /// <summary>
         /// 订单（分页）
         /// </summary>
-        public DataSet TableForOrderInfo(string beginDate, string endDate, int rn1, int rn2, string orderBy)
+        public DataSet TableForOrderInfo(string beginDate, string endDate, int begin, int end, string orderBy)
         {
-            return Page(OrderRowsSql, "", orderBy, rn1, rn2, Args(beginDate, endDate), OrderTotals);
+            return Page(OrderRowsSql, "", orderBy, begin, end, Args(beginDate, endDate), OrderTotals);
         }
 
         /// <summary>
         /// 退费（分页）
         /// </summary>
-        public DataSet TableForOrderRefundInfo(string beginDate, string endDate, int rn1, int rn2, string orderBy)
+        public DataSet TableForOrderRefundInfo(string beginDate, string endDate, int begin, int end, string orderBy)
         {
-            return Page(OrderRowsSql, "and t.OrderType in " + RefundTypes, orderBy, rn1, rn2, Args(beginDate, endDate), OrderTotals);
+            return Page(OrderRowsSql, "and t.OrderType in " + RefundTypes, orderBy, begin, end, Args(beginDate, endDate), OrderTotals);
         }
 
         /// <summary>
         /// 报名（分页）
         /// </summary>
-        public DataSet TableForStudentEnter(string beginDate, string endDate, int rn1, int rn2, string orderBy)
+        public DataSet TableForStudentEnter(string beginDate, string endDate, int begin, int end, string orderBy)
         {
-            return Page(OrderRowsSql, "and t.OrderType in " + SignTypes, orderBy, rn1, rn2, Args(beginDate, endDate), OrderTotals + ",isnull(sum(Fees),0) as Fees");
+            return Page(OrderRowsSql, "and t.OrderType in " + SignTypes, orderBy, begin, end, Args(beginDate, endDate), OrderTotals + ",isnull(sum(Fees),0) as Fees");
         }
         #endregion
 
@@ -329,25 +329,25 @@ namespace DALMERO.DAL.Module
         /// <summary>
         /// 各销售的转化（分页）；pWhere 为咨询 a 上的条件（ConsultCourse、ChannelID）
         /// </summary>
-        public DataSet TableForSaleInfoInCourse(string beginDate, string endDate, int rn1, int rn2, string where, string orderBy)
+        public DataSet TableForSaleInfoInCourse(string beginDate, string endDate, int begin, int end, string where, string orderBy)
         {
-            return Page(SaleGroup("a.PersonID", " " + where), "", orderBy, rn1, rn2, Args(beginDate, endDate), SaleTotals);
+            return Page(SaleGroup("a.PersonID", " " + where), "", orderBy, begin, end, Args(beginDate, endDate), SaleTotals);
         }
 
         /// <summary>
         /// 各咨询类型（市场活动）的转化（分页）
         /// </summary>
-        public DataSet TableForMarketInfoInCourse(string beginDate, string endDate, int rn1, int rn2, string where, string orderBy)
+        public DataSet TableForMarketInfoInCourse(string beginDate, string endDate, int begin, int end, string where, string orderBy)
         {
-            return Page(SaleGroup("a.ConsultType", " " + where), "", orderBy, rn1, rn2, Args(beginDate, endDate), SaleTotals);
+            return Page(SaleGroup("a.ConsultType", " " + where), "", orderBy, begin, end, Args(beginDate, endDate), SaleTotals);
         }
 
         /// <summary>
         /// 各渠道的转化（分页）
         /// </summary>
-        public DataSet TableForSaleInfoInChannel(string beginDate, string endDate, int rn1, int rn2, string orderBy)
+        public DataSet TableForSaleInfoInChannel(string beginDate, string endDate, int begin, int end, string orderBy)
         {
-            return Page(SaleGroup("a.ChannelID"), "", orderBy, rn1, rn2, Args(beginDate, endDate), SaleTotals);
+            return Page(SaleGroup("a.ChannelID"), "", orderBy, begin, end, Args(beginDate, endDate), SaleTotals);
         }
 
         /// <summary>
@@ -511,12 +511,12 @@ namespace DALMERO.DAL.Module
         /// <summary>
         /// 教师列表（分页）：pCond 为账号、电话、姓名条件
         /// </summary>
-        public DataSet TableForTeacherList(string beginDate, string endDate, int rn1, int rn2, string cond, string orderBy)
+        public DataSet TableForTeacherList(string beginDate, string endDate, int begin, int end, string cond, string orderBy)
         {
             return Page(@"select p.ContactPersonId as TeacherID,p.Username,p.Telephone,p.RealName,isnull(g.ClassCount,0) as ClassNum,isnull(g.StudentNum,0) as StudentNum
                     ,isnull(g.NamingNum,0) as NamingNum,isnull(g.NamingAmount,0) as NamingAmount,isnull(g.NamingAmount,0) as AllMoney
                 from IAS.dbo.Fenvobex_ContactPerson p left join (" + NamingGroup("t.TeacherID", "") + @") g on g.TeacherID=p.ContactPersonId
-                where p.ClientId=@SchoolID", cond, orderBy, rn1, rn2, Args(beginDate, endDate), NamingTotals.Replace("ClassAmount", "AllMoney"));
+                where p.ClientId=@SchoolID", cond, orderBy, begin, end, Args(beginDate, endDate), NamingTotals.Replace("ClassAmount", "AllMoney"));
         }
 
         /// <summary>
@@ -538,12 +538,12 @@ namespace DALMERO.DAL.Module
         /// <summary>
         /// 销售人员列表（分页）：pCond 为账号、电话、姓名条件
         /// </summary>
-        public DataSet TableForSaleList(string beginDate, string endDate, int rn1, int rn2, string cond, string orderBy)
+        public DataSet TableForSaleList(string beginDate, string endDate, int begin, int end, string cond, string orderBy)
         {
             return Page(@"select p.TID as PersonID,p.LoginName as Username,p.Telephone,p.RealName as PersonName,isnull(g.ConsultCount,0) as ConsultCount
                     ,isnull(g.QianDanCount,0) as QianDanCount,isnull(g.QianDanRate,0) as QianDanRate,isnull(g.OrderAmount,0) as TotalMoney
                 from MS07_CMSPersonInfo p left join (" + SaleGroup("a.PersonID") + @") g on g.PersonID=p.TID
-                where p.SchoolID=@SchoolID and p.IsDelete=0", cond, orderBy, rn1, rn2, Args(beginDate, endDate),
+                where p.SchoolID=@SchoolID and p.IsDelete=0", cond, orderBy, begin, end, Args(beginDate, endDate),
                 "count(*) as RowNum,sum(ConsultCount) as ConsultCount,sum(QianDanCount) as QianDanCount,sum(TotalMoney) as TotalMoney");
         }
 
@@ -571,9 +571,9 @@ namespace DALMERO.DAL.Module
         /// <summary>
         /// 班级列表（分页）：pCond 为班级名称、编号、类型条件
         /// </summary>
-        public DataSet TableForCourseList(string beginDate, string endDate, int rn1, int rn2, string cond)
+        public DataSet TableForCourseList(string beginDate, string endDate, int begin, int end, string cond)
         {
-            return Page(CourseListSql, cond, "Class_ID desc", rn1, rn2, Args(beginDate, endDate), NamingTotals + ",sum(StudentNum) as StudentNum");
+            return Page(CourseListSql, cond, "Class_ID desc", begin, end, Args(beginDate, endDate), NamingTotals + ",sum(StudentNum) as StudentNum");
         }
         #endregion
 
@@ -618,21 +618,21 @@ namespace DALMERO.DAL.Module
         /// <summary>
         /// 学生列表（分页）：报班数、课消、期间已缴金额 AlreadyMoney；pCond 为账号、家长电话、姓名条件
         /// </summary>
-        public DataSet TableForStudentList(string beginDate, string endDate, int rn1, int rn2, string cond, string orderBy)
+        public DataSet TableForStudentList(string beginDate, string endDate, int begin, int end, string cond, string orderBy)
         {
             return Page(@"select s.StudentID,s.StudentName,s.UserName as Username,s.Gardian_Tel,s.Sex,s.CreateTime
                     ,isnull(g.ClassCount,0) as ClassCount,isnull(g.NamingNum,0) as NamingNum,isnull(g.SuplusNum,0) as SuplusNum
                     ,isnull((select sum(r.PayMoney) from WX.dbo.Student_Order_Receipts r join WX.dbo.Student_Order_Receivable v on v.ReceivableID=r.ReceivableID
                         join WX.dbo.Student_Order o on o.OrderID=v.OrderID where o.StudentID=s.StudentID and " + InPeriod("r.CreateDate") + @"),0) as AlreadyMoney
                 from WX.dbo.Fenvobex_Student s left join (" + NamingGroup("t.StudentID", "") + @") g on g.StudentID=s.StudentID
-                where s.ClientId=@SchoolID", cond, orderBy, rn1, rn2, Args(beginDate, endDate),
+                where s.ClientId=@SchoolID", cond, orderBy, begin, end, Args(beginDate, endDate),
                 "count(*) as StudentNum,sum(NamingNum) as NamingNum,sum(AlreadyMoney) as AlreadyMoney");
         }
 
         /// <summary>
         /// 每月入班人数，按班级类型各一列（分页）；pTitleColumn 为 ([类型1],[类型2],...)，类型名以参数绑定
         /// </summary>
-        public DataSet TableForStudentInMonthList(string beginDate, string endDate, int rn1, int rn2, string titleColumn, string dataColumn, string orderBy)
+        public DataSet TableForStudentInMonthList(string beginDate, string endDate, int begin, int end, string titleColumn, string dataColumn, string orderBy)
         {
             var args = Args(beginDate, endDate);
             var columns = Regex.Matches(titleColumn ?? "", @"\[((?:[^\]]|\]\])*)\]").Cast<Match>().Select((m, i) =>
@@ -643,7 +643,7 @@ namespace DALMERO.DAL.Module
             });
             return Page("select convert(nvarchar(7),m.JoinDate,120) as StatisticsMonth" + string.Concat(columns) + " from (" + ClassDAO.MemberSql
                 + ") m join (" + ClassDAO.ClassSql + ") c on c.ClassID=m.ClassID where " + InPeriod("m.JoinDate") + " group by convert(nvarchar(7),m.JoinDate,120)",
-                "", orderBy, rn1, rn2, args, null);
+                "", orderBy, begin, end, args, null);
         }
 
         /// <summary>
