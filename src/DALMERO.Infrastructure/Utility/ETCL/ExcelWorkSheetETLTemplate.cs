@@ -91,11 +91,11 @@ namespace DALMERO.Infrastructure.Utility.ETCL
             IRow head = pSheet.GetRow(0) ?? pSheet.CreateRow(0);
             int column = Math.Max((int)head.LastCellNum, 0);
             head.CreateCell(column).SetCellValue("导入结果");
-            foreach (var row in pChecks.GroupBy(c => c.RowIndex))
+            foreach (var rowChecks in pChecks.GroupBy(c => c.RowIndex))
             {
-                IRow line = pSheet.GetRow(row.Key) ?? pSheet.CreateRow(row.Key);
-                string text = string.Join("；", row.Select(c => c.Message));
-                line.CreateCell(column).SetCellValue(row.Key == 0 ? "导入结果：" + text : text);
+                IRow line = pSheet.GetRow(rowChecks.Key) ?? pSheet.CreateRow(rowChecks.Key);
+                string text = string.Join("；", rowChecks.Select(c => c.Message));
+                line.CreateCell(column).SetCellValue(rowChecks.Key == 0 ? "导入结果：" + text : text);
             }
         }
 
