@@ -210,9 +210,8 @@ namespace DALMERO.ApplicationService
             enCoder.QRCodeScale = 4;//大小
             enCoder.QRCodeVersion = 0;//版本
             enCoder.QRCodeErrorCorrect = ThoughtWorks.QRCode.Codec.QRCodeEncoder.ERROR_CORRECTION.M;//纠错
-            string id = URL;
 
-            Bitmap img = enCoder.Encode(id);
+            Bitmap img = enCoder.Encode(URL);
             FileStream fs = new FileStream(url + QRCodeImgName, FileMode.OpenOrCreate, FileAccess.Write);//存本地
             img.Save(fs, ImageFormat.Jpeg);
             fs.Close();
@@ -252,7 +251,7 @@ namespace DALMERO.ApplicationService
         private void UpLoadCommunityAudio(HttpContext context)
         {
             string mediaId = context.Request["voiceId"];
-            string BasePath = TokenHelper.GetToken(false);
+            string accessToken = TokenHelper.GetToken(false);
             //存amr文件路径
             var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/Community/Audio/";
             if (!Directory.Exists(url))
@@ -260,13 +259,13 @@ namespace DALMERO.ApplicationService
                 Directory.CreateDirectory(url);
             }
             string audioName = Guid.NewGuid().ToString() + ".amr";
-            string path = MediaHelper.DownloadFile(BasePath, mediaId, url, audioName);
+            string path = MediaHelper.DownloadFile(accessToken, mediaId, url, audioName);
 
             //给前台用户返回可以访问的文件路径
-            string path1 = "WebSiteResourcesFiles\\Community\\Audio\\" + audioName.Replace("amr", "mp3");
+            string relativeMp3 = "WebSiteResourcesFiles\\Community\\Audio\\" + audioName.Replace("amr", "mp3");
             AudioHelper.ConvertToMP3(path, path.Replace("amr", "mp3"));//播放器只支持mp3格式的，所以要转一下
 
-            hanler.ResponseJSON(new { Error = "0", Message = "ok", Url = path1 });
+            hanler.ResponseJSON(new { Error = "0", Message = "ok", Url = relativeMp3 });
         }
         /// <summary>
         /// 图片上传
@@ -649,7 +648,7 @@ namespace DALMERO.ApplicationService
             string GUID = System.Guid.NewGuid().ToString();
             StringBuilder sb = new StringBuilder();
             string Sql = @"select * from WX.dbo.Fenvobex_Student where StudentStatus='A' and ClientID='" + SqlValue(SchoolID) + "' and Username='" + SqlValue(PhoneNo) + "' and IsFormal=0";
-            DataTable dt = dao.GetDataSet(Sql.ToString()).Tables[0];
+            DataTable dt = dao.GetDataSet(Sql).Tables[0];
             if (dt.Rows.Count > 0)
             {//属于已经有数据的存在
                 GUID = dt.Rows[0]["StudentID"].ToString();
@@ -661,7 +660,7 @@ namespace DALMERO.ApplicationService
                 dao.SaveUrl(sb.ToString());
 
                 Sql = @"select * from WX.dbo.School_Class_Student where StudentID='" + SqlValue(GUID) + "' and SchoolID='" + SqlValue(SchoolID) + "' and Class_ID='" + SqlValue(ClassID) + "'";
-                dt = dao.GetDataSet(Sql.ToString()).Tables[0];
+                dt = dao.GetDataSet(Sql).Tables[0];
                 if (dt.Rows.Count <= 0)
                 {
                     sb = new StringBuilder();
@@ -702,8 +701,8 @@ namespace DALMERO.ApplicationService
                 sb.AppendFormat(Sql, SqlValue(ClassID), GUID, SqlValue(SchoolID));
                 dao.SaveUrl(sb.ToString());
 
-                string Sql1 = @"select * from WSchool.dbo.MS46_SaleConsult where IsDelete=0 and SchoolID='" + SqlValue(SchoolID) + "' and ParentTel='" + SqlValue(PhoneNo) + "'";
-                if (dao.GetDataSet(Sql1.ToString()).Tables[0].Rows.Count <= 0)
+                string ConsultSql = @"select * from WSchool.dbo.MS46_SaleConsult where IsDelete=0 and SchoolID='" + SqlValue(SchoolID) + "' and ParentTel='" + SqlValue(PhoneNo) + "'";
+                if (dao.GetDataSet(ConsultSql).Tables[0].Rows.Count <= 0)
                 {
                     string OrderNo = DateTime.Now.ToString("yyyyMMddhhmmssfff");
 
@@ -743,7 +742,7 @@ namespace DALMERO.ApplicationService
 
             var Sql = @"select * from WX.dbo.Fenvobex_Student where StudentStatus='A' and IsFormal=0
                 and StudentID in (select StudentID from WX.dbo.School_Class_Student where Class_ID='" + SqlValue(ClassID) + "')";
-            DataTable dt = dao.GetDataSet(Sql.ToString()).Tables[0];
+            DataTable dt = dao.GetDataSet(Sql).Tables[0];
             hanler.ResponseJSON(new { Error = "0", Message = "ok", Data = dt });
         }
 
@@ -1042,35 +1041,35 @@ namespace DALMERO.ApplicationService
             HttpPostedFile posted = context.Request.Files["File"];
             string SchoolCode = context.Request["SchoolCode"];
             string FileType = context.Request["FileType"];
-            string S = "C0064";
-            string FileType_ = "files";
+            string SchoolFolder = "C0064";
+            string TypeFolder = "files";
             if (!string.IsNullOrEmpty(SchoolCode))
             {
-                S = SchoolCode;
+                SchoolFolder = SchoolCode;
             }
             if (!string.IsNullOrEmpty(FileType))
             {
-                FileType_ = FileType;
+                TypeFolder = FileType;
             }
             int imgLength = posted.ContentLength;
             if (!Accepts(posted, UpLoadRules.FileExts))
             {
                 return;
             }
-            var st = FileType_ + "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
-            if (FileType_.ToLower() == "ppt")
+            var st = TypeFolder + "-" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
+            if (TypeFolder.ToLower() == "ppt")
             {
                 st = Guid.NewGuid().ToString();
             }
-            var tr = posted.FileName;
+            var OldName = posted.FileName;
             int indexImg = posted.FileName.LastIndexOf(".");
 
             var SuffixImg = posted.FileName.Substring(indexImg, posted.FileName.Length - indexImg).ToLower();
 
             var fileImgName = st + SuffixImg;
 
-            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/" + S + "/LMS/" + FileType_ + "/";
-            var path = UpLoadsConfig.FileUrl + "WebSiteResourcesFiles//" + S + "//LMS//" + FileType_ + "//";
+            var url = UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/" + SchoolFolder + "/LMS/" + TypeFolder + "/";
+            var path = UpLoadsConfig.FileUrl + "WebSiteResourcesFiles//" + SchoolFolder + "//LMS//" + TypeFolder + "//";
 
             string pathImg = url + fileImgName;
             if (!UpLoadRules.IsUnder(url, UpLoadsConfig.FileRoot + "WebSiteResourcesFiles/") || !UpLoadRules.IsUnder(pathImg, url))
@@ -1085,7 +1084,7 @@ namespace DALMERO.ApplicationService
             //存文件
             posted.SaveAs(pathImg);
 
-            hanler.ResponseJSON(new { Error = "0", Message = "ok", FileUrl = path + fileImgName, FileName = tr });
+            hanler.ResponseJSON(new { Error = "0", Message = "ok", FileUrl = path + fileImgName, FileName = OldName });
 
         }
 
