@@ -79,13 +79,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Cost.CostManage
         {
             #region  参数
             string labelDate = pRequest.Parameters.LabelDate;
-            int 页索引 = pRequest.Parameters.PageIndex;
-            int 页记录数量 = pRequest.Parameters.PageNum;
+            int pageIndex = pRequest.Parameters.PageIndex;
+            int pageNum = pRequest.Parameters.PageNum;
             int typeID = pRequest.Parameters.TypeID;
             string sortType = pRequest.Parameters.SortType;
             #endregion
 
-            DataSet ds = new CostBLL(CurrentUserInfo).GetCostDetailList(labelDate, 页索引, 页记录数量, typeID, sortType);
+            DataSet ds = new CostBLL(CurrentUserInfo).GetCostDetailList(labelDate, pageIndex, pageNum, typeID, sortType);
             return new
             {
                 listInfo = ds.Tables[0],
