@@ -99,7 +99,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.SchoolOrder.Order
 	                   from WX.dbo.School_Order_Special as d
 	                   inner join WX.dbo.School_Order as o on d.OrderID=o.OrderID
 	                   where ClientID='{0}' and d.ProductID in ('P380') 
-                    )", ((Infrastructure.Utility.App.BasicUserInfo)CurrentUserInfo).SchoolID);
+                    )", CurrentUserInfo.SchoolID);
                 }
                 if (LabelName == "教师会员")
                 {
@@ -113,7 +113,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.SchoolOrder.Order
 	                   from WX.dbo.School_Order_Special as d
 	                   inner join WX.dbo.School_Order as o on d.OrderID=o.OrderID
 	                   where ClientID='{0}' and d.ProductID in ('P379') 
-                    )", ((Infrastructure.Utility.App.BasicUserInfo)CurrentUserInfo).SchoolID);
+                    )", CurrentUserInfo.SchoolID);
                 }
                 if (LabelName == "资源产品")
                 {
@@ -127,7 +127,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.SchoolOrder.Order
 	                   from WX.dbo.School_Order_Special as d
 	                   inner join WX.dbo.School_Order as o on d.OrderID=o.OrderID
 	                   where ClientID='{0}' and d.ProductID not in ('P379','P380')
-                    )", ((Infrastructure.Utility.App.BasicUserInfo)CurrentUserInfo).SchoolID);
+                    )", CurrentUserInfo.SchoolID);
                 }
             }
             if (!string.IsNullOrEmpty(Condition))
