@@ -75,24 +75,24 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.StudentOrder.OrderManage
             string sType = pRequest.Parameters.sType;
             if (!string.IsNullOrEmpty(sType))
             {
-                string str = "";
+                string orderTypes = "";
                 foreach (string item in sType.Split(','))
                 {
                     if (item == "充值")
                     {
-                        str += "'充值','余额退款',";
+                        orderTypes += "'充值','余额退款',";
                     }
                     else if (item == "提现")
                     {
-                        str += "'提现','兑现',";
+                        orderTypes += "'提现','兑现',";
                     }
                     else if (item == "报班")
                     {
-                        str += "'报名','拓课','升班','续班','换课','杂费',";
+                        orderTypes += "'报名','拓课','升班','续班','换课','杂费',";
                     }
                 }
-                str = str.Substring(0, str.Length - 1);
-                filter += " and t.OrderType in (" + str + ")";
+                orderTypes = orderTypes.Substring(0, orderTypes.Length - 1);
+                filter += " and t.OrderType in (" + orderTypes + ")";
             }
             else
             {
@@ -222,24 +222,24 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.StudentOrder.OrderManage
             string sType = pRequest.Parameters.sType;
             if (!string.IsNullOrEmpty(sType))
             {
-                string str = "";
+                string orderTypes = "";
                 foreach (string item in sType.Split(','))
                 {
                     if (item == "充值")
                     {
-                        str += "'充值','余额退款',";
+                        orderTypes += "'充值','余额退款',";
                     }
                     else if (item == "提现")
                     {
-                        str += "'提现','兑现',";
+                        orderTypes += "'提现','兑现',";
                     }
                     else if (item == "报班")
                     {
-                        str += "'报名','拓课','升班','续班','换课','杂费',";
+                        orderTypes += "'报名','拓课','升班','续班','换课','杂费',";
                     }
                 }
-                str = str.Substring(0, str.Length - 1);
-                filter += " and t.OrderType in (" + str + ")";
+                orderTypes = orderTypes.Substring(0, orderTypes.Length - 1);
+                filter += " and t.OrderType in (" + orderTypes + ")";
             }
             else
             {
