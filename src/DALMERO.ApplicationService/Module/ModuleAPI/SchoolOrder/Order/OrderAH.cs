@@ -46,8 +46,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.SchoolOrder.Order
         /// </summary>
         public object GetAccHead(APIRequest<OrderRP> pRequest)
         {
-            System.Data.DataSet dt = new SchoolOrderDAO(CurrentUserInfo).GetAccHead();
-            return dt.Tables[0];
+            System.Data.DataSet ds = new SchoolOrderDAO(CurrentUserInfo).GetAccHead();
+            return ds.Tables[0];
         }
 
         /// <summary>
