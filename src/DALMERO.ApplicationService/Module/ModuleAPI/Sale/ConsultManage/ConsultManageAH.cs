@@ -824,9 +824,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
                     SaveMS46_SaleConsult.ParentMobile = SaveData.ParentMobile;
                     SaveMS46_SaleConsult.WeChatNo = SaveData.WeChatNo;
 
-                    DateTime NowDatetime = DateTime.Now;
+                    DateTime ParsedBirthday = DateTime.Now;
 
-                    if (DateTime.TryParse(SaveData.Birthday, out NowDatetime))
+                    if (DateTime.TryParse(SaveData.Birthday, out ParsedBirthday))
                     {
                         SaveMS46_SaleConsult.Birthday = Convert.ToDateTime(SaveData.Birthday).ToString("yyyy-MM-dd");
                     }
