@@ -447,16 +447,16 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.OnlineOrder
                                 DataRow[] _drseries = dt_mystu.Select(" SeriesID='" + _seriesID + "'");
                                 DateTime _endDate;
                                 //默认为当天时间
-                                DateTime _now = DateTime.Now;
-                                _now = Convert.ToDateTime(_now.ToString("yyyy-MM-dd"));
-                                _endDate = _now.AddMonths(_duration);
+                                DateTime _startDate = DateTime.Now;
+                                _startDate = Convert.ToDateTime(_startDate.ToString("yyyy-MM-dd"));
+                                _endDate = _startDate.AddMonths(_duration);
                                 if (_drseries.Length > 0)
                                 {
                                     //存在该课程并且到期时间大于等于今天
                                     if(Convert.ToDateTime(_drseries[0]["EndDate"].ToString()) >= Convert.ToDateTime(DateTime.Now.ToString("yyyy-MM-dd")))
                                     {
-                                        _now = Convert.ToDateTime(_drseries[0]["EndDate"].ToString());
-                                        _endDate = _now.AddMonths(_duration);
+                                        _startDate = Convert.ToDateTime(_drseries[0]["EndDate"].ToString());
+                                        _endDate = _startDate.AddMonths(_duration);
                                     }
                                 }
 
