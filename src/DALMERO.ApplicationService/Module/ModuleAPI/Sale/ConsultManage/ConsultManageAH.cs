@@ -110,9 +110,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ConsultManage
         /// <returns></returns>
         public Object GetLoginInfo(APIRequest<ConsultManageRP> pRequest)
         {
-            var RD = new ConsultBLL(CurrentUserInfo).GetLoginInfo();
-
-            return RD;
+            return new ConsultBLL(CurrentUserInfo).GetLoginInfo();
         }
 
         /// <summary>

@@ -44,9 +44,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ResourceOrder
                     break;
             }
 
-            ResourceOrderRD ResponseData = new ResourceOrderRD { Datas = ReturnData };
-
-            return ResponseData;
+            return new ResourceOrderRD { Datas = ReturnData };
         }
 
 
