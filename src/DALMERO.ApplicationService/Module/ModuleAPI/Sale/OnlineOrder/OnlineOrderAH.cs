@@ -64,7 +64,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.OnlineOrder
             string _strWhere = " and SeriesID='" + (_seriesID ?? "").Replace("'", "''") + "'";
             var result = new OrderOnLineDAO(CurrentUserInfo).GetProductOL(_strWhere);
             var dt = result.Tables[0];
-            object obj = new object();
+            object series = new object();
             if (dt.Rows.Count > 0)
             {
                 var _ListDuration = new List<object>();
@@ -80,7 +80,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.OnlineOrder
                     };
                     _ListDuration.Add(durationObj);
                 }
-                obj = new
+                series = new
                 {
                     SeriesID = dt.Rows[0]["SeriesID"].ToString(),
                     SeriesName = dt.Rows[0]["ProductName"].ToString(),
@@ -89,7 +89,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.OnlineOrder
                 };
             }
             
-            return obj;
+            return series;
         }
 
         public object GetStudentOrderList(APIRequest<OnlineOrderRP> pRequest)
@@ -105,7 +105,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.OnlineOrder
             var dt = ds.Tables[0];
             var dtNum = ds.Tables[1];
             var dtdtl = ds.Tables[2];
-            object obj = new object();
+            object orderObj = new object();
             object objdtl = new object();
             var listObj = new List<object>();
             var listObjdtl = new List<object>();
@@ -125,7 +125,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.OnlineOrder
                     };
                     listObjdtl.Add(objdtl);
                 }
-                obj = new
+                orderObj = new
                 {
                     TID = item["TID"].ToString(),
                     OrderNo = item["OrderNo"].ToString(),
@@ -135,7 +135,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.OnlineOrder
                     PayDate = item["PayDate"].ToString(),
                     DtlDatas = listObjdtl
                 };
-                listObj.Add(obj);
+                listObj.Add(orderObj);
             }
             return new
             {

@@ -68,7 +68,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ResourceOrder
 
             //根据产品类型进行分组
             List<object> list = new List<object>();
-            object obj = new object();
+            object typeGroup = new object();
             List<object> listProduct = new List<object>();
             object objProduct = new object();
             foreach (DataRow drByResType in dtByResType.Rows)
@@ -90,13 +90,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Sale.ResourceOrder
                     };
                     listProduct.Add(objProduct);
                 }
-                obj = new object();
-                obj = new
+                typeGroup = new object();
+                typeGroup = new
                 {
                     ResourcesTypeName = drByResType["Value"].ToString(),
                     Data = listProduct
                 };
-                list.Add(obj);
+                list.Add(typeGroup);
             }
             return list;
         }
