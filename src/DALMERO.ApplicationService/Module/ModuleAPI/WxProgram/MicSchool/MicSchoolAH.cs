@@ -103,26 +103,26 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.MicSchool
         /// <returns></returns>
         public object GetQuestionModeList(APIRequest<MicSchoolRP> pRequest)
         {
-            QuestionBankDAO qdao = new QuestionBankDAO(CurrentUserInfo);
-            DataSet ds = qdao.GetQuestionModeList();
-            var uTable = ds.Tables[0];
-            var rTable = ds.Tables[1];
+            QuestionBankDAO questionDAO = new QuestionBankDAO(CurrentUserInfo);
+            DataSet ds = questionDAO.GetQuestionModeList();
+            var modeTypeTable = ds.Tables[0];
+            var modeTable = ds.Tables[1];
             var result = new List<object>();
-            var resultData = new object();
+            var modeType = new object();
 
-            var result2 = new List<object>();
-            var resultData2 = new object();
-            foreach (DataRow rui in uTable.Rows)
+            var modes = new List<object>();
+            var mode = new object();
+            foreach (DataRow modeTypeRow in modeTypeTable.Rows)
             {
-                result2 = new List<object>();
-                foreach (DataRow dt in rTable.Select(" ModeType='" + rui["ModeType"].ToString() + "'"))
+                modes = new List<object>();
+                foreach (DataRow modeRow in modeTable.Select(" ModeType='" + modeTypeRow["ModeType"].ToString() + "'"))
                 {
-                    resultData2 = new { TID = dt["TID"].ToString(), ModeName = dt["ModeName"].ToString(), LinkUrl = dt["LinkUrl"].ToString() };
-                    result2.Add(resultData2);
+                    mode = new { TID = modeRow["TID"].ToString(), ModeName = modeRow["ModeName"].ToString(), LinkUrl = modeRow["LinkUrl"].ToString() };
+                    modes.Add(mode);
                 }
 
-                resultData = new { ModeType = rui["ModeType"].ToString(), Details = result2 };
-                result.Add(resultData);
+                modeType = new { ModeType = modeTypeRow["ModeType"].ToString(), Details = modes };
+                result.Add(modeType);
             }
             return result;
         }
@@ -181,19 +181,19 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.MicSchool
             MicSchoolDAO dao = new MicSchoolDAO(CurrentUserInfo);
 
             DataSet ds = dao.GetMicWebDetail(MicCode);
-            var table1 = ds.Tables[0];
-            var table2 = ds.Tables[1];
-            var table3 = ds.Tables[2];
+            var siteTable = ds.Tables[0];
+            var clientTable = ds.Tables[1];
+            var emptyTable = ds.Tables[2];
 
-            if (table1.Rows.Count > 0)
+            if (siteTable.Rows.Count > 0)
             {
-                return table1;
+                return siteTable;
             }
-            if (table2.Rows.Count > 0)
+            if (clientTable.Rows.Count > 0)
             {
-                return table2;
+                return clientTable;
             }
-            return table3;
+            return emptyTable;
         }
 
         #region 教师
@@ -367,7 +367,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.MicSchool
                 {
                     //地区信息字典
                     MicSchoolDAO micdao = new MicSchoolDAO(CurrentUserInfo);
-                    var dqdt = micdao.GetCityInfo().Tables[0];
+                    var cityTable = micdao.GetCityInfo().Tables[0];
 
                     MS15_MicSchoolWebInfo info = new MS15_MicSchoolWebInfo();
                     MS15_MicSchoolWebDAO dao = new MS15_MicSchoolWebDAO(CurrentUserInfo);
@@ -407,31 +407,31 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.MicSchool
                     if (!string.IsNullOrEmpty(savedata.Province))
                     {
                         //省
-                        var dqs = dqdt.Select(" cityName='" + savedata.Province + "' and citySortId=1");
+                        var cities = cityTable.Select(" cityName='" + savedata.Province + "' and citySortId=1");
 
-                        if (dqs.Length > 0)
+                        if (cities.Length > 0)
                         {
-                            info.Province = dqs[0]["cityId"].ToString();
+                            info.Province = cities[0]["cityId"].ToString();
                         }
                     }
                     if (!string.IsNullOrEmpty(savedata.City))
                     {
                         //市
-                        var dqs = dqdt.Select(" cityName='" + savedata.City + "' and citySortId=2");
+                        var cities = cityTable.Select(" cityName='" + savedata.City + "' and citySortId=2");
 
-                        if (dqs.Length > 0)
+                        if (cities.Length > 0)
                         {
-                            info.City = dqs[0]["cityId"].ToString();
+                            info.City = cities[0]["cityId"].ToString();
                         }
                     }
                     if (!string.IsNullOrEmpty(savedata.District))
                     {
                         //区
-                        var dqs = dqdt.Select(" cityName='" + savedata.District + "' and citySortId=3");
+                        var cities = cityTable.Select(" cityName='" + savedata.District + "' and citySortId=3");
 
-                        if (dqs.Length > 0)
+                        if (cities.Length > 0)
                         {
-                            info.District = dqs[0]["cityId"].ToString();
+                            info.District = cities[0]["cityId"].ToString();
                         }
                     }
                     info.DetailAddress = savedata.DetailAddress;
@@ -449,17 +449,17 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.MicSchool
                     {
                         dao.Create(info, trans);
 
-                        MS10_WeChart_PersonDAO p10dao = new MS10_WeChart_PersonDAO(CurrentUserInfo);
+                        MS10_WeChart_PersonDAO wxPersonDAO = new MS10_WeChart_PersonDAO(CurrentUserInfo);
 
-                        MS10_WeChart_PersonInfo p10info = new MS10_WeChart_PersonInfo();
-                        p10info.TID = Guid.NewGuid();
-                        p10info.UserName = info.MicCode;
+                        MS10_WeChart_PersonInfo wxPerson = new MS10_WeChart_PersonInfo();
+                        wxPerson.TID = Guid.NewGuid();
+                        wxPerson.UserName = info.MicCode;
                         MS02_SchoolInfoInfo school = new MS02_SchoolInfoDAO(CurrentUserInfo).GetByID(Guid.Parse(info.SchoolID));
-                        p10info.Password = school == null ? null : school.Password;
-                        p10info.AccType = "teacher";
-                        p10info.MicCode = info.MicCode;
+                        wxPerson.Password = school == null ? null : school.Password;
+                        wxPerson.AccType = "teacher";
+                        wxPerson.MicCode = info.MicCode;
 
-                        p10dao.Create(p10info, trans);
+                        wxPersonDAO.Create(wxPerson, trans);
                     }
                     else
                     {
@@ -812,24 +812,24 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.MicSchool
                         if (!string.IsNullOrEmpty(info.VideoUrl))
                         {
                             //视频的文件名
-                            var vidurls = info.VideoUrl.Split('/');
-                            var vidurl = vidurls[vidurls.Length - 1];
-                            var ss = vidurl.Split('.');
-                            var kzm = ss[ss.Length-1];
+                            var urlParts = info.VideoUrl.Split('/');
+                            var fileName = urlParts[urlParts.Length - 1];
+                            var nameParts = fileName.Split('.');
+                            var extension = nameParts[nameParts.Length-1];
 
                             //去掉时间戳
-                            var ts = vidurl.LastIndexOf('-');
-                            var vidname = "";
-                            if (ts >= 0)
+                            var dashIndex = fileName.LastIndexOf('-');
+                            var videoName = "";
+                            if (dashIndex >= 0)
                             {
-                                vidname = vidurl.Substring(0, ts)+ "." + kzm;
+                                videoName = fileName.Substring(0, dashIndex)+ "." + extension;
                             }
                             else
                             {
-                                vidname = vidurl;
+                                videoName = fileName;
                             }
 
-                            info.VideoName = vidname;
+                            info.VideoName = videoName;
                         }
                         if (string.IsNullOrEmpty(savedata.TID))
                         {
