@@ -247,18 +247,18 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
             DataTable dtCardContent = ds.Tables[3];
 
             List<object> list = new List<object>();
-            object obj = new object();
-            List<object> subList = new List<object>();
+            object card = new object();
+            List<object> cardContents = new List<object>();
 
             foreach (DataRow dr in dtCard.Rows)
             {
-                subList = new List<object>();
+                cardContents = new List<object>();
                 DataRow[] drs = dtCardContent.Select($" CardsID='{dr["TID"].ToString()}'");
                 if (drs.Length > 0)
                 {
                     foreach (DataRow drc in drs)
                     {
-                        subList.Add(new
+                        cardContents.Add(new
                         {
                             tid = drc["TID"].ToString(),
                             cardid = drc["CardsID"].ToString(),
@@ -269,8 +269,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                     }
                 }
 
-                obj = new object();
-                obj = new
+                card = new object();
+                card = new
                 {
                     tid = dr["TID"].ToString(),
                     actid = dr["ActID"].ToString(),
@@ -279,9 +279,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                     content = dr["Content"].ToString(),
                     sort = Convert.ToInt32(dr["sort"].ToString()),
                     islock = dr["IsLock"].ToString(),
-                    listContent = subList
+                    listContent = cardContents
                 };
-                list.Add(obj);
+                list.Add(card);
             }
 
 
@@ -342,18 +342,18 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                 MinuNum = MinuNum <= 0 ? 0 : MinuNum;
             }
             List<object> list = new List<object>();
-            object obj = new object();
-            List<object> subList = new List<object>();
+            object card = new object();
+            List<object> cardContents = new List<object>();
             string islock = "false";
             foreach (DataRow dr in dtCard.Rows)
             {
-                subList = new List<object>();
+                cardContents = new List<object>();
                 DataRow[] drs = dtCardContent.Select($" CardsID='{dr["TID"].ToString()}'");
                 if (drs.Length > 0)
                 {
                     foreach (DataRow drc in drs)
                     {
-                        subList.Add(new
+                        cardContents.Add(new
                         {
                             tid = drc["TID"].ToString(),
                             cardid = drc["CardsID"].ToString(),
@@ -364,14 +364,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                     }
                 }
 
-                obj = new object();
+                card = new object();
                 islock = dr["IsLock"].ToString();
                 if (islock == "true")
                 {
                     islock = MinuNum == 0 ? "false" : "true";
                 }
 
-                obj = new
+                card = new
                 {
                     tid = dr["TID"].ToString(),
                     actid = dr["ActID"].ToString(),
@@ -380,9 +380,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                     content = dr["Content"].ToString(),
                     sort = Convert.ToInt32(dr["sort"].ToString()),
                     islock = islock,
-                    listContent = subList
+                    listContent = cardContents
                 };
-                list.Add(obj);
+                list.Add(card);
             }
 
             return new
@@ -422,20 +422,20 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
             }
             DataSet ds = new MicSchoolDAO(CurrentUserInfo).GetInActList(ActivityID, OpenID, OrderBy, strWhere, start, end);
             DataTable dt = ds.Tables[0];
-            DataTable dt1 = ds.Tables[1];
-            object obj = new object();
+            DataTable imgTable = ds.Tables[1];
+            object entry = new object();
             List<object> list = new List<object>();
             List<object> lsImgs = new List<object>();
             foreach (DataRow dr in dt.Rows)
             {
-                DataRow[] drs = dt1.Select($" LogID='{dr["TID"].ToString()}'");
+                DataRow[] drs = imgTable.Select($" LogID='{dr["TID"].ToString()}'");
                 lsImgs = new List<object>();
                 foreach (DataRow drimgs in drs)
                 {
                     lsImgs.Add(drimgs["ImgUrl"].ToString());
                 }
-                obj = new object();
-                obj = new
+                entry = new object();
+                entry = new
                 {
                     tid = dr["TID"].ToString(),
                     indate = dr["InDate"].ToString(),
@@ -453,7 +453,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                     audioTime = dr["AudioTime"].ToString(),
                     listImgs = lsImgs
                 };
-                list.Add(obj);
+                list.Add(entry);
             }
             object result = new
             {
@@ -475,29 +475,29 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
             string OpenID = pRequest.Parameters.OpenID;
             DataSet ds = new MicSchoolDAO(CurrentUserInfo).GetInActDetail(LogID, OpenID);
             DataTable dt = ds.Tables[0];
-            DataTable dt1 = ds.Tables[1];
-            DataTable dt2 = ds.Tables[2];
+            DataTable imgTable = ds.Tables[1];
+            DataTable laudTable = ds.Tables[2];
 
-            object obj = new object();
+            object entry = new object();
             List<object> lsLaudName = new List<object>();
             List<object> lsImgs = new List<object>();
             if (dt.Rows.Count > 0)
             {
-                DataRow[] drs = dt1.Select($" LogID='{dt.Rows[0]["TID"].ToString()}'");
+                DataRow[] drs = imgTable.Select($" LogID='{dt.Rows[0]["TID"].ToString()}'");
                 lsImgs = new List<object>();
                 foreach (DataRow drimg in drs)
                 {
                     lsImgs.Add(drimg["ImgUrl"].ToString());
                 }
-                DataRow[] drsLaud = dt2.Select($" LogID='{dt.Rows[0]["TID"].ToString()}'");
+                DataRow[] drsLaud = laudTable.Select($" LogID='{dt.Rows[0]["TID"].ToString()}'");
                 lsLaudName = new List<object>();
                 foreach (DataRow drl in drsLaud)
                 {
                     lsLaudName.Add(drl["WeName"].ToString());
                 }
 
-                obj = new object();
-                obj = new
+                entry = new object();
+                entry = new
                 {
                     tid = dt.Rows[0]["TID"].ToString(),
                     wename = dt.Rows[0]["WeName"].ToString(),
@@ -516,7 +516,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                 };
             }
 
-            return obj;
+            return entry;
         }
 
         /// <summary>
@@ -529,29 +529,29 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
             string OpenID = pRequest.Parameters.OpenID;
             DataSet ds = new MicSchoolDAO(CurrentUserInfo).GetMyInActLog(OpenID);
             DataTable dt = ds.Tables[0];
-            DataTable dt1 = ds.Tables[1];
-            DataTable dt2 = ds.Tables[2];
-            object obj = new object();
+            DataTable imgTable = ds.Tables[1];
+            DataTable laudTable = ds.Tables[2];
+            object entry = new object();
             List<object> list = new List<object>();
             List<object> lsImgs = new List<object>();
             List<object> lsLaudName = new List<object>();
             foreach (DataRow dr in dt.Rows)
             {
-                DataRow[] drs = dt1.Select($" LogID='{dr["LogID"].ToString()}'");
+                DataRow[] drs = imgTable.Select($" LogID='{dr["LogID"].ToString()}'");
                 lsImgs = new List<object>();
                 foreach (DataRow drimg in drs)
                 {
                     lsImgs.Add(drimg["ImgUrl"].ToString());
                 }
-                DataRow[] drsLaud = dt2.Select($" LogID='{dr["LogID"].ToString()}'");
+                DataRow[] drsLaud = laudTable.Select($" LogID='{dr["LogID"].ToString()}'");
                 lsLaudName = new List<object>();
                 foreach (DataRow drl in drsLaud)
                 {
                     lsLaudName.Add(drl["WeName"].ToString());
                 }
 
-                obj = new object();
-                obj = new
+                entry = new object();
+                entry = new
                 {
                     tid = dr["LogID"].ToString(),
                     personid = dr["PersonID"].ToString(),
@@ -569,7 +569,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                     lstImgs = lsImgs,
                     lstLaudName = lsLaudName
                 };
-                list.Add(obj);
+                list.Add(entry);
             }
 
             return list;
@@ -667,41 +667,41 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
             }
 
             DataTable dt = ds.Tables[0];
-            DataTable dt1 = ds.Tables[1];
-            DataTable dt2 = ds.Tables[2];
+            DataTable bannerTable = ds.Tables[1];
+            DataTable videoTable = ds.Tables[2];
 
             object result = new object();
             if (dt.Rows.Count > 0)
             {
-                object obj1 = new object();
+                object item = new object();
                 List<object> lsBanner = new List<object>();
-                foreach (DataRow dr1 in dt1.Rows)
+                foreach (DataRow bannerRow in bannerTable.Rows)
                 {
-                    obj1 = new object();
-                    obj1 = new
+                    item = new object();
+                    item = new
                     {
-                        tid = dr1["TID"].ToString(),
-                        bannertitle = dr1["BannerTitle"].ToString(),
-                        bannersubtitle = dr1["BannerSubtitle"].ToString(),
-                        bannerimgurl = dr1["BannerImgUrl"].ToString(),
-                        islink = dr1["IsLink"].ToString(),
-                        linkurl = dr1["LinkUrl"].ToString()
+                        tid = bannerRow["TID"].ToString(),
+                        bannertitle = bannerRow["BannerTitle"].ToString(),
+                        bannersubtitle = bannerRow["BannerSubtitle"].ToString(),
+                        bannerimgurl = bannerRow["BannerImgUrl"].ToString(),
+                        islink = bannerRow["IsLink"].ToString(),
+                        linkurl = bannerRow["LinkUrl"].ToString()
                     };
-                    lsBanner.Add(obj1);
+                    lsBanner.Add(item);
                 }
                 List<object> lsVideo = new List<object>();
-                foreach (DataRow dr2 in dt2.Rows)
+                foreach (DataRow videoRow in videoTable.Rows)
                 {
-                    obj1 = new object();
-                    obj1 = new
+                    item = new object();
+                    item = new
                     {
-                        tid = dr2["TID"].ToString(),
-                        title = dr2["Title"].ToString(),
-                        videoname = dr2["VideoName"].ToString(),
-                        frontimgurl = dr2["FrontImgUrl"].ToString(),
-                        videourl = dr2["VideoUrl"].ToString()
+                        tid = videoRow["TID"].ToString(),
+                        title = videoRow["Title"].ToString(),
+                        videoname = videoRow["VideoName"].ToString(),
+                        frontimgurl = videoRow["FrontImgUrl"].ToString(),
+                        videourl = videoRow["VideoUrl"].ToString()
                     };
-                    lsVideo.Add(obj1);
+                    lsVideo.Add(item);
                 }
 
                 result = new
@@ -803,13 +803,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                 UnLockNum = Convert.ToInt32(dtActInfo.Rows[0]["UnLockNum"].ToString());
             }
             List<object> list = new List<object>();
-            object obj = new object();
+            object helper = new object();
             for (int i = 0; i < UnLockNum; i++)
             {
-                obj = new object();
+                helper = new object();
                 if (dtHelpInfo.Rows.Count >= i + 1)
                 {
-                    obj = new
+                    helper = new
                     {
                         wename = dtHelpInfo.Rows[i]["WeName"].ToString(),
                         weimgurl = dtHelpInfo.Rows[i]["WeImgUrl"].ToString()
@@ -817,9 +817,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                 }
                 else
                 {
-                    obj = new { wename = "", weimgurl = "" };
+                    helper = new { wename = "", weimgurl = "" };
                 }
-                list.Add(obj);
+                list.Add(helper);
             }
 
             return new { list = list, MinuNum = MinuNum };
@@ -1649,7 +1649,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
 
             DataSet ds = new WxManageDAO(CurrentUserInfo).GetHelpNumForUnlock(sData.HelpID, sData.PersonID);
             var dt = ds.Tables[0];
-            var dt1 = ds.Tables[1];
+            var helpedTable = ds.Tables[1];
             if (dt.Rows.Count > 0)
             {
                 var UnLockNum = Convert.ToInt32(dt.Rows[0]["UnLockNum"]);
@@ -1657,7 +1657,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                 string ActID = dt.Rows[0]["ActID"].ToString();
             }
 
-            if (dt1.Rows.Count > 0)
+            if (helpedTable.Rows.Count > 0)
             {
                 throw new APIException(202, "您已经助力过了");
             }
@@ -1906,38 +1906,38 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                     if (!string.IsNullOrEmpty(sData.OpenID) && !string.IsNullOrEmpty(sData.Username))
                     {
                         DataSet ds = new MicSchoolDAO(CurrentUserInfo).GetUserInfoForBind(sData.OpenID, sData.Username);
-                        DataTable dt1 = ds.Tables[0];
-                        DataTable dt2 = ds.Tables[1];
-                        DataTable dt3 = ds.Tables[2];
+                        DataTable openIDTable = ds.Tables[0];
+                        DataTable userNameTable = ds.Tables[1];
+                        DataTable accountTable = ds.Tables[2];
 
-                        string OrgId1 = "";
-                        string OrgId2 = "";
-                        if (dt1.Rows.Count > 0)
+                        string openIDOrgPersonID = "";
+                        string userNameOrgPersonID = "";
+                        if (openIDTable.Rows.Count > 0)
                         {
-                            OrgId1 = dt1.Rows[0]["OrgPersonID"].ToString();
+                            openIDOrgPersonID = openIDTable.Rows[0]["OrgPersonID"].ToString();
                         }
-                        if (dt2.Rows.Count > 0)
+                        if (userNameTable.Rows.Count > 0)
                         {
-                            OrgId2 = dt2.Rows[0]["OrgPersonID"].ToString();
+                            userNameOrgPersonID = userNameTable.Rows[0]["OrgPersonID"].ToString();
                         }
 
 
 
-                        if (dt3.Rows.Count > 0)
+                        if (accountTable.Rows.Count > 0)
                         {
-                            DataRow[] drs = dt3.Select($" Password='{EscapeSqlText(sData.Password)}'");
+                            DataRow[] drs = accountTable.Select($" Password='{EscapeSqlText(sData.Password)}'");
                             if (drs.Length > 0)
                             {
                                 MS10_WeChart_PersonInfo entity = new MS10_WeChart_PersonInfo();
                                 MS10_WeChart_PersonDAO dao = new MS10_WeChart_PersonDAO(CurrentUserInfo);
                                 //先同步数据
-                                foreach (DataRow dr1 in dt1.Rows)
+                                foreach (DataRow openIDRow in openIDTable.Rows)
                                 {
-                                    new WxManageDAO(CurrentUserInfo).SyncMs10(dr1["TID"].ToString(), tran);
+                                    new WxManageDAO(CurrentUserInfo).SyncMs10(openIDRow["TID"].ToString(), tran);
                                 }
-                                foreach (DataRow dr2 in dt2.Rows)
+                                foreach (DataRow userNameRow in userNameTable.Rows)
                                 {
-                                    new WxManageDAO(CurrentUserInfo).SyncMs10(dr2["TID"].ToString(), tran);
+                                    new WxManageDAO(CurrentUserInfo).SyncMs10(userNameRow["TID"].ToString(), tran);
                                 }
 
                                 entity = new MS10_WeChart_PersonInfo();
@@ -1968,9 +1968,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
 
                                 dao.Create(entity, tran);
 
-                                if (string.IsNullOrEmpty(OrgId1)||string.IsNullOrEmpty(OrgId2))
+                                if (string.IsNullOrEmpty(openIDOrgPersonID)||string.IsNullOrEmpty(userNameOrgPersonID))
                                 {
-                                    new WxManageDAO(CurrentUserInfo).SyncMs15(entity, OrgId1, OrgId2, tran);
+                                    new WxManageDAO(CurrentUserInfo).SyncMs15(entity, openIDOrgPersonID, userNameOrgPersonID, tran);
                                 }
                                 tran.Commit();
                             }
@@ -2292,12 +2292,12 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                     entity.WePageID = sData.WePageID;
                     if (!string.IsNullOrEmpty(entity.VideoUrl))
                     {
-                        var dataVideo = entity.VideoUrl.Split('/');
-                        string str=dataVideo[dataVideo.Length-1];
-                        var strs = str.Split('.');
-                        var fileType = strs[strs.Length-1];
-                        var startIndex = str.LastIndexOf('-');
-                        string VideoName = startIndex < 0 ? str : str.Substring(0, startIndex) + "." + fileType;
+                        var urlParts = entity.VideoUrl.Split('/');
+                        string fileName=urlParts[urlParts.Length-1];
+                        var nameParts = fileName.Split('.');
+                        var fileType = nameParts[nameParts.Length-1];
+                        var dashIndex = fileName.LastIndexOf('-');
+                        string VideoName = dashIndex < 0 ? fileName : fileName.Substring(0, dashIndex) + "." + fileType;
                         entity.VideoName = VideoName;
                     }
 
@@ -2430,7 +2430,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
             string PhoneNo = sData.PhoneNo;
             DataTable dt = new WxManageDAO(CurrentUserInfo).GetPersonForPhoneNo(PhoneNo).Tables[0];
             string PersonID = "";
-            object obj = null;
+            object account = null;
             IDbTransaction tran = new TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (tran.Connection)
             {
@@ -2438,7 +2438,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                 {
                     if (dt.Rows.Count > 0 && dt.Rows[0]["PhoneNo"].ToString() != "")
                     {
-                        obj = new
+                        account = new
                         {
                             OpenID = dt.Rows[0]["OpenID"].ToString(),
                             UserName = dt.Rows[0]["UserName"].ToString(),
@@ -2494,7 +2494,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                             }
 
                             PersonID = entity.TID.ToString();
-                            obj = new
+                            account = new
                             {
                                 OpenID = entity.OpenID,
                                 UserName = entity.UserName,
@@ -2526,7 +2526,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                 }
             }
 
-            return obj;
+            return account;
         }
 
         /// <summary>
