@@ -183,8 +183,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
         public object GetActivityTemp(APIRequest<WxManageRP> pRequest)
         {
             string MicCode = pRequest.Parameters.MicCode;
-            DataTable dt = new MicSchoolDAO(CurrentUserInfo).GetActivityTemp(MicCode).Tables[0];
-            return dt;
+            return new MicSchoolDAO(CurrentUserInfo).GetActivityTemp(MicCode).Tables[0];
         }
 
         /// <summary>
@@ -195,8 +194,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
         public object GetActTempDetail(APIRequest<WxManageRP> pRequest)
         {
             string TempID = pRequest.Parameters.TempID;
-            DataTable dt = new MicSchoolDAO(CurrentUserInfo).GetActTempDetail(TempID).Tables[0];
-            return dt;
+            return new MicSchoolDAO(CurrentUserInfo).GetActTempDetail(TempID).Tables[0];
         }
 
         /// <summary>
@@ -225,12 +223,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                 MicCode = "C0064";
             }
             DataSet ds = new MicSchoolDAO(CurrentUserInfo).GetActivityList(MicCode, strWhere, start, end);
-            object result = new
+            return new
             {
                 dt = ds.Tables[0],
                 rcount = ds.Tables[1].Rows[0][0].ToString()
             };
-            return result;
         }
 
         /// <summary>
@@ -305,8 +302,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
             {
                 MicCode = "C0064";
             }
-            DataTable dt = new MicSchoolDAO(CurrentUserInfo).GetReleaseActivity(MicCode).Tables[0];
-            return dt;
+            return new MicSchoolDAO(CurrentUserInfo).GetReleaseActivity(MicCode).Tables[0];
         }
 
 
@@ -455,13 +451,12 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                 };
                 list.Add(entry);
             }
-            object result = new
+            return new
             {
                 dt = list,
                 rcount = ds.Tables[2].Rows[0][0].ToString()
             };
 
-            return result;
         }
 
         /// <summary>
@@ -582,8 +577,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
         /// <returns></returns>
         public object GetMyWxInfo(APIRequest<WxManageRP> pRequest)
         {
-            DataTable dt = new MicSchoolDAO(CurrentUserInfo).GetMyWxInfo().Tables[0];
-            return dt;
+            return new MicSchoolDAO(CurrentUserInfo).GetMyWxInfo().Tables[0];
         }
 
         /// <summary>
@@ -600,12 +594,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
             start = (pageIndex - 1) * pageNum;
             end = pageIndex * pageNum;
             DataSet ds = new MicSchoolDAO(CurrentUserInfo).GetMyConsult(start, end);
-            object result = new
+            return new
             {
                 dt = ds.Tables[0],
                 rcount = ds.Tables[1].Rows[0][0].ToString()
             };
-            return result;
         }
 
 
@@ -617,8 +610,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
         public object GetSchoolQrInfo(APIRequest<WxManageRP> pRequest)
         {
             string MicCode = pRequest.Parameters.MicCode;
-            DataTable dt = new MicSchoolDAO(CurrentUserInfo).GetSchoolQrInfo(MicCode).Tables[0];
-            return dt;
+            return new MicSchoolDAO(CurrentUserInfo).GetSchoolQrInfo(MicCode).Tables[0];
         }
 
         /// <summary>
@@ -629,8 +621,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
         public object GetActBackImg(APIRequest<WxManageRP> pRequest)
         {
             string ActivityID = pRequest.Parameters.ActivityID;
-            DataTable dt = new MicSchoolDAO(CurrentUserInfo).GetActBackImg(ActivityID).Tables[0];
-            return dt;
+            return new MicSchoolDAO(CurrentUserInfo).GetActBackImg(ActivityID).Tables[0];
         }
 
         /// <summary>
@@ -641,8 +632,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
         public object GetShareInfo(APIRequest<WxManageRP> pRequest)
         {
             string ShareNo = pRequest.Parameters.ShareNo;
-            DataTable dt = new MicSchoolDAO(CurrentUserInfo).GetShareInfo(ShareNo).Tables[0];
-            return dt;
+            return new MicSchoolDAO(CurrentUserInfo).GetShareInfo(ShareNo).Tables[0];
         }
 
         /// <summary>
@@ -730,23 +720,20 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
         public object GetFrontPageBanner(APIRequest<WxManageRP> pRequest)
         {
             string MicCode = pRequest.Parameters.MicCode;
-            DataTable dt = new MicSchoolDAO(CurrentUserInfo).GetFrontPageBanner(MicCode).Tables[0];
-            return dt;
+            return new MicSchoolDAO(CurrentUserInfo).GetFrontPageBanner(MicCode).Tables[0];
         }
 
         public object GetFrontPageVideo(APIRequest<WxManageRP> pRequest)
         {
             string MicCode = pRequest.Parameters.MicCode;
             string VType = pRequest.Parameters.VType;
-            DataTable dt = new MicSchoolDAO(CurrentUserInfo).GetFrontPageVideo(MicCode).Tables[0];
-            return dt;
+            return new MicSchoolDAO(CurrentUserInfo).GetFrontPageVideo(MicCode).Tables[0];
         }
 
         public object GetFrontPageCourse(APIRequest<WxManageRP> pRequest)
         {
             string MicCode = pRequest.Parameters.MicCode;
-            DataTable dt = new MicSchoolDAO(CurrentUserInfo).GetFrontPageCourse(MicCode).Tables[0];
-            return dt;
+            return new MicSchoolDAO(CurrentUserInfo).GetFrontPageCourse(MicCode).Tables[0];
         }
 
         /// <summary>
@@ -774,12 +761,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                 strWhere += $" and (a.WeName like '%{EscapeSqlText(Condition)}%' or a.PhoneNo like '%{EscapeSqlText(Condition)}%')";
             }
             DataSet ds = new WxManageDAO(CurrentUserInfo).GetWeChatPersonList(strWhere,start,end);
-            object result = new
+            return new
             {
                 dt = ds.Tables[0],
                 rcount = ds.Tables[1].Rows[0][0].ToString()
             };
-            return result;
         }
 
         /// <summary>
@@ -874,14 +860,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
             }
 
             DataSet ds = new WxManageDAO(CurrentUserInfo).GetInActReport(strWhere, start, end);
-            object result = new
+            return new
             {
                 dt = ds.Tables[0],
                 rcount = ds.Tables[2].Rows[0][0].ToString(),
                 dtTotle = ds.Tables[1]
             };
 
-            return result;
         }
 
         /// <summary>
@@ -903,13 +888,12 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
             }
 
             DataSet ds = new WxManageDAO(CurrentUserInfo).GetInActReportDetail(ActivityID, strWhere);
-            object result = new
+            return new
             {
                 dt = ds.Tables[0],
                 dtTotle = ds.Tables[1]
             };
 
-            return result;
         }
 
         /// <summary>
@@ -935,14 +919,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
             }
 
             DataSet ds = new WxManageDAO(CurrentUserInfo).GetOrderOnLineList(strWhere,MicCode,start,end);
-            object result = new
+            return new
             {
                 dtMain = ds.Tables[0],
                 iCount = ds.Tables[1].Rows[0][0].ToString(),
                 dtFooter = ds.Tables[2]
             };
 
-            return result;
         }
         #endregion
 

@@ -45,11 +45,10 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                 case "ChangePassword": result = ChangePassword(pRequest); break;
             }
 
-            SchoolRD response = new SchoolRD
+            return new SchoolRD
             {
                 Datas = result
             };
-            return response;
         }
 
         private static string EscapeSql(string value)
@@ -59,14 +58,12 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
 
         public object GetPoison(APIRequest<SchoolRP> pRequest)
         {
-            DataTable q = new SchoolDAO(CurrentUserInfo).GetPoison().Tables[0];
-            return q;
+            return new SchoolDAO(CurrentUserInfo).GetPoison().Tables[0];
         }
 
         public object GetBussinessMan(APIRequest<SchoolRP> pRequest)
         {
-            DataTable q = new SchoolDAO(CurrentUserInfo).GetBussinessMan().Tables[0];
-            return q;
+            return new SchoolDAO(CurrentUserInfo).GetBussinessMan().Tables[0];
         }
 
         public object GetRigths(APIRequest<SchoolRP> pRequest)

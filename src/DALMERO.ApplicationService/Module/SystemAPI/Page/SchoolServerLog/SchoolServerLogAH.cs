@@ -85,11 +85,10 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
                     break;
             }
 
-            var reponseData = new SchoolServerLogRD
+            return new SchoolServerLogRD
             {
                 Datas = _reponseData
             };
-            return reponseData;
         }
 
         /// <summary>
