@@ -1002,13 +1002,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                         new WxManageDAO(CurrentUserInfo).DeleteActImgs(result, tran);
                         TS13_WeChart_Activity_ImgsDAO daoImg = new TS13_WeChart_Activity_ImgsDAO(CurrentUserInfo);
                         TS13_WeChart_Activity_ImgsInfo entityImg = new TS13_WeChart_Activity_ImgsInfo();
-                        foreach (var temp in sData.ImgUrl)
+                        foreach (var imgUrl in sData.ImgUrl)
                         {
                             entityImg = new TS13_WeChart_Activity_ImgsInfo();
                             entityImg.TID = Guid.NewGuid();
                             entityImg.MicCode = entity.MicCode;
                             entityImg.ActID = result;
-                            entityImg.ImgUrl = temp;
+                            entityImg.ImgUrl = imgUrl;
                             daoImg.Create(entityImg, tran);
                         }
                     }
@@ -1031,14 +1031,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                         new WxManageDAO(CurrentUserInfo).DeleteActContent(result, tran);
                         TS13_03_WeChart_Activity_ContentDAO daoC = new TS13_03_WeChart_Activity_ContentDAO(CurrentUserInfo);
                         TS13_03_WeChart_Activity_ContentInfo entityC = new TS13_03_WeChart_Activity_ContentInfo();
-                        foreach (var t in sData.ListContent)
+                        foreach (var content in sData.ListContent)
                         {
                             entityC = new TS13_03_WeChart_Activity_ContentInfo();
                             entityC.TID = Guid.NewGuid();
                             entityC.ActID = result;
-                            entityC.Content = t.Content;
-                            entityC.CType = t.CType;
-                            entityC.sort = t.sort;
+                            entityC.Content = content.Content;
+                            entityC.CType = content.CType;
+                            entityC.sort = content.sort;
                             if (CardID != "")
                             {
                                 entityC.CardsID = CardID;
@@ -1207,25 +1207,25 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                         TS13_03_WeChart_Activity_ContentDAO daoCC = new TS13_03_WeChart_Activity_ContentDAO(CurrentUserInfo);
                         TS13_03_WeChart_Activity_ContentInfo entityCC = new TS13_03_WeChart_Activity_ContentInfo();
 
-                        foreach (var t in sData.ListCard)
+                        foreach (var card in sData.ListCard)
                         {
                             entityC = new TS13_04_WeChart_Activity_CardsInfo();
-                            if (!string.IsNullOrEmpty(t.CardsID))
+                            if (!string.IsNullOrEmpty(card.CardsID))
                             {
-                                entityC.TID = Guid.Parse(t.CardsID);
+                                entityC.TID = Guid.Parse(card.CardsID);
                             }
                             else
                             {
                                 entityC.TID = Guid.NewGuid();
                             }
                             entityC.ActID = result;
-                            entityC.FrontImgUrl = t.FrontImgUrl;
-                            entityC.Title = t.Title;
-                            entityC.sort = t.sort;
-                            entityC.Content = t.Content;
-                            entityC.IsLock = t.IsLock.ToLower();
+                            entityC.FrontImgUrl = card.FrontImgUrl;
+                            entityC.Title = card.Title;
+                            entityC.sort = card.sort;
+                            entityC.Content = card.Content;
+                            entityC.IsLock = card.IsLock.ToLower();
 
-                            if (!string.IsNullOrEmpty(t.CardsID))
+                            if (!string.IsNullOrEmpty(card.CardsID))
                             {
                                 daoC.UpdateNotNull(entityC, tran);
                             }
@@ -1236,17 +1236,17 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
 
                             new WxManageDAO(CurrentUserInfo).DeleteActContentByCardID(entityC.TID.ToString(), tran);
 
-                            if (t.ListContent != null && t.ListContent.Count > 0)
+                            if (card.ListContent != null && card.ListContent.Count > 0)
                             {
                                 entityCC = new TS13_03_WeChart_Activity_ContentInfo();
-                                foreach (var tc in t.ListContent)
+                                foreach (var content in card.ListContent)
                                 {
                                     entityCC = new TS13_03_WeChart_Activity_ContentInfo();
                                     entityCC.TID = Guid.NewGuid();
                                     entityCC.ActID = result;
-                                    entityCC.Content = tc.Content;
-                                    entityCC.CType = tc.CType;
-                                    entityCC.sort = tc.sort;
+                                    entityCC.Content = content.Content;
+                                    entityCC.CType = content.CType;
+                                    entityCC.sort = content.sort;
                                     entityCC.CardsID = entityC.TID.ToString();
                                     daoCC.Create(entityCC, tran);
                                 }
@@ -1345,13 +1345,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                         new WxManageDAO(CurrentUserInfo).DeleteActImgs(result, tran);
                         TS13_WeChart_Activity_ImgsDAO daoImg = new TS13_WeChart_Activity_ImgsDAO(CurrentUserInfo);
                         TS13_WeChart_Activity_ImgsInfo entityImg = new TS13_WeChart_Activity_ImgsInfo();
-                        foreach (var temp in sData.ImgUrl)
+                        foreach (var imgUrl in sData.ImgUrl)
                         {
                             entityImg = new TS13_WeChart_Activity_ImgsInfo();
                             entityImg.TID = Guid.NewGuid();
                             entityImg.MicCode = entity.MicCode;
                             entityImg.ActID = result;
-                            entityImg.ImgUrl = temp;
+                            entityImg.ImgUrl = imgUrl;
                             daoImg.Create(entityImg, tran);
                         }
                     }
@@ -1374,14 +1374,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                         new WxManageDAO(CurrentUserInfo).DeleteActContent(result, tran);
                         TS13_03_WeChart_Activity_ContentDAO daoC = new TS13_03_WeChart_Activity_ContentDAO(CurrentUserInfo);
                         TS13_03_WeChart_Activity_ContentInfo entityC = new TS13_03_WeChart_Activity_ContentInfo();
-                        foreach (var t in sData.ListContent)
+                        foreach (var content in sData.ListContent)
                         {
                             entityC = new TS13_03_WeChart_Activity_ContentInfo();
                             entityC.TID = Guid.NewGuid();
                             entityC.ActID = result;
-                            entityC.Content = t.Content;
-                            entityC.CType = t.CType;
-                            entityC.sort = t.sort;
+                            entityC.Content = content.Content;
+                            entityC.CType = content.CType;
+                            entityC.sort = content.sort;
                             if (CardID != "")
                             {
                                 entityC.CardsID = CardID;
@@ -1732,13 +1732,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
 
                             TS14_01_InActLog_ImgsDAO daoImgs = new TS14_01_InActLog_ImgsDAO(CurrentUserInfo);
                             TS14_01_InActLog_ImgsInfo entityImgs = new TS14_01_InActLog_ImgsInfo();
-                            foreach (string temp in sData.UpLoadImgUrl ?? new List<string>())
+                            foreach (string imgUrl in sData.UpLoadImgUrl ?? new List<string>())
                             {
                                 entityImgs = new TS14_01_InActLog_ImgsInfo();
                                 entityImgs.TID = Guid.NewGuid();
                                 entityImgs.MicCode = entity.MicCode;
                                 entityImgs.LogID = result;
-                                entityImgs.ImgUrl = temp;
+                                entityImgs.ImgUrl = imgUrl;
                                 daoImgs.Create(entityImgs, tran);
                             }
 
