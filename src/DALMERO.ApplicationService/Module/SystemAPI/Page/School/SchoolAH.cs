@@ -179,7 +179,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
         public object SaveInfo(APIRequest<SchoolRP> pRequest)
         {
             SaveData parameters = pRequest.Parameters.SaveData;
-            string ids = "";
+            string schoolID = "";
             IDbTransaction pTran = new TransactionHelper(this.CurrentUserInfo).CreateTransaction();
             using (pTran.Connection)
             {
@@ -210,7 +210,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     Info.Postcode = parameters.Postcode;
                     Info.Remark = parameters.Remark;
                     Info.Password = parameters.Password;
-                    ids = Info.TID.ToString();
+                    schoolID = Info.TID.ToString();
                     if (string.IsNullOrEmpty(parameters.TID))
                     {
                         Info.IsWhiteList = 0;
@@ -221,7 +221,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                         Info.ValidTime_Ed = Convert.ToDateTime("2099-01-01");
                         dao.Create(Info, pTran);
                         //基础信息初始化
-                        InitSchool(ids, parameters.UserName, parameters.ContactsName, parameters.ContactsPhone, parameters.ClientRights, Info.Password, pTran);
+                        InitSchool(schoolID, parameters.UserName, parameters.ContactsName, parameters.ContactsPhone, parameters.ClientRights, Info.Password, pTran);
 
                         //新增同步教师库
                         string syncInfo = @"insert into IAS.dbo.Fenvobex_Client(ClientId,UserName,Password,ClientName,InsertName,Telephone,CreateTime,CreateMan,ValidTime_St,
@@ -253,12 +253,12 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                         new SchoolDAO(this.CurrentUserInfo).SyncOldSchool(syncInfo, syncParameters, pTran);
 
                         //初始化教师账户
-                        string ssql = @"insert into MS07_CMSPersonInfo(
+                        string personSql = @"insert into MS07_CMSPersonInfo(
                             TID,SchoolID,CreateDateTime,CreatePersonID,LastUpdateDateTime,LastUpdatePersonID,IsDelete
                             ,LoginName,Password,RealName,Position,AccountStatus,EntryDate) 
                         values(newid(),@SchoolID,getdate(),@CreatePersonID,getdate(),@CreatePersonID,0
                             ,@LoginName,@Password,@RealName,@Position,'on',getdate()    )";
-                        SqlParameter[] parameters1 = new SqlParameter[]
+                        SqlParameter[] personParameters = new SqlParameter[]
                         {
                             new SqlParameter("@SchoolID",Info.TID),
                             new SqlParameter("@CreatePersonID",((BasicUserInfo)(CurrentUserInfo)).PersonID),
@@ -267,12 +267,12 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                             new SqlParameter("@RealName","管理员"),
                             new SqlParameter("@Position","07651b34-f63a-4bf3-83d7-6ab3075ac84d")//超级教师位置
                         };
-                        new SchoolDAO(this.CurrentUserInfo).SyncOldSchool(ssql, parameters1, pTran);
+                        new SchoolDAO(this.CurrentUserInfo).SyncOldSchool(personSql, personParameters, pTran);
                     }
                     else
                     {
                         Info.TID = Guid.Parse(parameters.TID);
-                        ids = Info.TID.ToString();
+                        schoolID = Info.TID.ToString();
                         dao.UpdateNotNull(Info, pTran);
 
 
@@ -299,14 +299,14 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
 
                         new SchoolDAO(this.CurrentUserInfo).SyncOldSchool(syncInfo, syncParameters, pTran);
 
-                        StringBuilder sbDeleteFenvobex_Rights = new StringBuilder();
+                        StringBuilder sbRights = new StringBuilder();
 
-                        sbDeleteFenvobex_Rights = new StringBuilder();
-                        SchoolDAO setIni = new SchoolDAO(CurrentUserInfo);
-                        sbDeleteFenvobex_Rights.AppendFormat(@"  
+                        sbRights = new StringBuilder();
+                        SchoolDAO schoolDAO = new SchoolDAO(CurrentUserInfo);
+                        sbRights.AppendFormat(@"  
                             delete from IAS.dbo.Fenvobex_Client_Rights where ClientID='{0}'
                         ", Info.TID);
-                        setIni.InitSchool(sbDeleteFenvobex_Rights.ToString(), pTran);
+                        schoolDAO.InitSchool(sbRights.ToString(), pTran);
                         if (!string.IsNullOrEmpty(parameters.ClientRights))
                         {
                             string[] ClientRights = parameters.ClientRights.Split(',');
@@ -314,12 +314,12 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                             {
                                 foreach (string item in ClientRights)
                                 {
-                                    sbDeleteFenvobex_Rights = new StringBuilder();
-                                    sbDeleteFenvobex_Rights.AppendFormat(@"
+                                    sbRights = new StringBuilder();
+                                    sbRights.AppendFormat(@"
                                     insert into IAS.dbo.Fenvobex_Client_Rights(ClientID,RID) 
                                     values('{0}','{1}')
                                 ", Info.TID, EscapeSql(item));
-                                    setIni.InitSchool(sbDeleteFenvobex_Rights.ToString(), pTran);
+                                    schoolDAO.InitSchool(sbRights.ToString(), pTran);
                                 }
                             }
                         }
@@ -342,12 +342,12 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     pTran.Dispose();
                 }
             }
-            return ids;
+            return schoolID;
         }
 
         public void InitSchool(string SchoolID,string SchoolCode, string ContactsName, string ContactsPhone, string ClientRights, string Password, IDbTransaction pTran)
         {
-            SchoolDAO setIni = new SchoolDAO(CurrentUserInfo);
+            SchoolDAO schoolDAO = new SchoolDAO(CurrentUserInfo);
             StringBuilder sb = new StringBuilder();
             SchoolCode = EscapeSql(SchoolCode);
             ContactsName = EscapeSql(ContactsName);
@@ -357,17 +357,17 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
             //学校权限
             if (!string.IsNullOrEmpty(ClientRights))
             {
-                string[] ary = ClientRights.Split(',');
-                if (ary.Length > 0)
+                string[] rights = ClientRights.Split(',');
+                if (rights.Length > 0)
                 {
-                    foreach (var item in ary)
+                    foreach (var item in rights)
                     {
                         sb = new StringBuilder();
                         sb.AppendFormat(@"
                             insert into IAS.dbo.Fenvobex_Client_Rights(ClientID,RID) 
                             values('{0}','{1}')
                         ", SchoolID, EscapeSql(item));
-                        setIni.InitSchool(sb.ToString(), pTran);
+                        schoolDAO.InitSchool(sb.ToString(), pTran);
                     }
 
                     //复制教师职位
@@ -378,7 +378,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
 
                              select @@IDENTITY
                         ", SchoolID);
-                    int i = Convert.ToInt32(setIni.ReInitSchool(sb.ToString(), pTran).Rows[0][0]);
+                    int positionID = Convert.ToInt32(schoolDAO.ReInitSchool(sb.ToString(), pTran).Rows[0][0]);
 
                     //初始化组织架构
                     sb = new StringBuilder();
@@ -386,7 +386,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                             insert into WX.dbo.School_Organization(OrganizationName,OrganizationLevel,ParentID,SchoolID)
                             values('总校区',1,0,'{0}')
                         ", SchoolID);
-                    setIni.InitSchool(sb.ToString(), pTran);
+                    schoolDAO.InitSchool(sb.ToString(), pTran);
 
 
                     //初始化第一个教师所有权限
@@ -394,8 +394,8 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     sb.AppendFormat(@"
                             insert into WX.dbo.School_Position_Right(PositionID, RightID)
                             values({0},'100,101,102,103,104,105,106,107,108,200,201,202,203,204,205,206,207,208,209,210,211,212,213,214,215,216,217,218,219,220,221,222,223,224,225,226,227,228,229,230,231,232,233,234,235,236,237,238,239,240,300,301,302,303,400,500')
-                        ", i);
-                    setIni.InitSchool(sb.ToString(), pTran);
+                        ", positionID);
+                    schoolDAO.InitSchool(sb.ToString(), pTran);
 
                     //初始化管理人员
                     sb = new StringBuilder();
@@ -405,8 +405,8 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                         select '{0}','{1}','普通账号','{2}',@Password,'{3}','male',GETDATE(),'{4}','on'
                             ,1,'DAP#IAS#班级设定#','../TeacherUpLoadImages/defaltPhoto.png','{5}','{6}'
                     ", personID, SchoolID, SchoolCode, ContactsName,
-                              ((BasicUserInfo)(CurrentUserInfo)).PersonID, i, ContactsPhone);
-                    setIni.SyncOldSchool(sb.ToString(), new SqlParameter[] { new SqlParameter("@Password", Password) }, pTran);
+                              ((BasicUserInfo)(CurrentUserInfo)).PersonID, positionID, ContactsPhone);
+                    schoolDAO.SyncOldSchool(sb.ToString(), new SqlParameter[] { new SqlParameter("@Password", Password) }, pTran);
                 }
             }
 
@@ -420,7 +420,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
 	                    ,'{2}'
                 ", SchoolID,
                           ((BasicUserInfo)(CurrentUserInfo)).PersonID, personID);
-            setIni.InitSchool(sb.ToString(), pTran);
+            schoolDAO.InitSchool(sb.ToString(), pTran);
 
             //初始化校区阶段、班级类型、渠道、课程类型、教材杂费及费目类型
             sb = new StringBuilder();
@@ -516,12 +516,12 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                         select '市场营销' as TypeName,5 as TypeID
                     ) as t
                 ", SchoolID);
-            setIni.InitSchool(sb.ToString(), pTran);
+            schoolDAO.InitSchool(sb.ToString(), pTran);
 
 
             //初始化发起销售、教务等随后跟进
-            string ysPerson = Guid.NewGuid().ToString();
-            string tyPerson = Guid.NewGuid().ToString();
+            string salesPersonID = Guid.NewGuid().ToString();
+            string teacherPersonID = Guid.NewGuid().ToString();
             sb = new StringBuilder();
             sb.AppendFormat(@"
                    insert into IAS.dbo.Fenvobex_ContactPerson(ContactPersonId,ClientId,AccountType,Username
@@ -529,9 +529,9 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     select '{0}','{1}','普通账号','{4}sy001',@Password,'示范销售','male',GETDATE(),'{2}','on',1,'DAP#IAS#班级设定#','../TeacherUpLoadImages/defaltPhoto.png'
                     union all
                     select '{3}','{1}','普通账号','{4}ty001',@Password,'示范教师','female',GETDATE(),'{2}','on',1,'DAP#IAS#班级设定#','../TeacherUpLoadImages/defaltPhoto.png'
-                ", ysPerson, SchoolID,
-                              ((BasicUserInfo)(CurrentUserInfo)).PersonID, tyPerson, SchoolCode);
-            setIni.SyncOldSchool(sb.ToString(), new SqlParameter[] { new SqlParameter("@Password", Password) }, pTran);
+                ", salesPersonID, SchoolID,
+                              ((BasicUserInfo)(CurrentUserInfo)).PersonID, teacherPersonID, SchoolCode);
+            schoolDAO.SyncOldSchool(sb.ToString(), new SqlParameter[] { new SqlParameter("@Password", Password) }, pTran);
 
             sb = new StringBuilder();
             sb.AppendFormat(@"
@@ -546,13 +546,13 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
 		                    where a.IsDelete=0 and a.OrgName='教务主管')
 	                    ,'{3}'
                 ", SchoolID,
-                          ((BasicUserInfo)(CurrentUserInfo)).PersonID, ysPerson, tyPerson);
-            setIni.InitSchool(sb.ToString(), pTran);
+                          ((BasicUserInfo)(CurrentUserInfo)).PersonID, salesPersonID, teacherPersonID);
+            schoolDAO.InitSchool(sb.ToString(), pTran);
 
             //初始化学生账号
-            string rs1 = Guid.NewGuid().ToString();
-            string rs2 = Guid.NewGuid().ToString();
-            string rs3 = Guid.NewGuid().ToString();
+            string student1ID = Guid.NewGuid().ToString();
+            string student2ID = Guid.NewGuid().ToString();
+            string student3ID = Guid.NewGuid().ToString();
             sb = new StringBuilder();
             sb.AppendFormat(@"
                    insert into WX.dbo.Fenvobex_Student(StudentID,ClientId,UserName,Password,StudentName,Sex,Birthday
@@ -565,8 +565,8 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     union all
                     select '{3}','{0}','{4}s003',@Password,'艾比','male','2012-05-08' 
 	                    ,'妈妈','13721011113','A','../StudentUpLoadImages/defaltPhoto.png',GETDATE(),1
-                ", SchoolID, rs1, rs2, rs3, SchoolCode);
-            setIni.SyncOldSchool(sb.ToString(), new SqlParameter[] { new SqlParameter("@Password", Password) }, pTran);
+                ", SchoolID, student1ID, student2ID, student3ID, SchoolCode);
+            schoolDAO.SyncOldSchool(sb.ToString(), new SqlParameter[] { new SqlParameter("@Password", Password) }, pTran);
 
 
             //初始化课程类型
@@ -635,7 +635,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     drop table #course
 					drop table #type
                 ", SchoolID);
-            setIni.InitSchool(sb.ToString(), pTran);
+            schoolDAO.InitSchool(sb.ToString(), pTran);
 
             //初始化公用招生班
             sb = new StringBuilder();
@@ -647,7 +647,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
  
                     select @@IDENTITY
                 ", SchoolID, ((BasicUserInfo)(CurrentUserInfo)).PersonID);
-            int classID = Convert.ToInt32(setIni.ReInitSchool(sb.ToString(), pTran).Rows[0][0]);
+            int classID = Convert.ToInt32(schoolDAO.ReInitSchool(sb.ToString(), pTran).Rows[0][0]);
 
             //初始化演示学生并加入公用招生班
             string studentID = "";
@@ -667,7 +667,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                         select '{0}','{1}','{2}',@Password,'{3}','male','2013-05-08' 
 	                        ,'妈妈','{4}','A','../StudentUpLoadImages/defaltPhoto.png',GETDATE(),1 
                     ", studentID, SchoolID, userName, studentName, gardianTel);
-                setIni.SyncOldSchool(sb.ToString(), new SqlParameter[] { new SqlParameter("@Password", Password) }, pTran);
+                schoolDAO.SyncOldSchool(sb.ToString(), new SqlParameter[] { new SqlParameter("@Password", Password) }, pTran);
 
                 sb = new StringBuilder();
                 sb.AppendFormat(@"
@@ -676,11 +676,11 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                                 ,OriginalOrderID,SchoolID,ClassPrice)
                         select newid(),{1},'{2}',0,1,Getdate(),0,'{0}',0
                     ", SchoolID, classID, studentID);
-                setIni.InitSchool(sb.ToString(), pTran);
+                schoolDAO.InitSchool(sb.ToString(), pTran);
             }
 
             //初始化学生积分
-            setIni.InitSchoolScore(SchoolID, pTran);
+            schoolDAO.InitSchoolScore(SchoolID, pTran);
         }
 
         public object ChangeSchoolStatus(APIRequest<SchoolRP> pRequest)
