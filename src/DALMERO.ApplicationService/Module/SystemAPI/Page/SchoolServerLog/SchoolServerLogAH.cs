@@ -14,72 +14,72 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
     {
         protected override SchoolServerLogRD ProcessRequest(APIRequest<SchoolServerLogRP> pRequest)
         {
-            object _reponseData = null;
+            object responseData = null;
             switch (CurrentUserInfo.Behavior)
             {
                 //搜索学校列表
                 case "GetSchoolList":
-                    _reponseData = GetSchoolList(pRequest);
+                    responseData = GetSchoolList(pRequest);
                     break;
                 //学校服务日志
                 case "GetServerLog":
-                    _reponseData = GetServerLog(pRequest);
+                    responseData = GetServerLog(pRequest);
                     break;
                 //学校阶段信息
                 case "GetSchoolStageInfo":
-                    _reponseData = GetSchoolStageInfo(pRequest);
+                    responseData = GetSchoolStageInfo(pRequest);
                     break;
                 //学校服务日志详情
                 case "GetServerLogDetail":
-                    _reponseData = GetServerLogDetail(pRequest);
+                    responseData = GetServerLogDetail(pRequest);
                     break;
                 //获取当前登录人的部门信息
                 case "GetLoginPersonOrgForCheck":
-                    _reponseData = GetLoginPersonOrgForCheck(pRequest);
+                    responseData = GetLoginPersonOrgForCheck(pRequest);
                     break;
                 //加盟校
                 case "GetLeagueSchoolList":
-                    _reponseData = GetLeagueSchoolList(pRequest);
+                    responseData = GetLeagueSchoolList(pRequest);
                     break;
                 //客户经理
                 case "GetManagePersonList":
-                    _reponseData = GetManagePersonList(pRequest);
+                    responseData = GetManagePersonList(pRequest);
                     break;
                 //客户类型
                 case "GetClientType":
-                    _reponseData = GetClientType(pRequest);
+                    responseData = GetClientType(pRequest);
                     break;
                 //学校财务流水
                 case "GetClientFinanceList":
-                    _reponseData = GetClientFinanceList(pRequest);
+                    responseData = GetClientFinanceList(pRequest);
                     break;
                 //获取客户的财务详情
                 case "GetClientFinanceDetail":
-                    _reponseData = GetClientFinanceDetail(pRequest);
+                    responseData = GetClientFinanceDetail(pRequest);
                     break;
                 //获取客户的产品详情
                 case "GetClientProductDetail":
-                    _reponseData = GetClientProductDetail(pRequest);
+                    responseData = GetClientProductDetail(pRequest);
                     break;
                 //保存学校阶段信息
                 case "SaveStageInfo":
-                    _reponseData = SaveStageInfo(pRequest);
+                    responseData = SaveStageInfo(pRequest);
                     break;
                 //保存学校服务
                 case "SaveServerLogInfo":
-                    _reponseData = SaveServerLogInfo(pRequest);
+                    responseData = SaveServerLogInfo(pRequest);
                     break;
                 //删除学校服务记录
                 case "DeleteServerLogInfo":
-                    _reponseData = DeleteServerLogInfo(pRequest);
+                    responseData = DeleteServerLogInfo(pRequest);
                     break;
                 //删除图片
                 case "DeleteLogImg":
-                    _reponseData = DeleteLogImg(pRequest);
+                    responseData = DeleteLogImg(pRequest);
                     break;
                 //删除附件
                 case "DeleteLogFile":
-                    _reponseData = DeleteLogFile(pRequest);
+                    responseData = DeleteLogFile(pRequest);
                     break;
                 default:
                     break;
@@ -87,7 +87,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
 
             return new SchoolServerLogRD
             {
-                Datas = _reponseData
+                Datas = responseData
             };
         }
 
@@ -212,37 +212,37 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
             var yearmonth = ds.Tables[2];
             var img = ds.Tables[3];
             var file = ds.Tables[4];
-            var tempimglt = new List<object>();
-            var tempfilelt = new List<object>();
-            var reponseData = new List<object>();
+            var imgList = new List<object>();
+            var fileList = new List<object>();
+            var logs = new List<object>();
             if (yearmonth.Rows.Count > 0)
             {
                 foreach (System.Data.DataRow row in yearmonth.Rows)
                 {
-                    object temp = null;
-                    tempimglt = new List<object>();
-                    tempfilelt = new List<object>();
-                    var _img = img.Select(" LogID='" + row["TID"].ToString() + "'");
-                    var _file = file.Select(" LogID='" + row["TID"].ToString() + "'");
-                    foreach (System.Data.DataRow rowimg in _img)
+                    object logItem = null;
+                    imgList = new List<object>();
+                    fileList = new List<object>();
+                    var logImgs = img.Select(" LogID='" + row["TID"].ToString() + "'");
+                    var logFiles = file.Select(" LogID='" + row["TID"].ToString() + "'");
+                    foreach (System.Data.DataRow rowimg in logImgs)
                     {
-                        tempimglt.Add(new
+                        imgList.Add(new
                         {
                             TID = rowimg["TID"].ToString(),
                             ImgUrl = rowimg["ImgUrl"].ToString()
                         });
                     }
-                    foreach (System.Data.DataRow rowfile in _file)
+                    foreach (System.Data.DataRow rowfile in logFiles)
                     {
-                        var _filename = rowfile["FilesUrl"].ToString().Split('\\');
-                        tempfilelt.Add(new
+                        var pathParts = rowfile["FilesUrl"].ToString().Split('\\');
+                        fileList.Add(new
                         {
                             TID = rowfile["TID"].ToString(),
                             ImgUrl = rowfile["FilesUrl"].ToString(),
-                            Name = _filename[_filename.Length - 1]
+                            Name = pathParts[pathParts.Length - 1]
                         });
                     }
-                    temp = new
+                    logItem = new
                     {
                         TID = row["TID"].ToString(),
                         Title = row["Title"].ToString(),
@@ -253,14 +253,14 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
                         PersonID = row["PersonID"].ToString(),
                         PersonName = row["PersonName"].ToString(),
                         Link = row["Link"].ToString(),
-                        ImgLt = tempimglt,
-                        FileLt = tempfilelt
+                        ImgLt = imgList,
+                        FileLt = fileList
                     };
-                    reponseData.Add(temp);
+                    logs.Add(logItem);
                 }
                
             }
-            return new { LogSchoolT = ds.Tables[0], LogLxrT = ds.Tables[1], YearMonthT = reponseData, count=ds.Tables[5].Rows[0][0].ToString(),ImgLt=ds.Tables[6] };
+            return new { LogSchoolT = ds.Tables[0], LogLxrT = ds.Tables[1], YearMonthT = logs, count=ds.Tables[5].Rows[0][0].ToString(),ImgLt=ds.Tables[6] };
 
         }
 
@@ -282,37 +282,37 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
             var log = ds.Tables[0];
             var img = ds.Tables[1];
             var file = ds.Tables[2];
-            var tempimglt = new List<object>();
-            var tempfilelt = new List<object>();
-            var reponseData = new List<object>();
+            var imgList = new List<object>();
+            var fileList = new List<object>();
+            var logs = new List<object>();
             if (log.Rows.Count > 0)
             {
                 foreach (System.Data.DataRow row in log.Rows)
                 {
-                    object temp = null;
-                    tempimglt = new List<object>();
-                    tempfilelt = new List<object>();
-                    var _img = img.Select(" LogID='" + row["TID"].ToString() + "'");
-                    var _file = file.Select(" LogID='" + row["TID"].ToString() + "'");
-                    foreach(System.Data.DataRow rowimg in _img)
+                    object logItem = null;
+                    imgList = new List<object>();
+                    fileList = new List<object>();
+                    var logImgs = img.Select(" LogID='" + row["TID"].ToString() + "'");
+                    var logFiles = file.Select(" LogID='" + row["TID"].ToString() + "'");
+                    foreach(System.Data.DataRow rowimg in logImgs)
                     {
-                        tempimglt.Add(new
+                        imgList.Add(new
                         {
                             TID=rowimg["TID"].ToString(),
                             ImgUrl=rowimg["ImgUrl"].ToString()
                         });
                     }
-                    foreach(System.Data.DataRow rowfile in _file)
+                    foreach(System.Data.DataRow rowfile in logFiles)
                     {
-                        var _filename = rowfile["FilesUrl"].ToString().Split('\\');
-                        tempfilelt.Add(new
+                        var pathParts = rowfile["FilesUrl"].ToString().Split('\\');
+                        fileList.Add(new
                         {
                             TID = rowfile["TID"].ToString(),
                             ImgUrl = rowfile["FilesUrl"].ToString(),
-                            Name = _filename[_filename.Length-1]
+                            Name = pathParts[pathParts.Length-1]
                         });
                     }
-                    temp = new
+                    logItem = new
                     {
                         TID=row["TID"].ToString(),
                         Title=row["Title"].ToString(),
@@ -320,15 +320,15 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
                         IsImportant=row["IsImportant"].ToString(),
                         Link=row["Link"].ToString(),
                         Stage=row["Stage"].ToString(),
-                        ImgLt = tempimglt,
-                        FileLt = tempfilelt
+                        ImgLt = imgList,
+                        FileLt = fileList
                     };
-                    reponseData.Add(temp);
+                    logs.Add(logItem);
                 }
             
                 
             }
-            return reponseData;
+            return logs;
         }
 
         public object GetLoginPersonOrgForCheck(APIRequest<SchoolServerLogRP> pRequest)
@@ -444,11 +444,11 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
             EndRowIndex = pageIndex * PageNum;
 
             string condition = "";
-            string stage= EscapeSql(pRequest.Parameters.OrderStatus);
+            string orderStatus= EscapeSql(pRequest.Parameters.OrderStatus);
             string common = EscapeSql(pRequest.Parameters.Common);
-            if (!string.IsNullOrEmpty(stage)&&stage!="-1")
+            if (!string.IsNullOrEmpty(orderStatus)&&orderStatus!="-1")
             {
-                condition = condition + " and o.OrderType='" + stage + "'";
+                condition = condition + " and o.OrderType='" + orderStatus + "'";
             }
 
             string beginDate = EscapeSql(pRequest.Parameters.BeginDate);
@@ -484,31 +484,31 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
                 orderby = " CreateDate desc";
             }
 
-            var dt = new SchoolBLL(CurrentUserInfo).GetClientFinanceDetail(clientID, condition, StartRowIndex, EndRowIndex, orderby);
+            var ds = new SchoolBLL(CurrentUserInfo).GetClientFinanceDetail(clientID, condition, StartRowIndex, EndRowIndex, orderby);
 
-            var dt2 = dt.Tables[1];
-            var dt3 = dt.Tables[4];
-            var reponseData = new List<object>();
-            List<object> tempproducts = new List<object>();
-            foreach (System.Data.DataRow row in dt2.Rows)
+            var orderTable = ds.Tables[1];
+            var productTable = ds.Tables[4];
+            var orders = new List<object>();
+            List<object> products = new List<object>();
+            foreach (System.Data.DataRow row in orderTable.Rows)
             {
-                tempproducts = new List<object>();
-                var _products = dt3.Select(" OrderID='" + row["OrderID"].ToString() + "'");
+                products = new List<object>();
+                var orderProducts = productTable.Select(" OrderID='" + row["OrderID"].ToString() + "'");
 
-                foreach (var item in _products)
+                foreach (var productRow in orderProducts)
                 {
-                    tempproducts.Add(new
+                    products.Add(new
                     {
-                        OrderID = item["OrderID"].ToString(),
-                        ProductID = item["ProductID"].ToString(),
-                        ProductName = item["ProductName"].ToString(),
-                        OutNum = Convert.ToInt32(item["OutNum"]),
-                        Amount = Convert.ToInt32(item["OrderAmount"]),
-                        Notes = item["Notes"].ToString()
+                        OrderID = productRow["OrderID"].ToString(),
+                        ProductID = productRow["ProductID"].ToString(),
+                        ProductName = productRow["ProductName"].ToString(),
+                        OutNum = Convert.ToInt32(productRow["OutNum"]),
+                        Amount = Convert.ToInt32(productRow["OrderAmount"]),
+                        Notes = productRow["Notes"].ToString()
                     });
                 }
 
-                reponseData.Add(new
+                orders.Add(new
                 {
                     OrderDate = row["OrderDate"].ToString(),
                     OrderID = row["OrderID"].ToString(),
@@ -529,10 +529,10 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
                     OrderStatusName=row["OrderStatusName"].ToString(),
                     OrderStatus=Convert.ToInt32(row["OrderStatus"]),
                     row_number=Convert.ToInt32(row["__rn"]), 
-                    Productdetail = tempproducts
+                    Productdetail = products
                 });
             }
-            return new { Table = dt.Tables[0], TableProduct = reponseData, count = dt.Tables[2].Rows[0][0].ToString(), Total = dt.Tables[3] };
+            return new { Table = ds.Tables[0], TableProduct = orders, count = ds.Tables[2].Rows[0][0].ToString(), Total = ds.Tables[3] };
 
         }
         /// <summary>
@@ -555,20 +555,20 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
             string common = EscapeSql(pRequest.Parameters.Common);
             string orderby = CheckOrderBy(pRequest.Parameters.OrderBy);
             string condition = "";
-            string c1 = EscapeSql(pRequest.Parameters.Classification1);
-            string c2 = EscapeSql(pRequest.Parameters.Classification2);
-            string c3 = EscapeSql(pRequest.Parameters.Classification3);
-            if (!string.IsNullOrEmpty(c1)&&c1!="-1")
+            string classification1 = EscapeSql(pRequest.Parameters.Classification1);
+            string classification2 = EscapeSql(pRequest.Parameters.Classification2);
+            string classification3 = EscapeSql(pRequest.Parameters.Classification3);
+            if (!string.IsNullOrEmpty(classification1)&&classification1!="-1")
             {
-                condition = " and Classification1 = '" + c1 + "'";
+                condition = " and Classification1 = '" + classification1 + "'";
             }
-            if (!string.IsNullOrEmpty(c2)&&c2!="-1")
+            if (!string.IsNullOrEmpty(classification2)&&classification2!="-1")
             {
-                condition = condition + " and Classification2 = '" + c2 + "'";
+                condition = condition + " and Classification2 = '" + classification2 + "'";
             }
-            if (!string.IsNullOrEmpty(c3)&&c3!="-1")
+            if (!string.IsNullOrEmpty(classification3)&&classification3!="-1")
             {
-                condition = condition + " and Classification3 = '" + c3 + "'";
+                condition = condition + " and Classification3 = '" + classification3 + "'";
             }
             if (!string.IsNullOrEmpty(common))
             {
