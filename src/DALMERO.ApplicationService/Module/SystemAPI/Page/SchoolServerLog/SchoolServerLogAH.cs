@@ -601,9 +601,9 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
         {
             var data = pRequest.Parameters.StageData;
             string tid = "";
-            var dbHelper = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+            var tran = new TransactionHelper(CurrentUserInfo).CreateTransaction();
 
-            using (var conn = dbHelper.Connection)
+            using (var conn = tran.Connection)
             {
                 try
                 {
@@ -628,27 +628,27 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
                             {
                                 info.EndDate = Convert.ToDateTime(item.EndDate);
                             }
-                            dao.UpdateNotNull(info, dbHelper);
+                            dao.UpdateNotNull(info, tran);
                         }
                     }
 
-                    dbHelper.Commit();
+                    tran.Commit();
                     new DALMERO.DAL.Module.SchoolDAO(CurrentUserInfo).ModifyStageInfo();
 
                 }
                 catch (OperationExpection ex)
                 {
-                    if (dbHelper.Connection != null && dbHelper.Connection.State == System.Data.ConnectionState.Open)
+                    if (tran.Connection != null && tran.Connection.State == System.Data.ConnectionState.Open)
                     {
-                        dbHelper.Rollback();
-                        dbHelper.Dispose();
+                        tran.Rollback();
+                        tran.Dispose();
                     }
 
                     throw new APIException(ex.ErrorCode, ex.Message);
                 }
                 finally
                 {
-                    dbHelper.Dispose();
+                    tran.Dispose();
                 }
             }
 
@@ -664,9 +664,9 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
         {
             var data = pRequest.Parameters.ServerLog;
             string tid = "";
-            var dbHelper = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+            var tran = new TransactionHelper(CurrentUserInfo).CreateTransaction();
 
-            using (var conn = dbHelper.Connection)
+            using (var conn = tran.Connection)
             {
                 try
                 {
@@ -694,14 +694,14 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
                             if (!string.IsNullOrEmpty(data.TID))
                             {
 
-                                dao.UpdateNotNull(info, dbHelper);
+                                dao.UpdateNotNull(info, tran);
                             }
                             else
                             {
-                                dao.Create(info, dbHelper);
+                                dao.Create(info, tran);
                             }
                             tid = info.TID.ToString();
-                            dbHelper.Commit();
+                            tran.Commit();
                         }
                     
 
@@ -709,17 +709,17 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
                 }
                 catch (OperationExpection ex)
                 {
-                    if (dbHelper.Connection != null && dbHelper.Connection.State == System.Data.ConnectionState.Open)
+                    if (tran.Connection != null && tran.Connection.State == System.Data.ConnectionState.Open)
                     {
-                        dbHelper.Rollback();
-                        dbHelper.Dispose();
+                        tran.Rollback();
+                        tran.Dispose();
                     }
 
                     throw new APIException(ex.ErrorCode, ex.Message);
                 }
                 finally
                 {
-                    dbHelper.Dispose();
+                    tran.Dispose();
                 }
             }
 
@@ -734,9 +734,9 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
         {
             string logid = pRequest.Parameters.LogID;
 
-            var dbHelper = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+            var tran = new TransactionHelper(CurrentUserInfo).CreateTransaction();
 
-            using (var conn = dbHelper.Connection)
+            using (var conn = tran.Connection)
             {
                 try
                 {
@@ -745,24 +745,24 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
                     if (!string.IsNullOrEmpty(logid))
                     {
                         info = dao.GetByID(Guid.Parse(logid));
-                        dao.Delete(info, dbHelper);
+                        dao.Delete(info, tran);
                     }
-                    dbHelper.Commit();
+                    tran.Commit();
 
                 }
                 catch (OperationExpection ex)
                 {
-                    if (dbHelper.Connection != null && dbHelper.Connection.State == System.Data.ConnectionState.Open)
+                    if (tran.Connection != null && tran.Connection.State == System.Data.ConnectionState.Open)
                     {
-                        dbHelper.Rollback();
-                        dbHelper.Dispose();
+                        tran.Rollback();
+                        tran.Dispose();
                     }
 
                     throw new APIException(ex.ErrorCode, ex.Message);
                 }
                 finally
                 {
-                    dbHelper.Dispose();
+                    tran.Dispose();
                 }
             }
 
@@ -776,37 +776,37 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
         /// <returns></returns>
         public object DeleteLogImg(APIRequest<SchoolServerLogRP> pRequest)
         {
-            string logid = pRequest.Parameters.ImgID;
+            string imgID = pRequest.Parameters.ImgID;
 
-            var dbHelper = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+            var tran = new TransactionHelper(CurrentUserInfo).CreateTransaction();
 
-            using (var conn = dbHelper.Connection)
+            using (var conn = tran.Connection)
             {
                 try
                 {
                     var dao = new TS38_01_SchoolServerLog_ImgDAO(CurrentUserInfo);
                     var info = new Entity.TS38_01_SchoolServerLog_ImgInfo();
-                    if (!string.IsNullOrEmpty(logid))
+                    if (!string.IsNullOrEmpty(imgID))
                     {
-                        info = dao.GetByID(Guid.Parse(logid));
-                        dao.Delete(info, dbHelper);
+                        info = dao.GetByID(Guid.Parse(imgID));
+                        dao.Delete(info, tran);
                     }
-                    dbHelper.Commit();
+                    tran.Commit();
 
                 }
                 catch (OperationExpection ex)
                 {
-                    if (dbHelper.Connection != null && dbHelper.Connection.State == System.Data.ConnectionState.Open)
+                    if (tran.Connection != null && tran.Connection.State == System.Data.ConnectionState.Open)
                     {
-                        dbHelper.Rollback();
-                        dbHelper.Dispose();
+                        tran.Rollback();
+                        tran.Dispose();
                     }
 
                     throw new APIException(ex.ErrorCode, ex.Message);
                 }
                 finally
                 {
-                    dbHelper.Dispose();
+                    tran.Dispose();
                 }
             }
 
@@ -821,9 +821,9 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
         public object DeleteLogFile(APIRequest<SchoolServerLogRP> pRequest)
         {
             string fileid = pRequest.Parameters.FileID;
-            var dbHelper = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+            var tran = new TransactionHelper(CurrentUserInfo).CreateTransaction();
 
-            using (var conn = dbHelper.Connection)
+            using (var conn = tran.Connection)
             {
                 try
                 {
@@ -832,24 +832,24 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
                     if (!string.IsNullOrEmpty(fileid))
                     {
                         info = dao.GetByID(Guid.Parse(fileid));
-                        dao.Delete(info, dbHelper);
+                        dao.Delete(info, tran);
                     }
-                    dbHelper.Commit();
+                    tran.Commit();
 
                 }
                 catch (OperationExpection ex)
                 {
-                    if (dbHelper.Connection != null && dbHelper.Connection.State == System.Data.ConnectionState.Open)
+                    if (tran.Connection != null && tran.Connection.State == System.Data.ConnectionState.Open)
                     {
-                        dbHelper.Rollback();
-                        dbHelper.Dispose();
+                        tran.Rollback();
+                        tran.Dispose();
                     }
 
                     throw new APIException(ex.ErrorCode, ex.Message);
                 }
                 finally
                 {
-                    dbHelper.Dispose();
+                    tran.Dispose();
                 }
             }
 
