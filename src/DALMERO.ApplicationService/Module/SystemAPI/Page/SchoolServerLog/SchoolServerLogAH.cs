@@ -168,8 +168,8 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
             }
 
 
-            var dt = new SchoolBLL(CurrentUserInfo).GetSchoolList(StartRowIndex, EndRowIndex, condition, orderby);
-            return new { Table= dt.Tables[0], count = dt.Tables[1].Rows[0][0].ToString() };
+            var ds = new SchoolBLL(CurrentUserInfo).GetSchoolList(StartRowIndex, EndRowIndex, condition, orderby);
+            return new { Table= ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString() };
         }
         /// <summary>
         /// 获取学校服务日志
@@ -425,8 +425,8 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolServerLog
 
             if (string.IsNullOrEmpty(endDate)) { endDate = "2099-01-01"; }
 
-            var dt = new SchoolBLL(CurrentUserInfo).GetClientFinanceList(StartRowIndex, EndRowIndex, condition, orderby, beginDate, endDate);
-            return new { Table = dt.Tables[0], count = dt.Tables[1].Rows[0][0].ToString(), Total = dt.Tables[2] };
+            var ds = new SchoolBLL(CurrentUserInfo).GetClientFinanceList(StartRowIndex, EndRowIndex, condition, orderby, beginDate, endDate);
+            return new { Table = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), Total = ds.Tables[2] };
         }
         /// <summary>
         /// 客户订单详情 -产品信息
