@@ -59,8 +59,8 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolProduct
         /// <returns></returns>
         public object GetStructOneList(APIRequest<SchoolProductRP> pRequest)
         {
-            SchoolProductDAO _productDAO = new SchoolProductDAO(CurrentUserInfo);
-            return _productDAO.GetStructOneList().Tables[0];
+            SchoolProductDAO productDAO = new SchoolProductDAO(CurrentUserInfo);
+            return productDAO.GetStructOneList().Tables[0];
         }
         /// <summary>
         /// 获取大类商品下属二级分类名称
@@ -79,8 +79,8 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolProduct
                     strSqlAdd += " and ParentID=" + parentID;
                 }
             }
-            SchoolProductDAO _productDAO = new SchoolProductDAO(CurrentUserInfo);
-            return _productDAO.GetStructSecList(strSqlAdd).Tables[0];
+            SchoolProductDAO productDAO = new SchoolProductDAO(CurrentUserInfo);
+            return productDAO.GetStructSecList(strSqlAdd).Tables[0];
         }
         /// <summary>
         /// 获取大类商品下属三级分类名称
@@ -89,8 +89,8 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolProduct
         /// <returns></returns>
         public object GetStructThreeList(APIRequest<SchoolProductRP> pRequest)
         {
-            SchoolProductDAO _productDAO = new SchoolProductDAO(CurrentUserInfo);
-            return _productDAO.GetStructThreeList().Tables[0];
+            SchoolProductDAO productDAO = new SchoolProductDAO(CurrentUserInfo);
+            return productDAO.GetStructThreeList().Tables[0];
         }
         /// <summary>
         /// 获取客户类型
@@ -99,8 +99,8 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolProduct
         /// <returns></returns>
         public object GetClientList(APIRequest<SchoolProductRP> pRequest)
         {
-            SchoolProductDAO _productDAO = new SchoolProductDAO(CurrentUserInfo);
-            return _productDAO.GetClientList().Tables[0];
+            SchoolProductDAO productDAO = new SchoolProductDAO(CurrentUserInfo);
+            return productDAO.GetClientList().Tables[0];
         }
         /// <summary>
         /// 获取商品类别
@@ -109,8 +109,8 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolProduct
         /// <returns></returns>
         public object GetProductType(APIRequest<SchoolProductRP> pRequest)
         {
-            SchoolProductDAO _productDAO = new SchoolProductDAO(CurrentUserInfo);
-            return _productDAO.GetProductType().Tables[0];
+            SchoolProductDAO productDAO = new SchoolProductDAO(CurrentUserInfo);
+            return productDAO.GetProductType().Tables[0];
         }
         /// <summary>
         /// 商品大类统计
@@ -131,10 +131,10 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolProduct
                 endDate = "2099-01-01";
             }
             //获取所有大类名称以及统计
-            SchoolProductDAO _productDAO = new SchoolProductDAO(CurrentUserInfo);
-            DataSet dateSetInfo = _productDAO.GetInfoInTypeOne(beginDate, endDate);
-            DataTable dtOne = dateSetInfo.Tables[0];
-            DataTable dtSec = dateSetInfo.Tables[1];
+            SchoolProductDAO productDAO = new SchoolProductDAO(CurrentUserInfo);
+            DataSet dataSetInfo = productDAO.GetInfoInTypeOne(beginDate, endDate);
+            DataTable dtOne = dataSetInfo.Tables[0];
+            DataTable dtSec = dataSetInfo.Tables[1];
             //获取二级名称以及销量以及商品名称
             List<Object> listAllInfo = new List<Object>();
             List<Object> listInfoSec = new List<Object>();
@@ -227,12 +227,12 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolProduct
             {
                 orderBy += " ProductID ASC";
             }            
-            SchoolProductDAO _productDAO = new SchoolProductDAO(CurrentUserInfo);
-            DataSet dateSetInfo = _productDAO.GetDetailInTypeOne(structID, beginDate, endDate,strSqlAdd, begin, end, orderBy);
-            DataTable dtInfo = dateSetInfo.Tables[0];
-            DataTable dtStockInfo = dateSetInfo.Tables[1];
-            string TotalNum = dateSetInfo.Tables[2].Rows[0][0].ToString();
-            DataTable dtTypeAndUser = dateSetInfo.Tables[3];
+            SchoolProductDAO productDAO = new SchoolProductDAO(CurrentUserInfo);
+            DataSet dataSetInfo = productDAO.GetDetailInTypeOne(structID, beginDate, endDate,strSqlAdd, begin, end, orderBy);
+            DataTable dtInfo = dataSetInfo.Tables[0];
+            DataTable dtStockInfo = dataSetInfo.Tables[1];
+            string TotalNum = dataSetInfo.Tables[2].Rows[0][0].ToString();
+            DataTable dtTypeAndUser = dataSetInfo.Tables[3];
             return new
             {
                 ProInfo = dtInfo,
@@ -292,11 +292,11 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolProduct
             {
                 orderBy += " OrderDate desc";
             }
-            SchoolProductDAO _productDAO = new SchoolProductDAO(CurrentUserInfo);
-            DataSet dateSetInfo = _productDAO.GetSingleBuyInfo(productID, beginDate, endDate, strSqlAdd, begin, end, orderBy);
-            DataTable dtInfo = dateSetInfo.Tables[0];
-            string TotalNum = dateSetInfo.Tables[1].Rows[0][0].ToString();
-            DataTable dtClientinfo = dateSetInfo.Tables[2];
+            SchoolProductDAO productDAO = new SchoolProductDAO(CurrentUserInfo);
+            DataSet dataSetInfo = productDAO.GetSingleBuyInfo(productID, beginDate, endDate, strSqlAdd, begin, end, orderBy);
+            DataTable dtInfo = dataSetInfo.Tables[0];
+            string TotalNum = dataSetInfo.Tables[1].Rows[0][0].ToString();
+            DataTable dtClientinfo = dataSetInfo.Tables[2];
             return new
             {
                 SingleBuyInfo = dtInfo,
@@ -322,10 +322,10 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolProduct
             {
                 endDate = "2099-01-01";
             }
-            SchoolProductDAO _productDAO = new SchoolProductDAO(CurrentUserInfo);
-            DataSet dateSetInfo = _productDAO.GetInfoInTypeThree(beginDate, endDate);
-            DataTable dtOne = dateSetInfo.Tables[0];
-            DataTable dtSec = dateSetInfo.Tables[1];
+            SchoolProductDAO productDAO = new SchoolProductDAO(CurrentUserInfo);
+            DataSet dataSetInfo = productDAO.GetInfoInTypeThree(beginDate, endDate);
+            DataTable dtOne = dataSetInfo.Tables[0];
+            DataTable dtSec = dataSetInfo.Tables[1];
             List<Object> listAllInfo = new List<Object>();
             List<Object> listInfoSec = new List<Object>();
             if (dtOne.Rows.Count > 0)
@@ -415,12 +415,12 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.SchoolProduct
             {
                 orderBy += " ProductID ASC";
             }
-            SchoolProductDAO _productDAO = new SchoolProductDAO(CurrentUserInfo);
-            DataSet dateSetInfo = _productDAO.GetDetailInTypeThree(structName, beginDate, endDate, strSqlAdd, begin, end, orderBy);
-            DataTable dtInfo = dateSetInfo.Tables[0];
-            DataTable dtStockInfo = dateSetInfo.Tables[1];
-            string TotalNum = dateSetInfo.Tables[2].Rows[0][0].ToString();
-            DataTable dtTypeAndUser = dateSetInfo.Tables[3];
+            SchoolProductDAO productDAO = new SchoolProductDAO(CurrentUserInfo);
+            DataSet dataSetInfo = productDAO.GetDetailInTypeThree(structName, beginDate, endDate, strSqlAdd, begin, end, orderBy);
+            DataTable dtInfo = dataSetInfo.Tables[0];
+            DataTable dtStockInfo = dataSetInfo.Tables[1];
+            string TotalNum = dataSetInfo.Tables[2].Rows[0][0].ToString();
+            DataTable dtTypeAndUser = dataSetInfo.Tables[3];
             return new
             {
                 ProInfo = dtInfo,
