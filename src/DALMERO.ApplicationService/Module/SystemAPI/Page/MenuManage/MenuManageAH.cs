@@ -337,10 +337,10 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
         public object GetMenuPageList(APIRequest<MenuManageRP> pRequest)
         {
             var menu = new DAL.Module.MenuDAO(CurrentUserInfo);
-            var mainList = menu.GetMenuPageList();
-            var listTable = mainList.Tables[0];
-            var listChildTable = mainList.Tables[1];
-            List<object> qlist = new List<object>();
+            var ds = menu.GetMenuPageList();
+            var listTable = ds.Tables[0];
+            var listChildTable = ds.Tables[1];
+            List<object> menuPages = new List<object>();
             List<object> child = new List<object>();
             foreach (DataRow row in listTable.Rows)
             {
@@ -359,14 +359,14 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
                         });
                     }
                 }
-                qlist.Add(new
+                menuPages.Add(new
                 {
                     FatherClass = row["MenuName"].ToString(),
                     MenuIcon = row["SpeClass"].ToString(),
                     childClass = child
                 });
             }
-            return qlist;
+            return menuPages;
         }
 
         /// <summary>
@@ -377,11 +377,11 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
         public object GetMineMenuList(APIRequest<MenuManageRP> pRequest)
         {
             var menu = new DAL.Module.MenuDAO(CurrentUserInfo);
-            var mainList = menu.GetMineMenuList();
+            var ds = menu.GetMineMenuList();
             return new
             {
-                listTable = mainList.Tables[0],
-                childTable = mainList.Tables[1]
+                listTable = ds.Tables[0],
+                childTable = ds.Tables[1]
             };
         }
 
@@ -421,11 +421,11 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
             }
 
             var menu = new DAL.Module.MenuDAO(CurrentUserInfo);
-            var mainList = menu.GetMineMenuList(RecordBegin, RecordEnd, subStr);
+            var ds = menu.GetMineMenuList(RecordBegin, RecordEnd, subStr);
             return new
             {
-                listTable = mainList.Tables[0],
-                TotalCount = mainList.Tables[1].Rows[0][0].ToString()
+                listTable = ds.Tables[0],
+                TotalCount = ds.Tables[1].Rows[0][0].ToString()
             };
         }
 
@@ -437,18 +437,18 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
         public object GetResAndNews(APIRequest<MenuManageRP> pRequest)
         {
             var PersonID = pRequest.Parameters.PersonID;
-            var userapp = new DAL.Module.MenuDAO(CurrentUserInfo);
-            var userTable = userapp.GetResAndNews(PersonID);
+            var menuDAO = new DAL.Module.MenuDAO(CurrentUserInfo);
+            var ds = menuDAO.GetResAndNews(PersonID);
             //图片
-            var pictures = userTable.Tables[0];
+            var pictures = ds.Tables[0];
             //学校名称
-            var schoolName = userTable.Tables[1];
+            var schoolName = ds.Tables[1];
             //课程列表
-            var cList = userTable.Tables[2];
+            var cList = ds.Tables[2];
             //新闻列表
-            var nList = userTable.Tables[3];
+            var nList = ds.Tables[3];
             //主页小应用
-            var mList = userTable.Tables[4];
+            var mList = ds.Tables[4];
             return new
             {
                 pictures = pictures,
@@ -466,16 +466,16 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
         public object GetAccountResInfo(APIRequest<MenuManageRP> pRequest)
         {
             var PersonID = pRequest.Parameters.PersonID;
-            var userapp = new DAL.Module.MenuDAO(CurrentUserInfo);
-            var userTable = userapp.GetAccountResInfo(PersonID);
-            var uinfo = userTable.Tables[0];
-            var orgNameTable = userTable.Tables[1];
-            var arealist = userTable.Tables[2];
+            var menuDAO = new DAL.Module.MenuDAO(CurrentUserInfo);
+            var ds = menuDAO.GetAccountResInfo(PersonID);
+            var personTable = ds.Tables[0];
+            var orgNameTable = ds.Tables[1];
+            var areaTable = ds.Tables[2];
             string orgNames = "";
             string buNames = "";
-            object ininfo = new object();
-            List<string> blist = new List<string>();
-            if (uinfo.Rows.Count > 0)
+            object accountInfo = new object();
+            List<string> bumenNames = new List<string>();
+            if (personTable.Rows.Count > 0)
             {
                 for (int i = 0; i < orgNameTable.Rows.Count; i++)
                 {
@@ -484,36 +484,36 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
                         orgNames = orgNames + ",";
                     }
                     orgNames = orgNames + orgNameTable.Rows[i]["OrgName"].ToString();
-                    if (!blist.Contains(orgNameTable.Rows[i]["BumenName"].ToString()))
+                    if (!bumenNames.Contains(orgNameTable.Rows[i]["BumenName"].ToString()))
                     {
-                        blist.Add(orgNameTable.Rows[i]["BumenName"].ToString());
+                        bumenNames.Add(orgNameTable.Rows[i]["BumenName"].ToString());
                     }
                 }
-                for (int j = 0; j < blist.Count; j++)
+                for (int j = 0; j < bumenNames.Count; j++)
                 {
                     if (j != 0)
                     {
                         buNames = buNames + ",";
                     }
-                    buNames = buNames + blist[j];
+                    buNames = buNames + bumenNames[j];
                 }
-                ininfo = new
+                accountInfo = new
                 {
-                    TID = uinfo.Rows[0]["PersonID"].ToString(),
-                    Username = uinfo.Rows[0]["Username"].ToString(),
-                    RealName = uinfo.Rows[0]["RealName"].ToString(),
-                    SexValue = uinfo.Rows[0]["Sex"].ToString(),
-                    Phone = uinfo.Rows[0]["PhoneNo"].ToString(),
-                    IsActivation = uinfo.Rows[0]["IsActivation"].ToString(),
-                    DeadlineTimestamp = uinfo.Rows[0]["ActivateEndDate"].ToString(),
-                    HeadImg = uinfo.Rows[0]["ImgUrl"].ToString(),
-                    IsRenew = uinfo.Rows[0]["IsRenew"].ToString(),
+                    TID = personTable.Rows[0]["PersonID"].ToString(),
+                    Username = personTable.Rows[0]["Username"].ToString(),
+                    RealName = personTable.Rows[0]["RealName"].ToString(),
+                    SexValue = personTable.Rows[0]["Sex"].ToString(),
+                    Phone = personTable.Rows[0]["PhoneNo"].ToString(),
+                    IsActivation = personTable.Rows[0]["IsActivation"].ToString(),
+                    DeadlineTimestamp = personTable.Rows[0]["ActivateEndDate"].ToString(),
+                    HeadImg = personTable.Rows[0]["ImgUrl"].ToString(),
+                    IsRenew = personTable.Rows[0]["IsRenew"].ToString(),
                     OrgName = orgNames,
                     BumenName = buNames,
-                    collageArea = arealist
+                    collageArea = areaTable
                 };
             }
-            return ininfo;
+            return accountInfo;
         }
 
         /// <summary>
@@ -543,11 +543,11 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
                     strWhere = " and PageName not in ('校务表单')";
                 }
             }
-            var userapp = new DAL.Module.MenuDAO(CurrentUserInfo);
+            var menuDAO = new DAL.Module.MenuDAO(CurrentUserInfo);
 
-            var userTable = userapp.GetMainPageOther(strWhere);
-            var Table = userTable.Tables[0];
-            var urlTable = userTable.Tables[1];
+            var ds = menuDAO.GetMainPageOther(strWhere);
+            var Table = ds.Tables[0];
+            var urlTable = ds.Tables[1];
             return new
             {
                 Table = Table,
