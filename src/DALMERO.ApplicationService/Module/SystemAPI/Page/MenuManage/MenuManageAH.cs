@@ -565,65 +565,65 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
             List<SaveData> menuInfo = pRequest.Parameters.SaveData;
             //请求参数
             string result = "";
-            var dbConnection = new TransactionHelper(CurrentUserInfo).CreateTransaction();
-            using (dbConnection.Connection)
+            var tran = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+            using (tran.Connection)
             {
                 try
                 {
-                    Entity.SMS01_SystemMenuInfo SMSNInfo = new Entity.SMS01_SystemMenuInfo();
+                    Entity.SMS01_SystemMenuInfo menuEntity = new Entity.SMS01_SystemMenuInfo();
                     Entity.SMS01_SystemMenuInfo model = new Entity.SMS01_SystemMenuInfo();
-                    SMS01_SystemMenuDAO SMI01 = new SMS01_SystemMenuDAO(CurrentUserInfo);
+                    SMS01_SystemMenuDAO menuDAO = new SMS01_SystemMenuDAO(CurrentUserInfo);
                     foreach (var item in menuInfo)
                     {
 
-                        SMSNInfo = new Entity.SMS01_SystemMenuInfo();
+                        menuEntity = new Entity.SMS01_SystemMenuInfo();
                         model = new Entity.SMS01_SystemMenuInfo();
                         //编辑
                         if (!string.IsNullOrEmpty(item.TID))
                         {
-                            SMSNInfo = SMI01.GetByID(Guid.Parse(item.TID));
+                            menuEntity = menuDAO.GetByID(Guid.Parse(item.TID));
                         }
                         else
                         {
-                            SMSNInfo.TID = Guid.NewGuid();
+                            menuEntity.TID = Guid.NewGuid();
                         }
-                        SMSNInfo.MenuName = item.MenuName;
-                        SMSNInfo.MenuUrl = item.MenuUrl;
+                        menuEntity.MenuName = item.MenuName;
+                        menuEntity.MenuUrl = item.MenuUrl;
                         if (!string.IsNullOrEmpty(item.ParentID))
                         {
-                            SMSNInfo.ParentID = item.ParentID;
+                            menuEntity.ParentID = item.ParentID;
                         }
-                        SMSNInfo.Remark = item.Remark;
-                        SMSNInfo.sort = item.sort;
-                        SMSNInfo.SpeClass = item.SpeClass;
-                        SMSNInfo.Level = item.Level;
-                        SMSNInfo.ImgUrl = item.ImgUrl;
+                        menuEntity.Remark = item.Remark;
+                        menuEntity.sort = item.sort;
+                        menuEntity.SpeClass = item.SpeClass;
+                        menuEntity.Level = item.Level;
+                        menuEntity.ImgUrl = item.ImgUrl;
                         //编辑
                         if (!string.IsNullOrEmpty(item.TID))
                         {
-                            SMI01.UpdateNotNull(SMSNInfo, dbConnection);
+                            menuDAO.UpdateNotNull(menuEntity, tran);
                         }
                         //新增
                         else
                         {
-                            SMI01.Create(SMSNInfo, dbConnection);
+                            menuDAO.Create(menuEntity, tran);
                         }
                     }
                     //提交事物
-                    dbConnection.Commit();
+                    tran.Commit();
                 }
                 catch (DALMERO.BLL.Common.OperationExpection opExp)
                 {
-                    if (dbConnection.Connection != null && dbConnection.Connection.State == ConnectionState.Open)
+                    if (tran.Connection != null && tran.Connection.State == ConnectionState.Open)
                     {
-                        dbConnection.Rollback();
-                        dbConnection.Dispose();
+                        tran.Rollback();
+                        tran.Dispose();
                     }
                     throw new APIException(opExp.ErrorCode, opExp.Message);
                 }
                 finally
                 {
-                    dbConnection.Dispose();
+                    tran.Dispose();
                 }
             }
             return result;
@@ -638,33 +638,33 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
         {
             string menuid = pRequest.Parameters.MenuID;
 
-            var dbConnection = new TransactionHelper(CurrentUserInfo).CreateTransaction();
-            using (dbConnection.Connection)
+            var tran = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+            using (tran.Connection)
             {
                 try
                 {
                     Entity.SMS01_SystemMenuInfo model = new Entity.SMS01_SystemMenuInfo();
-                    SMS01_SystemMenuDAO SMI01 = new SMS01_SystemMenuDAO(CurrentUserInfo);
+                    SMS01_SystemMenuDAO menuDAO = new SMS01_SystemMenuDAO(CurrentUserInfo);
                     if (!string.IsNullOrEmpty(menuid))
                     {
-                        model = SMI01.GetByID(Guid.Parse(menuid));
-                        SMI01.Delete(model, dbConnection);
+                        model = menuDAO.GetByID(Guid.Parse(menuid));
+                        menuDAO.Delete(model, tran);
                     }
                     //提交事物
-                    dbConnection.Commit();
+                    tran.Commit();
                 }
                 catch (DALMERO.BLL.Common.OperationExpection opExp)
                 {
-                    if (dbConnection.Connection != null && dbConnection.Connection.State == ConnectionState.Open)
+                    if (tran.Connection != null && tran.Connection.State == ConnectionState.Open)
                     {
-                        dbConnection.Rollback();
-                        dbConnection.Dispose();
+                        tran.Rollback();
+                        tran.Dispose();
                     }
                     throw new APIException(opExp.ErrorCode, opExp.Message);
                 }
                 finally
                 {
-                    dbConnection.Dispose();
+                    tran.Dispose();
                 }
             }
             return new EmptyResponseData();
@@ -677,65 +677,65 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
         /// <returns></returns>
         public object SaveOrg(APIRequest<MenuManageRP> pRequest)
         {
-            List<SaveOrg> OrgInfo = pRequest.Parameters.SaveOrg;
+            List<SaveOrg> orgs = pRequest.Parameters.SaveOrg;
             string result = "";
-            var dbConnection = new TransactionHelper(CurrentUserInfo).CreateTransaction();
-            using (dbConnection.Connection)
+            var tran = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+            using (tran.Connection)
             {
                 try
                 {
-                    Entity.SMS05_OrganizationInfo SMSOInfo = new Entity.SMS05_OrganizationInfo();
-                    SMS05_OrganizationDAO SSO01 = new SMS05_OrganizationDAO(CurrentUserInfo);
-                    foreach (var item in OrgInfo)
+                    Entity.SMS05_OrganizationInfo orgEntity = new Entity.SMS05_OrganizationInfo();
+                    SMS05_OrganizationDAO orgDAO = new SMS05_OrganizationDAO(CurrentUserInfo);
+                    foreach (var item in orgs)
                     {
-                        SMSOInfo = new Entity.SMS05_OrganizationInfo();
+                        orgEntity = new Entity.SMS05_OrganizationInfo();
                         //编辑
                         if (!string.IsNullOrEmpty(item.TID))
                         {
-                            SMSOInfo = SSO01.GetByID(Guid.Parse(item.TID));
+                            orgEntity = orgDAO.GetByID(Guid.Parse(item.TID));
                         }
                         else
                         {
-                            SMSOInfo.TID = Guid.NewGuid();
+                            orgEntity.TID = Guid.NewGuid();
                         }
-                        SMSOInfo.OrgName = item.OrgName;
-                        SMSOInfo.sort = item.Sort;
+                        orgEntity.OrgName = item.OrgName;
+                        orgEntity.sort = item.Sort;
                         if (!string.IsNullOrEmpty(item.ParentID)&&item.ParentID!="-1")
                         {
-                            SMSOInfo.ParentID = item.ParentID;
-                            SMSOInfo.Level = "3";
+                            orgEntity.ParentID = item.ParentID;
+                            orgEntity.Level = "3";
                         }
                         else
                         {
-                            SMSOInfo.ParentID = "0EE30540-6857-4458-A274-AB557E9A38EE";
-                            SMSOInfo.Level = "2";
+                            orgEntity.ParentID = "0EE30540-6857-4458-A274-AB557E9A38EE";
+                            orgEntity.Level = "2";
                         }
                         //编辑
                         if (!string.IsNullOrEmpty(item.TID))
                         {
-                            SSO01.UpdateNotNull(SMSOInfo, dbConnection);
+                            orgDAO.UpdateNotNull(orgEntity, tran);
                         }
                         //新增
                         else
                         {
-                            SSO01.Create(SMSOInfo, dbConnection);
+                            orgDAO.Create(orgEntity, tran);
                         }
                     }
                     //提交事物
-                    dbConnection.Commit();
+                    tran.Commit();
                 }
                 catch (DALMERO.BLL.Common.OperationExpection opExp)
                 {
-                    if (dbConnection.Connection != null && dbConnection.Connection.State == ConnectionState.Open)
+                    if (tran.Connection != null && tran.Connection.State == ConnectionState.Open)
                     {
-                        dbConnection.Rollback();
-                        dbConnection.Dispose();
+                        tran.Rollback();
+                        tran.Dispose();
                     }
                     throw new APIException(opExp.ErrorCode, opExp.Message);
                 }
                 finally
                 {
-                    dbConnection.Dispose();
+                    tran.Dispose();
                 }
             }
             return result;
@@ -749,41 +749,41 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
         public object SaveOrgMenu(APIRequest<MenuManageRP> pRequest)
         {
             SaveRela OrgInfo = pRequest.Parameters.SaveRela;
-            var dbConnection = new TransactionHelper(CurrentUserInfo).CreateTransaction();
-            using (dbConnection.Connection)
+            var tran = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+            using (tran.Connection)
             {
                 try
                 {
-                    Entity.SMS06_Org_MenuInfo SMOMI = new Entity.SMS06_Org_MenuInfo();
-                    SMS06_Org_MenuDAO SOM06 = new SMS06_Org_MenuDAO(CurrentUserInfo);
+                    Entity.SMS06_Org_MenuInfo orgMenu = new Entity.SMS06_Org_MenuInfo();
+                    SMS06_Org_MenuDAO orgMenuDAO = new SMS06_Org_MenuDAO(CurrentUserInfo);
                     //先删除菜单
-                    SOM06.DeleteByOrgID(OrgInfo.OrgID.ToString(), dbConnection);
+                    orgMenuDAO.DeleteByOrgID(OrgInfo.OrgID.ToString(), tran);
                     if (!string.IsNullOrEmpty(OrgInfo.OrgID))
                     {
                         foreach (var item in OrgInfo.ListMenuID)
                         {
-                            SMOMI = new Entity.SMS06_Org_MenuInfo();
-                            SMOMI.TID = Guid.NewGuid();
-                            SMOMI.OrgID = OrgInfo.OrgID;
-                            SMOMI.MenuID = item;
-                            SOM06.Create(SMOMI, dbConnection);
+                            orgMenu = new Entity.SMS06_Org_MenuInfo();
+                            orgMenu.TID = Guid.NewGuid();
+                            orgMenu.OrgID = OrgInfo.OrgID;
+                            orgMenu.MenuID = item;
+                            orgMenuDAO.Create(orgMenu, tran);
                         }
                     }
                     //提交事物
-                    dbConnection.Commit();
+                    tran.Commit();
                 }
                 catch (DALMERO.BLL.Common.OperationExpection opExp)
                 {
-                    if (dbConnection.Connection != null && dbConnection.Connection.State == ConnectionState.Open)
+                    if (tran.Connection != null && tran.Connection.State == ConnectionState.Open)
                     {
-                        dbConnection.Rollback();
-                        dbConnection.Dispose();
+                        tran.Rollback();
+                        tran.Dispose();
                     }
                     throw new APIException(opExp.ErrorCode, opExp.Message);
                 }
                 finally
                 {
-                    dbConnection.Dispose();
+                    tran.Dispose();
                 }
             }
             return new EmptyResponseData();
@@ -809,28 +809,28 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
             var PersonID = pRequest.Parameters.PersonID;
             var MenuID = pRequest.Parameters.MenuID;
             string result = "";
-            var dbConnection = new TransactionHelper(CurrentUserInfo).CreateTransaction();
-            using (dbConnection.Connection)
+            var tran = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+            using (tran.Connection)
             {
                 try
                 {
                     var menu = new DAL.Module.MenuDAO(CurrentUserInfo);
-                    menu.SavePersonalMenu(PersonID, MenuID, dbConnection);
+                    menu.SavePersonalMenu(PersonID, MenuID, tran);
                     //提交事物
-                    dbConnection.Commit();
+                    tran.Commit();
                 }
                 catch (DALMERO.BLL.Common.OperationExpection opExp)
                 {
-                    if (dbConnection.Connection != null && dbConnection.Connection.State == ConnectionState.Open)
+                    if (tran.Connection != null && tran.Connection.State == ConnectionState.Open)
                     {
-                        dbConnection.Rollback();
-                        dbConnection.Dispose();
+                        tran.Rollback();
+                        tran.Dispose();
                     }
                     throw new APIException(opExp.ErrorCode, opExp.Message);
                 }
                 finally
                 {
-                    dbConnection.Dispose();
+                    tran.Dispose();
                 }
             }
             return result;
@@ -845,8 +845,8 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
         public object InitSystem(APIRequest<MenuManageRP> pRequest)
         {
             var SchoolCode = pRequest.Parameters.SchoolCode;
-            var dbConnection = new TransactionHelper(CurrentUserInfo).CreateTransaction();
-            using (dbConnection.Connection)
+            var tran = new TransactionHelper(CurrentUserInfo).CreateTransaction();
+            using (tran.Connection)
             {
                 try
                 {
@@ -855,16 +855,16 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
                 }
                 catch (DALMERO.BLL.Common.OperationExpection opExp)
                 {
-                    if (dbConnection.Connection != null && dbConnection.Connection.State == ConnectionState.Open)
+                    if (tran.Connection != null && tran.Connection.State == ConnectionState.Open)
                     {
-                        dbConnection.Rollback();
-                        dbConnection.Dispose();
+                        tran.Rollback();
+                        tran.Dispose();
                     }
                     throw new APIException(opExp.ErrorCode, opExp.Message);
                 }
                 finally
                 {
-                    dbConnection.Dispose();
+                    tran.Dispose();
                 }
             }
             return new EmptyResponseData();
