@@ -335,7 +335,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
         public object SaveOrg(APIRequest<OrgManageRP> pRequest)
         {
             SaveData saveModel = pRequest.Parameters.SaveData;
-            string outType = "";
+            string orgID = "";
             IDbTransaction pTran = new TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (pTran.Connection)
             {
@@ -343,38 +343,38 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                 {
                     //插入组织结构
                     MS05_OrganizationDAO orgDAO = new MS05_OrganizationDAO(CurrentUserInfo);
-                    MS05_OrganizationInfo save = new MS05_OrganizationInfo();
-                    MS05_OrganizationInfo saveInfo = new MS05_OrganizationInfo();
+                    MS05_OrganizationInfo org = new MS05_OrganizationInfo();
+                    MS05_OrganizationInfo existing = new MS05_OrganizationInfo();
                     if (!string.IsNullOrEmpty(saveModel.TID))
-                        saveInfo = orgDAO.GetByID(Guid.Parse(saveModel.TID));
+                        existing = orgDAO.GetByID(Guid.Parse(saveModel.TID));
                     else
-                        saveInfo = null;
+                        existing = null;
                     //判断是否存在此组织结构
-                    if (saveInfo != null)
+                    if (existing != null)
                     {
-                        save = saveInfo;
+                        org = existing;
                     }
                     else
                     {
-                        save.TID = Guid.NewGuid();
+                        org.TID = Guid.NewGuid();
                     }
 
-                    save.OrgName = saveModel.OrgName;
-                    save.Level = saveModel.Level;
-                    save.ParentID = saveModel.ParentID;
-                    save.sort = saveModel.sort;
+                    org.OrgName = saveModel.OrgName;
+                    org.Level = saveModel.Level;
+                    org.ParentID = saveModel.ParentID;
+                    org.sort = saveModel.sort;
 
                     //判断是否存在此组织结构
-                    if (saveInfo != null)
+                    if (existing != null)
                     {
-                        orgDAO.UpdateNotNull(save, pTran);
+                        orgDAO.UpdateNotNull(org, pTran);
 
                     }
                     else
                     {
-                        orgDAO.Create(save, pTran);
+                        orgDAO.Create(org, pTran);
                     }
-                    outType = save.TID.ToString();
+                    orgID = org.TID.ToString();
                     pTran.Commit();
                 }
                 catch (OperationExpection ex)
@@ -391,7 +391,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                     pTran.Dispose();
                 }
             }
-            return outType;
+            return orgID;
         }
         public object DeleteOrg(APIRequest<OrgManageRP> pRequest)
         {
@@ -402,21 +402,21 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                 try
                 {
                     MS05_OrganizationDAO orgDAO = new MS05_OrganizationDAO(CurrentUserInfo);
-                    TS05_01_Menu_OrgDAO pmenuDAO = new TS05_01_Menu_OrgDAO(CurrentUserInfo);
-                    TS05_02_Person_OrgDAO pOrgDao = new TS05_02_Person_OrgDAO(CurrentUserInfo);
-                    MS05_OrganizationInfo save = new MS05_OrganizationInfo();
-                    MS05_OrganizationInfo saveInfo = new MS05_OrganizationInfo();
+                    TS05_01_Menu_OrgDAO menuOrgDAO = new TS05_01_Menu_OrgDAO(CurrentUserInfo);
+                    TS05_02_Person_OrgDAO personOrgDAO = new TS05_02_Person_OrgDAO(CurrentUserInfo);
+                    MS05_OrganizationInfo org = new MS05_OrganizationInfo();
+                    MS05_OrganizationInfo existing = new MS05_OrganizationInfo();
                     if (!string.IsNullOrEmpty(orgID))
-                        saveInfo = orgDAO.GetByID(Guid.Parse(orgID));
+                        existing = orgDAO.GetByID(Guid.Parse(orgID));
                     else
-                        saveInfo = null;
+                        existing = null;
                     //判断是否存在此组织结构
-                    if (saveInfo != null)
+                    if (existing != null)
                     {
-                        save = saveInfo;
-                        orgDAO.Delete(save, pTran);
-                        pmenuDAO.DeleteByOrgID(save.TID.ToString(), pTran);
-                        pOrgDao.DeleteByOrgID(save.TID.ToString(), pTran);
+                        org = existing;
+                        orgDAO.Delete(org, pTran);
+                        menuOrgDAO.DeleteByOrgID(org.TID.ToString(), pTran);
+                        personOrgDAO.DeleteByOrgID(org.TID.ToString(), pTran);
                     }
                     pTran.Commit();
                 }
@@ -447,19 +447,19 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                 try
                 {
                     TS05_01_Menu_OrgInfo menuInfo = new TS05_01_Menu_OrgInfo();
-                    TS05_01_Menu_OrgDAO pmenuDAO = new TS05_01_Menu_OrgDAO(CurrentUserInfo);
+                    TS05_01_Menu_OrgDAO menuOrgDAO = new TS05_01_Menu_OrgDAO(CurrentUserInfo);
                     //删除之前的机构菜单关系
-                    pmenuDAO.DeleteByOrgID(saveModel.OrgID, pTran);
+                    menuOrgDAO.DeleteByOrgID(saveModel.OrgID, pTran);
                     if (!string.IsNullOrEmpty(saveModel.OrgID) && !string.IsNullOrEmpty(saveModel.MenuID))
                     {
-                        foreach (string menuStr in saveModel.MenuID.Split(','))
+                        foreach (string menuID in saveModel.MenuID.Split(','))
                         {
                             //插入新的机构菜单关系
                             menuInfo = new TS05_01_Menu_OrgInfo();
                             menuInfo.TID = Guid.NewGuid();
                             menuInfo.OrgID = saveModel.OrgID;
-                            menuInfo.MenuID = menuStr;
-                            pmenuDAO.Create(menuInfo, pTran);
+                            menuInfo.MenuID = menuID;
+                            menuOrgDAO.Create(menuInfo, pTran);
                         }
                     }
                     pTran.Commit();
@@ -490,8 +490,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
             {
                 try
                 {
-                    TS05_02_Person_OrgInfo pOrgInfo = new TS05_02_Person_OrgInfo();
-                    TS05_02_Person_OrgDAO pOrgDao = new TS05_02_Person_OrgDAO(CurrentUserInfo);
+                    TS05_02_Person_OrgInfo personOrg = new TS05_02_Person_OrgInfo();
+                    TS05_02_Person_OrgDAO personOrgDAO = new TS05_02_Person_OrgDAO(CurrentUserInfo);
                     //删除之前的机构人员关系
                     List<string> pidList = new List<string>();
                     foreach (string pid in (saveModel.PersonID ?? "").Split(','))
@@ -499,7 +499,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                         pidList.Add(pid);
                     }
 
-                    pOrgDao.DeleteByPersonID(pidList, pTran);
+                    personOrgDAO.DeleteByPersonID(pidList, pTran);
                     if (!string.IsNullOrEmpty(saveModel.OrgID))
                     {
                         foreach (string orgid in saveModel.OrgID.Split(','))
@@ -511,11 +511,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.OrgManage
                                     if (!string.IsNullOrEmpty(pid))
                                     {
                                         //插入新的机构人员关系
-                                        pOrgInfo = new TS05_02_Person_OrgInfo();
-                                        pOrgInfo.TID = Guid.NewGuid();
-                                        pOrgInfo.OrgID = orgid;
-                                        pOrgInfo.PersonID = pid;
-                                        pOrgDao.Create(pOrgInfo, pTran);
+                                        personOrg = new TS05_02_Person_OrgInfo();
+                                        personOrg.TID = Guid.NewGuid();
+                                        personOrg.OrgID = orgid;
+                                        personOrg.PersonID = pid;
+                                        personOrgDAO.Create(personOrg, pTran);
                                     }
                                 }
                             }
