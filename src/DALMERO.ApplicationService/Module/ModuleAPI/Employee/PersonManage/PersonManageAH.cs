@@ -11,18 +11,18 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.PersonManage
     {
         protected override PersonManageRD ProcessRequest(APIRequest<PersonManageRP> pRequest)
         {
-            object obj = null;
+            object result = null;
             switch (CurrentUserInfo.Behavior)
             {
                 case "GetEmployeeList":
-                    obj = GetEmployeeList(pRequest);
+                    result = GetEmployeeList(pRequest);
                     break;
                 case "SavePersonInfo":
-                    obj = SavePersonInfo(pRequest);
+                    result = SavePersonInfo(pRequest);
                     break;
             }
             PersonManageRD rd = new PersonManageRD();
-            rd.Datas = obj;
+            rd.Datas = result;
 
             return rd;
         }
@@ -44,7 +44,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.PersonManage
         public object SavePersonInfo(APIRequest<PersonManageRP> pRequest)
         {
             var pInfo = pRequest.Parameters.SaveData;
-            string personStr = "";
+            string personID = "";
             IDbTransaction trans = new TransactionHelper(this.CurrentUserInfo).CreateTransaction();
             using (trans.Connection)
             {
@@ -52,7 +52,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.PersonManage
                 {
                     DALMERO.DAL.MS07_CMSPersonInfoDAO dal = new DALMERO.DAL.MS07_CMSPersonInfoDAO(this.CurrentUserInfo);
                     dal.UpdateNotNull(new MS07_CMSPersonInfoInfo { TID = Guid.Parse(pInfo.PersonID), PhotoUrl = pInfo.ImgUrl }, trans);
-                    personStr = pInfo.PersonID;
+                    personID = pInfo.PersonID;
                     trans.Commit();
                 }
                 catch (DALMERO.BLL.Common.OperationExpection ex)
@@ -69,7 +69,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.PersonManage
                     trans.Dispose();
                 }
             }
-            return personStr;
+            return personID;
         }
     }
 }

@@ -12,30 +12,30 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.Salary
     {
         protected override SalaryRD ProcessRequest(APIRequest<SalaryRP> pRequest)
         {
-            object obj = null;
+            object result = null;
             switch (CurrentUserInfo.Behavior)
             {
                 case "GetSalaryList"://工资列表查询
-                    obj = GetSalaryList(pRequest);
+                    result = GetSalaryList(pRequest);
                     break;
                 case "GetOrganizationList"://获取部门树
-                    obj = GetOrganizationList(pRequest);
+                    result = GetOrganizationList(pRequest);
                     break;
                 case "GetSalaryReportList":
-                    obj = GetSalaryReportList(pRequest);
+                    result = GetSalaryReportList(pRequest);
                     break;
                 case "GetBounsReportList":
-                    obj = GetBounsReportList(pRequest);
+                    result = GetBounsReportList(pRequest);
                     break;
                 case "SaveSalary":
-                    obj = SaveSalary(pRequest);
+                    result = SaveSalary(pRequest);
                     break;
                 case "ExportSalary":
-                    obj = ExportSalary(pRequest);
+                    result = ExportSalary(pRequest);
                     break;
             }
             SalaryRD rd = new SalaryRD();
-            rd.Datas = obj;
+            rd.Datas = result;
 
             return rd;
         }
@@ -172,22 +172,22 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.Salary
             int PageNum = 10000000;
             EmployeeManageBLL bll = new EmployeeManageBLL(this.CurrentUserInfo);
             var result = bll.GetSalaryListByLabelDate(LabelDate, PageIndex, PageNum, "", "", "").Tables[0];
-            List<DALMERO.BLL.Module.ExportBLL.HeadColumns> headList1 = new List<DALMERO.BLL.Module.ExportBLL.HeadColumns>();
-            headList1.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "员工姓名", colspan = 2, rowspan = 1, HeadID = "PersonName" });
-            headList1.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "账号", colspan = 2, rowspan = 1, HeadID = "Username" });
-            headList1.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "部门", colspan = 2, rowspan = 1, HeadID = "OrganizationName" });
-            headList1.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "职位", colspan = 2, rowspan = 1, HeadID = "PositionName" });
-            headList1.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "基本工资", colspan = 2, rowspan = 1, HeadID = "Salary" });
-            headList1.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学费收入", colspan = 2, rowspan = 1, HeadID = "SaleAmount" });
-            headList1.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学费提成", colspan = 2, rowspan = 1, HeadID = "SaleCommission" });
-            headList1.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "课耗收入", colspan = 2, rowspan = 1, HeadID = "NamingAmount" });
-            headList1.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "课耗提成", colspan = 2, rowspan = 1, HeadID = "NamingCommission" });
-            headList1.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "奖金补贴", colspan = 2, rowspan = 1, HeadID = "BonusMoney" });
-            headList1.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "费用", colspan = 2, rowspan = 1, HeadID = "FeeMoney" });
-            headList1.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "合计工资", colspan = 2, rowspan = 1, HeadID = "TotalSalary" });
-            headList1.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "备注", colspan = 2, rowspan = 1, HeadID = "Remark" });
+            List<DALMERO.BLL.Module.ExportBLL.HeadColumns> headColumns = new List<DALMERO.BLL.Module.ExportBLL.HeadColumns>();
+            headColumns.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "员工姓名", colspan = 2, rowspan = 1, HeadID = "PersonName" });
+            headColumns.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "账号", colspan = 2, rowspan = 1, HeadID = "Username" });
+            headColumns.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "部门", colspan = 2, rowspan = 1, HeadID = "OrganizationName" });
+            headColumns.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "职位", colspan = 2, rowspan = 1, HeadID = "PositionName" });
+            headColumns.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "基本工资", colspan = 2, rowspan = 1, HeadID = "Salary" });
+            headColumns.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学费收入", colspan = 2, rowspan = 1, HeadID = "SaleAmount" });
+            headColumns.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学费提成", colspan = 2, rowspan = 1, HeadID = "SaleCommission" });
+            headColumns.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "课耗收入", colspan = 2, rowspan = 1, HeadID = "NamingAmount" });
+            headColumns.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "课耗提成", colspan = 2, rowspan = 1, HeadID = "NamingCommission" });
+            headColumns.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "奖金补贴", colspan = 2, rowspan = 1, HeadID = "BonusMoney" });
+            headColumns.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "费用", colspan = 2, rowspan = 1, HeadID = "FeeMoney" });
+            headColumns.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "合计工资", colspan = 2, rowspan = 1, HeadID = "TotalSalary" });
+            headColumns.Add(new DALMERO.BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "备注", colspan = 2, rowspan = 1, HeadID = "Remark" });
             List<DALMERO.BLL.Module.ExportBLL.Head> headerList = new List<DALMERO.BLL.Module.ExportBLL.Head>();
-            headerList.Add(new DALMERO.BLL.Module.ExportBLL.Head { Rows = headList1 });
+            headerList.Add(new DALMERO.BLL.Module.ExportBLL.Head { Rows = headColumns });
             return new DALMERO.BLL.Module.ExportBLL(this.CurrentUserInfo).ExportToExcel("员工薪资", headerList, result);
         }
 
