@@ -84,9 +84,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.DtGroup
         public object GetGroupListInfo(APIRequest<DtGroupRP> pRequest)
         {
             #region  参数
-            string labelDate = pRequest.Parameters.OrganizationID;
-            int 页索引 = pRequest.Parameters.PageIndex;
-            int 页记录数量 = pRequest.Parameters.PageNum;
+            string organizationID = pRequest.Parameters.OrganizationID;
+            int pageIndex = pRequest.Parameters.PageIndex;
+            int pageNum = pRequest.Parameters.PageNum;
             #endregion
 
             return new EmployeeManageBLL(CurrentUserInfo).GetGroupListInfo().Tables[0];
@@ -133,61 +133,61 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.DtGroup
                 {
                     #region 保存情况信息
                     MS42_DepartmentGroupDAO dao = new MS42_DepartmentGroupDAO(CurrentUserInfo);
-                    MS42_DepartmentGroupInfo objinfo = new MS42_DepartmentGroupInfo();
-                    MS42_DepartmentGroupInfo infoByID;
-                    TS42_01_GroupMemberDAO ts42_01_dao = new TS42_01_GroupMemberDAO(CurrentUserInfo);
+                    MS42_DepartmentGroupInfo group = new MS42_DepartmentGroupInfo();
+                    MS42_DepartmentGroupInfo existing;
+                    TS42_01_GroupMemberDAO memberDAO = new TS42_01_GroupMemberDAO(CurrentUserInfo);
                     #region 群组基本信息
                     if (saveData.TID != "" && saveData.TID != null)
                     {
-                        infoByID = dao.GetByID(Guid.Parse(saveData.TID));
+                        existing = dao.GetByID(Guid.Parse(saveData.TID));
                     }
                     else
                     {
-                        infoByID = null;
+                        existing = null;
                     }
-                    if (infoByID != null)
+                    if (existing != null)
                     {
-                        objinfo = infoByID;
+                        group = existing;
                     }
                     else
                     {
-                        objinfo.TID = Guid.NewGuid();
+                        group.TID = Guid.NewGuid();
                     }
-                    objinfo.ManagePersonID = saveData.ManagePersonID;
-                    objinfo.Remark = saveData.Remark;
-                    objinfo.GroupType = saveData.GroupType;
-                    objinfo.HeadImgUrl = saveData.HeadImgUrl;
-                    objinfo.GroupName = saveData.GroupName;
-                    if (infoByID != null)
+                    group.ManagePersonID = saveData.ManagePersonID;
+                    group.Remark = saveData.Remark;
+                    group.GroupType = saveData.GroupType;
+                    group.HeadImgUrl = saveData.HeadImgUrl;
+                    group.GroupName = saveData.GroupName;
+                    if (existing != null)
                     {
-                        dao.UpdateNotNull(objinfo, trans);
+                        dao.UpdateNotNull(group, trans);
                         //先删除群成员信息
-                        ts42_01_dao.DeleteByGroupID(objinfo.TID.ToString(), trans);
+                        memberDAO.DeleteByGroupID(group.TID.ToString(), trans);
                     }
                     else
                     {
-                        dao.Create(objinfo, trans);
+                        dao.Create(group, trans);
                     }
                     #endregion
 
                     #region 群组成员信息
                     if (!string.IsNullOrEmpty(saveData.ListPersonID))
                     {                        
-                        TS42_01_GroupMemberInfo ts42_01_objinfo = new TS42_01_GroupMemberInfo();
-                        string[] pers = saveData.ListPersonID.Split(',');
-                        foreach(var item in pers)
+                        TS42_01_GroupMemberInfo member = new TS42_01_GroupMemberInfo();
+                        string[] personIDs = saveData.ListPersonID.Split(',');
+                        foreach(var personID in personIDs)
                         {
-                            ts42_01_objinfo = new TS42_01_GroupMemberInfo();
-                            ts42_01_objinfo.TID = Guid.NewGuid();
-                            ts42_01_objinfo.GroupID = objinfo.TID.ToString();
-                            ts42_01_objinfo.PersonID = item;
-                            ts42_01_dao.Create(ts42_01_objinfo, trans);
+                            member = new TS42_01_GroupMemberInfo();
+                            member.TID = Guid.NewGuid();
+                            member.GroupID = group.TID.ToString();
+                            member.PersonID = personID;
+                            memberDAO.Create(member, trans);
                         }
                        
                     }
                     #endregion
 
-                    groupID = objinfo.TID.ToString();
+                    groupID = group.TID.ToString();
 
                     trans.Commit();
                     #endregion
@@ -227,27 +227,27 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Employee.DtGroup
                 try
                 {
                     MS42_DepartmentGroupDAO dao = new MS42_DepartmentGroupDAO(CurrentUserInfo);
-                    MS42_DepartmentGroupInfo objinfo = new MS42_DepartmentGroupInfo();
-                    MS42_DepartmentGroupInfo infoByID;
-                    TS42_01_GroupMemberDAO ts42_01_dao = new TS42_01_GroupMemberDAO(CurrentUserInfo);
+                    MS42_DepartmentGroupInfo group = new MS42_DepartmentGroupInfo();
+                    MS42_DepartmentGroupInfo existing;
+                    TS42_01_GroupMemberDAO memberDAO = new TS42_01_GroupMemberDAO(CurrentUserInfo);
                     #region info字段
                     if (!string.IsNullOrEmpty(groupID))
                     {
-                        infoByID = dao.GetByID(Guid.Parse(groupID));
+                        existing = dao.GetByID(Guid.Parse(groupID));
                     }
                     else
                     {
-                        infoByID = null;
+                        existing = null;
                     }
-                    if (infoByID != null)
+                    if (existing != null)
                     {
-                        objinfo = infoByID;
+                        group = existing;
                     }
-                    if (infoByID != null)
+                    if (existing != null)
                     {
-                        dao.Delete(objinfo, trans);
+                        dao.Delete(group, trans);
                         //删除多对多群组成员表
-                        ts42_01_dao.DeleteByGroupID(objinfo.TID.ToString(), trans);
+                        memberDAO.DeleteByGroupID(group.TID.ToString(), trans);
                     }
                     #endregion
 
