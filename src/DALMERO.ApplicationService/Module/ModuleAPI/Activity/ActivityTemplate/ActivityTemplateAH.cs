@@ -53,9 +53,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Activity.ActivityTemplate
             {
                 try
                 {
-                    MS30_ActivityTemplateDAO mS30_ActivityTemplateDAO = new MS30_ActivityTemplateDAO(CurrentUserInfo);
+                    MS30_ActivityTemplateDAO templateDAO = new MS30_ActivityTemplateDAO(CurrentUserInfo);
                     MS30_ActivityTemplateInfo info = new MS30_ActivityTemplateInfo();
-                    info = mS30_ActivityTemplateDAO.GetByID(Guid.Parse(activityInfo.TID));
+                    info = templateDAO.GetByID(Guid.Parse(activityInfo.TID));
                     int Status = 0;//0修改 1新增
                     if (info == null)
                     {
@@ -77,11 +77,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Activity.ActivityTemplate
                     info.TID = Guid.Parse(activityInfo.TID);
                     if (Status == 0)
                     {
-                        mS30_ActivityTemplateDAO.UpdateNotNull(info, transaction);
+                        templateDAO.UpdateNotNull(info, transaction);
                     }
                     else
                     {
-                        mS30_ActivityTemplateDAO.Create(info, transaction);
+                        templateDAO.Create(info, transaction);
                     }
                     transaction.Commit();
                 }

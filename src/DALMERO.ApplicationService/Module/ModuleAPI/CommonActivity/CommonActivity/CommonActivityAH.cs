@@ -78,14 +78,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CommonActivity.CommonActiv
         {
             string PersonID = ((BasicUserInfo)CurrentUserInfo).PersonID;
 
-            ActivityBLL aBll = new ActivityBLL(this.CurrentUserInfo);
+            ActivityBLL activityBLL = new ActivityBLL(this.CurrentUserInfo);
 
             int AType = pRequest.Parameters.AType;
             int Level = pRequest.Parameters.Level;
             int ClassNo = pRequest.Parameters.ClassNo;
             string ImgID = pRequest.Parameters.ImgID;
 
-            DataTable dt= aBll.GetWA_LevelForCheck(PersonID, AType, Level, ClassNo);
+            DataTable dt= activityBLL.GetWA_LevelForCheck(PersonID, AType, Level, ClassNo);
 
             IDbTransaction pTran = new TransactionHelper(this.CurrentUserInfo).CreateTransaction();
             using (pTran.Connection)
@@ -106,14 +106,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CommonActivity.CommonActiv
                     //保存表情
                     if (dt.Rows.Count ==0)
                     {
-                        TS35_ActivityWinter_nian_imgDAO d = new TS35_ActivityWinter_nian_imgDAO(this.CurrentUserInfo);
-                        TS35_ActivityWinter_nian_imgInfo tsInfo = new TS35_ActivityWinter_nian_imgInfo();
-                        tsInfo.TID = Guid.NewGuid();
-                        tsInfo.ImgID = ImgID;
-                        tsInfo.ICount = 1;
-                        tsInfo.PersonID = PersonID;
+                        TS35_ActivityWinter_nian_imgDAO imgDAO = new TS35_ActivityWinter_nian_imgDAO(this.CurrentUserInfo);
+                        TS35_ActivityWinter_nian_imgInfo levelImg = new TS35_ActivityWinter_nian_imgInfo();
+                        levelImg.TID = Guid.NewGuid();
+                        levelImg.ImgID = ImgID;
+                        levelImg.ICount = 1;
+                        levelImg.PersonID = PersonID;
 
-                        d.Create(tsInfo, pTran);
+                        imgDAO.Create(levelImg, pTran);
                     }
 
                     pTran.Commit();
