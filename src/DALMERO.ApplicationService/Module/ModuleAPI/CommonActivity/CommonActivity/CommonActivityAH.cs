@@ -21,8 +21,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CommonActivity.CommonActiv
             {
                 //获取等级
                 case "GetWA_Level":
-                    int _Level=  GetWA_Level(pRequest); 
-                    return new CommonActivityRD {Level= _Level };
+                    return new CommonActivityRD {Level= GetWA_Level(pRequest) };
                 case "GetWA_Level_Img":
                     Datas = GetWA_Level_Img(pRequest);
                     break;
