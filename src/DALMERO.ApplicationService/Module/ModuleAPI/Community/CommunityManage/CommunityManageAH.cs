@@ -59,9 +59,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Community.CommunityManage
             int PageIndex = pRequest.Parameters.PageIndex;
             int PageNum = pRequest.Parameters.PageNum;
 
-            CommunityBLL cBLL = new CommunityBLL(this.CurrentUserInfo);
+            CommunityBLL communityBLL = new CommunityBLL(this.CurrentUserInfo);
            
-            return cBLL.GetCommunityList(QueryString,PageIndex,PageNum);
+            return communityBLL.GetCommunityList(QueryString,PageIndex,PageNum);
         }
 
         /// <summary>
@@ -75,9 +75,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Community.CommunityManage
             int PageIndex = pRequest.Parameters.PageIndex;
             int PageNum = pRequest.Parameters.PageNum;
 
-            CommunityBLL cBLL = new CommunityBLL(this.CurrentUserInfo);
+            CommunityBLL communityBLL = new CommunityBLL(this.CurrentUserInfo);
 
-            return cBLL.GetCommunityDetail(TID, PageIndex,PageNum);
+            return communityBLL.GetCommunityDetail(TID, PageIndex,PageNum);
         }
 
         /// <summary>
@@ -88,8 +88,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Community.CommunityManage
         public object GetActivityByID(APIRequest<CommunityManageRP> pRequest)
         {
             string TID = pRequest.Parameters.TID;
-            ActivityBLL aBLL = new ActivityBLL(this.CurrentUserInfo);
-            return aBLL.GetActivityByID(TID);
+            ActivityBLL activityBLL = new ActivityBLL(this.CurrentUserInfo);
+            return activityBLL.GetActivityByID(TID);
         }
 
         /// <summary>
@@ -114,47 +114,47 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Community.CommunityManage
             {
                 try
                 {
-                    MS31_SchoolCommunityInfo pInfo = new MS31_SchoolCommunityInfo();
-                    MS31_SchoolCommunityDAO pDao = new MS31_SchoolCommunityDAO(this.CurrentUserInfo);
+                    MS31_SchoolCommunityInfo post = new MS31_SchoolCommunityInfo();
+                    MS31_SchoolCommunityDAO postDAO = new MS31_SchoolCommunityDAO(this.CurrentUserInfo);
 
                     if (!string.IsNullOrEmpty(TID))
                     {
-                        pInfo = pDao.GetByID(Guid.Parse(TID));
+                        post = postDAO.GetByID(Guid.Parse(TID));
                     }
                     else
                     {
-                        pInfo.TID = Guid.NewGuid();
-                        pInfo.IsEssence = 0;
+                        post.TID = Guid.NewGuid();
+                        post.IsEssence = 0;
                         if (ParentID == null || ParentID == "")
                         {
-                            pInfo.IsNew = 0;
+                            post.IsNew = 0;
                         }
                         else
                         {
-                            pInfo.IsNew = 1;
+                            post.IsNew = 1;
                         }
                         
-                        pInfo.IsTop = 0;
+                        post.IsTop = 0;
                     }
-                    pInfo.PersonID = ((BasicUserInfo)CurrentUserInfo).PersonID;
-                    pInfo.Title = Title;
-                    pInfo.MainContent = MainContent;
-                    pInfo.ParentID = ParentID;
+                    post.PersonID = ((BasicUserInfo)CurrentUserInfo).PersonID;
+                    post.Title = Title;
+                    post.MainContent = MainContent;
+                    post.ParentID = ParentID;
 
                     if (!string.IsNullOrEmpty(TID))
                     {
-                        pDao.UpdateNotNull(pInfo, pTran);
+                        postDAO.UpdateNotNull(post, pTran);
                     }
                     else
                     {
-                        pDao.Create(pInfo,pTran);
+                        postDAO.Create(post,pTran);
 
                         if (!string.IsNullOrEmpty(NoteID))
                         {
                             MS31_SchoolCommunityInfo noteInfo = new MS31_SchoolCommunityInfo();
-                            noteInfo = pDao.GetByID(Guid.Parse(NoteID));
+                            noteInfo = postDAO.GetByID(Guid.Parse(NoteID));
                             noteInfo.LastAnswerDateTime = DateTime.Now;
-                            pDao.UpdateNotNull(noteInfo, pTran);
+                            postDAO.UpdateNotNull(noteInfo, pTran);
                         }
                     }
 
@@ -194,11 +194,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Community.CommunityManage
             {
                 try
                 {
-                    MS31_SchoolCommunityInfo pInfo = new MS31_SchoolCommunityInfo();
-                    MS31_SchoolCommunityDAO pDao = new MS31_SchoolCommunityDAO(this.CurrentUserInfo);
+                    MS31_SchoolCommunityInfo post = new MS31_SchoolCommunityInfo();
+                    MS31_SchoolCommunityDAO postDAO = new MS31_SchoolCommunityDAO(this.CurrentUserInfo);
 
-                    pInfo = pDao.GetByID(Guid.Parse(TID));
-                    pDao.Delete(pInfo, pTran);
+                    post = postDAO.GetByID(Guid.Parse(TID));
+                    postDAO.Delete(post, pTran);
 
 
                     pTran.Commit();
@@ -283,21 +283,21 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Community.CommunityManage
                     //需要修改微社区的相应标志
                     if (Type == "Essence" || Type == "top")
                     {
-                        MS31_SchoolCommunityInfo pInfo = new MS31_SchoolCommunityInfo();
-                        MS31_SchoolCommunityDAO pDao = new MS31_SchoolCommunityDAO(this.CurrentUserInfo);
+                        MS31_SchoolCommunityInfo post = new MS31_SchoolCommunityInfo();
+                        MS31_SchoolCommunityDAO postDAO = new MS31_SchoolCommunityDAO(this.CurrentUserInfo);
 
-                        pInfo = pDao.GetByID(Guid.Parse(TID));
+                        post = postDAO.GetByID(Guid.Parse(TID));
 
                         switch (Type)
                         {
                             case "Essence":
-                                pInfo.IsEssence = 1;
+                                post.IsEssence = 1;
                                 break;
                             case "top":
-                                pInfo.IsTop = 1;
+                                post.IsTop = 1;
                                 break;
                         }
-                        pDao.UpdateNotNull(pInfo, pTran);
+                        postDAO.UpdateNotNull(post, pTran);
                     }
                     else  if (Type == "good" || Type =="see")
                     {
