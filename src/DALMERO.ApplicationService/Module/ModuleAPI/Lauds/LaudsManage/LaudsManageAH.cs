@@ -69,18 +69,18 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Lauds.LaudsManage
             {
                 try
                 {
-                    MS33_DoLaudInfo tsinfo = new MS33_DoLaudInfo();
-                    MS33_DoLaudDAO tsdao = new MS33_DoLaudDAO(CurrentUserInfo);
-                    tsinfo.TID = Guid.NewGuid();
-                    tsinfo.PersonID = PersonID == "" ? Guid.NewGuid().ToString() : PersonID;
-                    tsinfo.RCount = 1;
-                    tsinfo.RecordID = recordId;
-                    tsinfo.RType = RType;
-                    tsdao.Create(tsinfo, currentTransaction);
+                    MS33_DoLaudInfo laud = new MS33_DoLaudInfo();
+                    MS33_DoLaudDAO laudDAO = new MS33_DoLaudDAO(CurrentUserInfo);
+                    laud.TID = Guid.NewGuid();
+                    laud.PersonID = PersonID == "" ? Guid.NewGuid().ToString() : PersonID;
+                    laud.RCount = 1;
+                    laud.RecordID = recordId;
+                    laud.RType = RType;
+                    laudDAO.Create(laud, currentTransaction);
 
                     // 点赞获得奖励
                     if(dtClass.Rows.Count>0 && Convert.ToInt32(dtNum.Rows[0][0])<=2 && dtClass.Rows[0]["ClassID"].ToString() != "-1"){
-                        SaveHomeworkScore(dtClass, tsinfo.TID.ToString(), currentTransaction);
+                        SaveHomeworkScore(dtClass, laud.TID.ToString(), currentTransaction);
                     }
 
                     currentTransaction.Commit();
@@ -132,25 +132,25 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Lauds.LaudsManage
         /// <param name="moduleID">积分来源记录</param>
         private void SaveHomeworkScore(DataTable dtClass, string moduleID, IDbTransaction currentTransaction)
         {
-            TS11_01_PersonScoreDAO PSDao = new TS11_01_PersonScoreDAO(CurrentUserInfo);
-            TS11_01_PersonScoreInfo Score = new TS11_01_PersonScoreInfo();
-            Score.TID = Guid.NewGuid();
+            TS11_01_PersonScoreDAO personScoreDAO = new TS11_01_PersonScoreDAO(CurrentUserInfo);
+            TS11_01_PersonScoreInfo personScore = new TS11_01_PersonScoreInfo();
+            personScore.TID = Guid.NewGuid();
 
             this.CurrentUserInfo.SchoolID = dtClass.Rows[0]["SchoolID"].ToString();// 实例化学校时有用到
-            Score.ClassID = dtClass.Rows[0]["ClassID"].ToString();
-            Score.PersonID = dtClass.Rows[0]["StudentID"].ToString();   
-            Score.ScoreID = dtClass.Rows[0]["ScoreID"].ToString();        
+            personScore.ClassID = dtClass.Rows[0]["ClassID"].ToString();
+            personScore.PersonID = dtClass.Rows[0]["StudentID"].ToString();   
+            personScore.ScoreID = dtClass.Rows[0]["ScoreID"].ToString();        
 
             // 获取加分
-            Score.score = Convert.ToInt32(dtClass.Rows[0]["Score"]);
+            personScore.score = Convert.ToInt32(dtClass.Rows[0]["Score"]);
 
             // 获取模块类型
-            Score.ModuleType = "homework";
-            Score.ModuleID = moduleID;
+            personScore.ModuleType = "homework";
+            personScore.ModuleID = moduleID;
 
-            PSDao.Create(Score, currentTransaction);
+            personScoreDAO.Create(personScore, currentTransaction);
 
-            new LaudDAO(CurrentUserInfo).SaveOldScore(Score.PersonID,Score.score.Value, dtClass.Rows[0]["ClassID"].ToString(), currentTransaction);
+            new LaudDAO(CurrentUserInfo).SaveOldScore(personScore.PersonID,personScore.score.Value, dtClass.Rows[0]["ClassID"].ToString(), currentTransaction);
         }
     }
 }

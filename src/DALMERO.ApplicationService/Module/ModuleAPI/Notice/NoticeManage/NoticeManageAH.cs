@@ -65,14 +65,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Notice.NoticeManage
             {
                 try
                 {
-                    TS32_01_NoticeReadDAO tsdao = new TS32_01_NoticeReadDAO(this.CurrentUserInfo);
-                    TS32_01_NoticeReadInfo tsinfo = new TS32_01_NoticeReadInfo();
-                    tsinfo.TID = Guid.NewGuid();
-                    tsinfo.PersonID = this.CurrentUserInfo.PersonID;
-                    tsinfo.NoteID = tid;
-                    tsinfo.Type = type;
-                    tsinfo.DoCount = 1;
-                    tsdao.Create(tsinfo, currentTransaction);
+                    TS32_01_NoticeReadDAO noticeReadDAO = new TS32_01_NoticeReadDAO(this.CurrentUserInfo);
+                    TS32_01_NoticeReadInfo noticeRead = new TS32_01_NoticeReadInfo();
+                    noticeRead.TID = Guid.NewGuid();
+                    noticeRead.PersonID = this.CurrentUserInfo.PersonID;
+                    noticeRead.NoteID = tid;
+                    noticeRead.Type = type;
+                    noticeRead.DoCount = 1;
+                    noticeReadDAO.Create(noticeRead, currentTransaction);
 
                     currentTransaction.Commit();
                 }
