@@ -62,9 +62,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Lauds.LaudsManage
             DataTable dtClass = ds.Tables[0];
             DataTable dtNum = ds.Tables[1];
  
-            TransactionHelper th = new TransactionHelper(this.CurrentUserInfo);
-
-            IDbTransaction currentTransaction = th.CreateTransaction();
+            IDbTransaction currentTransaction = new TransactionHelper(this.CurrentUserInfo).CreateTransaction();
             using (currentTransaction.Connection)
             {
                 try

@@ -58,9 +58,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Notice.NoticeManage
             string tid = pRequest.Parameters.TID;
             string type = pRequest.Parameters.Type;
 
-            TransactionHelper th = new TransactionHelper(this.CurrentUserInfo);
-
-            IDbTransaction currentTransaction = th.CreateTransaction();
+            IDbTransaction currentTransaction = new TransactionHelper(this.CurrentUserInfo).CreateTransaction();
             using (currentTransaction.Connection)
             {
                 try
