@@ -2067,7 +2067,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                         TS13_02_WeChart_Activity_ShareLogInfo entity = new TS13_02_WeChart_Activity_ShareLogInfo();
                         entity.TID = Guid.NewGuid();
                         entity.ActID = sData.ActID;
-                        var ShareNo = DateTime.Now.ToString("yyyyMMddHHmmssfff").ToString();
+                        var ShareNo = DateTime.Now.ToString("yyyyMMddHHmmssfff");
                         entity.ShareNo = ShareNo.Substring(2, ShareNo.Length - 2);
                         entity.SharePersonID = CurrentUserInfo.PersonID;
                         entity.ShareSchoolID = CurrentUserInfo.SchoolID;
