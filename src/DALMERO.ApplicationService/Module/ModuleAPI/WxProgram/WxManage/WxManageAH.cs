@@ -2280,8 +2280,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.WxProgram.WxManage
                         var nameParts = fileName.Split('.');
                         var fileType = nameParts[nameParts.Length-1];
                         var dashIndex = fileName.LastIndexOf('-');
-                        string VideoName = dashIndex < 0 ? fileName : fileName.Substring(0, dashIndex) + "." + fileType;
-                        entity.VideoName = VideoName;
+                        entity.VideoName = dashIndex < 0 ? fileName : fileName.Substring(0, dashIndex) + "." + fileType;
                     }
 
                     if (string.IsNullOrEmpty(sData.TID))
