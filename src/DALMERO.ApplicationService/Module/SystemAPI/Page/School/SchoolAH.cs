@@ -688,7 +688,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
             string SchoolID = pRequest.Parameters.SchoolID;
             //on使用、con解约
             string SchoolStatus = pRequest.Parameters.SchoolStatus;
-            string ids = SchoolID;
+            string result = SchoolID;
             IDbTransaction pTran = new TransactionHelper(this.CurrentUserInfo).CreateTransaction();
             using (pTran.Connection)
             {
@@ -702,12 +702,12 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                         Info.ClientStatus = SchoolStatus;
                         dao.UpdateNotNull(Info, pTran);
 
-                        StringBuilder sbDeleteFenvobex_Rights = new StringBuilder();
-                        SchoolDAO setIni = new SchoolDAO(CurrentUserInfo);
-                        sbDeleteFenvobex_Rights.AppendFormat(@"  
+                        StringBuilder sbSql = new StringBuilder();
+                        SchoolDAO schoolDAO = new SchoolDAO(CurrentUserInfo);
+                        sbSql.AppendFormat(@"  
                             Update IAS.dbo.Fenvobex_Client set ClientStatus='{1}' where ClientID='{0}'
                         ", Info.TID, EscapeSql(SchoolStatus));
-                        setIni.InitSchool(sbDeleteFenvobex_Rights.ToString(), pTran);
+                        schoolDAO.InitSchool(sbSql.ToString(), pTran);
                     }
                     pTran.Commit();
                 }
@@ -725,27 +725,27 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     pTran.Dispose();
                 }
             }
-            return ids;
+            return result;
         }
 
         public object ChangeIsWhite(APIRequest<SchoolRP> pRequest)
         {
             string SchoolID = pRequest.Parameters.SchoolID;
             string IsWhite = pRequest.Parameters.IsWhite;
-            string ids = SchoolID;
+            string result = SchoolID;
             IDbTransaction pTran = new TransactionHelper(this.CurrentUserInfo).CreateTransaction();
             using (pTran.Connection)
             {
                 try
                 {
-                    StringBuilder sbDeleteFenvobex_Rights = new StringBuilder();
-                    SchoolDAO setIni = new SchoolDAO(CurrentUserInfo);
+                    StringBuilder sbSql = new StringBuilder();
+                    SchoolDAO schoolDAO = new SchoolDAO(CurrentUserInfo);
                     if (!string.IsNullOrEmpty(SchoolID) && !string.IsNullOrEmpty(IsWhite))
                     {
-                        sbDeleteFenvobex_Rights.AppendFormat(@"  
+                        sbSql.AppendFormat(@"  
                             Update WSchool.dbo.MS02_SchoolInfo set IsWhiteList='{1}' where TID='{0}'
                         ", EscapeSql(SchoolID), EscapeSql(IsWhite));
-                        setIni.InitSchool(sbDeleteFenvobex_Rights.ToString(), pTran);
+                        schoolDAO.InitSchool(sbSql.ToString(), pTran);
                     }
                     pTran.Commit();
                 }
@@ -763,13 +763,13 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     pTran.Dispose();
                 }
             }
-            return ids;
+            return result;
         }
 
         public object SavePersonInfo(APIRequest<SchoolRP> pRequest)
         {
             SavePersonData parameters = pRequest.Parameters.SavePersonData;
-            string ids = "";
+            string personID = "";
             IDbTransaction pTran = new TransactionHelper(this.CurrentUserInfo).CreateTransaction();
             using (pTran.Connection)
             {
@@ -810,7 +810,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                         Info.EntryDate = Convert.ToDateTime(parameters.EntryDate);
                     }
                     Info.PhotoUrl = parameters.PhotoUrl;
-                    ids = Info.TID.ToString();
+                    personID = Info.TID.ToString();
                     if (string.IsNullOrEmpty(parameters.TID))
                     {
                         Info.AccountStatus = "on";
@@ -819,7 +819,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     else
                     {
                         Info.TID = Guid.Parse(parameters.TID);
-                        ids = Info.TID.ToString();
+                        personID = Info.TID.ToString();
                         dao.UpdateNotNull(Info, pTran);
                     }
 
@@ -839,14 +839,14 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     pTran.Dispose();
                 }
             }
-            return ids;
+            return personID;
         }
 
         public object ChangePersonStatus(APIRequest<SchoolRP> pRequest)
         {
             string PersonID = pRequest.Parameters.PersonID;
             string AccountStatus = pRequest.Parameters.AccountStatus;
-            string ids = PersonID;
+            string result = PersonID;
             IDbTransaction pTran = new TransactionHelper(this.CurrentUserInfo).CreateTransaction();
             using (pTran.Connection)
             {
@@ -860,12 +860,12 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                         Info.AccountStatus = AccountStatus;
                         dao.UpdateNotNull(Info, pTran);
 
-                        StringBuilder sbDeleteFenvobex_Rights = new StringBuilder();
-                        SchoolDAO setIni = new SchoolDAO(CurrentUserInfo);
-                        sbDeleteFenvobex_Rights.AppendFormat(@"  
+                        StringBuilder sbSql = new StringBuilder();
+                        SchoolDAO schoolDAO = new SchoolDAO(CurrentUserInfo);
+                        sbSql.AppendFormat(@"  
                             Update IAS.dbo.Fenvobex_Client set ClientStatus='{1}' where ClientID='{0}'
                         ", Info.TID, EscapeSql(AccountStatus));
-                        setIni.InitSchool(sbDeleteFenvobex_Rights.ToString(), pTran);
+                        schoolDAO.InitSchool(sbSql.ToString(), pTran);
                     }
                     pTran.Commit();
                 }
@@ -883,14 +883,14 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     pTran.Dispose();
                 }
             }
-            return ids;
+            return result;
         }
 
         public object ChangePassword(APIRequest<SchoolRP> pRequest)
         {
             string PersonID = pRequest.Parameters.PersonID;
             string Password = pRequest.Parameters.Password;
-            string ids = PersonID;
+            string result = PersonID;
             IDbTransaction pTran = new TransactionHelper(this.CurrentUserInfo).CreateTransaction();
             using (pTran.Connection)
             {
@@ -920,7 +920,7 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.School
                     pTran.Dispose();
                 }
             }
-            return ids;
+            return result;
         }
         public object CheckUserName(APIRequest<SchoolRP> pRequest)
         {
