@@ -22,109 +22,109 @@ namespace DALMERO.ApplicationService.Module.SystemAPI.Page.MenuManage
         /// <returns>响应对象</returns>
         protected override MenuManageRD ProcessRequest(APIRequest<MenuManageRP> pRequest)
         {
-            object unitInfo = null;
+            object result = null;
 
             switch (CurrentUserInfo.Behavior)
             {
                 //获取左树形菜单
                 case "GetMenuForTree":
-                    unitInfo = GetMenuForTree(pRequest);
+                    result = GetMenuForTree(pRequest);
                     break;
 
                 //页面获取菜单详情
                 case "GetMenuDetail":
-                    unitInfo = GetMenuDetail(pRequest);
+                    result = GetMenuDetail(pRequest);
                     break;
 
                 //菜单父节点
                 case "GetMenuParentNode":
-                    unitInfo = GetMenuParentNode(pRequest);
+                    result = GetMenuParentNode(pRequest);
                     break;
 
                 //获取部门左侧树
                 case "GetOrgForTree":
-                    unitInfo = GetOrgForTree(pRequest);
+                    result = GetOrgForTree(pRequest);
                     break;
 
                 //获取部门父节点
                 case "GetOrgParentNode":
-                    unitInfo = GetOrgParentNode(pRequest);
+                    result = GetOrgParentNode(pRequest);
                     break;
 
                 //页面获取部门详情
                 case "GetOrgDetail":
-                    unitInfo = GetOrgDetail(pRequest);
+                    result = GetOrgDetail(pRequest);
                     break;
 
                 //获取新菜单权限管理 左树菜单
                 case "GetMenuForSysTree":
-                    unitInfo = GetMenuForSysTree(pRequest);
+                    result = GetMenuForSysTree(pRequest);
                     break;
 
                 //获取新菜单权限管理 已授权菜单
                 case "GetOrgMenu":
-                    unitInfo = GetOrgMenu(pRequest);
+                    result = GetOrgMenu(pRequest);
                     break;
 
                 //获取可选页面菜单
                 case "GetMenuPageList":
-                    unitInfo = GetMenuPageList(pRequest);
+                    result = GetMenuPageList(pRequest);
                     break;
 
                 //获取我的可选页面菜单
                 case "GetMineMenuList":
-                    unitInfo = GetMineMenuList(pRequest);
+                    result = GetMineMenuList(pRequest);
                     break;
 
                 //获取小程序端我的菜单
                 case "GetMenuMediaList":
-                    unitInfo = GetMenuMediaList(pRequest);
+                    result = GetMenuMediaList(pRequest);
                     break;
                 //获取资源和新闻
                 case "GetResAndNews":
-                    unitInfo = GetResAndNews(pRequest);
+                    result = GetResAndNews(pRequest);
                     break;
                 //获取资源账户信息
                 case "GetAccountResInfo":
-                    unitInfo = GetAccountResInfo(pRequest);
+                    result = GetAccountResInfo(pRequest);
                     break;
                 //获取首页小应用
                 case "GetMainPageOther":
-                    unitInfo = GetMainPageOther(pRequest);
+                    result = GetMainPageOther(pRequest);
                     break;
 
                 //保存菜单资源
                 case "SaveMenu":
-                    unitInfo = SaveMenu(pRequest);
+                    result = SaveMenu(pRequest);
                     break;
 
                 //删除菜单资源
                 case "DeleteMenu":
-                    unitInfo = DeleteMenu(pRequest);
+                    result = DeleteMenu(pRequest);
                     break;
 
                 //保存部门
                 case "SaveOrg":
-                    unitInfo = SaveOrg(pRequest);
+                    result = SaveOrg(pRequest);
                     break;
 
                 //保存部门菜单权限
                 case "SaveOrgMenu":
-                    unitInfo = SaveOrgMenu(pRequest);
+                    result = SaveOrgMenu(pRequest);
                     break;
 
                 //保存个人菜单
                 case "SavePersonalMenu":
-                    unitInfo = SavePersonalMenu(pRequest);
+                    result = SavePersonalMenu(pRequest);
                     break;
                 //初始化学校
                 case "InitSystem":
-                    unitInfo = InitSystem(pRequest);
+                    result = InitSystem(pRequest);
                     break;
             }
             return new MenuManageRD
             {
-                Datas = unitInfo
+                Datas = result
             };
         }
 
