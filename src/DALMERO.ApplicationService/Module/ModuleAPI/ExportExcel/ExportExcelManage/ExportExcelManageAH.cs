@@ -11,157 +11,157 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
 
         protected override ExportExcelManageRD ProcessRequest(APIRequest<ExportExcelManageRP> pRequest)
         {
-            object obj = null;
+            object datas = null;
             switch (CurrentUserInfo.Behavior)
             {
                 case "ReportForTeacherNaming":
-                    obj = ReportForTeacherNaming(pRequest);
+                    datas = ReportForTeacherNaming(pRequest);
                     break;
                 case "ReportForStudentNaming":
-                    obj = ReportForStudentNaming(pRequest);
+                    datas = ReportForStudentNaming(pRequest);
                     break;
                 case "ReportForSuplusNaming":
-                    obj = ReportForSuplusNaming(pRequest);
+                    datas = ReportForSuplusNaming(pRequest);
                     break;
                 case "ReportForSalesKPI":
-                    obj = ReportForSalesKPI(pRequest);
+                    datas = ReportForSalesKPI(pRequest);
                     break;
                 case "ReportForStudentEnter":
-                    obj = ReportForStudentEnter(pRequest);
+                    datas = ReportForStudentEnter(pRequest);
                     break;
                 case "ReportForChannel":
-                    obj = ReportForChannel(pRequest);
+                    datas = ReportForChannel(pRequest);
                     break;
                 case "ReportForOrderRefundInfo":
-                    obj = ReportForOrderRefundInfo(pRequest);
+                    datas = ReportForOrderRefundInfo(pRequest);
                     break;
                 case "ReportForSaleInfo":
-                    obj = ReportForSaleInfo(pRequest);
+                    datas = ReportForSaleInfo(pRequest);
                     break;
                 case "ReportForOrderAccounting":
-                    obj = ReportForOrderAccounting(pRequest);
+                    datas = ReportForOrderAccounting(pRequest);
                     break;
                 case "ReportForSaleInfoInChannel":
-                    obj = ReportForSaleInfoInChannel(pRequest);
+                    datas = ReportForSaleInfoInChannel(pRequest);
                     break;
                 case "ReportForSaleInfoInCourse":
-                    obj = ReportForSaleInfoInCourse(pRequest);
+                    datas = ReportForSaleInfoInCourse(pRequest);
                     break;
                 case "TableForTeacherNamingMain":
-                    obj = TableForTeacherNamingMain(pRequest);
+                    datas = TableForTeacherNamingMain(pRequest);
                     break;
                 case "TableForTeacherNamingDetail":
-                    obj = TableForTeacherNamingDetail(pRequest);
+                    datas = TableForTeacherNamingDetail(pRequest);
                     break;
                 case "TableForStudentNamingMain":
-                    obj = TableForStudentNamingMain(pRequest);
+                    datas = TableForStudentNamingMain(pRequest);
                     break;
                 case "TableForStudentNamingDetail":
-                    obj = TableForStudentNamingDetail(pRequest);
+                    datas = TableForStudentNamingDetail(pRequest);
                     break;
                 case "TableForClassSurplusNaming":
-                    obj = TableForClassSurplusNaming(pRequest);
+                    datas = TableForClassSurplusNaming(pRequest);
                     break;
                 case "TableForOrderInfo":
-                    obj = TableForOrderInfo(pRequest);
+                    datas = TableForOrderInfo(pRequest);
                     break;
                 case "TableForOrderRefundInfo":
-                    obj = TableForOrderRefundInfo(pRequest);
+                    datas = TableForOrderRefundInfo(pRequest);
                     break;
                 case "TableForStudentEnter":
-                    obj = TableForStudentEnter(pRequest);
+                    datas = TableForStudentEnter(pRequest);
                     break;
                 case "TableForSaleInfoInCourse":
-                    obj = TableForSaleInfoInCourse(pRequest);
+                    datas = TableForSaleInfoInCourse(pRequest);
                     break;
                 case "TableForMarketInfoInCourse":
-                    obj = TableForMarketInfoInCourse(pRequest);
+                    datas = TableForMarketInfoInCourse(pRequest);
                     break;
                 case "TableForSaleInfoInChannel":
-                    obj = TableForSaleInfoInChannel(pRequest);
+                    datas = TableForSaleInfoInChannel(pRequest);
                     break;
                 case "GetTeacherInfo":
-                    obj = GetTeacherInfo(pRequest);
+                    datas = GetTeacherInfo(pRequest);
                     break;
                 case "GetStudentInfo":
-                    obj = GetStudentInfo(pRequest);
+                    datas = GetStudentInfo(pRequest);
                     break;
                 case "GetClassInfo":
-                    obj = GetClassInfo(pRequest);
+                    datas = GetClassInfo(pRequest);
                     break;
                 case "GetChannelInfo":
-                    obj = GetChannelInfo(pRequest);
+                    datas = GetChannelInfo(pRequest);
                     break;
                 case "GetCourseInfo":
-                    obj = GetCourseInfo(pRequest);
+                    datas = GetCourseInfo(pRequest);
                     break;
                 case "TableForFinancialDetails":
-                    obj = TableForFinancialDetails(pRequest);
+                    datas = TableForFinancialDetails(pRequest);
                     break;
                 case "TableForLineInDetails":
-                    obj = TableForLineInDetails(pRequest);
+                    datas = TableForLineInDetails(pRequest);
                     break;
                 case "TableForPieInDetails":
-                    obj = TableForPieInDetails(pRequest);
+                    datas = TableForPieInDetails(pRequest);
                     break;
                 case "TableForTeacherAchieve":
-                    obj = TableForTeacherAchieve(pRequest);
+                    datas = TableForTeacherAchieve(pRequest);
                     break;
                 case "TableForTeacherList":
-                    obj = TableForTeacherList(pRequest);
+                    datas = TableForTeacherList(pRequest);
                     break;
                 case "TableForSaleAchieve":
-                    obj = TableForSaleAchieve(pRequest);
+                    datas = TableForSaleAchieve(pRequest);
                     break;
                 case "TableForSaleList":
-                    obj = TableForSaleList(pRequest);
+                    datas = TableForSaleList(pRequest);
                     break;
                 case "TableForStudentInClassMoney":
-                    obj = TableForStudentInClassMoney(pRequest);
+                    datas = TableForStudentInClassMoney(pRequest);
                     break;
                 case "TableForStudentInNaming":
-                    obj = TableForStudentInNaming(pRequest);
+                    datas = TableForStudentInNaming(pRequest);
                     break;
                 case "TableForStudentInClassNum":
-                    obj = TableForStudentInClassNum(pRequest);
+                    datas = TableForStudentInClassNum(pRequest);
                     break;
                 case "TableForStudentInSubject":
-                    obj = TableForStudentInSubject(pRequest);
+                    datas = TableForStudentInSubject(pRequest);
                     break;
                 case "TableForStudentList":
-                    obj = TableForStudentList(pRequest);
+                    datas = TableForStudentList(pRequest);
                     break;
                 case "TableForCourseAchieve":
-                    obj = TableForCourseAchieve(pRequest);
+                    datas = TableForCourseAchieve(pRequest);
                     break;
                 case "TableForCourseList":
-                    obj = TableForCourseList(pRequest);
+                    datas = TableForCourseList(pRequest);
                     break;
                 case "TableForStudentInMonthList":
-                    obj = TableForStudentInMonthList(pRequest);
+                    datas = TableForStudentInMonthList(pRequest);
                     break;
                 case "TableForStudentInMonthLine":
-                    obj = TableForStudentInMonthLine(pRequest);
+                    datas = TableForStudentInMonthLine(pRequest);
                     break;
                 case "TableForClassType":
-                    obj = TableForClassType(pRequest);
+                    datas = TableForClassType(pRequest);
                     break;
                 case "TableForFeeInMonthPie":
-                    obj = TableForFeeInMonthPie(pRequest);
+                    datas = TableForFeeInMonthPie(pRequest);
                     break;
                 case "TableForFeeInMonthList":
-                    obj = TableForFeeInMonthList(pRequest);
+                    datas = TableForFeeInMonthList(pRequest);
                     break;
                 case "LabelForFinancialDetails":
-                    obj = LabelForFinancialDetails(pRequest);
+                    datas = LabelForFinancialDetails(pRequest);
                     break;
                 case "MonthFinancialAmount":
-                    obj = MonthFinancialAmount(pRequest);
+                    datas = MonthFinancialAmount(pRequest);
                     break;
             }
             return new ExportExcelManageRD
             {
-                Datas = obj
+                Datas = datas
             };
         }
 
