@@ -198,10 +198,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 OrderBy = " ClassAmount desc";
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherNamingMain(BeginDate, EndDate, rn1, rn2, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherNamingMain(BeginDate, EndDate, minRn, maxRn, OrderBy);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -212,10 +212,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             string EndDate = pRequest.Parameters.EndDate;
             int PageIndex = pRequest.Parameters.PageIndex;
             int PageNum = pRequest.Parameters.PageNum;
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherNamingDetail(BeginDate, EndDate, rn1, rn2, TeacherID);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherNamingDetail(BeginDate, EndDate, minRn, maxRn, TeacherID);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -236,10 +236,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 ClassStatus = " and t.ClassStatus='" + ClassStatusSql + "'";
             }
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentNamingMain(BeginDate, EndDate, rn1, rn2, OrderBy, ClassStatus);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentNamingMain(BeginDate, EndDate, minRn, maxRn, OrderBy, ClassStatus);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -250,10 +250,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             string EndDate = pRequest.Parameters.EndDate;
             int PageIndex = pRequest.Parameters.PageIndex;
             int PageNum = pRequest.Parameters.PageNum;
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentNamingDetail(BeginDate, EndDate, rn1, rn2, StudentID);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentNamingDetail(BeginDate, EndDate, minRn, maxRn, StudentID);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -270,10 +270,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 OrderBy = " ClassAmount desc";
             }
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForClassSurplusNaming(BeginDate, EndDate, rn1, rn2, ClassID, ClassStatus, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForClassSurplusNaming(BeginDate, EndDate, minRn, maxRn, ClassID, ClassStatus, OrderBy);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -289,10 +289,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 OrderBy = " OrderDate desc";
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, rn1, rn2, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, minRn, maxRn, OrderBy);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -308,10 +308,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 OrderBy = " ReturnDate desc";
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderRefundInfo(BeginDate, EndDate, rn1, rn2, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderRefundInfo(BeginDate, EndDate, minRn, maxRn, OrderBy);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -327,10 +327,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 OrderBy = " TotalAmount desc";
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentEnter(BeginDate, EndDate, rn1, rn2, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentEnter(BeginDate, EndDate, minRn, maxRn, OrderBy);
 
             return new Tuple<DataTable, string, DataTable>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString(), ds.Tables[2]);
         }
@@ -359,10 +359,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 where = where + " and a.ChannelID = " + ChannelValue;
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInCourse(BeginDate, EndDate, rn1, rn2, where, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInCourse(BeginDate, EndDate, minRn, maxRn, where, OrderBy);
 
             return new Tuple<DataTable, string>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString());
         }
@@ -392,10 +392,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 where = where + " and a.ChannelID = " + ChannelValue;
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForMarketInfoInCourse(BeginDate, EndDate, rn1, rn2, where, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForMarketInfoInCourse(BeginDate, EndDate, minRn, maxRn, where, OrderBy);
 
             return new Tuple<DataTable, string>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString());
         }
@@ -411,10 +411,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 OrderBy = " OrderAmount desc";
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInChannel(BeginDate, EndDate, rn1, rn2, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInChannel(BeginDate, EndDate, minRn, maxRn, OrderBy);
 
             return new Tuple<DataTable, string>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString());
         }
@@ -558,10 +558,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 OrderBy = " OrderDate desc";
             }
-            int rn1 = 0;
-            int rn2 = 1000000;
+            int minRn = 0;
+            int maxRn = 1000000;
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, rn1, rn2, OrderBy).Tables[0];
+            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
 
             List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
 
@@ -588,10 +588,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 OrderBy = " TotalAmount desc";
             }
-            int rn1 = 0;
-            int rn2 = 1000000;
+            int minRn = 0;
+            int maxRn = 1000000;
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentEnter(BeginDate, EndDate, rn1, rn2, OrderBy).Tables[0];
+            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentEnter(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
 
             List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
 
@@ -680,11 +680,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
         {
             string BeginDate = pRequest.Parameters.BeginDate;
             string EndDate = pRequest.Parameters.EndDate;
-            int rn1 = 0;
-            int rn2 = 10000000;
+            int minRn = 0;
+            int maxRn = 10000000;
             string OrderBy = " OrderAmount desc";
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderRefundInfo(BeginDate, EndDate, rn1, rn2, OrderBy).Tables[0];
+            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderRefundInfo(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
 
             List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
 
@@ -708,11 +708,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
         {
             string BeginDate = pRequest.Parameters.BeginDate;
             string EndDate = pRequest.Parameters.EndDate;
-            int rn1 = 0;
-            int rn2 = 10000000;
+            int minRn = 0;
+            int maxRn = 10000000;
             string OrderBy = " OrderAmount desc";
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInCourse(BeginDate, EndDate, rn1, rn2, "", OrderBy).Tables[0];
+            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInCourse(BeginDate, EndDate, minRn, maxRn, "", OrderBy).Tables[0];
 
             List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
 
@@ -991,10 +991,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 OrderBy += " ,AllMoney desc";
             }
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherList(BeginDate, EndDate, rn1, rn2, CommonCondition, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherList(BeginDate, EndDate, minRn, maxRn, CommonCondition, OrderBy);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -1018,8 +1018,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 CommonCondition = "and  (Username like '%" + CommonCondition + "%' or Telephone like '%" + CommonCondition + "%' or PersonName like '%" + CommonCondition + "%')";
             }
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
             string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
             if (string.IsNullOrEmpty(OrderBy))
@@ -1031,7 +1031,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 OrderBy += " ,TotalMoney desc";
             }
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleList(BeginDate, EndDate, rn1, rn2, CommonCondition, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleList(BeginDate, EndDate, minRn, maxRn, CommonCondition, OrderBy);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -1115,10 +1115,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 OrderBy += " ,AlreadyMoney desc";
             }
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentList(BeginDate, EndDate, rn1, rn2, CommonCondition, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentList(BeginDate, EndDate, minRn, maxRn, CommonCondition, OrderBy);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -1145,10 +1145,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 CommonCondition = " and (Class_Name like '%" + CommonCondition + "%' or Class_ID like '%" + CommonCondition + "%' or ClassTypeName like '%" + CommonCondition + "%')";
             }
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
  
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForCourseList(BeginDate, EndDate, rn1, rn2, CommonCondition);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForCourseList(BeginDate, EndDate, minRn, maxRn, CommonCondition);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -1192,10 +1192,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 OrderBy = " StatisticsMonth asc";
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentInMonthList(BeginDate, EndDate, rn1, rn2, TitleColumn, DataColumn, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentInMonthList(BeginDate, EndDate, minRn, maxRn, TitleColumn, DataColumn, OrderBy);
             return new Tuple<DataTable, string>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString());
         }
         public Object TableForStudentInMonthLine(APIRequest<ExportExcelManageRP> pRequest)
@@ -1228,9 +1228,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             string Month = pRequest.Parameters.LabelDate;
             int PageIndex = pRequest.Parameters.PageIndex;
             int PageNum = pRequest.Parameters.PageNum;
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
-            DataSet ds = new DAL.Module.CostDAO(CurrentUserInfo).TableForFeeInMonthList(Month, rn1, rn2);
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
+            DataSet ds = new DAL.Module.CostDAO(CurrentUserInfo).TableForFeeInMonthList(Month, minRn, maxRn);
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
         #endregion
