@@ -430,27 +430,27 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             DataTable details = data.Tables[1];
             DataTable headers = data.Tables[2];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "教师名称", colspan = 2, rowspan = 1, HeadID = "PersonName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级数", colspan = 2, rowspan = 1, HeadID = "ClassNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生数", colspan = 2, rowspan = 1, HeadID = "StudentNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "点名次数", colspan = 2, rowspan = 1, HeadID = "NamingNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课耗", colspan = 2, rowspan = 1, HeadID = "NamingAmount" });
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "教师名称", colspan = 2, rowspan = 1, HeadID = "PersonName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级数", colspan = 2, rowspan = 1, HeadID = "ClassNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生数", colspan = 2, rowspan = 1, HeadID = "StudentNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "点名次数", colspan = 2, rowspan = 1, HeadID = "NamingNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课耗", colspan = 2, rowspan = 1, HeadID = "NamingAmount" });
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "教师名称", colspan = 1, rowspan = 1, HeadID = "PersonName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "班级数", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名次数", colspan = 1, rowspan = 1, HeadID = "NamingNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
+            List<BLL.Module.ExportBLL.HeadColumns> secondRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "教师名称", colspan = 1, rowspan = 1, HeadID = "PersonName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "班级数", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名次数", colspan = 1, rowspan = 1, HeadID = "NamingNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
 
             int i = 0;
             foreach (DataRow dr in headers.Rows)
             {
-                lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ClassName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名人数", colspan = 1, rowspan = 1, HeadID = "NamingNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "课耗", colspan = 1, rowspan = 1, HeadID = "NamingMoney" + i });
+                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ClassName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名人数", colspan = 1, rowspan = 1, HeadID = "NamingNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "课耗", colspan = 1, rowspan = 1, HeadID = "NamingMoney" + i });
 
                 rows.Columns.Add("StudentNum" + i);
                 rows.Columns.Add("NamingNum" + i);
@@ -471,8 +471,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             }
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("教师课耗表", heads, rows);
         }
         public Object ReportForStudentNaming(APIRequest<ExportExcelManageRP> pRequest)
@@ -485,40 +485,40 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             DataTable details = data.Tables[1];
             DataTable headers = data.Tables[2];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 2, rowspan = 1, HeadID = "StudentName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "注册账号", colspan = 2, rowspan = 1, HeadID = "UserName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "联系方式", colspan = 2, rowspan = 1, HeadID = "PhoneNo" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级数", colspan = 2, rowspan = 1, HeadID = "ClassCount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课时", colspan = 2, rowspan = 1, HeadID = "SumClassNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "消耗课时", colspan = 2, rowspan = 1, HeadID = "SumNamingNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "剩余课时", colspan = 2, rowspan = 1, HeadID = "SumSuplusNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课耗", colspan = 2, rowspan = 1, HeadID = "SumClassAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "消耗课耗", colspan = 2, rowspan = 1, HeadID = "SumNamingAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "剩余课耗", colspan = 2, rowspan = 1, HeadID = "SumSuplusAmount" });
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 2, rowspan = 1, HeadID = "StudentName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "注册账号", colspan = 2, rowspan = 1, HeadID = "UserName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "联系方式", colspan = 2, rowspan = 1, HeadID = "PhoneNo" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级数", colspan = 2, rowspan = 1, HeadID = "ClassCount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课时", colspan = 2, rowspan = 1, HeadID = "SumClassNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "消耗课时", colspan = 2, rowspan = 1, HeadID = "SumNamingNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "剩余课时", colspan = 2, rowspan = 1, HeadID = "SumSuplusNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课耗", colspan = 2, rowspan = 1, HeadID = "SumClassAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "消耗课耗", colspan = 2, rowspan = 1, HeadID = "SumNamingAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "剩余课耗", colspan = 2, rowspan = 1, HeadID = "SumSuplusAmount" });
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "注册账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "班级数", colspan = 1, rowspan = 1, HeadID = "ClassCount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课时", colspan = 1, rowspan = 1, HeadID = "SumClassNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课时", colspan = 1, rowspan = 1, HeadID = "SumNamingNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课时", colspan = 1, rowspan = 1, HeadID = "SumSuplusNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "SumClassAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课耗", colspan = 1, rowspan = 1, HeadID = "SumNamingAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课耗", colspan = 1, rowspan = 1, HeadID = "SumSuplusAmount" });
+            List<BLL.Module.ExportBLL.HeadColumns> secondRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "注册账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "班级数", colspan = 1, rowspan = 1, HeadID = "ClassCount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课时", colspan = 1, rowspan = 1, HeadID = "SumClassNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课时", colspan = 1, rowspan = 1, HeadID = "SumNamingNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课时", colspan = 1, rowspan = 1, HeadID = "SumSuplusNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "SumClassAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课耗", colspan = 1, rowspan = 1, HeadID = "SumNamingAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课耗", colspan = 1, rowspan = 1, HeadID = "SumSuplusAmount" });
 
             int i = 0;
             foreach (DataRow dr in headers.Rows)
             {
-                lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ClassName"].ToString(), colspan = 1, rowspan = 6, HeadID = "" });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课时", colspan = 1, rowspan = 1, HeadID = "SumClassNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课时", colspan = 1, rowspan = 1, HeadID = "SumNamingNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课时", colspan = 1, rowspan = 1, HeadID = "SumSuplusNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "SumClassAmount" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课耗", colspan = 1, rowspan = 1, HeadID = "SumNamingAmount" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课耗", colspan = 1, rowspan = 1, HeadID = "SumSuplusAmount" + i });
+                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ClassName"].ToString(), colspan = 1, rowspan = 6, HeadID = "" });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课时", colspan = 1, rowspan = 1, HeadID = "SumClassNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课时", colspan = 1, rowspan = 1, HeadID = "SumNamingNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课时", colspan = 1, rowspan = 1, HeadID = "SumSuplusNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "SumClassAmount" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课耗", colspan = 1, rowspan = 1, HeadID = "SumNamingAmount" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课耗", colspan = 1, rowspan = 1, HeadID = "SumSuplusAmount" + i });
 
                 rows.Columns.Add("SumClassNum" + i);
                 rows.Columns.Add("SumNamingNum" + i);
@@ -545,8 +545,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             }
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("学生课耗表", heads, rows);
         }
         public Object ReportForSalesKPI(APIRequest<ExportExcelManageRP> pRequest)
@@ -563,20 +563,20 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
 
             DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名日期", colspan = 2, rowspan = 1, HeadID = "OrderDate" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 2, rowspan = 1, HeadID = "StudentName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名班级", colspan = 2, rowspan = 1, HeadID = "ClassName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级定价", colspan = 2, rowspan = 1, HeadID = "ClassAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "缴费金额", colspan = 2, rowspan = 1, HeadID = "ClassOrderAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费", colspan = 2, rowspan = 1, HeadID = "ReturnMoney" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "性质", colspan = 2, rowspan = 1, HeadID = "OrderType" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单号", colspan = 2, rowspan = 1, HeadID = "OrderNo" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名日期", colspan = 2, rowspan = 1, HeadID = "OrderDate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 2, rowspan = 1, HeadID = "StudentName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名班级", colspan = 2, rowspan = 1, HeadID = "ClassName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级定价", colspan = 2, rowspan = 1, HeadID = "ClassAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "缴费金额", colspan = 2, rowspan = 1, HeadID = "ClassOrderAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费", colspan = 2, rowspan = 1, HeadID = "ReturnMoney" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "性质", colspan = 2, rowspan = 1, HeadID = "OrderType" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单号", colspan = 2, rowspan = 1, HeadID = "OrderNo" });
 
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("销售KPI报表", heads, d);
         }
         public Object ReportForStudentEnter(APIRequest<ExportExcelManageRP> pRequest)
@@ -593,33 +593,33 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
 
             DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentEnter(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "序号", colspan = 2, rowspan = 1, HeadID = "__rn" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生信息", colspan = 1, rowspan = 4, HeadID = "" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单信息", colspan = 1, rowspan = 10, HeadID = "" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "序号", colspan = 2, rowspan = 1, HeadID = "__rn" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生信息", colspan = 1, rowspan = 4, HeadID = "" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单信息", colspan = 1, rowspan = 10, HeadID = "" });
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "序号", colspan = 1, rowspan = 1, HeadID = "__rn" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名日期", colspan = 1, rowspan = 1, HeadID = "OrderDate" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "客户来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "推荐人", colspan = 1, rowspan = 1, HeadID = "SalePersonName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "交易内容", colspan = 1, rowspan = 1, HeadID = "ClassName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "原报名费用", colspan = 1, rowspan = 1, HeadID = "TotalAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收报名费用", colspan = 1, rowspan = 1, HeadID = "ReceivableAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收班级费用", colspan = 1, rowspan = 1, HeadID = "ClassOrderAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收杂费", colspan = 1, rowspan = 1, HeadID = "Fees" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "实收金额", colspan = 1, rowspan = 1, HeadID = "TureReceptMoney" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "经办人", colspan = 1, rowspan = 1, HeadID = "CreatePersonName" });
+            List<BLL.Module.ExportBLL.HeadColumns> secondRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "序号", colspan = 1, rowspan = 1, HeadID = "__rn" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名日期", colspan = 1, rowspan = 1, HeadID = "OrderDate" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "客户来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "推荐人", colspan = 1, rowspan = 1, HeadID = "SalePersonName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "交易内容", colspan = 1, rowspan = 1, HeadID = "ClassName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "原报名费用", colspan = 1, rowspan = 1, HeadID = "TotalAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收报名费用", colspan = 1, rowspan = 1, HeadID = "ReceivableAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收班级费用", colspan = 1, rowspan = 1, HeadID = "ClassOrderAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收杂费", colspan = 1, rowspan = 1, HeadID = "Fees" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "实收金额", colspan = 1, rowspan = 1, HeadID = "TureReceptMoney" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "经办人", colspan = 1, rowspan = 1, HeadID = "CreatePersonName" });
 
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("学生课耗表", heads, d);
         }
         public Object ReportForSuplusNaming(APIRequest<ExportExcelManageRP> pRequest)
@@ -629,20 +629,20 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
 
             DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForSuplusNaming(BeginDate, EndDate).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级名称", colspan = 1, rowspan = 1, HeadID = "ClassName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级总课时", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级收入", colspan = 1, rowspan = 1, HeadID = "ClassAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "平均课时费", colspan = 1, rowspan = 1, HeadID = "AvgNamingPrice" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗课时", colspan = 1, rowspan = 1, HeadID = "NamingNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗金额", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "未耗课时", colspan = 1, rowspan = 1, HeadID = "SuplusNamingNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "未耗金额", colspan = 1, rowspan = 1, HeadID = "SuplusNamingAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级名称", colspan = 1, rowspan = 1, HeadID = "ClassName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级总课时", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级收入", colspan = 1, rowspan = 1, HeadID = "ClassAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "平均课时费", colspan = 1, rowspan = 1, HeadID = "AvgNamingPrice" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗课时", colspan = 1, rowspan = 1, HeadID = "NamingNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗金额", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "未耗课时", colspan = 1, rowspan = 1, HeadID = "SuplusNamingNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "未耗金额", colspan = 1, rowspan = 1, HeadID = "SuplusNamingAmount" });
 
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("剩余课时汇总表", heads, d);
         }
         public Object ReportForChannel(APIRequest<ExportExcelManageRP> pRequest)
@@ -652,27 +652,27 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
 
             DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForChannel(BeginDate, EndDate).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "名单来源", colspan = 2, rowspan = 1, HeadID = "ChannelName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总计", colspan = 1, rowspan = 9, HeadID = "" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "名单来源", colspan = 2, rowspan = 1, HeadID = "ChannelName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总计", colspan = 1, rowspan = 9, HeadID = "" });
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> secondRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "名单来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "名单数", colspan = 1, rowspan = 1, HeadID = "ConsultCount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "预约数", colspan = 1, rowspan = 1, HeadID = "YuyueCount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "预约率", colspan = 1, rowspan = 1, HeadID = "YuyueRate" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "实际到访", colspan = 1, rowspan = 1, HeadID = "ShitingCount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "到访率", colspan = 1, rowspan = 1, HeadID = "ShitingRate" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单数", colspan = 1, rowspan = 1, HeadID = "QianDanCount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单率", colspan = 1, rowspan = 1, HeadID = "QianDanRate" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总金额", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "平均客单", colspan = 1, rowspan = 1, HeadID = "AvgOrderAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "名单来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "名单数", colspan = 1, rowspan = 1, HeadID = "ConsultCount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "预约数", colspan = 1, rowspan = 1, HeadID = "YuyueCount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "预约率", colspan = 1, rowspan = 1, HeadID = "YuyueRate" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "实际到访", colspan = 1, rowspan = 1, HeadID = "ShitingCount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "到访率", colspan = 1, rowspan = 1, HeadID = "ShitingRate" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单数", colspan = 1, rowspan = 1, HeadID = "QianDanCount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单率", colspan = 1, rowspan = 1, HeadID = "QianDanRate" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总金额", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "平均客单", colspan = 1, rowspan = 1, HeadID = "AvgOrderAmount" });
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("签单来源分析表", heads, d);
         }
 
@@ -686,22 +686,22 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
 
             DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderRefundInfo(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费日期", colspan = 1, rowspan = 1, HeadID = "ReturnDate" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退单号", colspan = 1, rowspan = 1, HeadID = "OrderNo" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名班级", colspan = 1, rowspan = 1, HeadID = "ClassName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级定价", colspan = 1, rowspan = 1, HeadID = "ClassAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "缴费金额", colspan = 1, rowspan = 1, HeadID = "ClassOrderAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗金额", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费金额", colspan = 1, rowspan = 1, HeadID = "ReturnAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "客户来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "推荐人", colspan = 1, rowspan = 1, HeadID = "RecommendPersonName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "经办人", colspan = 1, rowspan = 1, HeadID = "CreatePersonName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费日期", colspan = 1, rowspan = 1, HeadID = "ReturnDate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退单号", colspan = 1, rowspan = 1, HeadID = "OrderNo" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名班级", colspan = 1, rowspan = 1, HeadID = "ClassName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级定价", colspan = 1, rowspan = 1, HeadID = "ClassAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "缴费金额", colspan = 1, rowspan = 1, HeadID = "ClassOrderAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗金额", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费金额", colspan = 1, rowspan = 1, HeadID = "ReturnAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "客户来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "推荐人", colspan = 1, rowspan = 1, HeadID = "RecommendPersonName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "经办人", colspan = 1, rowspan = 1, HeadID = "CreatePersonName" });
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("退费分析表", heads, d);
         }
         public Object ReportForSaleInfo(APIRequest<ExportExcelManageRP> pRequest)
@@ -714,22 +714,22 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
 
             DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInCourse(BeginDate, EndDate, minRn, maxRn, "", OrderBy).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "名单数", colspan = 1, rowspan = 1, HeadID = "ConsultCount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "预约数", colspan = 1, rowspan = 1, HeadID = "YuyueCount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "预约率", colspan = 1, rowspan = 1, HeadID = "YuyueRate" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "实际到访", colspan = 1, rowspan = 1, HeadID = "ShitingCount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "到访率", colspan = 1, rowspan = 1, HeadID = "ShitingRate" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单数", colspan = 1, rowspan = 1, HeadID = "QianDanCount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单率", colspan = 1, rowspan = 1, HeadID = "QianDanRate" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总金额", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "平均客单", colspan = 1, rowspan = 1, HeadID = "AvgOrderAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "名单数", colspan = 1, rowspan = 1, HeadID = "ConsultCount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "预约数", colspan = 1, rowspan = 1, HeadID = "YuyueCount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "预约率", colspan = 1, rowspan = 1, HeadID = "YuyueRate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "实际到访", colspan = 1, rowspan = 1, HeadID = "ShitingCount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "到访率", colspan = 1, rowspan = 1, HeadID = "ShitingRate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单数", colspan = 1, rowspan = 1, HeadID = "QianDanCount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单率", colspan = 1, rowspan = 1, HeadID = "QianDanRate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总金额", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "平均客单", colspan = 1, rowspan = 1, HeadID = "AvgOrderAmount" });
 
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("销售签单分析表", heads, d);
         }
         public Object ReportForOrderAccounting(APIRequest<ExportExcelManageRP> pRequest)
@@ -739,27 +739,27 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
 
             DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, 0, 1000000, " OrderDate desc").Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "序号", colspan = 2, rowspan = 1, HeadID = "__rn" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生信息", colspan = 1, rowspan = 4, HeadID = "" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单信息", colspan = 1, rowspan = 4, HeadID = "" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "序号", colspan = 2, rowspan = 1, HeadID = "__rn" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生信息", colspan = 1, rowspan = 4, HeadID = "" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单信息", colspan = 1, rowspan = 4, HeadID = "" });
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> secondRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "序号", colspan = 1, rowspan = 1, HeadID = "__rn" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名日期", colspan = 1, rowspan = 1, HeadID = "OrderDate" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "课程总费用", colspan = 1, rowspan = 1, HeadID = "ReceivableAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "缴费金额", colspan = 1, rowspan = 1, HeadID = "NetReceiptsAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "退费", colspan = 1, rowspan = 1, HeadID = "RollOutAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "序号", colspan = 1, rowspan = 1, HeadID = "__rn" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名日期", colspan = 1, rowspan = 1, HeadID = "OrderDate" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "课程总费用", colspan = 1, rowspan = 1, HeadID = "ReceivableAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "缴费金额", colspan = 1, rowspan = 1, HeadID = "NetReceiptsAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "退费", colspan = 1, rowspan = 1, HeadID = "RollOutAmount" });
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("现金收入核算表", heads, d);
         }
         public Object ReportForSaleInfoInChannel(APIRequest<ExportExcelManageRP> pRequest)
@@ -772,25 +772,25 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             DataTable details = data.Tables[1];
             DataTable headers = data.Tables[2];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 2, rowspan = 1, HeadID = "PersonName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "新增咨询学员数(总)", colspan = 2, rowspan = 1, HeadID = "ConsultNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名学员人次(总)", colspan = 2, rowspan = 1, HeadID = "SaleNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "转化率(总)", colspan = 2, rowspan = 1, HeadID = "AllRate" });
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 2, rowspan = 1, HeadID = "PersonName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "新增咨询学员数(总)", colspan = 2, rowspan = 1, HeadID = "ConsultNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名学员人次(总)", colspan = 2, rowspan = 1, HeadID = "SaleNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "转化率(总)", colspan = 2, rowspan = 1, HeadID = "AllRate" });
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数(总)", colspan = 1, rowspan = 1, HeadID = "ConsultNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次(总)", colspan = 1, rowspan = 1, HeadID = "SaleNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率(总)", colspan = 1, rowspan = 1, HeadID = "AllRate" });
+            List<BLL.Module.ExportBLL.HeadColumns> secondRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数(总)", colspan = 1, rowspan = 1, HeadID = "ConsultNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次(总)", colspan = 1, rowspan = 1, HeadID = "SaleNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率(总)", colspan = 1, rowspan = 1, HeadID = "AllRate" });
 
             int i = 0;
             foreach (DataRow dr in headers.Rows)
             {
-                lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ChannelName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增未签约学员数", colspan = 1, rowspan = 1, HeadID = "conNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次", colspan = 1, rowspan = 1, HeadID = "orNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率", colspan = 1, rowspan = 1, HeadID = "Rate" + i });
+                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ChannelName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增未签约学员数", colspan = 1, rowspan = 1, HeadID = "conNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次", colspan = 1, rowspan = 1, HeadID = "orNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率", colspan = 1, rowspan = 1, HeadID = "Rate" + i });
 
                 rows.Columns.Add("conNum" + i);
                 rows.Columns.Add("orNum" + i);
@@ -811,8 +811,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             }
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("教师课耗表", heads, rows);
         }
         public Object ReportForSaleInfoInCourse(APIRequest<ExportExcelManageRP> pRequest)
@@ -825,27 +825,27 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             DataTable details = data.Tables[1];
             DataTable headers = data.Tables[2];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 2, rowspan = 1, HeadID = "PersonName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "新增咨询学员数(总)", colspan = 2, rowspan = 1, HeadID = "ConsultNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名学员人次(总)", colspan = 2, rowspan = 1, HeadID = "SaleNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "转化率(总)", colspan = 2, rowspan = 1, HeadID = "AllRate" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单金额(总)", colspan = 2, rowspan = 1, HeadID = "OrderAmount" });
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 2, rowspan = 1, HeadID = "PersonName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "新增咨询学员数(总)", colspan = 2, rowspan = 1, HeadID = "ConsultNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名学员人次(总)", colspan = 2, rowspan = 1, HeadID = "SaleNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "转化率(总)", colspan = 2, rowspan = 1, HeadID = "AllRate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单金额(总)", colspan = 2, rowspan = 1, HeadID = "OrderAmount" });
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数(总)", colspan = 1, rowspan = 1, HeadID = "ConsultNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次(总)", colspan = 1, rowspan = 1, HeadID = "SaleNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率(总)", colspan = 1, rowspan = 1, HeadID = "AllRate" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单金额(总)", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
+            List<BLL.Module.ExportBLL.HeadColumns> secondRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数(总)", colspan = 1, rowspan = 1, HeadID = "ConsultNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次(总)", colspan = 1, rowspan = 1, HeadID = "SaleNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率(总)", colspan = 1, rowspan = 1, HeadID = "AllRate" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单金额(总)", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
 
             int i = 0;
             foreach (DataRow dr in headers.Rows)
             {
-                lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["CourseName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数", colspan = 1, rowspan = 1, HeadID = "conNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次", colspan = 1, rowspan = 1, HeadID = "orNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率", colspan = 1, rowspan = 1, HeadID = "Rate" + i });
+                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["CourseName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数", colspan = 1, rowspan = 1, HeadID = "conNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次", colspan = 1, rowspan = 1, HeadID = "orNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率", colspan = 1, rowspan = 1, HeadID = "Rate" + i });
 
                 rows.Columns.Add("conNum" + i);
                 rows.Columns.Add("orNum" + i);
@@ -866,8 +866,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             }
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("课程签单分析表", heads, rows);
         }
 
