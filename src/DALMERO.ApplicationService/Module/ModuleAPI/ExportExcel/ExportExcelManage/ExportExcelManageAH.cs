@@ -445,9 +445,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
 
             int i = 0;
-            foreach (DataRow dr in headers.Rows)
+            foreach (DataRow header in headers.Rows)
             {
-                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ClassName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
+                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = header["ClassName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
                 secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" + i });
                 secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名人数", colspan = 1, rowspan = 1, HeadID = "NamingNum" + i });
                 secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "课耗", colspan = 1, rowspan = 1, HeadID = "NamingMoney" + i });
@@ -456,14 +456,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 rows.Columns.Add("NamingNum" + i);
                 rows.Columns.Add("NamingMoney" + i);
 
-                foreach (DataRow dr2 in rows.Rows)
+                foreach (DataRow row in rows.Rows)
                 {
-                    DataRow[] drs = details.Select(" TeacherID='" + dr2["TeacherID"].ToString() + "' and ClassId=" + dr["ClassId"].ToString() + "");
-                    if (drs.Length > 0)
+                    DataRow[] matches = details.Select(" TeacherID='" + row["TeacherID"].ToString() + "' and ClassId=" + header["ClassId"].ToString() + "");
+                    if (matches.Length > 0)
                     {
-                        dr2["StudentNum" + i] = drs[0]["StudentNum"].ToString();
-                        dr2["NamingNum" + i] = drs[0]["NamingNum"].ToString();
-                        dr2["NamingMoney" + i] = drs[0]["NamingAmount"].ToString();
+                        row["StudentNum" + i] = matches[0]["StudentNum"].ToString();
+                        row["NamingNum" + i] = matches[0]["NamingNum"].ToString();
+                        row["NamingMoney" + i] = matches[0]["NamingAmount"].ToString();
                     }
                 }
 
@@ -510,9 +510,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课耗", colspan = 1, rowspan = 1, HeadID = "SumSuplusAmount" });
 
             int i = 0;
-            foreach (DataRow dr in headers.Rows)
+            foreach (DataRow header in headers.Rows)
             {
-                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ClassName"].ToString(), colspan = 1, rowspan = 6, HeadID = "" });
+                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = header["ClassName"].ToString(), colspan = 1, rowspan = 6, HeadID = "" });
                 secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课时", colspan = 1, rowspan = 1, HeadID = "SumClassNum" + i });
                 secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课时", colspan = 1, rowspan = 1, HeadID = "SumNamingNum" + i });
                 secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课时", colspan = 1, rowspan = 1, HeadID = "SumSuplusNum" + i });
@@ -527,17 +527,17 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 rows.Columns.Add("SumNamingAmount" + i);
                 rows.Columns.Add("SumSuplusAmount" + i);
 
-                foreach (DataRow dr2 in rows.Rows)
+                foreach (DataRow row in rows.Rows)
                 {
-                    DataRow[] drs = details.Select(" StudentID='" + dr2["StudentID"].ToString() + "' and ClassID=" + dr["ClassID"].ToString() + "");
-                    if (drs.Length > 0)
+                    DataRow[] matches = details.Select(" StudentID='" + row["StudentID"].ToString() + "' and ClassID=" + header["ClassID"].ToString() + "");
+                    if (matches.Length > 0)
                     {
-                        dr2["SumClassNum" + i] = drs[0]["SumClassNum"].ToString();
-                        dr2["SumNamingNum" + i] = drs[0]["SumNamingNum"].ToString();
-                        dr2["SumSuplusNum" + i] = drs[0]["SumSuplusNum"].ToString();
-                        dr2["SumClassAmount" + i] = drs[0]["SumClassAmount"].ToString();
-                        dr2["SumNamingAmount" + i] = drs[0]["SumNamingAmount"].ToString();
-                        dr2["SumSuplusAmount" + i] = drs[0]["SumSuplusAmount"].ToString();
+                        row["SumClassNum" + i] = matches[0]["SumClassNum"].ToString();
+                        row["SumNamingNum" + i] = matches[0]["SumNamingNum"].ToString();
+                        row["SumSuplusNum" + i] = matches[0]["SumSuplusNum"].ToString();
+                        row["SumClassAmount" + i] = matches[0]["SumClassAmount"].ToString();
+                        row["SumNamingAmount" + i] = matches[0]["SumNamingAmount"].ToString();
+                        row["SumSuplusAmount" + i] = matches[0]["SumSuplusAmount"].ToString();
                     }
                 }
 
@@ -561,7 +561,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             int minRn = 0;
             int maxRn = 1000000;
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
+            DataTable rows = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
 
             List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
@@ -577,7 +577,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
             heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("销售KPI报表", heads, d);
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("销售KPI报表", heads, rows);
         }
         public Object ReportForStudentEnter(APIRequest<ExportExcelManageRP> pRequest)
         {
@@ -591,7 +591,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             int minRn = 0;
             int maxRn = 1000000;
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentEnter(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
+            DataTable rows = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentEnter(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
 
             List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
@@ -620,14 +620,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
             heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
             heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("学生课耗表", heads, d);
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("学生课耗表", heads, rows);
         }
         public Object ReportForSuplusNaming(APIRequest<ExportExcelManageRP> pRequest)
         {
             string BeginDate = pRequest.Parameters.BeginDate;
             string EndDate = pRequest.Parameters.EndDate;
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForSuplusNaming(BeginDate, EndDate).Tables[0];
+            DataTable rows = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForSuplusNaming(BeginDate, EndDate).Tables[0];
 
             List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
@@ -643,14 +643,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
             heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("剩余课时汇总表", heads, d);
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("剩余课时汇总表", heads, rows);
         }
         public Object ReportForChannel(APIRequest<ExportExcelManageRP> pRequest)
         {
             string BeginDate = pRequest.Parameters.BeginDate;
             string EndDate = pRequest.Parameters.EndDate;
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForChannel(BeginDate, EndDate).Tables[0];
+            DataTable rows = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForChannel(BeginDate, EndDate).Tables[0];
 
             List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
@@ -673,7 +673,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
             heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
             heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("签单来源分析表", heads, d);
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("签单来源分析表", heads, rows);
         }
 
         public Object ReportForOrderRefundInfo(APIRequest<ExportExcelManageRP> pRequest)
@@ -684,7 +684,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             int maxRn = 10000000;
             string OrderBy = " OrderAmount desc";
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderRefundInfo(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
+            DataTable rows = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderRefundInfo(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
 
             List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
@@ -702,7 +702,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
             heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("退费分析表", heads, d);
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("退费分析表", heads, rows);
         }
         public Object ReportForSaleInfo(APIRequest<ExportExcelManageRP> pRequest)
         {
@@ -712,7 +712,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             int maxRn = 10000000;
             string OrderBy = " OrderAmount desc";
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInCourse(BeginDate, EndDate, minRn, maxRn, "", OrderBy).Tables[0];
+            DataTable rows = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInCourse(BeginDate, EndDate, minRn, maxRn, "", OrderBy).Tables[0];
 
             List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
@@ -730,14 +730,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
             heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("销售签单分析表", heads, d);
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("销售签单分析表", heads, rows);
         }
         public Object ReportForOrderAccounting(APIRequest<ExportExcelManageRP> pRequest)
         {
             string BeginDate = pRequest.Parameters.BeginDate;
             string EndDate = pRequest.Parameters.EndDate;
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, 0, 1000000, " OrderDate desc").Tables[0];
+            DataTable rows = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, 0, 1000000, " OrderDate desc").Tables[0];
 
             List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
@@ -760,7 +760,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
             heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
             heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("现金收入核算表", heads, d);
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("现金收入核算表", heads, rows);
         }
         public Object ReportForSaleInfoInChannel(APIRequest<ExportExcelManageRP> pRequest)
         {
@@ -785,9 +785,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率(总)", colspan = 1, rowspan = 1, HeadID = "AllRate" });
 
             int i = 0;
-            foreach (DataRow dr in headers.Rows)
+            foreach (DataRow header in headers.Rows)
             {
-                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ChannelName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
+                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = header["ChannelName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
                 secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增未签约学员数", colspan = 1, rowspan = 1, HeadID = "conNum" + i });
                 secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次", colspan = 1, rowspan = 1, HeadID = "orNum" + i });
                 secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率", colspan = 1, rowspan = 1, HeadID = "Rate" + i });
@@ -796,14 +796,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 rows.Columns.Add("orNum" + i);
                 rows.Columns.Add("Rate" + i);
 
-                foreach (DataRow dr2 in rows.Rows)
+                foreach (DataRow row in rows.Rows)
                 {
-                    DataRow[] drs = details.Select(" PersonID='" + dr2["PersonID"].ToString() + "' and ChannelID=" + dr["ChannelID"].ToString() + "");
-                    if (drs.Length > 0)
+                    DataRow[] matches = details.Select(" PersonID='" + row["PersonID"].ToString() + "' and ChannelID=" + header["ChannelID"].ToString() + "");
+                    if (matches.Length > 0)
                     {
-                        dr2["conNum" + i] = drs[0]["conNum"].ToString();
-                        dr2["orNum" + i] = drs[0]["orNum"].ToString();
-                        dr2["Rate" + i] = drs[0]["Rate"].ToString();
+                        row["conNum" + i] = matches[0]["conNum"].ToString();
+                        row["orNum" + i] = matches[0]["orNum"].ToString();
+                        row["Rate" + i] = matches[0]["Rate"].ToString();
                     }
                 }
 
@@ -840,9 +840,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单金额(总)", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
 
             int i = 0;
-            foreach (DataRow dr in headers.Rows)
+            foreach (DataRow header in headers.Rows)
             {
-                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["CourseName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
+                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = header["CourseName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
                 secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数", colspan = 1, rowspan = 1, HeadID = "conNum" + i });
                 secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次", colspan = 1, rowspan = 1, HeadID = "orNum" + i });
                 secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率", colspan = 1, rowspan = 1, HeadID = "Rate" + i });
@@ -851,14 +851,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 rows.Columns.Add("orNum" + i);
                 rows.Columns.Add("Rate" + i);
 
-                foreach (DataRow dr2 in rows.Rows)
+                foreach (DataRow row in rows.Rows)
                 {
-                    DataRow[] drs = details.Select(" PersonID='" + dr2["PersonID"].ToString() + "' and CourseID=" + dr["CourseID"].ToString() + "");
-                    if (drs.Length > 0)
+                    DataRow[] matches = details.Select(" PersonID='" + row["PersonID"].ToString() + "' and CourseID=" + header["CourseID"].ToString() + "");
+                    if (matches.Length > 0)
                     {
-                        dr2["conNum" + i] = drs[0]["conNum"].ToString();
-                        dr2["orNum" + i] = drs[0]["orNum"].ToString();
-                        dr2["Rate" + i] = drs[0]["Rate"].ToString();
+                        row["conNum" + i] = matches[0]["conNum"].ToString();
+                        row["orNum" + i] = matches[0]["orNum"].ToString();
+                        row["Rate" + i] = matches[0]["Rate"].ToString();
                     }
                 }
 
