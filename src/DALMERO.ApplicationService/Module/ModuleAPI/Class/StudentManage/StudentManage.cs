@@ -93,46 +93,46 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
     {
         protected override StudentManageRD ProcessRequest(APIRequest<StudentManageRP> pRequest)
         {
-            Object ojb = null;
+            Object datas = null;
             switch (CurrentUserInfo.Behavior)
             {
                 case "GetStudentForOverClass":
-                       ojb = GetStudentForOverClass(pRequest);
+                       datas = GetStudentForOverClass(pRequest);
                     break;
                 case "GetStudentList":
-                    ojb = GetStudentServerList(pRequest);
+                    datas = GetStudentServerList(pRequest);
                     break;
                 case "GetStudentInfo":
-                    ojb = GetStudentInfo(pRequest);
+                    datas = GetStudentInfo(pRequest);
                     break;
                 case "GetStudentClass":
-                    ojb = GetStudentClass(pRequest);
+                    datas = GetStudentClass(pRequest);
                     break;
                 case "GetStudentStudyInfo":
-                    ojb = GetStudentStudyInfo(pRequest);
+                    datas = GetStudentStudyInfo(pRequest);
                     break;
                 case "GetStudentBaseAttendInfo":
-                    ojb = GetStudentBaseAttendInfo(pRequest);
+                    datas = GetStudentBaseAttendInfo(pRequest);
                     break;
                 case "GetStuList":
-                    ojb = GetStuList(pRequest);
+                    datas = GetStuList(pRequest);
                     break;
                 case "DeleteStuInfo":
-                    ojb = DeleteStuInfo(pRequest);
+                    datas = DeleteStuInfo(pRequest);
                     break;
                 case "ExportStudentForOverClass":
-                    ojb = ExportStudentForOverClass(pRequest);
+                    datas = ExportStudentForOverClass(pRequest);
                     break;
                 case "ExportStudentByClassID":
-                    ojb = ExportStudentByClassID(pRequest);
+                    datas = ExportStudentByClassID(pRequest);
                     break;
                 case "ExportStuInfo":
-                    ojb = ExportStuInfo(pRequest);
+                    datas = ExportStuInfo(pRequest);
                     break;
                 default:
                     break;
             }
-            return new StudentManageRD() { Datas=ojb };
+            return new StudentManageRD() { Datas=datas };
         }
 
         /// <summary>
