@@ -224,7 +224,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             string cond = "";
             if (!new UserInfoDAO(this.CurrentUserInfo).CheckIsPrincipal())
             {
-                cond += " and p.ClassPA ='"+((BasicUserInfo)this.CurrentUserInfo).PersonID+"'";
+                cond += " and p.ClassPA ='"+this.CurrentUserInfo.PersonID+"'";
             }
             DataSet ds = new StudentInfoDAO(this.CurrentUserInfo).GetStudentForOverClass(startIndex, endIndex, everyWhere, orderby, cond);
             var dynamicData = new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString() };
@@ -265,7 +265,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             }
             if (!new UserInfoDAO(this.CurrentUserInfo).CheckIsPrincipal())
             {
-                everyWhere += " and t.ClassPa like '%" + ((BasicUserInfo)this.CurrentUserInfo).PersonID + "%' ";
+                everyWhere += " and t.ClassPa like '%" + this.CurrentUserInfo.PersonID + "%' ";
             }
             DataSet ds = new StudentInfoDAO(this.CurrentUserInfo).GetStudentList(startIndex, endIndex, everyWhere, orderby);
             var dynamicData = new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString() };
@@ -308,7 +308,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             string cond = "";
             if (!IsPA)
             {
-                cond += " and p.ClassPa ='" + ((BasicUserInfo)this.CurrentUserInfo).PersonID + "'";
+                cond += " and p.ClassPa ='" + this.CurrentUserInfo.PersonID + "'";
             }
             DataSet DS = new StudentInfoDAO(this.CurrentUserInfo).GetStudentClass(StudentID,cond);
             var dynamicData = new { data = DS.Tables[0], TrialClass = DS.Tables[1] };
@@ -479,7 +479,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             string cond = "";
             if (!new UserInfoDAO(this.CurrentUserInfo).CheckIsPrincipal())
             {
-                cond += " and p.ClassPA ='" + ((BasicUserInfo)this.CurrentUserInfo).PersonID + "'";
+                cond += " and p.ClassPA ='" + this.CurrentUserInfo.PersonID + "'";
             }
             DataTable dt =  new StudentInfoDAO(this.CurrentUserInfo).GetStudentForOverClass(startIndex, endIndex, everyWhere, orderby, cond).Tables[0]; 
             
