@@ -485,20 +485,20 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             
            
 
-            List<BLL.Module.ExportBLL.HeadColumns> _HeadColumns_firstRow_ = new List<BLL.Module.ExportBLL.HeadColumns>();
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生账号", colspan = 1, rowspan = 1, HeadID = "StudentUserName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "班级名称", colspan = 1, rowspan = 1, HeadID = "ClassName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "开课时间", colspan = 1, rowspan = 1, HeadID = "BeginDate" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "结课时间", colspan = 1, rowspan = 1, HeadID = "EndDate" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "授课教师", colspan = 1, rowspan = 1, HeadID = "TeacherName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "班主任", colspan = 1, rowspan = 1, HeadID = "ClassPaName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "课次总数", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "剩余课次", colspan = 1, rowspan = 1, HeadID = "SurplusNum" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长手机号", colspan = 1, rowspan = 1, HeadID = "ParentPhone" });
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生账号", colspan = 1, rowspan = 1, HeadID = "StudentUserName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "班级名称", colspan = 1, rowspan = 1, HeadID = "ClassName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "开课时间", colspan = 1, rowspan = 1, HeadID = "BeginDate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "结课时间", colspan = 1, rowspan = 1, HeadID = "EndDate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "授课教师", colspan = 1, rowspan = 1, HeadID = "TeacherName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "班主任", colspan = 1, rowspan = 1, HeadID = "ClassPaName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "课次总数", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "剩余课次", colspan = 1, rowspan = 1, HeadID = "SurplusNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长手机号", colspan = 1, rowspan = 1, HeadID = "ParentPhone" });
             
             List<BLL.Module.ExportBLL.Head> mergeList = new List<BLL.Module.ExportBLL.Head>();
-            mergeList.Add(new BLL.Module.ExportBLL.Head() { Rows = _HeadColumns_firstRow_ });
+            mergeList.Add(new BLL.Module.ExportBLL.Head() { Rows = firstRow });
            return new ExportBLL(this.CurrentUserInfo).ExportToExcel("学生续班池列表", mergeList, dt);
 
         }
@@ -513,20 +513,20 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             string classid = pRequest.Parameters.ClassID;
             DataTable dt = new StudentInfoDAO(this.CurrentUserInfo).ExportStudentByClassID(classid).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> _HeadColumns_firstRow_ = new List<BLL.Module.ExportBLL.HeadColumns>();
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "生日", colspan = 1, rowspan = 1, HeadID = "Birthday" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "推荐人", colspan = 1, rowspan = 1, HeadID = "RecommendPersonName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长姓名1", colspan = 1, rowspan = 1, HeadID = "Gardian_Name" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长电话1", colspan = 1, rowspan = 1, HeadID = "Gardian_Tel" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长姓名2", colspan = 1, rowspan = 1, HeadID = "Gardian2_Name" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长电话2", colspan = 1, rowspan = 1, HeadID = "Gardian2_Tel" });
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "生日", colspan = 1, rowspan = 1, HeadID = "Birthday" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "推荐人", colspan = 1, rowspan = 1, HeadID = "RecommendPersonName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长姓名1", colspan = 1, rowspan = 1, HeadID = "Gardian_Name" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长电话1", colspan = 1, rowspan = 1, HeadID = "Gardian_Tel" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长姓名2", colspan = 1, rowspan = 1, HeadID = "Gardian2_Name" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长电话2", colspan = 1, rowspan = 1, HeadID = "Gardian2_Tel" });
 
             List<BLL.Module.ExportBLL.Head> mergeList = new List<BLL.Module.ExportBLL.Head>();
-            mergeList.Add(new BLL.Module.ExportBLL.Head() { Rows = _HeadColumns_firstRow_ });
+            mergeList.Add(new BLL.Module.ExportBLL.Head() { Rows = firstRow });
             return new ExportBLL(this.CurrentUserInfo).ExportToExcel("班级学生列表", mergeList, dt);
 
         }
@@ -557,22 +557,22 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             }
             DataTable dt = new StudentInfoDAO(this.CurrentUserInfo).GetStuList(startIndex, endIndex, everyWhere, orderby).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> _HeadColumns_firstRow_ = new List<BLL.Module.ExportBLL.HeadColumns>();
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "所属班级", colspan = 1, rowspan = 1, HeadID = "ClassName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "报名课程", colspan = 1, rowspan = 1, HeadID = "CourseName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "积分", colspan = 1, rowspan = 1, HeadID = "Integral" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "账户余额", colspan = 1, rowspan = 1, HeadID = "AcAmount" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "账号状态", colspan = 1, rowspan = 1, HeadID = "AccountType" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "创建日期", colspan = 1, rowspan = 1, HeadID = "CreateTime" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "自动续费", colspan = 1, rowspan = 1, HeadID = "IsRenewName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "本次付费时间", colspan = 1, rowspan = 1, HeadID = "ThisPayDate" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "下次付费时间", colspan = 1, rowspan = 1, HeadID = "NextPayDate" });
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "所属班级", colspan = 1, rowspan = 1, HeadID = "ClassName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "报名课程", colspan = 1, rowspan = 1, HeadID = "CourseName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "积分", colspan = 1, rowspan = 1, HeadID = "Integral" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "账户余额", colspan = 1, rowspan = 1, HeadID = "AcAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "账号状态", colspan = 1, rowspan = 1, HeadID = "AccountType" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "创建日期", colspan = 1, rowspan = 1, HeadID = "CreateTime" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "自动续费", colspan = 1, rowspan = 1, HeadID = "IsRenewName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "本次付费时间", colspan = 1, rowspan = 1, HeadID = "ThisPayDate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "下次付费时间", colspan = 1, rowspan = 1, HeadID = "NextPayDate" });
 
             List<BLL.Module.ExportBLL.Head> mergeList = new List<BLL.Module.ExportBLL.Head>();
-            mergeList.Add(new BLL.Module.ExportBLL.Head() { Rows = _HeadColumns_firstRow_ });
+            mergeList.Add(new BLL.Module.ExportBLL.Head() { Rows = firstRow });
             return new ExportBLL(this.CurrentUserInfo).ExportToExcel("学生列表", mergeList, dt);
 
         }
