@@ -304,9 +304,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
         public Object GetStudentClass(APIRequest<StudentManageRP> pRequest)
         {
             string StudentID = pRequest.Parameters.StudentID;
-            bool IsPA = new UserInfoDAO(CurrentUserInfo).CheckIsPrincipal();
+            bool isPrincipal = new UserInfoDAO(CurrentUserInfo).CheckIsPrincipal();
             string cond = "";
-            if (!IsPA)
+            if (!isPrincipal)
             {
                 cond += " and p.ClassPa ='" + this.CurrentUserInfo.PersonID + "'";
             }
