@@ -227,9 +227,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
                 cond += " and p.ClassPA ='"+this.CurrentUserInfo.PersonID+"'";
             }
             DataSet ds = new StudentInfoDAO(this.CurrentUserInfo).GetStudentForOverClass(startIndex, endIndex, everyWhere, orderby, cond);
-            var dynamicData = new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString() };
-
-            return dynamicData;
+            return new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString() };
 
         }
         /// <summary>
@@ -268,8 +266,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
                 everyWhere += " and t.ClassPa like '%" + this.CurrentUserInfo.PersonID + "%' ";
             }
             DataSet ds = new StudentInfoDAO(this.CurrentUserInfo).GetStudentList(startIndex, endIndex, everyWhere, orderby);
-            var dynamicData = new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString() };
-            return dynamicData;
+            return new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString() };
 
         }
 
@@ -292,8 +289,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             }
             DataSet ds = new StudentInfoDAO(this.CurrentUserInfo).GetStudentInfo(startIndex,endIndex,cond);
 
-            var dynamicData = new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString() };
-            return dynamicData;
+            return new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString() };
         }
 
         /// <summary>
@@ -311,8 +307,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
                 cond += " and p.ClassPa ='" + this.CurrentUserInfo.PersonID + "'";
             }
             DataSet DS = new StudentInfoDAO(this.CurrentUserInfo).GetStudentClass(StudentID,cond);
-            var dynamicData = new { data = DS.Tables[0], TrialClass = DS.Tables[1] };
-            return dynamicData;
+            return new { data = DS.Tables[0], TrialClass = DS.Tables[1] };
         }
 
         /// <summary>
@@ -324,8 +319,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
         {
             string StudentID = pRequest.Parameters.StudentID;
             DataSet DS = new StudentInfoDAO(this.CurrentUserInfo).GetStudentStudyInfo(StudentID);
-            var dynamicData = new { Student = DS.Tables[0], Class = DS.Tables[1],OverClass= DS.Tables[2], EditLog = DS.Tables[3] };
-            return dynamicData;
+            return new { Student = DS.Tables[0], Class = DS.Tables[1],OverClass= DS.Tables[2], EditLog = DS.Tables[3] };
         }
 
         /// <summary>
@@ -338,8 +332,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             string StudentID = pRequest.Parameters.StudentID;
             string ClassID = pRequest.Parameters.ClassID;
             DataSet DS = new StudentInfoDAO(this.CurrentUserInfo).GetStudentBaseAttendInfo(StudentID, ClassID);
-            var dynamicData = new { Base = DS.Tables[0],Attend= DS.Tables[1] };
-            return dynamicData;
+            return new { Base = DS.Tables[0],Attend= DS.Tables[1] };
         }
 
         /// <summary>
@@ -368,8 +361,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
                 orderby = " t.CreateTime desc";
             }
             DataSet ds = new StudentInfoDAO(this.CurrentUserInfo).GetStuList(startIndex, endIndex, everyWhere, orderby);
-            var dynamicData = new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString(),Head=ds.Tables[2] };
-            return dynamicData;
+            return new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString(),Head=ds.Tables[2] };
 
         }
 
