@@ -23,25 +23,25 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.ClassManage
         protected override ClassManageRD ProcessRequest(APIRequest<ClassManageRP> pRequest)
         {
 
-            object obj = null;
+            object datas = null;
             switch (CurrentUserInfo.Behavior)
             {
-                case "GetCourseType": obj = GetCourseType(pRequest); break;//获取课程类型
-                case "GetClassType": obj = GetClassType(pRequest); break;//获取班级类型
-                case "GetClassListForChoose": obj = GetClassListForChoose(pRequest); break;//获取班级列表（班级选择）
-                case "GetClassListForOrderChoose": obj = GetClassListForOrderChoose(pRequest); break;//获取班级列表（班级训练营选择：正课相关）
-                case "GetStudentClassList": obj = GetStudentClassList(pRequest); break;//获取学生班级列表（班级管理：我的班级列表）
-                case "GetMyClassInfoForAdd": obj = GetMyClassInfoForAdd(pRequest); break;//获取我的班级信息（用于创建正课）
-                case "GetClassBaseInfo": obj = GetClassBaseInfo(pRequest); break;//获取班级基本信息
-                case "GetPackageList": obj = GetPackageList(pRequest); break;//获取套餐列表
-                case "GetPackageByProductID": obj = GetPackageByProductID(pRequest); break;//根据套餐编号获取套餐详情
-                case "GetClassInfoForCreate": obj = GetClassInfoForCreate(pRequest); break;//根据班级id集合查询班级信息（用于创建套餐班级）
-                case "SavePackage": obj = SavePackage(pRequest); break;//保存套餐信息
-                case "DeletePackage": obj = DeletePackage(pRequest); break;//删除套餐信息
+                case "GetCourseType": datas = GetCourseType(pRequest); break;//获取课程类型
+                case "GetClassType": datas = GetClassType(pRequest); break;//获取班级类型
+                case "GetClassListForChoose": datas = GetClassListForChoose(pRequest); break;//获取班级列表（班级选择）
+                case "GetClassListForOrderChoose": datas = GetClassListForOrderChoose(pRequest); break;//获取班级列表（班级训练营选择：正课相关）
+                case "GetStudentClassList": datas = GetStudentClassList(pRequest); break;//获取学生班级列表（班级管理：我的班级列表）
+                case "GetMyClassInfoForAdd": datas = GetMyClassInfoForAdd(pRequest); break;//获取我的班级信息（用于创建正课）
+                case "GetClassBaseInfo": datas = GetClassBaseInfo(pRequest); break;//获取班级基本信息
+                case "GetPackageList": datas = GetPackageList(pRequest); break;//获取套餐列表
+                case "GetPackageByProductID": datas = GetPackageByProductID(pRequest); break;//根据套餐编号获取套餐详情
+                case "GetClassInfoForCreate": datas = GetClassInfoForCreate(pRequest); break;//根据班级id集合查询班级信息（用于创建套餐班级）
+                case "SavePackage": datas = SavePackage(pRequest); break;//保存套餐信息
+                case "DeletePackage": datas = DeletePackage(pRequest); break;//删除套餐信息
             }
             return new ClassManageRD()
             {
-                Datas = obj
+                Datas = datas
             };
         }
         /// <summary>
