@@ -380,10 +380,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.ClassManage
                     decimal PackClassNum = Convert.ToInt32(r["PackClassNum"]) == 0 ? ClassNum : Convert.ToInt32(r["PackClassNum"]);
                     var classFees = new List<Fees>();
 
-                    var dr = dtFee.Select(" ClassID=" + r["ClassID"].ToString() + " and FeesType='教材'");
-                    if (dr.Length > 0)
+                    var textbookRows = dtFee.Select(" ClassID=" + r["ClassID"].ToString() + " and FeesType='教材'");
+                    if (textbookRows.Length > 0)
                     {
-                        foreach (var item in dr)
+                        foreach (var item in textbookRows)
                         {
                             fee = new Fees();
                             fee.FeeName = item["FeesName"].ToString();
@@ -392,10 +392,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.ClassManage
                         }
                     }
                     var classMiscellaneous = new List<Fees>();
-                    var dr1 = dtFee.Select(" ClassID=" + r["ClassID"].ToString() + " and FeesType='杂费'");
-                    if (dr1.Length > 0)
+                    var miscellaneousRows = dtFee.Select(" ClassID=" + r["ClassID"].ToString() + " and FeesType='杂费'");
+                    if (miscellaneousRows.Length > 0)
                     {
-                        foreach (var item in dr1)
+                        foreach (var item in miscellaneousRows)
                         {
                             fee = new Fees();
                             fee.FeeName = item["FeesName"].ToString();
