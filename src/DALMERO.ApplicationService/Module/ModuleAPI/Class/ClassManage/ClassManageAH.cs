@@ -60,8 +60,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.ClassManage
         /// <returns></returns>
         public object GetCourseType(APIRequest<ClassManageRP> pRequest)
         {
-            var dt = new ClassBLL(CurrentUserInfo).GetCourseType().Tables[0];
-            return dt;
+            return new ClassBLL(CurrentUserInfo).GetCourseType().Tables[0];
         }
         /// <summary>
         /// 获取班级类型
@@ -70,8 +69,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.ClassManage
         /// <returns></returns>
         public object GetClassType(APIRequest<ClassManageRP> pRequest)
         {
-            var dt = new ClassBLL(CurrentUserInfo).GetClassType().Tables[0];
-            return dt;
+            return new ClassBLL(CurrentUserInfo).GetClassType().Tables[0];
         }
         /// <summary>
         /// 获取班级基本信息
