@@ -21,22 +21,22 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.PaServerTable
         protected override PaServerTableRD ProcessRequest(APIRequest<PaServerTableRP> pRequest)
         {
 
-            object obj = null;
+            object datas = null;
             switch (CurrentUserInfo.Behavior)
             {
-                case "GetClassByPa": obj = GetClassByPa(pRequest); break;//获取Pa分配班级老师的汇总情况（用于统计表格头部展示）
-                case "GetSchoolAchieve": obj = GetSchoolAchieve(pRequest); break;//获取学部业绩统计
-                case "GetContinueInfo": obj = GetContinueInfo(pRequest); break;//续费数据统计
-                case "GetAddInfo": obj = GetAddInfo(pRequest); break;//增报数据统计
-                case "GetIntroduceInfo": obj = GetIntroduceInfo(pRequest); break;//介绍数据统计
-                case "GetNamingInfo": obj = GetNamingInfo(pRequest); break;//起名数据统计
-                case "GetHeadCount": obj = GetHeadCount(pRequest); break;//Pa Server 人数数据统计
-                case "AddRemind": obj = AddRemind(pRequest); break;//添加续费、增报待分配的提醒
-                case "DeleteRemind": obj = DeleteRemind(pRequest); break;//删除续费、增报待分配的提醒
+                case "GetClassByPa": datas = GetClassByPa(pRequest); break;//获取Pa分配班级老师的汇总情况（用于统计表格头部展示）
+                case "GetSchoolAchieve": datas = GetSchoolAchieve(pRequest); break;//获取学部业绩统计
+                case "GetContinueInfo": datas = GetContinueInfo(pRequest); break;//续费数据统计
+                case "GetAddInfo": datas = GetAddInfo(pRequest); break;//增报数据统计
+                case "GetIntroduceInfo": datas = GetIntroduceInfo(pRequest); break;//介绍数据统计
+                case "GetNamingInfo": datas = GetNamingInfo(pRequest); break;//起名数据统计
+                case "GetHeadCount": datas = GetHeadCount(pRequest); break;//Pa Server 人数数据统计
+                case "AddRemind": datas = AddRemind(pRequest); break;//添加续费、增报待分配的提醒
+                case "DeleteRemind": datas = DeleteRemind(pRequest); break;//删除续费、增报待分配的提醒
             }
             return new PaServerTableRD()
             {
-                Datas = obj
+                Datas = datas
             };
         }
         /// <summary>
