@@ -46,8 +46,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.PaServerTable
         /// <returns></returns>
         public object GetClassByPa(APIRequest<PaServerTableRP> pRequest)
         {
-            var dt = new TeacherDAO(CurrentUserInfo).GetClassByPa().Tables[0];
-            return dt;
+            return new TeacherDAO(CurrentUserInfo).GetClassByPa().Tables[0];
         }
         /// <summary>
         /// 获取学部业绩统计
@@ -59,8 +58,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.PaServerTable
             var beginDate = pRequest.Parameters.BeginDate;
             var endDate = pRequest.Parameters.EndDate;
 
-            var dt = new TeacherDAO(CurrentUserInfo).GetSchoolAchieve(beginDate, endDate).Tables[0];
-            return dt;
+            return new TeacherDAO(CurrentUserInfo).GetSchoolAchieve(beginDate, endDate).Tables[0];
         }
         /// <summary>
         /// 获取续费分配相关信息
@@ -133,9 +131,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.PaServerTable
         /// <returns></returns>
         public object GetHeadCount(APIRequest<PaServerTableRP> pRequest)
         {
-            var dtResult = new TeacherDAO(CurrentUserInfo).GetHeadCount().Tables[0];
-
-            return dtResult;
+            return new TeacherDAO(CurrentUserInfo).GetHeadCount().Tables[0];
         }
         /// <summary>
         /// 添加续费、增报待分配的提醒
