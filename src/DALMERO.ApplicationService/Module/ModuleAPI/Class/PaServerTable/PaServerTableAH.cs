@@ -258,7 +258,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.PaServerTable
                             case "add": columnName = "IsRemindAdd"; break;
                             case "naming": columnName = "IsRemindNaming"; break;
                         }
-                        var result = new TeacherDAO(CurrentUserInfo).SaveRemind(columnName, whereString, 0, trans);
+                        new TeacherDAO(CurrentUserInfo).SaveRemind(columnName, whereString, 0, trans);
                     }
                     trans.Commit();
                 }
