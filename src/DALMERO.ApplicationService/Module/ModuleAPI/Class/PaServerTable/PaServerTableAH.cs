@@ -164,11 +164,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.PaServerTable
 
                         foreach (var rid in tids)
                         {
-                            var tem = arrInfo.Where(a => a.RelationID == rid).ToList();
+                            var existing = arrInfo.Where(a => a.RelationID == rid).ToList();
                             info = new MS52_PersonServer_StudentInfo();
-                            if (tem.Count > 0)
+                            if (existing.Count > 0)
                             {
-                                info = tem[0];
+                                info = existing[0];
                                 if (remindData.RemindType == "continue")
                                     info.IsRemindContinue = 1;
 
