@@ -119,14 +119,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
             DataTable dtInfo = ds.Tables[0];
             DataTable dtImg = ds.Tables[1];
             DataTable dtFile = ds.Tables[2];
-            var IBNewList = new List<object>();
+            var logList = new List<object>();
             var ImgUrl = new List<object>();
             var FileUrl = new List<object>();
             if (dtInfo.Rows.Count > 0)
             {
                 foreach (DataRow row in dtInfo.Rows)
                 {
-                    object Info = null;
+                    object entry = null;
                     ImgUrl = new List<object>();
                     FileUrl = new List<object>();
                     DataRow[] Img = dtImg.Select(string.Format(" LogID='{0}'", row["TID"].ToString()));
@@ -149,7 +149,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
                             FilesName = splits[splits.Length - 1]
                         });
                     }
-                    Info = new
+                    entry = new
                     {
                         TID = row["TID"].ToString(),
                         Title = row["Title"].ToString(),
@@ -162,13 +162,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
                         ImgUrl = ImgUrl,
                         FileUrl= FileUrl
                     };
-                    IBNewList.Add(Info);
+                    logList.Add(entry);
                 }
             }
 
             return new
             {
-                Data = IBNewList,
+                Data = logList,
                 TotalCount = ds.Tables[3].Rows[0][0].ToString()
             };
         }
@@ -193,10 +193,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
             var AllList = new List<object>();
             if (dtInfo.Rows.Count > 0)
             {
-                object Info = null;
+                object entry = null;
                 foreach (DataRow row in dtInfo.Rows)
                 {
-                    Info = null;
+                    entry = null;
                     ImgUrl = new List<object>();
                     FileUrl = new List<object>();
                     DataRow[] Img = dtImg.Select(string.Format(" LogID='{0}'", row["TID"].ToString()));
@@ -219,7 +219,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
                             FilesName = arrStr[arrStr.Length - 1]
                         });
                     }
-                    Info = new
+                    entry = new
                     {
                         TID = row["TID"].ToString(),
                         Title = row["Title"].ToString(),
@@ -228,7 +228,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
                         ImgUrl = ImgUrl,
                         FileUrl = FileUrl
                     };
-                    AllList.Add(Info);
+                    AllList.Add(entry);
                 }
             }
             return AllList;
@@ -248,30 +248,30 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
                 try
                 {
                     MS51_StudentServerLogDAO dao = new MS51_StudentServerLogDAO(CurrentUserInfo);
-                    MS51_StudentServerLogInfo IBInfo = new MS51_StudentServerLogInfo();
+                    MS51_StudentServerLogInfo logInfo = new MS51_StudentServerLogInfo();
                     if (!string.IsNullOrEmpty(saveData.TID))
                     {
                         if (!IsOwnLog(saveData.TID)) throw new APIException(Const.ERROR_CODES.INVALID_REQUEST_PARAMETER, "只能操作自己的日志");
-                        IBInfo = dao.GetByID(Guid.Parse(saveData.TID));
+                        logInfo = dao.GetByID(Guid.Parse(saveData.TID));
                     }
                     else
                     {
-                        IBInfo.TID = Guid.NewGuid();
+                        logInfo.TID = Guid.NewGuid();
                     }
-                    IBInfo.Title = saveData.Title;
-                    IBInfo.Content = saveData.Content;
-                    IBInfo.IsImportant = saveData.IsImportant == null ? 0 : Convert.ToInt32(saveData.IsImportant);
-                    IBInfo.StudentID = saveData.StudentID;
-                    IBInfo.PersonID = CurrentUserInfo.PersonID;
+                    logInfo.Title = saveData.Title;
+                    logInfo.Content = saveData.Content;
+                    logInfo.IsImportant = saveData.IsImportant == null ? 0 : Convert.ToInt32(saveData.IsImportant);
+                    logInfo.StudentID = saveData.StudentID;
+                    logInfo.PersonID = CurrentUserInfo.PersonID;
                     if (!string.IsNullOrEmpty(saveData.TID))
                     {
-                        dao.UpdateNotNull(IBInfo, trans);
+                        dao.UpdateNotNull(logInfo, trans);
                     }
                     else
                     {
-                        dao.Create(IBInfo, trans);
+                        dao.Create(logInfo, trans);
                     }
-                    TID = IBInfo.TID.ToString();
+                    TID = logInfo.TID.ToString();
 
                     trans.Commit();
                 }
@@ -305,12 +305,12 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
                 try
                 {
                     MS51_StudentServerLogDAO dao = new MS51_StudentServerLogDAO(CurrentUserInfo);
-                    MS51_StudentServerLogInfo IBInfo = new MS51_StudentServerLogInfo();
+                    MS51_StudentServerLogInfo logInfo = new MS51_StudentServerLogInfo();
                     if (!string.IsNullOrEmpty(LogID))
                     {
                         if (!IsOwnLog(LogID)) throw new APIException(Const.ERROR_CODES.INVALID_REQUEST_PARAMETER, "只能操作自己的日志");
-                        IBInfo = dao.GetByID(Guid.Parse(LogID));
-                        dao.Delete(IBInfo, trans);
+                        logInfo = dao.GetByID(Guid.Parse(LogID));
+                        dao.Delete(logInfo, trans);
                     }
                     trans.Commit();
                 }
@@ -344,12 +344,12 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
                 try
                 {
                     TS51_01_StudentServerLog_ImgDAO dao = new TS51_01_StudentServerLog_ImgDAO(CurrentUserInfo);
-                    TS51_01_StudentServerLog_ImgInfo IBInfo = new TS51_01_StudentServerLog_ImgInfo();
+                    TS51_01_StudentServerLog_ImgInfo imgInfo = new TS51_01_StudentServerLog_ImgInfo();
                     if (!string.IsNullOrEmpty(ImgID))
                     {
-                        IBInfo = dao.GetByID(Guid.Parse(ImgID));
-                        if (!IsOwnLog(IBInfo?.LogID)) throw new APIException(Const.ERROR_CODES.INVALID_REQUEST_PARAMETER, "只能操作自己的日志");
-                        dao.Delete(IBInfo, trans);
+                        imgInfo = dao.GetByID(Guid.Parse(ImgID));
+                        if (!IsOwnLog(imgInfo?.LogID)) throw new APIException(Const.ERROR_CODES.INVALID_REQUEST_PARAMETER, "只能操作自己的日志");
+                        dao.Delete(imgInfo, trans);
                     }
                     trans.Commit();
                 }
@@ -383,12 +383,12 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentServer
                 try
                 {
                     TS51_02_StudentServerLog_FilesDAO dao = new TS51_02_StudentServerLog_FilesDAO(CurrentUserInfo);
-                    TS51_02_StudentServerLog_FilesInfo IBInfo = new TS51_02_StudentServerLog_FilesInfo();
+                    TS51_02_StudentServerLog_FilesInfo fileInfo = new TS51_02_StudentServerLog_FilesInfo();
                     if (!string.IsNullOrEmpty(FileID))
                     {
-                        IBInfo = dao.GetByID(Guid.Parse(FileID));
-                        if (!IsOwnLog(IBInfo?.LogID)) throw new APIException(Const.ERROR_CODES.INVALID_REQUEST_PARAMETER, "只能操作自己的日志");
-                        dao.Delete(IBInfo, trans);
+                        fileInfo = dao.GetByID(Guid.Parse(FileID));
+                        if (!IsOwnLog(fileInfo?.LogID)) throw new APIException(Const.ERROR_CODES.INVALID_REQUEST_PARAMETER, "只能操作自己的日志");
+                        dao.Delete(fileInfo, trans);
                     }
                     trans.Commit();
                 }
