@@ -38,10 +38,10 @@ namespace DALMERO.Tests
                 Api.Sql(string.Format("insert into School_Class_Student(TID,Class_ID,StudentID,IsDelete,StudyType,CreateDateTime,SchoolID,ClassNum,ClassAmount) values('{0}',{1},'{2}',0,1,'2026-12-02','{3}',10,500)",
                     Guid.NewGuid(), cls, student, school));
             }
-            foreach (var naming in new[] { new { s = 0, d = "2026-12-03" }, new { s = 0, d = "2026-12-10" }, new { s = 0, d = "2026-12-31 18:00:00" }, new { s = 1, d = "2026-12-10" }, new { s = 0, d = "2026-01-15" } })
+            foreach (var naming in new[] { new { student = 0, date = "2026-12-03" }, new { student = 0, date = "2026-12-10" }, new { student = 0, date = "2026-12-31 18:00:00" }, new { student = 1, date = "2026-12-10" }, new { student = 0, date = "2026-01-15" } })
             {
                 Api.Sql(string.Format("insert into School_Class_Naming(TID,SchoolID,Class_ID,StudentID,NamingDate,IsAttend,IsDelete) values('{0}','{1}',{2},'{3}','{4}',1,0)",
-                    Guid.NewGuid(), school, cls, students[naming.s], naming.d));
+                    Guid.NewGuid(), school, cls, students[naming.student], naming.date));
             }
             Order(students[0], "报名", 500m);
             Order(students[1], "余额退款", 100m);
