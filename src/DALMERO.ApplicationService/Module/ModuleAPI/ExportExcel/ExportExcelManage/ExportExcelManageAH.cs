@@ -11,157 +11,157 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
 
         protected override ExportExcelManageRD ProcessRequest(APIRequest<ExportExcelManageRP> pRequest)
         {
-            object obj = null;
+            object datas = null;
             switch (CurrentUserInfo.Behavior)
             {
                 case "ReportForTeacherNaming":
-                    obj = ReportForTeacherNaming(pRequest);
+                    datas = ReportForTeacherNaming(pRequest);
                     break;
                 case "ReportForStudentNaming":
-                    obj = ReportForStudentNaming(pRequest);
+                    datas = ReportForStudentNaming(pRequest);
                     break;
                 case "ReportForSuplusNaming":
-                    obj = ReportForSuplusNaming(pRequest);
+                    datas = ReportForSuplusNaming(pRequest);
                     break;
                 case "ReportForSalesKPI":
-                    obj = ReportForSalesKPI(pRequest);
+                    datas = ReportForSalesKPI(pRequest);
                     break;
                 case "ReportForStudentEnter":
-                    obj = ReportForStudentEnter(pRequest);
+                    datas = ReportForStudentEnter(pRequest);
                     break;
                 case "ReportForChannel":
-                    obj = ReportForChannel(pRequest);
+                    datas = ReportForChannel(pRequest);
                     break;
                 case "ReportForOrderRefundInfo":
-                    obj = ReportForOrderRefundInfo(pRequest);
+                    datas = ReportForOrderRefundInfo(pRequest);
                     break;
                 case "ReportForSaleInfo":
-                    obj = ReportForSaleInfo(pRequest);
+                    datas = ReportForSaleInfo(pRequest);
                     break;
                 case "ReportForOrderAccounting":
-                    obj = ReportForOrderAccounting(pRequest);
+                    datas = ReportForOrderAccounting(pRequest);
                     break;
                 case "ReportForSaleInfoInChannel":
-                    obj = ReportForSaleInfoInChannel(pRequest);
+                    datas = ReportForSaleInfoInChannel(pRequest);
                     break;
                 case "ReportForSaleInfoInCourse":
-                    obj = ReportForSaleInfoInCourse(pRequest);
+                    datas = ReportForSaleInfoInCourse(pRequest);
                     break;
                 case "TableForTeacherNamingMain":
-                    obj = TableForTeacherNamingMain(pRequest);
+                    datas = TableForTeacherNamingMain(pRequest);
                     break;
                 case "TableForTeacherNamingDetail":
-                    obj = TableForTeacherNamingDetail(pRequest);
+                    datas = TableForTeacherNamingDetail(pRequest);
                     break;
                 case "TableForStudentNamingMain":
-                    obj = TableForStudentNamingMain(pRequest);
+                    datas = TableForStudentNamingMain(pRequest);
                     break;
                 case "TableForStudentNamingDetail":
-                    obj = TableForStudentNamingDetail(pRequest);
+                    datas = TableForStudentNamingDetail(pRequest);
                     break;
                 case "TableForClassSurplusNaming":
-                    obj = TableForClassSurplusNaming(pRequest);
+                    datas = TableForClassSurplusNaming(pRequest);
                     break;
                 case "TableForOrderInfo":
-                    obj = TableForOrderInfo(pRequest);
+                    datas = TableForOrderInfo(pRequest);
                     break;
                 case "TableForOrderRefundInfo":
-                    obj = TableForOrderRefundInfo(pRequest);
+                    datas = TableForOrderRefundInfo(pRequest);
                     break;
                 case "TableForStudentEnter":
-                    obj = TableForStudentEnter(pRequest);
+                    datas = TableForStudentEnter(pRequest);
                     break;
                 case "TableForSaleInfoInCourse":
-                    obj = TableForSaleInfoInCourse(pRequest);
+                    datas = TableForSaleInfoInCourse(pRequest);
                     break;
                 case "TableForMarketInfoInCourse":
-                    obj = TableForMarketInfoInCourse(pRequest);
+                    datas = TableForMarketInfoInCourse(pRequest);
                     break;
                 case "TableForSaleInfoInChannel":
-                    obj = TableForSaleInfoInChannel(pRequest);
+                    datas = TableForSaleInfoInChannel(pRequest);
                     break;
                 case "GetTeacherInfo":
-                    obj = GetTeacherInfo(pRequest);
+                    datas = GetTeacherInfo(pRequest);
                     break;
                 case "GetStudentInfo":
-                    obj = GetStudentInfo(pRequest);
+                    datas = GetStudentInfo(pRequest);
                     break;
                 case "GetClassInfo":
-                    obj = GetClassInfo(pRequest);
+                    datas = GetClassInfo(pRequest);
                     break;
                 case "GetChannelInfo":
-                    obj = GetChannelInfo(pRequest);
+                    datas = GetChannelInfo(pRequest);
                     break;
                 case "GetCourseInfo":
-                    obj = GetCourseInfo(pRequest);
+                    datas = GetCourseInfo(pRequest);
                     break;
                 case "TableForFinancialDetails":
-                    obj = TableForFinancialDetails(pRequest);
+                    datas = TableForFinancialDetails(pRequest);
                     break;
                 case "TableForLineInDetails":
-                    obj = TableForLineInDetails(pRequest);
+                    datas = TableForLineInDetails(pRequest);
                     break;
                 case "TableForPieInDetails":
-                    obj = TableForPieInDetails(pRequest);
+                    datas = TableForPieInDetails(pRequest);
                     break;
                 case "TableForTeacherAchieve":
-                    obj = TableForTeacherAchieve(pRequest);
+                    datas = TableForTeacherAchieve(pRequest);
                     break;
                 case "TableForTeacherList":
-                    obj = TableForTeacherList(pRequest);
+                    datas = TableForTeacherList(pRequest);
                     break;
                 case "TableForSaleAchieve":
-                    obj = TableForSaleAchieve(pRequest);
+                    datas = TableForSaleAchieve(pRequest);
                     break;
                 case "TableForSaleList":
-                    obj = TableForSaleList(pRequest);
+                    datas = TableForSaleList(pRequest);
                     break;
                 case "TableForStudentInClassMoney":
-                    obj = TableForStudentInClassMoney(pRequest);
+                    datas = TableForStudentInClassMoney(pRequest);
                     break;
                 case "TableForStudentInNaming":
-                    obj = TableForStudentInNaming(pRequest);
+                    datas = TableForStudentInNaming(pRequest);
                     break;
                 case "TableForStudentInClassNum":
-                    obj = TableForStudentInClassNum(pRequest);
+                    datas = TableForStudentInClassNum(pRequest);
                     break;
                 case "TableForStudentInSubject":
-                    obj = TableForStudentInSubject(pRequest);
+                    datas = TableForStudentInSubject(pRequest);
                     break;
                 case "TableForStudentList":
-                    obj = TableForStudentList(pRequest);
+                    datas = TableForStudentList(pRequest);
                     break;
                 case "TableForCourseAchieve":
-                    obj = TableForCourseAchieve(pRequest);
+                    datas = TableForCourseAchieve(pRequest);
                     break;
                 case "TableForCourseList":
-                    obj = TableForCourseList(pRequest);
+                    datas = TableForCourseList(pRequest);
                     break;
                 case "TableForStudentInMonthList":
-                    obj = TableForStudentInMonthList(pRequest);
+                    datas = TableForStudentInMonthList(pRequest);
                     break;
                 case "TableForStudentInMonthLine":
-                    obj = TableForStudentInMonthLine(pRequest);
+                    datas = TableForStudentInMonthLine(pRequest);
                     break;
                 case "TableForClassType":
-                    obj = TableForClassType(pRequest);
+                    datas = TableForClassType(pRequest);
                     break;
                 case "TableForFeeInMonthPie":
-                    obj = TableForFeeInMonthPie(pRequest);
+                    datas = TableForFeeInMonthPie(pRequest);
                     break;
                 case "TableForFeeInMonthList":
-                    obj = TableForFeeInMonthList(pRequest);
+                    datas = TableForFeeInMonthList(pRequest);
                     break;
                 case "LabelForFinancialDetails":
-                    obj = LabelForFinancialDetails(pRequest);
+                    datas = LabelForFinancialDetails(pRequest);
                     break;
                 case "MonthFinancialAmount":
-                    obj = MonthFinancialAmount(pRequest);
+                    datas = MonthFinancialAmount(pRequest);
                     break;
             }
             return new ExportExcelManageRD
             {
-                Datas = obj
+                Datas = datas
             };
         }
 
@@ -198,10 +198,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 OrderBy = " ClassAmount desc";
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherNamingMain(BeginDate, EndDate, rn1, rn2, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherNamingMain(BeginDate, EndDate, minRn, maxRn, OrderBy);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -212,10 +212,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             string EndDate = pRequest.Parameters.EndDate;
             int PageIndex = pRequest.Parameters.PageIndex;
             int PageNum = pRequest.Parameters.PageNum;
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherNamingDetail(BeginDate, EndDate, rn1, rn2, TeacherID);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherNamingDetail(BeginDate, EndDate, minRn, maxRn, TeacherID);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -236,10 +236,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 ClassStatus = " and t.ClassStatus='" + ClassStatusSql + "'";
             }
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentNamingMain(BeginDate, EndDate, rn1, rn2, OrderBy, ClassStatus);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentNamingMain(BeginDate, EndDate, minRn, maxRn, OrderBy, ClassStatus);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -250,10 +250,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             string EndDate = pRequest.Parameters.EndDate;
             int PageIndex = pRequest.Parameters.PageIndex;
             int PageNum = pRequest.Parameters.PageNum;
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentNamingDetail(BeginDate, EndDate, rn1, rn2, StudentID);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentNamingDetail(BeginDate, EndDate, minRn, maxRn, StudentID);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -270,10 +270,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 OrderBy = " ClassAmount desc";
             }
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForClassSurplusNaming(BeginDate, EndDate, rn1, rn2, ClassID, ClassStatus, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForClassSurplusNaming(BeginDate, EndDate, minRn, maxRn, ClassID, ClassStatus, OrderBy);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -289,10 +289,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 OrderBy = " OrderDate desc";
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, rn1, rn2, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, minRn, maxRn, OrderBy);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -308,10 +308,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 OrderBy = " ReturnDate desc";
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderRefundInfo(BeginDate, EndDate, rn1, rn2, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderRefundInfo(BeginDate, EndDate, minRn, maxRn, OrderBy);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -327,10 +327,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 OrderBy = " TotalAmount desc";
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentEnter(BeginDate, EndDate, rn1, rn2, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentEnter(BeginDate, EndDate, minRn, maxRn, OrderBy);
 
             return new Tuple<DataTable, string, DataTable>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString(), ds.Tables[2]);
         }
@@ -359,10 +359,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 where = where + " and a.ChannelID = " + ChannelValue;
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInCourse(BeginDate, EndDate, rn1, rn2, where, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInCourse(BeginDate, EndDate, minRn, maxRn, where, OrderBy);
 
             return new Tuple<DataTable, string>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString());
         }
@@ -392,10 +392,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 where = where + " and a.ChannelID = " + ChannelValue;
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForMarketInfoInCourse(BeginDate, EndDate, rn1, rn2, where, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForMarketInfoInCourse(BeginDate, EndDate, minRn, maxRn, where, OrderBy);
 
             return new Tuple<DataTable, string>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString());
         }
@@ -411,10 +411,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 OrderBy = " OrderAmount desc";
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInChannel(BeginDate, EndDate, rn1, rn2, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInChannel(BeginDate, EndDate, minRn, maxRn, OrderBy);
 
             return new Tuple<DataTable, string>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString());
         }
@@ -430,40 +430,40 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             DataTable details = data.Tables[1];
             DataTable headers = data.Tables[2];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "教师名称", colspan = 2, rowspan = 1, HeadID = "PersonName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级数", colspan = 2, rowspan = 1, HeadID = "ClassNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生数", colspan = 2, rowspan = 1, HeadID = "StudentNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "点名次数", colspan = 2, rowspan = 1, HeadID = "NamingNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课耗", colspan = 2, rowspan = 1, HeadID = "NamingAmount" });
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "教师名称", colspan = 2, rowspan = 1, HeadID = "PersonName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级数", colspan = 2, rowspan = 1, HeadID = "ClassNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生数", colspan = 2, rowspan = 1, HeadID = "StudentNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "点名次数", colspan = 2, rowspan = 1, HeadID = "NamingNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课耗", colspan = 2, rowspan = 1, HeadID = "NamingAmount" });
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "教师名称", colspan = 1, rowspan = 1, HeadID = "PersonName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "班级数", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名次数", colspan = 1, rowspan = 1, HeadID = "NamingNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
+            List<BLL.Module.ExportBLL.HeadColumns> secondRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "教师名称", colspan = 1, rowspan = 1, HeadID = "PersonName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "班级数", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名次数", colspan = 1, rowspan = 1, HeadID = "NamingNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
 
             int i = 0;
-            foreach (DataRow dr in headers.Rows)
+            foreach (DataRow header in headers.Rows)
             {
-                lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ClassName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名人数", colspan = 1, rowspan = 1, HeadID = "NamingNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "课耗", colspan = 1, rowspan = 1, HeadID = "NamingMoney" + i });
+                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = header["ClassName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生数", colspan = 1, rowspan = 1, HeadID = "StudentNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "点名人数", colspan = 1, rowspan = 1, HeadID = "NamingNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "课耗", colspan = 1, rowspan = 1, HeadID = "NamingMoney" + i });
 
                 rows.Columns.Add("StudentNum" + i);
                 rows.Columns.Add("NamingNum" + i);
                 rows.Columns.Add("NamingMoney" + i);
 
-                foreach (DataRow dr2 in rows.Rows)
+                foreach (DataRow row in rows.Rows)
                 {
-                    DataRow[] drs = details.Select(" TeacherID='" + dr2["TeacherID"].ToString() + "' and ClassId=" + dr["ClassId"].ToString() + "");
-                    if (drs.Length > 0)
+                    DataRow[] matches = details.Select(" TeacherID='" + row["TeacherID"].ToString() + "' and ClassId=" + header["ClassId"].ToString() + "");
+                    if (matches.Length > 0)
                     {
-                        dr2["StudentNum" + i] = drs[0]["StudentNum"].ToString();
-                        dr2["NamingNum" + i] = drs[0]["NamingNum"].ToString();
-                        dr2["NamingMoney" + i] = drs[0]["NamingAmount"].ToString();
+                        row["StudentNum" + i] = matches[0]["StudentNum"].ToString();
+                        row["NamingNum" + i] = matches[0]["NamingNum"].ToString();
+                        row["NamingMoney" + i] = matches[0]["NamingAmount"].ToString();
                     }
                 }
 
@@ -471,8 +471,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             }
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("教师课耗表", heads, rows);
         }
         public Object ReportForStudentNaming(APIRequest<ExportExcelManageRP> pRequest)
@@ -485,40 +485,40 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             DataTable details = data.Tables[1];
             DataTable headers = data.Tables[2];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 2, rowspan = 1, HeadID = "StudentName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "注册账号", colspan = 2, rowspan = 1, HeadID = "UserName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "联系方式", colspan = 2, rowspan = 1, HeadID = "PhoneNo" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级数", colspan = 2, rowspan = 1, HeadID = "ClassCount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课时", colspan = 2, rowspan = 1, HeadID = "SumClassNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "消耗课时", colspan = 2, rowspan = 1, HeadID = "SumNamingNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "剩余课时", colspan = 2, rowspan = 1, HeadID = "SumSuplusNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课耗", colspan = 2, rowspan = 1, HeadID = "SumClassAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "消耗课耗", colspan = 2, rowspan = 1, HeadID = "SumNamingAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "剩余课耗", colspan = 2, rowspan = 1, HeadID = "SumSuplusAmount" });
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 2, rowspan = 1, HeadID = "StudentName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "注册账号", colspan = 2, rowspan = 1, HeadID = "UserName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "联系方式", colspan = 2, rowspan = 1, HeadID = "PhoneNo" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级数", colspan = 2, rowspan = 1, HeadID = "ClassCount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课时", colspan = 2, rowspan = 1, HeadID = "SumClassNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "消耗课时", colspan = 2, rowspan = 1, HeadID = "SumNamingNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "剩余课时", colspan = 2, rowspan = 1, HeadID = "SumSuplusNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总课耗", colspan = 2, rowspan = 1, HeadID = "SumClassAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "消耗课耗", colspan = 2, rowspan = 1, HeadID = "SumNamingAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "剩余课耗", colspan = 2, rowspan = 1, HeadID = "SumSuplusAmount" });
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "注册账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "班级数", colspan = 1, rowspan = 1, HeadID = "ClassCount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课时", colspan = 1, rowspan = 1, HeadID = "SumClassNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课时", colspan = 1, rowspan = 1, HeadID = "SumNamingNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课时", colspan = 1, rowspan = 1, HeadID = "SumSuplusNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "SumClassAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课耗", colspan = 1, rowspan = 1, HeadID = "SumNamingAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课耗", colspan = 1, rowspan = 1, HeadID = "SumSuplusAmount" });
+            List<BLL.Module.ExportBLL.HeadColumns> secondRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "注册账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "班级数", colspan = 1, rowspan = 1, HeadID = "ClassCount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课时", colspan = 1, rowspan = 1, HeadID = "SumClassNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课时", colspan = 1, rowspan = 1, HeadID = "SumNamingNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课时", colspan = 1, rowspan = 1, HeadID = "SumSuplusNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "SumClassAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课耗", colspan = 1, rowspan = 1, HeadID = "SumNamingAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课耗", colspan = 1, rowspan = 1, HeadID = "SumSuplusAmount" });
 
             int i = 0;
-            foreach (DataRow dr in headers.Rows)
+            foreach (DataRow header in headers.Rows)
             {
-                lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ClassName"].ToString(), colspan = 1, rowspan = 6, HeadID = "" });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课时", colspan = 1, rowspan = 1, HeadID = "SumClassNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课时", colspan = 1, rowspan = 1, HeadID = "SumNamingNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课时", colspan = 1, rowspan = 1, HeadID = "SumSuplusNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "SumClassAmount" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课耗", colspan = 1, rowspan = 1, HeadID = "SumNamingAmount" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课耗", colspan = 1, rowspan = 1, HeadID = "SumSuplusAmount" + i });
+                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = header["ClassName"].ToString(), colspan = 1, rowspan = 6, HeadID = "" });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课时", colspan = 1, rowspan = 1, HeadID = "SumClassNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课时", colspan = 1, rowspan = 1, HeadID = "SumNamingNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课时", colspan = 1, rowspan = 1, HeadID = "SumSuplusNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总课耗", colspan = 1, rowspan = 1, HeadID = "SumClassAmount" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "消耗课耗", colspan = 1, rowspan = 1, HeadID = "SumNamingAmount" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "剩余课耗", colspan = 1, rowspan = 1, HeadID = "SumSuplusAmount" + i });
 
                 rows.Columns.Add("SumClassNum" + i);
                 rows.Columns.Add("SumNamingNum" + i);
@@ -527,17 +527,17 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 rows.Columns.Add("SumNamingAmount" + i);
                 rows.Columns.Add("SumSuplusAmount" + i);
 
-                foreach (DataRow dr2 in rows.Rows)
+                foreach (DataRow row in rows.Rows)
                 {
-                    DataRow[] drs = details.Select(" StudentID='" + dr2["StudentID"].ToString() + "' and ClassID=" + dr["ClassID"].ToString() + "");
-                    if (drs.Length > 0)
+                    DataRow[] matches = details.Select(" StudentID='" + row["StudentID"].ToString() + "' and ClassID=" + header["ClassID"].ToString() + "");
+                    if (matches.Length > 0)
                     {
-                        dr2["SumClassNum" + i] = drs[0]["SumClassNum"].ToString();
-                        dr2["SumNamingNum" + i] = drs[0]["SumNamingNum"].ToString();
-                        dr2["SumSuplusNum" + i] = drs[0]["SumSuplusNum"].ToString();
-                        dr2["SumClassAmount" + i] = drs[0]["SumClassAmount"].ToString();
-                        dr2["SumNamingAmount" + i] = drs[0]["SumNamingAmount"].ToString();
-                        dr2["SumSuplusAmount" + i] = drs[0]["SumSuplusAmount"].ToString();
+                        row["SumClassNum" + i] = matches[0]["SumClassNum"].ToString();
+                        row["SumNamingNum" + i] = matches[0]["SumNamingNum"].ToString();
+                        row["SumSuplusNum" + i] = matches[0]["SumSuplusNum"].ToString();
+                        row["SumClassAmount" + i] = matches[0]["SumClassAmount"].ToString();
+                        row["SumNamingAmount" + i] = matches[0]["SumNamingAmount"].ToString();
+                        row["SumSuplusAmount" + i] = matches[0]["SumSuplusAmount"].ToString();
                     }
                 }
 
@@ -545,8 +545,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             }
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("学生课耗表", heads, rows);
         }
         public Object ReportForSalesKPI(APIRequest<ExportExcelManageRP> pRequest)
@@ -558,26 +558,26 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 OrderBy = " OrderDate desc";
             }
-            int rn1 = 0;
-            int rn2 = 1000000;
+            int minRn = 0;
+            int maxRn = 1000000;
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, rn1, rn2, OrderBy).Tables[0];
+            DataTable rows = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名日期", colspan = 2, rowspan = 1, HeadID = "OrderDate" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 2, rowspan = 1, HeadID = "StudentName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名班级", colspan = 2, rowspan = 1, HeadID = "ClassName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级定价", colspan = 2, rowspan = 1, HeadID = "ClassAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "缴费金额", colspan = 2, rowspan = 1, HeadID = "ClassOrderAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费", colspan = 2, rowspan = 1, HeadID = "ReturnMoney" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "性质", colspan = 2, rowspan = 1, HeadID = "OrderType" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单号", colspan = 2, rowspan = 1, HeadID = "OrderNo" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名日期", colspan = 2, rowspan = 1, HeadID = "OrderDate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 2, rowspan = 1, HeadID = "StudentName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名班级", colspan = 2, rowspan = 1, HeadID = "ClassName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级定价", colspan = 2, rowspan = 1, HeadID = "ClassAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "缴费金额", colspan = 2, rowspan = 1, HeadID = "ClassOrderAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费", colspan = 2, rowspan = 1, HeadID = "ReturnMoney" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "性质", colspan = 2, rowspan = 1, HeadID = "OrderType" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单号", colspan = 2, rowspan = 1, HeadID = "OrderNo" });
 
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("销售KPI报表", heads, d);
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("销售KPI报表", heads, rows);
         }
         public Object ReportForStudentEnter(APIRequest<ExportExcelManageRP> pRequest)
         {
@@ -588,179 +588,179 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 OrderBy = " TotalAmount desc";
             }
-            int rn1 = 0;
-            int rn2 = 1000000;
+            int minRn = 0;
+            int maxRn = 1000000;
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentEnter(BeginDate, EndDate, rn1, rn2, OrderBy).Tables[0];
+            DataTable rows = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentEnter(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "序号", colspan = 2, rowspan = 1, HeadID = "__rn" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生信息", colspan = 1, rowspan = 4, HeadID = "" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单信息", colspan = 1, rowspan = 10, HeadID = "" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "序号", colspan = 2, rowspan = 1, HeadID = "__rn" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生信息", colspan = 1, rowspan = 4, HeadID = "" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单信息", colspan = 1, rowspan = 10, HeadID = "" });
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "序号", colspan = 1, rowspan = 1, HeadID = "__rn" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名日期", colspan = 1, rowspan = 1, HeadID = "OrderDate" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "客户来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "推荐人", colspan = 1, rowspan = 1, HeadID = "SalePersonName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "交易内容", colspan = 1, rowspan = 1, HeadID = "ClassName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "原报名费用", colspan = 1, rowspan = 1, HeadID = "TotalAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收报名费用", colspan = 1, rowspan = 1, HeadID = "ReceivableAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收班级费用", colspan = 1, rowspan = 1, HeadID = "ClassOrderAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收杂费", colspan = 1, rowspan = 1, HeadID = "Fees" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "实收金额", colspan = 1, rowspan = 1, HeadID = "TureReceptMoney" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "经办人", colspan = 1, rowspan = 1, HeadID = "CreatePersonName" });
+            List<BLL.Module.ExportBLL.HeadColumns> secondRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "序号", colspan = 1, rowspan = 1, HeadID = "__rn" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名日期", colspan = 1, rowspan = 1, HeadID = "OrderDate" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "客户来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "推荐人", colspan = 1, rowspan = 1, HeadID = "SalePersonName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "交易内容", colspan = 1, rowspan = 1, HeadID = "ClassName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "原报名费用", colspan = 1, rowspan = 1, HeadID = "TotalAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收报名费用", colspan = 1, rowspan = 1, HeadID = "ReceivableAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收班级费用", colspan = 1, rowspan = 1, HeadID = "ClassOrderAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "应收杂费", colspan = 1, rowspan = 1, HeadID = "Fees" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "实收金额", colspan = 1, rowspan = 1, HeadID = "TureReceptMoney" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "经办人", colspan = 1, rowspan = 1, HeadID = "CreatePersonName" });
 
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("学生课耗表", heads, d);
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("学生课耗表", heads, rows);
         }
         public Object ReportForSuplusNaming(APIRequest<ExportExcelManageRP> pRequest)
         {
             string BeginDate = pRequest.Parameters.BeginDate;
             string EndDate = pRequest.Parameters.EndDate;
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForSuplusNaming(BeginDate, EndDate).Tables[0];
+            DataTable rows = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForSuplusNaming(BeginDate, EndDate).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级名称", colspan = 1, rowspan = 1, HeadID = "ClassName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级总课时", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级收入", colspan = 1, rowspan = 1, HeadID = "ClassAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "平均课时费", colspan = 1, rowspan = 1, HeadID = "AvgNamingPrice" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗课时", colspan = 1, rowspan = 1, HeadID = "NamingNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗金额", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "未耗课时", colspan = 1, rowspan = 1, HeadID = "SuplusNamingNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "未耗金额", colspan = 1, rowspan = 1, HeadID = "SuplusNamingAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级名称", colspan = 1, rowspan = 1, HeadID = "ClassName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级总课时", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级收入", colspan = 1, rowspan = 1, HeadID = "ClassAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "平均课时费", colspan = 1, rowspan = 1, HeadID = "AvgNamingPrice" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗课时", colspan = 1, rowspan = 1, HeadID = "NamingNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗金额", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "未耗课时", colspan = 1, rowspan = 1, HeadID = "SuplusNamingNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "未耗金额", colspan = 1, rowspan = 1, HeadID = "SuplusNamingAmount" });
 
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("剩余课时汇总表", heads, d);
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("剩余课时汇总表", heads, rows);
         }
         public Object ReportForChannel(APIRequest<ExportExcelManageRP> pRequest)
         {
             string BeginDate = pRequest.Parameters.BeginDate;
             string EndDate = pRequest.Parameters.EndDate;
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForChannel(BeginDate, EndDate).Tables[0];
+            DataTable rows = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).ReportForChannel(BeginDate, EndDate).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "名单来源", colspan = 2, rowspan = 1, HeadID = "ChannelName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总计", colspan = 1, rowspan = 9, HeadID = "" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "名单来源", colspan = 2, rowspan = 1, HeadID = "ChannelName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总计", colspan = 1, rowspan = 9, HeadID = "" });
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> secondRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "名单来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "名单数", colspan = 1, rowspan = 1, HeadID = "ConsultCount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "预约数", colspan = 1, rowspan = 1, HeadID = "YuyueCount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "预约率", colspan = 1, rowspan = 1, HeadID = "YuyueRate" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "实际到访", colspan = 1, rowspan = 1, HeadID = "ShitingCount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "到访率", colspan = 1, rowspan = 1, HeadID = "ShitingRate" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单数", colspan = 1, rowspan = 1, HeadID = "QianDanCount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单率", colspan = 1, rowspan = 1, HeadID = "QianDanRate" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总金额", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "平均客单", colspan = 1, rowspan = 1, HeadID = "AvgOrderAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "名单来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "名单数", colspan = 1, rowspan = 1, HeadID = "ConsultCount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "预约数", colspan = 1, rowspan = 1, HeadID = "YuyueCount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "预约率", colspan = 1, rowspan = 1, HeadID = "YuyueRate" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "实际到访", colspan = 1, rowspan = 1, HeadID = "ShitingCount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "到访率", colspan = 1, rowspan = 1, HeadID = "ShitingRate" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单数", colspan = 1, rowspan = 1, HeadID = "QianDanCount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单率", colspan = 1, rowspan = 1, HeadID = "QianDanRate" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "总金额", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "平均客单", colspan = 1, rowspan = 1, HeadID = "AvgOrderAmount" });
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("签单来源分析表", heads, d);
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("签单来源分析表", heads, rows);
         }
 
         public Object ReportForOrderRefundInfo(APIRequest<ExportExcelManageRP> pRequest)
         {
             string BeginDate = pRequest.Parameters.BeginDate;
             string EndDate = pRequest.Parameters.EndDate;
-            int rn1 = 0;
-            int rn2 = 10000000;
+            int minRn = 0;
+            int maxRn = 10000000;
             string OrderBy = " OrderAmount desc";
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderRefundInfo(BeginDate, EndDate, rn1, rn2, OrderBy).Tables[0];
+            DataTable rows = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderRefundInfo(BeginDate, EndDate, minRn, maxRn, OrderBy).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费日期", colspan = 1, rowspan = 1, HeadID = "ReturnDate" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退单号", colspan = 1, rowspan = 1, HeadID = "OrderNo" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名班级", colspan = 1, rowspan = 1, HeadID = "ClassName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级定价", colspan = 1, rowspan = 1, HeadID = "ClassAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "缴费金额", colspan = 1, rowspan = 1, HeadID = "ClassOrderAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗金额", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费金额", colspan = 1, rowspan = 1, HeadID = "ReturnAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "客户来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "推荐人", colspan = 1, rowspan = 1, HeadID = "RecommendPersonName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "经办人", colspan = 1, rowspan = 1, HeadID = "CreatePersonName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费日期", colspan = 1, rowspan = 1, HeadID = "ReturnDate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退单号", colspan = 1, rowspan = 1, HeadID = "OrderNo" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名班级", colspan = 1, rowspan = 1, HeadID = "ClassName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "班级定价", colspan = 1, rowspan = 1, HeadID = "ClassAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "缴费金额", colspan = 1, rowspan = 1, HeadID = "ClassOrderAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "已耗金额", colspan = 1, rowspan = 1, HeadID = "NamingAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "退费金额", colspan = 1, rowspan = 1, HeadID = "ReturnAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "客户来源", colspan = 1, rowspan = 1, HeadID = "ChannelName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "推荐人", colspan = 1, rowspan = 1, HeadID = "RecommendPersonName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "经办人", colspan = 1, rowspan = 1, HeadID = "CreatePersonName" });
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("退费分析表", heads, d);
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("退费分析表", heads, rows);
         }
         public Object ReportForSaleInfo(APIRequest<ExportExcelManageRP> pRequest)
         {
             string BeginDate = pRequest.Parameters.BeginDate;
             string EndDate = pRequest.Parameters.EndDate;
-            int rn1 = 0;
-            int rn2 = 10000000;
+            int minRn = 0;
+            int maxRn = 10000000;
             string OrderBy = " OrderAmount desc";
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInCourse(BeginDate, EndDate, rn1, rn2, "", OrderBy).Tables[0];
+            DataTable rows = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleInfoInCourse(BeginDate, EndDate, minRn, maxRn, "", OrderBy).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "名单数", colspan = 1, rowspan = 1, HeadID = "ConsultCount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "预约数", colspan = 1, rowspan = 1, HeadID = "YuyueCount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "预约率", colspan = 1, rowspan = 1, HeadID = "YuyueRate" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "实际到访", colspan = 1, rowspan = 1, HeadID = "ShitingCount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "到访率", colspan = 1, rowspan = 1, HeadID = "ShitingRate" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单数", colspan = 1, rowspan = 1, HeadID = "QianDanCount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单率", colspan = 1, rowspan = 1, HeadID = "QianDanRate" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总金额", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "平均客单", colspan = 1, rowspan = 1, HeadID = "AvgOrderAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "名单数", colspan = 1, rowspan = 1, HeadID = "ConsultCount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "预约数", colspan = 1, rowspan = 1, HeadID = "YuyueCount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "预约率", colspan = 1, rowspan = 1, HeadID = "YuyueRate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "实际到访", colspan = 1, rowspan = 1, HeadID = "ShitingCount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "到访率", colspan = 1, rowspan = 1, HeadID = "ShitingRate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单数", colspan = 1, rowspan = 1, HeadID = "QianDanCount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单率", colspan = 1, rowspan = 1, HeadID = "QianDanRate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "总金额", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "平均客单", colspan = 1, rowspan = 1, HeadID = "AvgOrderAmount" });
 
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("销售签单分析表", heads, d);
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("销售签单分析表", heads, rows);
         }
         public Object ReportForOrderAccounting(APIRequest<ExportExcelManageRP> pRequest)
         {
             string BeginDate = pRequest.Parameters.BeginDate;
             string EndDate = pRequest.Parameters.EndDate;
 
-            DataTable d = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, 0, 1000000, " OrderDate desc").Tables[0];
+            DataTable rows = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForOrderInfo(BeginDate, EndDate, 0, 1000000, " OrderDate desc").Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "序号", colspan = 2, rowspan = 1, HeadID = "__rn" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生信息", colspan = 1, rowspan = 4, HeadID = "" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单信息", colspan = 1, rowspan = 4, HeadID = "" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "序号", colspan = 2, rowspan = 1, HeadID = "__rn" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "学生信息", colspan = 1, rowspan = 4, HeadID = "" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "订单信息", colspan = 1, rowspan = 4, HeadID = "" });
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
+            List<BLL.Module.ExportBLL.HeadColumns> secondRow = new List<BLL.Module.ExportBLL.HeadColumns>();
 
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "序号", colspan = 1, rowspan = 1, HeadID = "__rn" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名日期", colspan = 1, rowspan = 1, HeadID = "OrderDate" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "课程总费用", colspan = 1, rowspan = 1, HeadID = "ReceivableAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "缴费金额", colspan = 1, rowspan = 1, HeadID = "NetReceiptsAmount" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "退费", colspan = 1, rowspan = 1, HeadID = "RollOutAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "序号", colspan = 1, rowspan = 1, HeadID = "__rn" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "联系方式", colspan = 1, rowspan = 1, HeadID = "PhoneNo" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名日期", colspan = 1, rowspan = 1, HeadID = "OrderDate" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "课程总费用", colspan = 1, rowspan = 1, HeadID = "ReceivableAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "缴费金额", colspan = 1, rowspan = 1, HeadID = "NetReceiptsAmount" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "退费", colspan = 1, rowspan = 1, HeadID = "RollOutAmount" });
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
-            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("现金收入核算表", heads, d);
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
+            return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("现金收入核算表", heads, rows);
         }
         public Object ReportForSaleInfoInChannel(APIRequest<ExportExcelManageRP> pRequest)
         {
@@ -772,38 +772,38 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             DataTable details = data.Tables[1];
             DataTable headers = data.Tables[2];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 2, rowspan = 1, HeadID = "PersonName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "新增咨询学员数(总)", colspan = 2, rowspan = 1, HeadID = "ConsultNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名学员人次(总)", colspan = 2, rowspan = 1, HeadID = "SaleNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "转化率(总)", colspan = 2, rowspan = 1, HeadID = "AllRate" });
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 2, rowspan = 1, HeadID = "PersonName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "新增咨询学员数(总)", colspan = 2, rowspan = 1, HeadID = "ConsultNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名学员人次(总)", colspan = 2, rowspan = 1, HeadID = "SaleNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "转化率(总)", colspan = 2, rowspan = 1, HeadID = "AllRate" });
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数(总)", colspan = 1, rowspan = 1, HeadID = "ConsultNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次(总)", colspan = 1, rowspan = 1, HeadID = "SaleNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率(总)", colspan = 1, rowspan = 1, HeadID = "AllRate" });
+            List<BLL.Module.ExportBLL.HeadColumns> secondRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数(总)", colspan = 1, rowspan = 1, HeadID = "ConsultNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次(总)", colspan = 1, rowspan = 1, HeadID = "SaleNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率(总)", colspan = 1, rowspan = 1, HeadID = "AllRate" });
 
             int i = 0;
-            foreach (DataRow dr in headers.Rows)
+            foreach (DataRow header in headers.Rows)
             {
-                lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["ChannelName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增未签约学员数", colspan = 1, rowspan = 1, HeadID = "conNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次", colspan = 1, rowspan = 1, HeadID = "orNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率", colspan = 1, rowspan = 1, HeadID = "Rate" + i });
+                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = header["ChannelName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增未签约学员数", colspan = 1, rowspan = 1, HeadID = "conNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次", colspan = 1, rowspan = 1, HeadID = "orNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率", colspan = 1, rowspan = 1, HeadID = "Rate" + i });
 
                 rows.Columns.Add("conNum" + i);
                 rows.Columns.Add("orNum" + i);
                 rows.Columns.Add("Rate" + i);
 
-                foreach (DataRow dr2 in rows.Rows)
+                foreach (DataRow row in rows.Rows)
                 {
-                    DataRow[] drs = details.Select(" PersonID='" + dr2["PersonID"].ToString() + "' and ChannelID=" + dr["ChannelID"].ToString() + "");
-                    if (drs.Length > 0)
+                    DataRow[] matches = details.Select(" PersonID='" + row["PersonID"].ToString() + "' and ChannelID=" + header["ChannelID"].ToString() + "");
+                    if (matches.Length > 0)
                     {
-                        dr2["conNum" + i] = drs[0]["conNum"].ToString();
-                        dr2["orNum" + i] = drs[0]["orNum"].ToString();
-                        dr2["Rate" + i] = drs[0]["Rate"].ToString();
+                        row["conNum" + i] = matches[0]["conNum"].ToString();
+                        row["orNum" + i] = matches[0]["orNum"].ToString();
+                        row["Rate" + i] = matches[0]["Rate"].ToString();
                     }
                 }
 
@@ -811,8 +811,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             }
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("教师课耗表", heads, rows);
         }
         public Object ReportForSaleInfoInCourse(APIRequest<ExportExcelManageRP> pRequest)
@@ -825,40 +825,40 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             DataTable details = data.Tables[1];
             DataTable headers = data.Tables[2];
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis1 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 2, rowspan = 1, HeadID = "PersonName" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "新增咨询学员数(总)", colspan = 2, rowspan = 1, HeadID = "ConsultNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名学员人次(总)", colspan = 2, rowspan = 1, HeadID = "SaleNum" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "转化率(总)", colspan = 2, rowspan = 1, HeadID = "AllRate" });
-            lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单金额(总)", colspan = 2, rowspan = 1, HeadID = "OrderAmount" });
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "销售姓名", colspan = 2, rowspan = 1, HeadID = "PersonName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "新增咨询学员数(总)", colspan = 2, rowspan = 1, HeadID = "ConsultNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "报名学员人次(总)", colspan = 2, rowspan = 1, HeadID = "SaleNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "转化率(总)", colspan = 2, rowspan = 1, HeadID = "AllRate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = "签单金额(总)", colspan = 2, rowspan = 1, HeadID = "OrderAmount" });
 
-            List<BLL.Module.ExportBLL.HeadColumns> lis2 = new List<BLL.Module.ExportBLL.HeadColumns>();
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数(总)", colspan = 1, rowspan = 1, HeadID = "ConsultNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次(总)", colspan = 1, rowspan = 1, HeadID = "SaleNum" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率(总)", colspan = 1, rowspan = 1, HeadID = "AllRate" });
-            lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单金额(总)", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
+            List<BLL.Module.ExportBLL.HeadColumns> secondRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "销售姓名", colspan = 1, rowspan = 1, HeadID = "PersonName" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数(总)", colspan = 1, rowspan = 1, HeadID = "ConsultNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次(总)", colspan = 1, rowspan = 1, HeadID = "SaleNum" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率(总)", colspan = 1, rowspan = 1, HeadID = "AllRate" });
+            secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "签单金额(总)", colspan = 1, rowspan = 1, HeadID = "OrderAmount" });
 
             int i = 0;
-            foreach (DataRow dr in headers.Rows)
+            foreach (DataRow header in headers.Rows)
             {
-                lis1.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = dr["CourseName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数", colspan = 1, rowspan = 1, HeadID = "conNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次", colspan = 1, rowspan = 1, HeadID = "orNum" + i });
-                lis2.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率", colspan = 1, rowspan = 1, HeadID = "Rate" + i });
+                firstRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 1, HeadText = header["CourseName"].ToString(), colspan = 1, rowspan = 3, HeadID = "" });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "新增咨询学员数", colspan = 1, rowspan = 1, HeadID = "conNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "报名学员人次", colspan = 1, rowspan = 1, HeadID = "orNum" + i });
+                secondRow.Add(new BLL.Module.ExportBLL.HeadColumns { rn = 2, HeadText = "转化率", colspan = 1, rowspan = 1, HeadID = "Rate" + i });
 
                 rows.Columns.Add("conNum" + i);
                 rows.Columns.Add("orNum" + i);
                 rows.Columns.Add("Rate" + i);
 
-                foreach (DataRow dr2 in rows.Rows)
+                foreach (DataRow row in rows.Rows)
                 {
-                    DataRow[] drs = details.Select(" PersonID='" + dr2["PersonID"].ToString() + "' and CourseID=" + dr["CourseID"].ToString() + "");
-                    if (drs.Length > 0)
+                    DataRow[] matches = details.Select(" PersonID='" + row["PersonID"].ToString() + "' and CourseID=" + header["CourseID"].ToString() + "");
+                    if (matches.Length > 0)
                     {
-                        dr2["conNum" + i] = drs[0]["conNum"].ToString();
-                        dr2["orNum" + i] = drs[0]["orNum"].ToString();
-                        dr2["Rate" + i] = drs[0]["Rate"].ToString();
+                        row["conNum" + i] = matches[0]["conNum"].ToString();
+                        row["orNum" + i] = matches[0]["orNum"].ToString();
+                        row["Rate" + i] = matches[0]["Rate"].ToString();
                     }
                 }
 
@@ -866,8 +866,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             }
 
             List<BLL.Module.ExportBLL.Head> heads = new List<BLL.Module.ExportBLL.Head>();
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis1 });
-            heads.Add(new BLL.Module.ExportBLL.Head { Rows = lis2 });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = firstRow });
+            heads.Add(new BLL.Module.ExportBLL.Head { Rows = secondRow });
             return new BLL.Module.ExportBLL(CurrentUserInfo).ExportToExcel("课程签单分析表", heads, rows);
         }
 
@@ -991,10 +991,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 OrderBy += " ,AllMoney desc";
             }
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherList(BeginDate, EndDate, rn1, rn2, CommonCondition, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForTeacherList(BeginDate, EndDate, minRn, maxRn, CommonCondition, OrderBy);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -1018,8 +1018,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 CommonCondition = "and  (Username like '%" + CommonCondition + "%' or Telephone like '%" + CommonCondition + "%' or PersonName like '%" + CommonCondition + "%')";
             }
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
             string OrderBy = SafeSqlOrder(pRequest.Parameters.OrderBy);
             if (string.IsNullOrEmpty(OrderBy))
@@ -1031,7 +1031,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 OrderBy += " ,TotalMoney desc";
             }
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleList(BeginDate, EndDate, rn1, rn2, CommonCondition, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForSaleList(BeginDate, EndDate, minRn, maxRn, CommonCondition, OrderBy);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -1115,10 +1115,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 OrderBy += " ,AlreadyMoney desc";
             }
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentList(BeginDate, EndDate, rn1, rn2, CommonCondition, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentList(BeginDate, EndDate, minRn, maxRn, CommonCondition, OrderBy);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -1145,10 +1145,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             {
                 CommonCondition = " and (Class_Name like '%" + CommonCondition + "%' or Class_ID like '%" + CommonCondition + "%' or ClassTypeName like '%" + CommonCondition + "%')";
             }
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
  
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForCourseList(BeginDate, EndDate, rn1, rn2, CommonCondition);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForCourseList(BeginDate, EndDate, minRn, maxRn, CommonCondition);
 
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
@@ -1192,10 +1192,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
                 OrderBy = " StatisticsMonth asc";
             }
 
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
 
-            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentInMonthList(BeginDate, EndDate, rn1, rn2, TitleColumn, DataColumn, OrderBy);
+            DataSet ds = new DAL.Module.ReportToExcelDAO(CurrentUserInfo).TableForStudentInMonthList(BeginDate, EndDate, minRn, maxRn, TitleColumn, DataColumn, OrderBy);
             return new Tuple<DataTable, string>(ds.Tables[0], ds.Tables[1].Rows[0][0].ToString());
         }
         public Object TableForStudentInMonthLine(APIRequest<ExportExcelManageRP> pRequest)
@@ -1228,9 +1228,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.ExportExcel.ExportExcelMan
             string Month = pRequest.Parameters.LabelDate;
             int PageIndex = pRequest.Parameters.PageIndex;
             int PageNum = pRequest.Parameters.PageNum;
-            int rn1 = (PageIndex - 1) * PageNum;
-            int rn2 = PageIndex * PageNum;
-            DataSet ds = new DAL.Module.CostDAO(CurrentUserInfo).TableForFeeInMonthList(Month, rn1, rn2);
+            int minRn = (PageIndex - 1) * PageNum;
+            int maxRn = PageIndex * PageNum;
+            DataSet ds = new DAL.Module.CostDAO(CurrentUserInfo).TableForFeeInMonthList(Month, minRn, maxRn);
             return new ReturnValue { rows = ds.Tables[0], count = ds.Tables[1].Rows[0][0].ToString(), totalData = ds.Tables[2] };
         }
         #endregion

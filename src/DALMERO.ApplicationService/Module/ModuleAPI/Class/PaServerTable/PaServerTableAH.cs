@@ -21,22 +21,22 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.PaServerTable
         protected override PaServerTableRD ProcessRequest(APIRequest<PaServerTableRP> pRequest)
         {
 
-            object obj = null;
+            object datas = null;
             switch (CurrentUserInfo.Behavior)
             {
-                case "GetClassByPa": obj = GetClassByPa(pRequest); break;//获取Pa分配班级老师的汇总情况（用于统计表格头部展示）
-                case "GetSchoolAchieve": obj = GetSchoolAchieve(pRequest); break;//获取学部业绩统计
-                case "GetContinueInfo": obj = GetContinueInfo(pRequest); break;//续费数据统计
-                case "GetAddInfo": obj = GetAddInfo(pRequest); break;//增报数据统计
-                case "GetIntroduceInfo": obj = GetIntroduceInfo(pRequest); break;//介绍数据统计
-                case "GetNamingInfo": obj = GetNamingInfo(pRequest); break;//起名数据统计
-                case "GetHeadCount": obj = GetHeadCount(pRequest); break;//Pa Server 人数数据统计
-                case "AddRemind": obj = AddRemind(pRequest); break;//添加续费、增报待分配的提醒
-                case "DeleteRemind": obj = DeleteRemind(pRequest); break;//删除续费、增报待分配的提醒
+                case "GetClassByPa": datas = GetClassByPa(pRequest); break;//获取Pa分配班级老师的汇总情况（用于统计表格头部展示）
+                case "GetSchoolAchieve": datas = GetSchoolAchieve(pRequest); break;//获取学部业绩统计
+                case "GetContinueInfo": datas = GetContinueInfo(pRequest); break;//续费数据统计
+                case "GetAddInfo": datas = GetAddInfo(pRequest); break;//增报数据统计
+                case "GetIntroduceInfo": datas = GetIntroduceInfo(pRequest); break;//介绍数据统计
+                case "GetNamingInfo": datas = GetNamingInfo(pRequest); break;//起名数据统计
+                case "GetHeadCount": datas = GetHeadCount(pRequest); break;//Pa Server 人数数据统计
+                case "AddRemind": datas = AddRemind(pRequest); break;//添加续费、增报待分配的提醒
+                case "DeleteRemind": datas = DeleteRemind(pRequest); break;//删除续费、增报待分配的提醒
             }
             return new PaServerTableRD()
             {
-                Datas = obj
+                Datas = datas
             };
         }
         /// <summary>
@@ -46,8 +46,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.PaServerTable
         /// <returns></returns>
         public object GetClassByPa(APIRequest<PaServerTableRP> pRequest)
         {
-            var dt = new TeacherDAO(CurrentUserInfo).GetClassByPa().Tables[0];
-            return dt;
+            return new TeacherDAO(CurrentUserInfo).GetClassByPa().Tables[0];
         }
         /// <summary>
         /// 获取学部业绩统计
@@ -59,8 +58,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.PaServerTable
             var beginDate = pRequest.Parameters.BeginDate;
             var endDate = pRequest.Parameters.EndDate;
 
-            var dt = new TeacherDAO(CurrentUserInfo).GetSchoolAchieve(beginDate, endDate).Tables[0];
-            return dt;
+            return new TeacherDAO(CurrentUserInfo).GetSchoolAchieve(beginDate, endDate).Tables[0];
         }
         /// <summary>
         /// 获取续费分配相关信息
@@ -133,9 +131,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.PaServerTable
         /// <returns></returns>
         public object GetHeadCount(APIRequest<PaServerTableRP> pRequest)
         {
-            var dtResult = new TeacherDAO(CurrentUserInfo).GetHeadCount().Tables[0];
-
-            return dtResult;
+            return new TeacherDAO(CurrentUserInfo).GetHeadCount().Tables[0];
         }
         /// <summary>
         /// 添加续费、增报待分配的提醒
@@ -168,11 +164,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.PaServerTable
 
                         foreach (var rid in tids)
                         {
-                            var tem = arrInfo.Where(a => a.RelationID == rid).ToList();
+                            var existing = arrInfo.Where(a => a.RelationID == rid).ToList();
                             info = new MS52_PersonServer_StudentInfo();
-                            if (tem.Count > 0)
+                            if (existing.Count > 0)
                             {
-                                info = tem[0];
+                                info = existing[0];
                                 if (remindData.RemindType == "continue")
                                     info.IsRemindContinue = 1;
 
@@ -262,7 +258,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.PaServerTable
                             case "add": columnName = "IsRemindAdd"; break;
                             case "naming": columnName = "IsRemindNaming"; break;
                         }
-                        var result = new TeacherDAO(CurrentUserInfo).SaveRemind(columnName, whereString, 0, trans);
+                        new TeacherDAO(CurrentUserInfo).SaveRemind(columnName, whereString, 0, trans);
                     }
                     trans.Commit();
                 }

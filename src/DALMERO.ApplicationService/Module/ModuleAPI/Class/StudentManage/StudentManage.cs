@@ -93,46 +93,46 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
     {
         protected override StudentManageRD ProcessRequest(APIRequest<StudentManageRP> pRequest)
         {
-            Object ojb = null;
+            Object datas = null;
             switch (CurrentUserInfo.Behavior)
             {
                 case "GetStudentForOverClass":
-                       ojb = GetStudentForOverClass(pRequest);
+                       datas = GetStudentForOverClass(pRequest);
                     break;
                 case "GetStudentList":
-                    ojb = GetStudentServerList(pRequest);
+                    datas = GetStudentServerList(pRequest);
                     break;
                 case "GetStudentInfo":
-                    ojb = GetStudentInfo(pRequest);
+                    datas = GetStudentInfo(pRequest);
                     break;
                 case "GetStudentClass":
-                    ojb = GetStudentClass(pRequest);
+                    datas = GetStudentClass(pRequest);
                     break;
                 case "GetStudentStudyInfo":
-                    ojb = GetStudentStudyInfo(pRequest);
+                    datas = GetStudentStudyInfo(pRequest);
                     break;
                 case "GetStudentBaseAttendInfo":
-                    ojb = GetStudentBaseAttendInfo(pRequest);
+                    datas = GetStudentBaseAttendInfo(pRequest);
                     break;
                 case "GetStuList":
-                    ojb = GetStuList(pRequest);
+                    datas = GetStuList(pRequest);
                     break;
                 case "DeleteStuInfo":
-                    ojb = DeleteStuInfo(pRequest);
+                    datas = DeleteStuInfo(pRequest);
                     break;
                 case "ExportStudentForOverClass":
-                    ojb = ExportStudentForOverClass(pRequest);
+                    datas = ExportStudentForOverClass(pRequest);
                     break;
                 case "ExportStudentByClassID":
-                    ojb = ExportStudentByClassID(pRequest);
+                    datas = ExportStudentByClassID(pRequest);
                     break;
                 case "ExportStuInfo":
-                    ojb = ExportStuInfo(pRequest);
+                    datas = ExportStuInfo(pRequest);
                     break;
                 default:
                     break;
             }
-            return new StudentManageRD() { Datas=ojb };
+            return new StudentManageRD() { Datas=datas };
         }
 
         /// <summary>
@@ -224,12 +224,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             string cond = "";
             if (!new UserInfoDAO(this.CurrentUserInfo).CheckIsPrincipal())
             {
-                cond += " and p.ClassPA ='"+((BasicUserInfo)this.CurrentUserInfo).PersonID+"'";
+                cond += " and p.ClassPA ='"+this.CurrentUserInfo.PersonID+"'";
             }
             DataSet ds = new StudentInfoDAO(this.CurrentUserInfo).GetStudentForOverClass(startIndex, endIndex, everyWhere, orderby, cond);
-            var dynamicData = new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString() };
-
-            return dynamicData;
+            return new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString() };
 
         }
         /// <summary>
@@ -265,11 +263,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             }
             if (!new UserInfoDAO(this.CurrentUserInfo).CheckIsPrincipal())
             {
-                everyWhere += " and t.ClassPa like '%" + ((BasicUserInfo)this.CurrentUserInfo).PersonID + "%' ";
+                everyWhere += " and t.ClassPa like '%" + this.CurrentUserInfo.PersonID + "%' ";
             }
             DataSet ds = new StudentInfoDAO(this.CurrentUserInfo).GetStudentList(startIndex, endIndex, everyWhere, orderby);
-            var dynamicData = new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString() };
-            return dynamicData;
+            return new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString() };
 
         }
 
@@ -292,8 +289,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             }
             DataSet ds = new StudentInfoDAO(this.CurrentUserInfo).GetStudentInfo(startIndex,endIndex,cond);
 
-            var dynamicData = new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString() };
-            return dynamicData;
+            return new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString() };
         }
 
         /// <summary>
@@ -304,15 +300,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
         public Object GetStudentClass(APIRequest<StudentManageRP> pRequest)
         {
             string StudentID = pRequest.Parameters.StudentID;
-            bool IsPA = new UserInfoDAO(CurrentUserInfo).CheckIsPrincipal();
+            bool isPrincipal = new UserInfoDAO(CurrentUserInfo).CheckIsPrincipal();
             string cond = "";
-            if (!IsPA)
+            if (!isPrincipal)
             {
-                cond += " and p.ClassPa ='" + ((BasicUserInfo)this.CurrentUserInfo).PersonID + "'";
+                cond += " and p.ClassPa ='" + this.CurrentUserInfo.PersonID + "'";
             }
             DataSet DS = new StudentInfoDAO(this.CurrentUserInfo).GetStudentClass(StudentID,cond);
-            var dynamicData = new { data = DS.Tables[0], TrialClass = DS.Tables[1] };
-            return dynamicData;
+            return new { data = DS.Tables[0], TrialClass = DS.Tables[1] };
         }
 
         /// <summary>
@@ -324,8 +319,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
         {
             string StudentID = pRequest.Parameters.StudentID;
             DataSet DS = new StudentInfoDAO(this.CurrentUserInfo).GetStudentStudyInfo(StudentID);
-            var dynamicData = new { Student = DS.Tables[0], Class = DS.Tables[1],OverClass= DS.Tables[2], EditLog = DS.Tables[3] };
-            return dynamicData;
+            return new { Student = DS.Tables[0], Class = DS.Tables[1],OverClass= DS.Tables[2], EditLog = DS.Tables[3] };
         }
 
         /// <summary>
@@ -338,8 +332,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             string StudentID = pRequest.Parameters.StudentID;
             string ClassID = pRequest.Parameters.ClassID;
             DataSet DS = new StudentInfoDAO(this.CurrentUserInfo).GetStudentBaseAttendInfo(StudentID, ClassID);
-            var dynamicData = new { Base = DS.Tables[0],Attend= DS.Tables[1] };
-            return dynamicData;
+            return new { Base = DS.Tables[0],Attend= DS.Tables[1] };
         }
 
         /// <summary>
@@ -368,8 +361,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
                 orderby = " t.CreateTime desc";
             }
             DataSet ds = new StudentInfoDAO(this.CurrentUserInfo).GetStuList(startIndex, endIndex, everyWhere, orderby);
-            var dynamicData = new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString(),Head=ds.Tables[2] };
-            return dynamicData;
+            return new { data = ds.Tables[0], totalCount = ds.Tables[1].Rows[0][0].ToString(),Head=ds.Tables[2] };
 
         }
 
@@ -479,26 +471,26 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             string cond = "";
             if (!new UserInfoDAO(this.CurrentUserInfo).CheckIsPrincipal())
             {
-                cond += " and p.ClassPA ='" + ((BasicUserInfo)this.CurrentUserInfo).PersonID + "'";
+                cond += " and p.ClassPA ='" + this.CurrentUserInfo.PersonID + "'";
             }
             DataTable dt =  new StudentInfoDAO(this.CurrentUserInfo).GetStudentForOverClass(startIndex, endIndex, everyWhere, orderby, cond).Tables[0]; 
             
            
 
-            List<BLL.Module.ExportBLL.HeadColumns> _HeadColumns_firstRow_ = new List<BLL.Module.ExportBLL.HeadColumns>();
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生账号", colspan = 1, rowspan = 1, HeadID = "StudentUserName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "班级名称", colspan = 1, rowspan = 1, HeadID = "ClassName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "开课时间", colspan = 1, rowspan = 1, HeadID = "BeginDate" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "结课时间", colspan = 1, rowspan = 1, HeadID = "EndDate" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "授课教师", colspan = 1, rowspan = 1, HeadID = "TeacherName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "班主任", colspan = 1, rowspan = 1, HeadID = "ClassPaName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "课次总数", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "剩余课次", colspan = 1, rowspan = 1, HeadID = "SurplusNum" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长手机号", colspan = 1, rowspan = 1, HeadID = "ParentPhone" });
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生账号", colspan = 1, rowspan = 1, HeadID = "StudentUserName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "班级名称", colspan = 1, rowspan = 1, HeadID = "ClassName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "开课时间", colspan = 1, rowspan = 1, HeadID = "BeginDate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "结课时间", colspan = 1, rowspan = 1, HeadID = "EndDate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "授课教师", colspan = 1, rowspan = 1, HeadID = "TeacherName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "班主任", colspan = 1, rowspan = 1, HeadID = "ClassPaName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "课次总数", colspan = 1, rowspan = 1, HeadID = "ClassNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "剩余课次", colspan = 1, rowspan = 1, HeadID = "SurplusNum" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长手机号", colspan = 1, rowspan = 1, HeadID = "ParentPhone" });
             
             List<BLL.Module.ExportBLL.Head> mergeList = new List<BLL.Module.ExportBLL.Head>();
-            mergeList.Add(new BLL.Module.ExportBLL.Head() { Rows = _HeadColumns_firstRow_ });
+            mergeList.Add(new BLL.Module.ExportBLL.Head() { Rows = firstRow });
            return new ExportBLL(this.CurrentUserInfo).ExportToExcel("学生续班池列表", mergeList, dt);
 
         }
@@ -513,20 +505,20 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             string classid = pRequest.Parameters.ClassID;
             DataTable dt = new StudentInfoDAO(this.CurrentUserInfo).ExportStudentByClassID(classid).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> _HeadColumns_firstRow_ = new List<BLL.Module.ExportBLL.HeadColumns>();
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "生日", colspan = 1, rowspan = 1, HeadID = "Birthday" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "推荐人", colspan = 1, rowspan = 1, HeadID = "RecommendPersonName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长姓名1", colspan = 1, rowspan = 1, HeadID = "Gardian_Name" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长电话1", colspan = 1, rowspan = 1, HeadID = "Gardian_Tel" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长姓名2", colspan = 1, rowspan = 1, HeadID = "Gardian2_Name" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长电话2", colspan = 1, rowspan = 1, HeadID = "Gardian2_Tel" });
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "生日", colspan = 1, rowspan = 1, HeadID = "Birthday" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "性别", colspan = 1, rowspan = 1, HeadID = "Sex" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "推荐人", colspan = 1, rowspan = 1, HeadID = "RecommendPersonName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长姓名1", colspan = 1, rowspan = 1, HeadID = "Gardian_Name" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长电话1", colspan = 1, rowspan = 1, HeadID = "Gardian_Tel" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长姓名2", colspan = 1, rowspan = 1, HeadID = "Gardian2_Name" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "家长电话2", colspan = 1, rowspan = 1, HeadID = "Gardian2_Tel" });
 
             List<BLL.Module.ExportBLL.Head> mergeList = new List<BLL.Module.ExportBLL.Head>();
-            mergeList.Add(new BLL.Module.ExportBLL.Head() { Rows = _HeadColumns_firstRow_ });
+            mergeList.Add(new BLL.Module.ExportBLL.Head() { Rows = firstRow });
             return new ExportBLL(this.CurrentUserInfo).ExportToExcel("班级学生列表", mergeList, dt);
 
         }
@@ -557,22 +549,22 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.StudentManage
             }
             DataTable dt = new StudentInfoDAO(this.CurrentUserInfo).GetStuList(startIndex, endIndex, everyWhere, orderby).Tables[0];
 
-            List<BLL.Module.ExportBLL.HeadColumns> _HeadColumns_firstRow_ = new List<BLL.Module.ExportBLL.HeadColumns>();
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "所属班级", colspan = 1, rowspan = 1, HeadID = "ClassName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "报名课程", colspan = 1, rowspan = 1, HeadID = "CourseName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "积分", colspan = 1, rowspan = 1, HeadID = "Integral" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "账户余额", colspan = 1, rowspan = 1, HeadID = "AcAmount" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "账号状态", colspan = 1, rowspan = 1, HeadID = "AccountType" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "创建日期", colspan = 1, rowspan = 1, HeadID = "CreateTime" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "自动续费", colspan = 1, rowspan = 1, HeadID = "IsRenewName" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "本次付费时间", colspan = 1, rowspan = 1, HeadID = "ThisPayDate" });
-            _HeadColumns_firstRow_.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "下次付费时间", colspan = 1, rowspan = 1, HeadID = "NextPayDate" });
+            List<BLL.Module.ExportBLL.HeadColumns> firstRow = new List<BLL.Module.ExportBLL.HeadColumns>();
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生账号", colspan = 1, rowspan = 1, HeadID = "UserName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "学生姓名", colspan = 1, rowspan = 1, HeadID = "StudentName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "年龄", colspan = 1, rowspan = 1, HeadID = "Age" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "所属班级", colspan = 1, rowspan = 1, HeadID = "ClassName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "报名课程", colspan = 1, rowspan = 1, HeadID = "CourseName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "积分", colspan = 1, rowspan = 1, HeadID = "Integral" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "账户余额", colspan = 1, rowspan = 1, HeadID = "AcAmount" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "账号状态", colspan = 1, rowspan = 1, HeadID = "AccountType" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "创建日期", colspan = 1, rowspan = 1, HeadID = "CreateTime" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "自动续费", colspan = 1, rowspan = 1, HeadID = "IsRenewName" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "本次付费时间", colspan = 1, rowspan = 1, HeadID = "ThisPayDate" });
+            firstRow.Add(new BLL.Module.ExportBLL.HeadColumns() { rn = 1, HeadText = "下次付费时间", colspan = 1, rowspan = 1, HeadID = "NextPayDate" });
 
             List<BLL.Module.ExportBLL.Head> mergeList = new List<BLL.Module.ExportBLL.Head>();
-            mergeList.Add(new BLL.Module.ExportBLL.Head() { Rows = _HeadColumns_firstRow_ });
+            mergeList.Add(new BLL.Module.ExportBLL.Head() { Rows = firstRow });
             return new ExportBLL(this.CurrentUserInfo).ExportToExcel("学生列表", mergeList, dt);
 
         }

@@ -23,25 +23,25 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.ClassManage
         protected override ClassManageRD ProcessRequest(APIRequest<ClassManageRP> pRequest)
         {
 
-            object obj = null;
+            object datas = null;
             switch (CurrentUserInfo.Behavior)
             {
-                case "GetCourseType": obj = GetCourseType(pRequest); break;//获取课程类型
-                case "GetClassType": obj = GetClassType(pRequest); break;//获取班级类型
-                case "GetClassListForChoose": obj = GetClassListForChoose(pRequest); break;//获取班级列表（班级选择）
-                case "GetClassListForOrderChoose": obj = GetClassListForOrderChoose(pRequest); break;//获取班级列表（班级训练营选择：正课相关）
-                case "GetStudentClassList": obj = GetStudentClassList(pRequest); break;//获取学生班级列表（班级管理：我的班级列表）
-                case "GetMyClassInfoForAdd": obj = GetMyClassInfoForAdd(pRequest); break;//获取我的班级信息（用于创建正课）
-                case "GetClassBaseInfo": obj = GetClassBaseInfo(pRequest); break;//获取班级基本信息
-                case "GetPackageList": obj = GetPackageList(pRequest); break;//获取套餐列表
-                case "GetPackageByProductID": obj = GetPackageByProductID(pRequest); break;//根据套餐编号获取套餐详情
-                case "GetClassInfoForCreate": obj = GetClassInfoForCreate(pRequest); break;//根据班级id集合查询班级信息（用于创建套餐班级）
-                case "SavePackage": obj = SavePackage(pRequest); break;//保存套餐信息
-                case "DeletePackage": obj = DeletePackage(pRequest); break;//删除套餐信息
+                case "GetCourseType": datas = GetCourseType(pRequest); break;//获取课程类型
+                case "GetClassType": datas = GetClassType(pRequest); break;//获取班级类型
+                case "GetClassListForChoose": datas = GetClassListForChoose(pRequest); break;//获取班级列表（班级选择）
+                case "GetClassListForOrderChoose": datas = GetClassListForOrderChoose(pRequest); break;//获取班级列表（班级训练营选择：正课相关）
+                case "GetStudentClassList": datas = GetStudentClassList(pRequest); break;//获取学生班级列表（班级管理：我的班级列表）
+                case "GetMyClassInfoForAdd": datas = GetMyClassInfoForAdd(pRequest); break;//获取我的班级信息（用于创建正课）
+                case "GetClassBaseInfo": datas = GetClassBaseInfo(pRequest); break;//获取班级基本信息
+                case "GetPackageList": datas = GetPackageList(pRequest); break;//获取套餐列表
+                case "GetPackageByProductID": datas = GetPackageByProductID(pRequest); break;//根据套餐编号获取套餐详情
+                case "GetClassInfoForCreate": datas = GetClassInfoForCreate(pRequest); break;//根据班级id集合查询班级信息（用于创建套餐班级）
+                case "SavePackage": datas = SavePackage(pRequest); break;//保存套餐信息
+                case "DeletePackage": datas = DeletePackage(pRequest); break;//删除套餐信息
             }
             return new ClassManageRD()
             {
-                Datas = obj
+                Datas = datas
             };
         }
         /// <summary>
@@ -60,8 +60,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.ClassManage
         /// <returns></returns>
         public object GetCourseType(APIRequest<ClassManageRP> pRequest)
         {
-            var dt = new ClassBLL(CurrentUserInfo).GetCourseType().Tables[0];
-            return dt;
+            return new ClassBLL(CurrentUserInfo).GetCourseType().Tables[0];
         }
         /// <summary>
         /// 获取班级类型
@@ -70,8 +69,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.ClassManage
         /// <returns></returns>
         public object GetClassType(APIRequest<ClassManageRP> pRequest)
         {
-            var dt = new ClassBLL(CurrentUserInfo).GetClassType().Tables[0];
-            return dt;
+            return new ClassBLL(CurrentUserInfo).GetClassType().Tables[0];
         }
         /// <summary>
         /// 获取班级基本信息
@@ -380,10 +378,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.ClassManage
                     decimal PackClassNum = Convert.ToInt32(r["PackClassNum"]) == 0 ? ClassNum : Convert.ToInt32(r["PackClassNum"]);
                     var classFees = new List<Fees>();
 
-                    var dr = dtFee.Select(" ClassID=" + r["ClassID"].ToString() + " and FeesType='教材'");
-                    if (dr.Length > 0)
+                    var textbookRows = dtFee.Select(" ClassID=" + r["ClassID"].ToString() + " and FeesType='教材'");
+                    if (textbookRows.Length > 0)
                     {
-                        foreach (var item in dr)
+                        foreach (var item in textbookRows)
                         {
                             fee = new Fees();
                             fee.FeeName = item["FeesName"].ToString();
@@ -392,10 +390,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Class.ClassManage
                         }
                     }
                     var classMiscellaneous = new List<Fees>();
-                    var dr1 = dtFee.Select(" ClassID=" + r["ClassID"].ToString() + " and FeesType='杂费'");
-                    if (dr1.Length > 0)
+                    var miscellaneousRows = dtFee.Select(" ClassID=" + r["ClassID"].ToString() + " and FeesType='杂费'");
+                    if (miscellaneousRows.Length > 0)
                     {
-                        foreach (var item in dr1)
+                        foreach (var item in miscellaneousRows)
                         {
                             fee = new Fees();
                             fee.FeeName = item["FeesName"].ToString();
