@@ -15,44 +15,44 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
 
         protected override HomeworkManageRD ProcessRequest(APIRequest<HomeworkManageRP> pRequest)
         {
-            object t = null;
+            object data = null;
             switch (CurrentUserInfo.Behavior)
             {
                 //作业列表
                 case "GetHomeworkPage":
-                    t = GetHomeworkPage(pRequest);
+                    data = GetHomeworkPage(pRequest);
                     break;
                 //题目预览
                 case "GetHomeworkDetailPage":
-                    t = GetHomeworkDetailPage(pRequest);
+                    data = GetHomeworkDetailPage(pRequest);
                     break;
                 //学生做题列表
                 case "GetHomeworkPageByModeID":
-                    t = GetHomeworkPageByModeID(pRequest);
+                    data = GetHomeworkPageByModeID(pRequest);
                     break;
                 //作业报告
                 case "GetHomeworkReport":
-                    t = GetHomeworkReport(pRequest);
+                    data = GetHomeworkReport(pRequest);
                     break;
                 //提交时保存记录
                 case "SubmitHomeworkInfo":
-                    t = SubmitHomeworkInfo(pRequest);
+                    data = SubmitHomeworkInfo(pRequest);
                     break;
                 //保存学生做题记录
                 case "SubmitAnswerInfo":
-                    t = SubmitAnswerInfo(pRequest);
+                    data = SubmitAnswerInfo(pRequest);
                     break;
                 case "AddIntegral":
-                    t = AddIntegral(pRequest);
+                    data = AddIntegral(pRequest);
                     break;
                 case "SubmitTestingPaperLog":
-                    t = SubmitTestingPaperLog(pRequest);
+                    data = SubmitTestingPaperLog(pRequest);
                     break;
                 default:
                     break;
             }
 
-            return new HomeworkManageRD { Datas = t };
+            return new HomeworkManageRD { Datas = data };
         }
 
         /// <summary>
@@ -77,16 +77,16 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
         {
             string ModeID = pRequest.Parameters.ModeID;
             DataSet dsData = new DALMERO.DAL.Module.HomeworkInfoDAO(CurrentUserInfo).GetHomeworkDetailPage(ModeID);
-            DataTable dtdHomework = dsData.Tables[0];
-            DataTable dtHomework = dsData.Tables[1];
+            DataTable dtModeContent = dsData.Tables[0];
+            DataTable dtNextMode = dsData.Tables[1];
             string rModeId = "";
-            if (dtHomework.Rows.Count > 0)
+            if (dtNextMode.Rows.Count > 0)
             {
-                rModeId = dtHomework.Rows[0]["Mode_Id"].ToString();
+                rModeId = dtNextMode.Rows[0]["Mode_Id"].ToString();
             }
             object obj = new object();
             List<object> list = new List<object>();
-            foreach (DataRow row in dtdHomework.Rows)
+            foreach (DataRow row in dtModeContent.Rows)
             {
                 obj = new object();
                 obj = new
@@ -117,11 +117,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
             string ModeID = pRequest.Parameters.ModeID; //模板ID
             DataSet dsData = new DALMERO.DAL.Module.HomeworkInfoDAO(CurrentUserInfo).GetHomeworkPageByModeID(ModeID);
             DataTable dtHomeworkMode = dsData.Tables[0];
-            DataTable dtHomework = dsData.Tables[1];
+            DataTable dtNextMode = dsData.Tables[1];
             string rModeId = "";
-            if (dtHomework.Rows.Count > 0)
+            if (dtNextMode.Rows.Count > 0)
             {
-                rModeId = dtHomework.Rows[0]["Mode_Id"].ToString();
+                rModeId = dtNextMode.Rows[0]["Mode_Id"].ToString();
             }
             object obj = new object();
             foreach (DataRow row in dtHomeworkMode.Rows)
@@ -186,19 +186,19 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
                 try
                 {
                     MS75_StudentExamingLogDAO dao = new MS75_StudentExamingLogDAO(CurrentUserInfo);
-                    MS75_StudentExamingLogInfo mmodel = new MS75_StudentExamingLogInfo();
-                    mmodel.TID = Guid.NewGuid();
-                    mmodel.StudentID = Logs.StudentID;
-                    mmodel.HomeworkID = Logs.HomeworkID;
-                    mmodel.CourseUnitName = Logs.CourseUnitName;
+                    MS75_StudentExamingLogInfo model = new MS75_StudentExamingLogInfo();
+                    model.TID = Guid.NewGuid();
+                    model.StudentID = Logs.StudentID;
+                    model.HomeworkID = Logs.HomeworkID;
+                    model.CourseUnitName = Logs.CourseUnitName;
                     string sCode = DateTime.Now.ToString("yyyyMMddHHmmssfff");
                     sCode = sCode.Substring(2, sCode.Length - 2);
-                    mmodel.SubmitCode = sCode;
+                    model.SubmitCode = sCode;
                     SubmitCode = sCode;
-                    mmodel.SeriesID = Logs.SeriesID;
-                    mmodel.CourseID = Logs.courseId;
-                    mmodel.TableRemark = "CMS_S_YOYO_Unit";
-                    dao.Create(mmodel, mTransaction);
+                    model.SeriesID = Logs.SeriesID;
+                    model.CourseID = Logs.courseId;
+                    model.TableRemark = "CMS_S_YOYO_Unit";
+                    dao.Create(model, mTransaction);
 
                     mTransaction.Commit();
                 }
@@ -268,90 +268,90 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
 
 
                             int dbAnswerTime = 0;
-                            int dbScore = -1;
-                            int speScore = -1;
-                            TS75_02_SelectDetailLogInfo modelselentDetail = new TS75_02_SelectDetailLogInfo();
-                            List<TS75_02_SelectDetailLogInfo> Selectlits = new List<TS75_02_SelectDetailLogInfo>();
-                            double sum1 = 0;
-                            double Correct = 0;
+                            int testScore = -1;
+                            int talkScore = -1;
+                            TS75_02_SelectDetailLogInfo modelSelectDetail = new TS75_02_SelectDetailLogInfo();
+                            List<TS75_02_SelectDetailLogInfo> selectList = new List<TS75_02_SelectDetailLogInfo>();
+                            double selectCount = 0;
+                            double rightCount = 0;
                             if (Logs.selects != null && Logs.selects.Count > 0)
                             {
-                                foreach (var sengt in Logs.selects)
+                                foreach (var selectAnswer in Logs.selects)
                                 {
-                                    modelselentDetail = new TS75_02_SelectDetailLogInfo();
-                                    modelselentDetail.TID = Guid.NewGuid();
-                                    modelselentDetail.DetailID = DetailID;
-                                    modelselentDetail.ExQuestionID = sengt.ExDetailID;
-                                    modelselentDetail.StudentAnswer = sengt.StudentAnswer;
-                                    modelselentDetail.IsRight = sengt.IsRight;
-                                    modelselentDetail.AnswerTime = sengt.AnswerTime;
-                                    dbAnswerTime += sengt.AnswerTime;
-                                    Correct += sengt.IsRight;
-                                    sum1 += 1;
-                                    Selectlits.Add(modelselentDetail);
+                                    modelSelectDetail = new TS75_02_SelectDetailLogInfo();
+                                    modelSelectDetail.TID = Guid.NewGuid();
+                                    modelSelectDetail.DetailID = DetailID;
+                                    modelSelectDetail.ExQuestionID = selectAnswer.ExDetailID;
+                                    modelSelectDetail.StudentAnswer = selectAnswer.StudentAnswer;
+                                    modelSelectDetail.IsRight = selectAnswer.IsRight;
+                                    modelSelectDetail.AnswerTime = selectAnswer.AnswerTime;
+                                    dbAnswerTime += selectAnswer.AnswerTime;
+                                    rightCount += selectAnswer.IsRight;
+                                    selectCount += 1;
+                                    selectList.Add(modelSelectDetail);
                                 }
-                                dbScore = (int)(Math.Round(Correct / sum1, 2) * 100);//题目得分
+                                testScore = (int)(Math.Round(rightCount / selectCount, 2) * 100);//题目得分
                             }
-                            List<TS75_03_TalkDetailLogInfo> Talklits = new List<TS75_03_TalkDetailLogInfo>();
-                            TS75_03_TalkDetailLogInfo modeltalkDetail = new TS75_03_TalkDetailLogInfo();
+                            List<TS75_03_TalkDetailLogInfo> talkList = new List<TS75_03_TalkDetailLogInfo>();
+                            TS75_03_TalkDetailLogInfo modelTalkDetail = new TS75_03_TalkDetailLogInfo();
 
 
-                            double sum2 = 0;
-                            double Totalsocre = 0;
+                            double talkCount = 0;
+                            double totalTalkScore = 0;
                             if (Logs.talks != null && Logs.talks.Count > 0)
                             {
                                 foreach (var talk in Logs.talks)
                                 {
-                                    modeltalkDetail = new TS75_03_TalkDetailLogInfo();
-                                    modeltalkDetail.TID = Guid.NewGuid();
-                                    modeltalkDetail.DetailID = DetailID;
-                                    modeltalkDetail.ExQuestionID = talk.ExDetailID;
-                                    modeltalkDetail.Integrity = talk.Integrity;
-                                    modeltalkDetail.Fluency = talk.Fluency;
-                                    modeltalkDetail.Speaks = talk.Speaks;
-                                    modeltalkDetail.Phoneme = talk.Phoneme;
-                                    modeltalkDetail.StudentAudioUrl = talk.StudentAudioUrl;
-                                    modeltalkDetail.AnswerTime = talk.AnswerTime;
-                                    modeltalkDetail.TalkScore = talk.TalkScore;
-                                    modeltalkDetail.QsTitle = talk.QsTitle;
-                                    modeltalkDetail.SysAudioUrl = talk.SysAudioUrl;
+                                    modelTalkDetail = new TS75_03_TalkDetailLogInfo();
+                                    modelTalkDetail.TID = Guid.NewGuid();
+                                    modelTalkDetail.DetailID = DetailID;
+                                    modelTalkDetail.ExQuestionID = talk.ExDetailID;
+                                    modelTalkDetail.Integrity = talk.Integrity;
+                                    modelTalkDetail.Fluency = talk.Fluency;
+                                    modelTalkDetail.Speaks = talk.Speaks;
+                                    modelTalkDetail.Phoneme = talk.Phoneme;
+                                    modelTalkDetail.StudentAudioUrl = talk.StudentAudioUrl;
+                                    modelTalkDetail.AnswerTime = talk.AnswerTime;
+                                    modelTalkDetail.TalkScore = talk.TalkScore;
+                                    modelTalkDetail.QsTitle = talk.QsTitle;
+                                    modelTalkDetail.SysAudioUrl = talk.SysAudioUrl;
                                     dbAnswerTime += talk.AnswerTime;
-                                    Totalsocre += talk.TalkScore;
-                                    sum2 += 1;
-                                    Talklits.Add(modeltalkDetail);
+                                    totalTalkScore += talk.TalkScore;
+                                    talkCount += 1;
+                                    talkList.Add(modelTalkDetail);
                                 }
-                                speScore = Convert.ToInt32(Math.Round(Totalsocre / sum2, 0));//题目得分
+                                talkScore = Convert.ToInt32(Math.Round(totalTalkScore / talkCount, 0));//题目得分
 
                             }
                             modelExamDetailLog.ExamingTime = Logs.AnswerTime;
-                            modelExamDetailLog.TestScore = dbScore;
-                            modelExamDetailLog.TalkScore = speScore;
+                            modelExamDetailLog.TestScore = testScore;
+                            modelExamDetailLog.TalkScore = talkScore;
                             int selAddIntegral = 0;
                             int speAddIntegral = 0;
                             modelExamDetailLog.Integral = 0;
                             if (HomeworkID > 0)
                             {
-                                selAddIntegral = CalcIntegral(dbScore, FinishTest);
-                                speAddIntegral = CalcIntegral(speScore, FinishSpoken);
-                                if (dbScore != -1)
+                                selAddIntegral = CalcIntegral(testScore, FinishTest);
+                                speAddIntegral = CalcIntegral(talkScore, FinishSpoken);
+                                if (testScore != -1)
                                 {
                                     modelExamDetailLog.Integral = selAddIntegral;
                                 }
-                                if (speScore != -1)
+                                if (talkScore != -1)
                                 {
                                     modelExamDetailLog.Integral = speAddIntegral;
                                 }
                             }
                             daoExamDetailLog.Create(modelExamDetailLog, mTransaction);
-                            TS75_02_SelectDetailLogDAO daoselNonWord = new TS75_02_SelectDetailLogDAO(CurrentUserInfo);
-                            foreach (var find in Selectlits)
+                            TS75_02_SelectDetailLogDAO daoSelectDetail = new TS75_02_SelectDetailLogDAO(CurrentUserInfo);
+                            foreach (var selectDetail in selectList)
                             {
-                                daoselNonWord.Create(find, mTransaction);
+                                daoSelectDetail.Create(selectDetail, mTransaction);
                             }
-                            TS75_03_TalkDetailLogDAO daotalkNonWord = new TS75_03_TalkDetailLogDAO(CurrentUserInfo);
-                            foreach (var find in Talklits)
+                            TS75_03_TalkDetailLogDAO daoTalkDetail = new TS75_03_TalkDetailLogDAO(CurrentUserInfo);
+                            foreach (var talkDetail in talkList)
                             {
-                                daotalkNonWord.Create(find, mTransaction);
+                                daoTalkDetail.Create(talkDetail, mTransaction);
                             }
 
 
@@ -416,18 +416,18 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
                                 int TalkScore = Convert.ToInt32(drInfo["TalkScore"]);
                                 int Score = Convert.ToInt32(drInfo["Integral"]);
                                 Integral += Score;
-                                string bRemark = "";
+                                string remark = "";
                                 if (TestScore != -1)
                                 {
-                                    bRemark = "完成X-World题目作业";
+                                    remark = "完成X-World题目作业";
                                 }
                                 if (TalkScore != -1)
                                 {
-                                    bRemark = "完成X-World口语作业";
+                                    remark = "完成X-World口语作业";
                                 }
                                 if (Convert.ToInt32(drInfo["IsAddScore"]) == 0)
                                 {
-                                    new DALMERO.DAL.Module.LaudDAO(CurrentUserInfo).SaveOldScore(StudentID, Score, ClassID, bRemark, mTransaction);
+                                    new DALMERO.DAL.Module.LaudDAO(CurrentUserInfo).SaveOldScore(StudentID, Score, ClassID, remark, mTransaction);
                                     //更新已加过积分的记录
                                     model = new MS75_StudentExamingLogInfo();
                                     model.TID = Guid.Parse(SubmitID);
@@ -547,7 +547,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
             DataTable dtLogTalk = ds.Tables[3];
             DataTable dtpExam = ds.Tables[4];
             DataTable dtOption = ds.Tables[5];
-            DataTable dtLog2 = ds.Tables[6];
+            DataTable dtLine = ds.Tables[6];
             DataTable dtpWord = ds.Tables[7];
             int WordNum = 0;
             int SenNum = 0;
@@ -570,33 +570,33 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
 
 
 
-            List<string> listtmp = new List<string>();
-            List<string> listtmpTalk = new List<string>();
+            List<string> selectDetailIDs = new List<string>();
+            List<string> talkDetailIDs = new List<string>();
             foreach (DataRow row in dtDetail.Rows)
             {
                 if (ShowType == "1")
                 {
                     if (row["IsRight"].ToString() == "0")
                     {
-                        listtmp.Add(row["TID"].ToString());
+                        selectDetailIDs.Add(row["TID"].ToString());
                     }
                 }
                 else if (ShowType == "2")
                 {
                     if (row["IsRight"].ToString() == "1")
                     {
-                        listtmp.Add(row["TID"].ToString());
+                        selectDetailIDs.Add(row["TID"].ToString());
                     }
                 }
                 else
                 {
-                    listtmp.Add(row["TID"].ToString());
+                    selectDetailIDs.Add(row["TID"].ToString());
                 }
 
             }
             foreach (DataRow row in dtLogTalk.Rows)
             {
-                listtmpTalk.Add(row["TID"].ToString());
+                talkDetailIDs.Add(row["TID"].ToString());
             }
 
 
@@ -606,7 +606,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
             string timeTaken = "0";
             string NonWordQuestionID = "";
             string NonWordIsRight = "0";
-            foreach (string KeyID in listtmp)
+            foreach (string KeyID in selectDetailIDs)
             {
                 StudentAnswer = "";
                 NonWordQuestionID = "";
@@ -645,7 +645,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
                         linkUrl = dataRowsNonWord[0]["LinkUrl"].ToString(),
                         Answer = dataRowsNonWord[0]["Answer"].ToString(),
                         levelOptionList = GetQuestionOption(NonWordQuestionID, dtOption),
-                        lineList = GetQuestionLine(NonWordQuestionID, dtLog2),
+                        lineList = GetQuestionLine(NonWordQuestionID, dtLine),
                         wordList = GetQuestionWord(NonWordQuestionID, dtpWord)
                     };
 
@@ -672,14 +672,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
 
 
             object objTalk = new object();
-            List<object> objdtalk = new List<object>();
+            List<object> lstTalkDetail = new List<object>();
             string StudentAudioUrl = "";
             string TalkScore = "0";
             string QsTitle = "";
             string SysAudioUrl = "";
             string TalkTimeTaken = "0";
             string DetailID = "";
-            foreach (string KeyID in listtmpTalk)
+            foreach (string KeyID in talkDetailIDs)
             {
                 StudentAudioUrl = "";
                 DetailID = "";
@@ -723,10 +723,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
                         linkUrl = dataRowsDetailTalk[0]["LinkUrl"].ToString(),
                         Answer = dataRowsDetailTalk[0]["Answer"].ToString(),
                         levelOptionList = GetQuestionOption(DetailID, dtOption),
-                        lineList = GetQuestionLine(DetailID, dtLog2),
+                        lineList = GetQuestionLine(DetailID, dtLine),
                         wordList = GetQuestionWord(DetailID, dtpWord)
                     };
-                    objdtalk.Add(objTalk);
+                    lstTalkDetail.Add(objTalk);
                 }
             }
 
@@ -745,7 +745,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
                     ExamingSTime = Math.Round((Convert.ToDouble(talkLogRows[0]["ExamingTime"]) / 60), 1).ToString(),
                     SpecScore = talkLogRows[0]["TalkScore"].ToString() == "-1" ? "0" : talkLogRows[0]["TalkScore"].ToString(),
                     radarData = dtLogTalkradar,
-                    DetailsTalkList = objdtalk
+                    DetailsTalkList = lstTalkDetail
                 };
             }
 
@@ -895,24 +895,24 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
         /// <returns></returns>
         public static int CalcIntegral(int score, int integralValue)
         {
-            int iVal = 0;
+            int integral = 0;
             if (integralValue == 0 || score < 60)
             {
-                iVal = 0;
+                integral = 0;
             }
             else if (score >= 60 && score <= 80)
             {
-                iVal = integralValue - 2;
+                integral = integralValue - 2;
             }
             else if (score >= 81 && score <= 99)
             {
-                iVal = integralValue - 1;
+                integral = integralValue - 1;
             }
             else
             {
-                iVal = integralValue;
+                integral = integralValue;
             }
-            return iVal;
+            return integral;
         }
         #endregion
 
