@@ -125,7 +125,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
         {
             DataSet ds = (new QuestionBankDAO(CurrentUserInfo)).GetQuestionModeList();
             DataTable dt = ds.Tables[0];
-            DataTable dt1 = ds.Tables[1];
+            DataTable dtModeDetail = ds.Tables[1];
 
             var datas = new List<Object>();
             Object modeData = new Object();
@@ -140,7 +140,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                 modeDetailData = new List<Object>();
 
 
-                foreach (DataRow item1 in dt1.Select(" ModeType='" + item["ModeType"].ToString() + "'"))
+                foreach (DataRow item1 in dtModeDetail.Select(" ModeType='" + item["ModeType"].ToString() + "'"))
                 {
                     modedetail = new Object();
                     modedetail = new
@@ -245,7 +245,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
         {
             DataSet ds = (new QuestionBankDAO(CurrentUserInfo)).GetQsCommonType(CodeCategory);
             DataTable dt = ds.Tables[0];
-            DataTable dt1 = ds.Tables[1];
+            DataTable dtChild = ds.Tables[1];
 
             var datas = new List<Object>();
             Object modeData = new Object();
@@ -260,7 +260,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                 modeDetail = new List<Object>();
 
 
-                foreach (DataRow item1 in dt1.Select(" ParentID='" + item["TID"].ToString() + "'"))
+                foreach (DataRow item1 in dtChild.Select(" ParentID='" + item["TID"].ToString() + "'"))
                 {
                     modedetail = new Object();
                     modedetail = new
@@ -395,37 +395,37 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
             }
             DataSet ds = (new QuestionBankDAO(CurrentUserInfo)).GetElementList(ModeType, cond, startNum, endNum, OrderBy, Condition);
             DataTable dt = ds.Tables[0];
-            DataTable dt1 = ds.Tables[2];
+            DataTable dtWordAudio = ds.Tables[2];
             dt.Columns.Add("QsAudioName");
             //查询所有题库元素音频，转为元素名称
-            string mm = "";
+            string audioName = "";
             foreach (DataRow item in dt.Rows)
             {
-                mm = "";
-                mm = item["Qs_Audio"].ToString();
-                if (!string.IsNullOrEmpty(mm))
+                audioName = "";
+                audioName = item["Qs_Audio"].ToString();
+                if (!string.IsNullOrEmpty(audioName))
                 {
-                    string[] arrmm = mm.Split('\\');
-                    mm = arrmm[arrmm.Length - 1];
-                    string ext = mm.Split('.')[mm.Split('.').Length - 1];
-                    string nostrsuffix = mm.Substring(0, mm.Length - ext.Length - 1);
-                    string[] arrmm1 = nostrsuffix.Split('-');
-                    if (arrmm1.Length == 1)
+                    string[] arrPath = audioName.Split('\\');
+                    audioName = arrPath[arrPath.Length - 1];
+                    string ext = audioName.Split('.')[audioName.Split('.').Length - 1];
+                    string nameNoExt = audioName.Substring(0, audioName.Length - ext.Length - 1);
+                    string[] arrNamePart = nameNoExt.Split('-');
+                    if (arrNamePart.Length == 1)
                     {
-                        item["QsAudioName"] = arrmm1[0] + "."+ext;
+                        item["QsAudioName"] = arrNamePart[0] + "."+ext;
                     }
                     else
                     {
-                        string tt = arrmm1[arrmm1.Length - 1];
+                        string timeStamp = arrNamePart[arrNamePart.Length - 1];
                        
-                        DateTime tempT;
-                        if (DateTime.TryParseExact(tt, "yyyyMMddhhmmssfff", System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out tempT))
+                        DateTime audioTime;
+                        if (DateTime.TryParseExact(timeStamp, "yyyyMMddhhmmssfff", System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out audioTime))
                         {
-                            item["QsAudioName"] = nostrsuffix.Substring(0, nostrsuffix.Length - tt.Length - 1) + "." + ext;
+                            item["QsAudioName"] = nameNoExt.Substring(0, nameNoExt.Length - timeStamp.Length - 1) + "." + ext;
                         }
                         else
                         {
-                            item["QsAudioName"] = nostrsuffix + "." + ext;
+                            item["QsAudioName"] = nameNoExt + "." + ext;
                         }
                        
                     }
@@ -442,7 +442,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
 
             foreach (DataRow item in dt.Rows)
             {
-                DataRow[] drs = dt1.Select(" ele_ID= '" + item["TID"].ToString() + "'");
+                DataRow[] drs = dtWordAudio.Select(" ele_ID= '" + item["TID"].ToString() + "'");
                 wordaudios = new List<Object>();
                 if (drs.Length > 0)
                 {
@@ -615,25 +615,25 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
 
 
 
-            string ss = " CreateDateTime desc";
+            string orderSql = " CreateDateTime desc";
             if (!string.IsNullOrEmpty(OrderBy) && IsSafeOrderBy(OrderBy))
             {
-                ss = " " + OrderBy + " ";
+                orderSql = " " + OrderBy + " ";
             }
-            DataSet ds = (new QuestionBankDAO(CurrentUserInfo)).GetQsList(ModeType, cond, startNum, endNum, ExamID, ModeDetailID, ss);
+            DataSet ds = (new QuestionBankDAO(CurrentUserInfo)).GetQsList(ModeType, cond, startNum, endNum, ExamID, ModeDetailID, orderSql);
 
            
             DataTable dt = ds.Tables[0];
-            DataTable dt1 = ds.Tables[2];
-            DataTable dt2 = ds.Tables[3];
+            DataTable dtEdition = ds.Tables[2];
+            DataTable dtKnowledge = ds.Tables[3];
             string strKcode = "";
-            for (int i = 0; i < dt2.Rows.Count; i++)
+            for (int i = 0; i < dtKnowledge.Rows.Count; i++)
             {
-                strKcode = "KCode" + dt2.Rows[i]["KCode"].ToString();
+                strKcode = "KCode" + dtKnowledge.Rows[i]["KCode"].ToString();
                 dt.Columns.Add(strKcode);
                 foreach (DataRow item in dt.Rows)
                 {
-                    if (("," + item["knowCode"] + ",").Contains("," + dt2.Rows[i]["KCode"] + ","))
+                    if (("," + item["knowCode"] + ",").Contains("," + dtKnowledge.Rows[i]["KCode"] + ","))
                     {
                         item[strKcode] = "1";
                     }
@@ -650,18 +650,18 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
             dt.Columns.Add("Edition3");
             dt.Columns.Add("Edition4");
             dt.Columns.Add("Edition5");
-            string ed = "";
+            string editions = "";
             foreach (DataRow drr in dt.Rows)
             {
-                ed = drr["edition_type"].ToString();
-                if (!string.IsNullOrEmpty(ed))
+                editions = drr["edition_type"].ToString();
+                if (!string.IsNullOrEmpty(editions))
                 {
-                    string[] arred = ed.Split(',');
-                    if (arred.Length > 0)
+                    string[] arrEdition = editions.Split(',');
+                    if (arrEdition.Length > 0)
                     {
-                        for (int i = 0; i < arred.Length && i < 5; i++)
+                        for (int i = 0; i < arrEdition.Length && i < 5; i++)
                         {
-                            DataRow[] drrs = dt1.Select(" ECode='" + arred[i] + "'");
+                            DataRow[] drrs = dtEdition.Select(" ECode='" + arrEdition[i] + "'");
                             if (drrs.Length > 0)
                             {
                                 drr["Edition" + (i + 1)] = drrs[0]["EName"].ToString();
@@ -683,17 +683,17 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
             string QsTid = pRequest.Parameters.QsTid;
 
             DataSet ds = (new QuestionBankDAO(CurrentUserInfo)).GetQsDetail(QsTid);
-            DataTable dt1 = ds.Tables[0];//题目基本信息
-            DataTable dt2 = ds.Tables[1];//题目选项
-            DataTable dt3 = ds.Tables[2];//题目引导图
-            DataTable dt4 = ds.Tables[3];//题目引导图音频
+            DataTable dtQs = ds.Tables[0];//题目基本信息
+            DataTable dtOption = ds.Tables[1];//题目选项
+            DataTable dtLineImg = ds.Tables[2];//题目引导图
+            DataTable dtWordAudio = ds.Tables[3];//题目引导图音频
             Object options = new Object();
 
             var dataOp = new List<Object>();
             var ImgrightData = new List<Object>();
             var ImgwrongData = new List<Object>();
             var audData = new List<Object>();
-            foreach (DataRow item2 in dt2.Rows)
+            foreach (DataRow item2 in dtOption.Rows)
             {
                 options = new Object();
                 options = new
@@ -709,7 +709,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                 dataOp.Add(options);
             }
 
-            foreach (DataRow item3 in dt3.Rows)
+            foreach (DataRow item3 in dtLineImg.Rows)
             {
                 if (item3["ImgType"].ToString() == "right")
                 {
@@ -736,9 +736,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
             }
             //获取对话单词
             List<Object> wordData = new List<Object>();
-            string[] talkword = Regex.Replace(dt1.Rows.Count > 0 ? dt1.Rows[0]["EN_Title"].ToString() : "", "[\\-_*×――(^)（^）$%~!@#$…&%￥—+=<>《》!！??？:：•`·、。，；,.;\"‘’“”-]", "").Split(' ');
+            string[] talkword = Regex.Replace(dtQs.Rows.Count > 0 ? dtQs.Rows[0]["EN_Title"].ToString() : "", "[\\-_*×――(^)（^）$%~!@#$…&%￥—+=<>《》!！??？:：•`·、。，；,.;\"‘’“”-]", "").Split(' ');
             string word = "";
-            for (int i = 0; i < dt4.Rows.Count; i++)
+            for (int i = 0; i < dtWordAudio.Rows.Count; i++)
             {
                 word = "";
                 if (talkword.Length > i)
@@ -748,10 +748,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                 options = new Object();
                 options = new
                 {
-                    TID = dt4.Rows[i]["TID"].ToString(),
+                    TID = dtWordAudio.Rows[i]["TID"].ToString(),
                     Word = word,
-                    AudioUrl = dt4.Rows[i]["AudioUrl"].ToString(),
-                    sort = dt4.Rows[i]["sort"].ToString()
+                    AudioUrl = dtWordAudio.Rows[i]["AudioUrl"].ToString(),
+                    sort = dtWordAudio.Rows[i]["sort"].ToString()
                 };
                 wordData.Add(options);
             }
@@ -759,7 +759,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
 
             return new
             {
-                QsInfo = dt1,
+                QsInfo = dtQs,
                 Options = dataOp,
                 ImgRight = ImgrightData,
                 ImgWrong = ImgwrongData,
@@ -783,10 +783,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                     EnTitle = EnTitle.Replace("'", "''");
                 }
                 string type = "en";
-                char[] arrE = EnTitle.ToCharArray();
-                if (arrE.Length > 0)
+                char[] arrTitleChar = EnTitle.ToCharArray();
+                if (arrTitleChar.Length > 0)
                 {
-                    if ((int)arrE[0] >= 0x4E00 && (int)arrE[0] <= 0x9FCB)
+                    if ((int)arrTitleChar[0] >= 0x4E00 && (int)arrTitleChar[0] <= 0x9FCB)
                     {
                         type = "cn";
                     }
@@ -803,12 +803,12 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                 }
                 else
                 {
-                    string[] arrnn = new string[arrE.Length];
-                    for (int i = 0; i < arrE.Length; i++)
+                    string[] arrChar = new string[arrTitleChar.Length];
+                    for (int i = 0; i < arrTitleChar.Length; i++)
                     {
-                        arrnn[i] = arrE[i].ToString();
+                        arrChar[i] = arrTitleChar[i].ToString();
                     }
-                    arrName = arrnn;
+                    arrName = arrChar;
                 }
 
                 string strName = "";
@@ -895,7 +895,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                     }
                     else
                     {
-                        List<string> drr = new List<string>();
+                        List<string> typeConds = new List<string>();
                         string wordType = dt.Rows[0]["word_type"].ToString();
                         string nameType = dt.Rows[0]["name_type"].ToString();
                         string vowelType = dt.Rows[0]["vowel_type"].ToString();
@@ -910,75 +910,75 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                         {
                             foreach (string item in wordType.Split(','))
                             {
-                                drr.Add(" word_type like '%" + EscapeSql(item) + "%' ");
+                                typeConds.Add(" word_type like '%" + EscapeSql(item) + "%' ");
                             }
                         }
                         if (!string.IsNullOrEmpty(nameType))
                         {
                             foreach (string item in nameType.Split(','))
                             {
-                                drr.Add(" name_type like '%" + EscapeSql(item) + "%' ");
+                                typeConds.Add(" name_type like '%" + EscapeSql(item) + "%' ");
                             }
                         }
                         if (!string.IsNullOrEmpty(vowelType))
                         {
                             foreach (string item in vowelType.Split(','))
                             {
-                                drr.Add(" vowel_type like '%" + EscapeSql(item) + "%' ");
+                                typeConds.Add(" vowel_type like '%" + EscapeSql(item) + "%' ");
                             }
                         }
                         if (!string.IsNullOrEmpty(consonantType))
                         {
                             foreach (string item in consonantType.Split(','))
                             {
-                                drr.Add(" consonant_type like '%" + EscapeSql(item) + "%' ");
+                                typeConds.Add(" consonant_type like '%" + EscapeSql(item) + "%' ");
                             }
                         }
                         if (!string.IsNullOrEmpty(tenseType))
                         {
                             foreach (string item in tenseType.Split(','))
                             {
-                                drr.Add(" tense_type like '%" + EscapeSql(item) + "%' ");
+                                typeConds.Add(" tense_type like '%" + EscapeSql(item) + "%' ");
                             }
                         }
                         if (!string.IsNullOrEmpty(voiceType))
                         {
                             foreach (string item in voiceType.Split(','))
                             {
-                                drr.Add(" voice_type like '%" + EscapeSql(item) + "%' ");
+                                typeConds.Add(" voice_type like '%" + EscapeSql(item) + "%' ");
                             }
                         }
                         if (!string.IsNullOrEmpty(sentenceType))
                         {
                             foreach (string item in sentenceType.Split(','))
                             {
-                                drr.Add(" sentence_type like '%" + EscapeSql(item) + "%' ");
+                                typeConds.Add(" sentence_type like '%" + EscapeSql(item) + "%' ");
                             }
                         }
                         if (!string.IsNullOrEmpty(themeType))
                         {
                             foreach (string item in themeType.Split(','))
                             {
-                                drr.Add(" theme_type like '%" + EscapeSql(item) + "%' ");
+                                typeConds.Add(" theme_type like '%" + EscapeSql(item) + "%' ");
                             }
                         }
                         if (!string.IsNullOrEmpty(sceneType))
                         {
                             foreach (string item in sceneType.Split(','))
                             {
-                                drr.Add(" scene_type like '%" + EscapeSql(item) + "%' ");
+                                typeConds.Add(" scene_type like '%" + EscapeSql(item) + "%' ");
                             }
                         }
 
-                        if (drr.Count > 0)
+                        if (typeConds.Count > 0)
                         {
-                            for (int i = 0; i < drr.Count; i++)
+                            for (int i = 0; i < typeConds.Count; i++)
                             {
                                 if (i != 0)
                                 {
                                     cond += " or ";
                                 }
-                                cond += drr[i];
+                                cond += typeConds[i];
                             }
                             cond = " and ("+cond+")";
                         }
@@ -1278,7 +1278,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                     qsInfo.IsShowImg = savedata.IsShowImg;
                     qsInfo.IsShowTitle = savedata.IsShowTitle;
                     qsInfo.IsEnabled = 0;
-                    string strcode = System.DateTime.Now.ToString("yyyyMMddHHmmssfff").ToString();
+                    string strcode = System.DateTime.Now.ToString("yyyyMMddHHmmssfff");
                     qsInfo.QsCode = strcode.Substring(2, strcode.Length - 2);
                     qsInfo.Remark = savedata.Remark;
                     qsInfo.IsSync = 0;
@@ -1462,8 +1462,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                         qsInfo.IsShowImg = savedata.IsShowImg;
                         qsInfo.IsShowTitle = savedata.IsShowTitle;
                         qsInfo.IsEnabled = 0;
-                        string id = System.DateTime.Now.ToString("yyyyMMddHHmmssfff").ToString();
-                        qsInfo.QsCode = (Convert.ToInt64(id.Substring(2, id.Length - 2)) + i).ToString();
+                        string strcode = System.DateTime.Now.ToString("yyyyMMddHHmmssfff");
+                        qsInfo.QsCode = (Convert.ToInt64(strcode.Substring(2, strcode.Length - 2)) + i).ToString();
                         qsInfo.Remark = savedata.Remark;
                         qsInfo.IsSync = 0;
                         if (!string.IsNullOrEmpty(savedata.WordType))
@@ -1645,7 +1645,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                     if (!string.IsNullOrEmpty(savedata.TID))
                     {
                         //查询考试中是否已经引用过来
-                        int isAddEexm = (new QuestionBankDAO(CurrentUserInfo)).GetQsInExamInfo(savedata.TID).Tables[0].Rows.Count > 0 ? 1 : 0;
+                        int isInExam = (new QuestionBankDAO(CurrentUserInfo)).GetQsInExamInfo(savedata.TID).Tables[0].Rows.Count > 0 ? 1 : 0;
                         //修改题目
                         qsInfo = qsDAO.GetByID(Guid.Parse(savedata.TID));
                         if (!string.IsNullOrEmpty(savedata.EnTitle))
@@ -1678,7 +1678,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                         qsInfo.IsShowTitle = savedata.IsShowTitle;
 
                         qsInfo.IsEnabled = 0;
-                        qsInfo.IsSync = isAddEexm;
+                        qsInfo.IsSync = isInExam;
 
                         if (!string.IsNullOrEmpty(savedata.WordType))
                         {
@@ -1743,7 +1743,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                                     qsInfo.Qs_Audio = item.AudioOption;
                                 }
                                 qsInfo.ele_Mode = "选项";
-                                qsInfo.ParentID = savedata.TID.ToString();
+                                qsInfo.ParentID = savedata.TID;
                                 qsInfo.OptionCode = item.OptionCode;
                                 qsInfo.OptionSort = item.OptionSort;
                                 qsOptionsList.Add(qsInfo);
@@ -1780,7 +1780,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                             }
                         }
 
-                        TID = savedata.TID.ToString();
+                        TID = savedata.TID;
                     }
                     #region 操作数据库
                     //操作题目
@@ -1909,8 +1909,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                         List<TS72_01_ExamDetailInfo> exdetailInfolist = new List<TS72_01_ExamDetailInfo>();
                         exdetailInfolist = exdetaildao.QueryByOrgQsID(QsTid);
                         //查询该题目的详细信息
-                        DataSet qd = (new QuestionBankDAO(CurrentUserInfo)).GetQsDetail(QsTid);
-                        List<string> EStr = new List<string>();
+                        DataSet dsQs = (new QuestionBankDAO(CurrentUserInfo)).GetQsDetail(QsTid);
+                        List<string> examSorts = new List<string>();
                         foreach (TS72_01_ExamDetailInfo item in exdetailInfolist)
                         {
                             //删除关联数据
@@ -1918,13 +1918,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
 
                             if (!string.IsNullOrEmpty(item.ExamID))
                             {
-                                EStr.Add(item.ExamID + "|" + item.sort.ToString());
+                                examSorts.Add(item.ExamID + "|" + item.sort.ToString());
                             }
 
                         }
 
                         //批量添加考试关联题目
-                        TID = new QuestionExamBLL(CurrentUserInfo).AddQsInExam(EStr, qd, QsTid, trans);
+                        TID = new QuestionExamBLL(CurrentUserInfo).AddQsInExam(examSorts, dsQs, QsTid, trans);
 
                         MS71_QuestionsBankInfo qsinfo = new MS71_QuestionsBankInfo();
 
