@@ -120,30 +120,30 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
         /// <param name="CodeCategory">类别key</param>
         public object GetQsCommonTypeByCodeCategory(string CodeCategory)
         {
-            DataSet dsOperateLog = new QuestionBankDAO(CurrentUserInfo).GetQsCommonType(CodeCategory);
-            DataTable dtType = dsOperateLog.Tables[0];
-            DataTable dtValue = dsOperateLog.Tables[1];
+            DataSet dsType = new QuestionBankDAO(CurrentUserInfo).GetQsCommonType(CodeCategory);
+            DataTable dtType = dsType.Tables[0];
+            DataTable dtValue = dsType.Tables[1];
             //1、前台--已分类查询时的数据结构,每一项分类包含三项，Key即Code,Value分类名称，column三级分类数组
             //出啊能数据结构
             var returnList = new List<object> { };
             //其中一个分类
             var item = new Object();
             //获得他的子类
-            var cloItem = new List<Object> { };
+            var childList = new List<Object> { };
             //一个子类
-            var clomItem = new Object();
+            var childItem = new Object();
 
             foreach (DataRow dr in dtType.Rows)
             {
                 item = new Object();
-                cloItem = new List<Object> { };
-                foreach (DataRow cloDr in dtValue.Select(" ParentID='" + dr["TID"].ToString() + "'"))
+                childList = new List<Object> { };
+                foreach (DataRow childDr in dtValue.Select(" ParentID='" + dr["TID"].ToString() + "'"))
                 {
-                    clomItem = new Object();
-                    clomItem = new { Key = cloDr["Key"].ToString(), Value = cloDr["Value"].ToString() };
-                    cloItem.Add(clomItem);
+                    childItem = new Object();
+                    childItem = new { Key = childDr["Key"].ToString(), Value = childDr["Value"].ToString() };
+                    childList.Add(childItem);
                 }
-                item = new { Key = dr["Key"].ToString(), Value = dr["Value"].ToString(), ChildColumn = cloItem };
+                item = new { Key = dr["Key"].ToString(), Value = dr["Value"].ToString(), ChildColumn = childList };
                 returnList.Add(item);
             }
             return returnList;
@@ -153,8 +153,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
         public object GetShoppingNum(APIRequest<ExamPaperRP> pRequest)
         {
             String ExamID = pRequest.Parameters.ExamID;
-            DataSet dsOperateLog = new QuestionBankDAO(CurrentUserInfo).GetShoppingNum(ExamID);
-            return new { FirstPart = dsOperateLog.Tables[0], SecondPart = dsOperateLog.Tables[1] };
+            DataSet dsShopping = new QuestionBankDAO(CurrentUserInfo).GetShoppingNum(ExamID);
+            return new { FirstPart = dsShopping.Tables[0], SecondPart = dsShopping.Tables[1] };
         }
 
         //获取试卷列表
@@ -205,21 +205,21 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
             DataTable ExamList = ds.Tables[0];
             DataTable NumList = ds.Tables[2];
             DataTable KList = ds.Tables[3];
-            String tstr = "";
+            String kcodeColumn = "";
             for (int i = 0; i < KList.Rows.Count; i++)
             {
-                tstr = "KCode" + KList.Rows[i]["KCode"].ToString();
-                ExamList.Columns.Add(tstr);
+                kcodeColumn = "KCode" + KList.Rows[i]["KCode"].ToString();
+                ExamList.Columns.Add(kcodeColumn);
                 foreach (DataRow dr in ExamList.Rows)
                 {
                     DataRow[] rows = NumList.Select(" TID='" + dr["TID"].ToString() + "' and KCode=" + KList.Rows[i]["KCode"].ToString());
                     if (rows.Length > 0)
                     {
-                        dr[tstr] = rows[0]["KNum"].ToString();
+                        dr[kcodeColumn] = rows[0]["KNum"].ToString();
                     }
                     else
                     {
-                        dr[tstr] = "0";
+                        dr[kcodeColumn] = "0";
                     }
                 }
             }
@@ -229,21 +229,21 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
             ExamList.Columns.Add("Edition3");
             ExamList.Columns.Add("Edition4");
             ExamList.Columns.Add("Edition5");
-            string EditionT = "";
+            string editionTypes = "";
             foreach (DataRow dr in ExamList.Rows)
             {
-                EditionT = dr["EditionType"].ToString();
-                if (!string.IsNullOrEmpty(EditionT))
+                editionTypes = dr["EditionType"].ToString();
+                if (!string.IsNullOrEmpty(editionTypes))
                 {
-                    string[] cols = EditionT.Split(new char[] { ',' });
+                    string[] cols = editionTypes.Split(new char[] { ',' });
                     if (cols.Length > 0)
                     {
                         for (int i = 0; i < cols.Length && i < 5; i++)
                         {
-                            DataRow[] review = Edition.Select(" ECode='" + cols[i] + "'");
-                            if (review.Length > 0)
+                            DataRow[] editionRows = Edition.Select(" ECode='" + cols[i] + "'");
+                            if (editionRows.Length > 0)
                             {
-                                dr["Edition" + (i + 1)] = review[0]["EName"].ToString();
+                                dr["Edition" + (i + 1)] = editionRows[0]["EName"].ToString();
                             }
                         }
                     }
@@ -393,25 +393,25 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
         public object GetEditionList(APIRequest<ExamPaperRP> pRequest)
         {
             String IsDigAll = pRequest.Parameters.IsDigAll;
-            DataSet dsOperateLog = new QuestionBankDAO(CurrentUserInfo).GetEditionList();
-            DataTable dtType = dsOperateLog.Tables[0];
-            DataTable dtValue = dsOperateLog.Tables[1];
+            DataSet dsEdition = new QuestionBankDAO(CurrentUserInfo).GetEditionList();
+            DataTable dtType = dsEdition.Tables[0];
+            DataTable dtValue = dsEdition.Tables[1];
             Object item = new Object();
             if (dtType.Rows.Count > 0)
             {
-                Object cloItem = new Object();
-                List<Object> column2 = new List<Object> { };
-                List<Object> columData = new List<Object> { };
+                Object childItem = new Object();
+                List<Object> childColumn = new List<Object> { };
+                List<Object> editionList = new List<Object> { };
                 for (int i = 0; i < dtType.Rows.Count; i++)
                 {
-                    column2 = new List<Object> { };
+                    childColumn = new List<Object> { };
                     DataRow[] rows = dtValue.Select(" ParentCode='" + dtType.Rows[i]["ECode"].ToString() + "'");
                     if (rows.Length > 0)
                     {
                         foreach (DataRow dr in rows)
                         {
-                            cloItem = new Object();
-                            cloItem = new
+                            childItem = new Object();
+                            childItem = new
                             {
                                 ECode = dr["ECode"].ToString(),
                                 EName = dr["EName"].ToString(),
@@ -421,10 +421,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
                                 HasImg = dr["HasImg"].ToString(),
                                 ChildColumn = DigObject(dtValue, dr["ECode"].ToString(), dr["EName"].ToString(), IsDigAll)//递归添加
                             };
-                            column2.Add(cloItem);
+                            childColumn.Add(childItem);
                         }
                     }
-                    columData.Add(new
+                    editionList.Add(new
                     {
                         ECode = dtType.Rows[i]["ECode"].ToString(),
                         EName = dtType.Rows[i]["EName"].ToString(),
@@ -432,10 +432,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
                         ParentCode = dtType.Rows[i]["ParentCode"].ToString(),
                         ImgUrl = dtType.Rows[i]["ImgUrl"].ToString(),
                         HasImg = dtType.Rows[i]["HasImg"].ToString(),
-                        ChildColumn = column2
+                        ChildColumn = childColumn
                     });
                 }
-                item = columData;
+                item = editionList;
             }
             return item;
         }
@@ -444,7 +444,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
         {
             Object item = new Object();
             DataRow[] rows = dt.Select(" ParentCode='" + Code + "'");
-            var column2 = new List<Object> { };
+            var childColumn = new List<Object> { };
             if (rows.Length > 0)
             {
                 foreach (DataRow dr in rows)
@@ -462,12 +462,12 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
                             HasImg = dr["HasImg"].ToString(),
                             ChildColumn = DigObject(dt, dr["ECode"].ToString(), dr["EName"].ToString(), IsDigAll)
                         };
-                        column2.Add(item);
+                        childColumn.Add(item);
                     }
                     else
                     {
-                        DataRow[] rowh = dt.Select(" ParentCode='" + dr["ECode"].ToString() + "'");
-                        if (rowh.Length > 0)
+                        DataRow[] childRows = dt.Select(" ParentCode='" + dr["ECode"].ToString() + "'");
+                        if (childRows.Length > 0)
                         {
                             item = new Object();
                             item = new
@@ -480,11 +480,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
                                 HasImg = dr["HasImg"].ToString(),
                                 ChildColumn = DigObject(dt, dr["ECode"].ToString(), dr["EName"].ToString(), IsDigAll)
                             };
-                            column2.Add(item);
+                            childColumn.Add(item);
                         }
                     }
                 }
-                item = column2;
+                item = childColumn;
             }
             else
             {
@@ -496,16 +496,16 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
         //获取下一级版本专辑集合
         public object GetNextEditionList(APIRequest<ExamPaperRP> pRequest)
         {
-            String[] CColum = pRequest.Parameters.EditionType.Split(new char[] { ',' });
-            string ParentCode = CColum[CColum.Length - 1];
-            DataSet dsCopyright = new QuestionBankDAO(CurrentUserInfo).GetNextEditionList(ParentCode);
-            return dsCopyright.Tables[0];
+            String[] editionCodes = pRequest.Parameters.EditionType.Split(new char[] { ',' });
+            string ParentCode = editionCodes[editionCodes.Length - 1];
+            DataSet dsNextEdition = new QuestionBankDAO(CurrentUserInfo).GetNextEditionList(ParentCode);
+            return dsNextEdition.Tables[0];
         }
 
         //激活试卷添加基本信息
         public object AddExamInfo(APIRequest<ExamPaperRP> pRequest)
         {
-            SaveData SinfoData = pRequest.Parameters.SaveData;
+            SaveData saveData = pRequest.Parameters.SaveData;
             String TID = "";
             IDbTransaction trans = new TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (trans.Connection)
@@ -544,7 +544,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
         //激活试卷添加题目信息
         public object AddQsInExam(APIRequest<ExamPaperRP> pRequest)
         {
-            AddQsInfo AddQData = pRequest.Parameters.AddQsInfo;
+            AddQsInfo addQsInfo = pRequest.Parameters.AddQsInfo;
             string strStatus = "";
 
             IDbTransaction trans = new TransactionHelper(CurrentUserInfo).CreateTransaction();
@@ -554,19 +554,19 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
                 {
                     MS72_ExamPaperInfo _mS72_ExamPaperInfo = new MS72_ExamPaperInfo();
                     MS72_ExamPaperDAO _mS72_ExamPaperDAO = new MS72_ExamPaperDAO(CurrentUserInfo);
-                    if (!string.IsNullOrEmpty(AddQData.ExamID) && !string.IsNullOrEmpty(AddQData.QsID))
+                    if (!string.IsNullOrEmpty(addQsInfo.ExamID) && !string.IsNullOrEmpty(addQsInfo.QsID))
                     {
                         //查询试卷详细
-                        _mS72_ExamPaperInfo = _mS72_ExamPaperDAO.GetByID(Guid.Parse(AddQData.ExamID));
+                        _mS72_ExamPaperInfo = _mS72_ExamPaperDAO.GetByID(Guid.Parse(addQsInfo.ExamID));
                         //获取试卷题目最大排序
-                        int maxsort = Convert.ToInt32(new QuestionBankDAO(CurrentUserInfo).GetMaxSort(AddQData.ExamID).Tables[0].Rows[0][0].ToString()) + 1;
+                        int maxsort = Convert.ToInt32(new QuestionBankDAO(CurrentUserInfo).GetMaxSort(addQsInfo.ExamID).Tables[0].Rows[0][0].ToString()) + 1;
                         //查询题目的详细信息
-                        DataSet dsQsDetail = new QuestionBankDAO(CurrentUserInfo).GetQsDetail(AddQData.QsID);
-                        List<string> PlanIDList = new List<string>();
+                        DataSet dsQsDetail = new QuestionBankDAO(CurrentUserInfo).GetQsDetail(addQsInfo.QsID);
+                        List<string> examSorts = new List<string>();
                         if (_mS72_ExamPaperInfo != null)
                         {
-                            PlanIDList.Add(_mS72_ExamPaperInfo.TID.ToString() + "|" + maxsort);
-                            strStatus = new QuestionExamBLL(CurrentUserInfo).AddQsInExam(PlanIDList, dsQsDetail, AddQData.QsID, trans);
+                            examSorts.Add(_mS72_ExamPaperInfo.TID.ToString() + "|" + maxsort);
+                            strStatus = new QuestionExamBLL(CurrentUserInfo).AddQsInExam(examSorts, dsQsDetail, addQsInfo.QsID, trans);
                         }
                     }             
                     trans.Commit();
@@ -648,45 +648,45 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
         //激活或更新试卷
         public object ActivationOrUpdateExam(APIRequest<ExamPaperRP> pRequest)
         {
-            SaveData SinfoData = pRequest.Parameters.SaveData;
+            SaveData saveData = pRequest.Parameters.SaveData;
             String ExamTID = "";
             IDbTransaction trans = new TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (trans.Connection)
             {
                 try
                 {
-                    ExamTID = SinfoData.ExamID;
+                    ExamTID = saveData.ExamID;
                     MS72_ExamPaperDAO _mS72_ExamPaperDAO = new MS72_ExamPaperDAO(CurrentUserInfo);
                     MS72_ExamPaperInfo _mS72_ExamPaperInfo = new MS72_ExamPaperInfo();
-                    _mS72_ExamPaperInfo = _mS72_ExamPaperDAO.GetByID(Guid.Parse(SinfoData.ExamID));
+                    _mS72_ExamPaperInfo = _mS72_ExamPaperDAO.GetByID(Guid.Parse(saveData.ExamID));
                     //试卷基本信息
-                    _mS72_ExamPaperInfo.TestName = SinfoData.TestName;//试卷名
-                    _mS72_ExamPaperInfo.Range = SinfoData.Range;//试卷范围
-                    _mS72_ExamPaperInfo.Mode = SinfoData.Mode;//试卷方式
-                    _mS72_ExamPaperInfo.Type = SinfoData.Type;//试卷类型
-                    _mS72_ExamPaperInfo.QsNum = SinfoData.QsNum;//题数
-                    _mS72_ExamPaperInfo.SumScore = SinfoData.SumScore;//总分
-                    _mS72_ExamPaperInfo.WordNum = SinfoData.WordNum;//单词
-                    _mS72_ExamPaperInfo.SentenceNum = SinfoData.SentenceNum;//句子
-                    _mS72_ExamPaperInfo.TalkNum = SinfoData.TalkNum;//会话
-                    _mS72_ExamPaperInfo.EssayNum = SinfoData.EssayNum;//文章
+                    _mS72_ExamPaperInfo.TestName = saveData.TestName;//试卷名
+                    _mS72_ExamPaperInfo.Range = saveData.Range;//试卷范围
+                    _mS72_ExamPaperInfo.Mode = saveData.Mode;//试卷方式
+                    _mS72_ExamPaperInfo.Type = saveData.Type;//试卷类型
+                    _mS72_ExamPaperInfo.QsNum = saveData.QsNum;//题数
+                    _mS72_ExamPaperInfo.SumScore = saveData.SumScore;//总分
+                    _mS72_ExamPaperInfo.WordNum = saveData.WordNum;//单词
+                    _mS72_ExamPaperInfo.SentenceNum = saveData.SentenceNum;//句子
+                    _mS72_ExamPaperInfo.TalkNum = saveData.TalkNum;//会话
+                    _mS72_ExamPaperInfo.EssayNum = saveData.EssayNum;//文章
                     _mS72_ExamPaperInfo.IsEnabled = 1;//是否启用
-                    _mS72_ExamPaperInfo.Content = SinfoData.Content;//附加内容
-                    _mS72_ExamPaperInfo.EditionType = SinfoData.EditionType;//所用版本                    
+                    _mS72_ExamPaperInfo.Content = saveData.Content;//附加内容
+                    _mS72_ExamPaperInfo.EditionType = saveData.EditionType;//所用版本                    
                     
                     //保存试卷题目
                     TS72_01_ExamDetailDAO _tS72_01_ExamDetailDAO = new TS72_01_ExamDetailDAO(CurrentUserInfo);
                     //修改试卷详情表中的分值
-                    TS72_01_ExamDetailInfo[] _tS72_01_ExamDetailInfo = _tS72_01_ExamDetailDAO.QueryByExamID(SinfoData.ExamID);
+                    TS72_01_ExamDetailInfo[] _tS72_01_ExamDetailInfo = _tS72_01_ExamDetailDAO.QueryByExamID(saveData.ExamID);
                     TS72_01_ExamDetailInfo _tS72_01_ExamDetailInfoOne = new TS72_01_ExamDetailInfo();
                     List<TS72_01_ExamDetailInfo> UpdateInfo = new List<TS72_01_ExamDetailInfo> { };
-                    if(SinfoData.detail!=null){
-                        foreach(QsDetail item in SinfoData.detail){
-                           List<TS72_01_ExamDetailInfo> bb = _tS72_01_ExamDetailInfo.Where(a => a.TID.ToString() == item.DetailID).ToList();
-                           if (bb != null && bb.Count > 0)
+                    if(saveData.detail!=null){
+                        foreach(QsDetail item in saveData.detail){
+                           List<TS72_01_ExamDetailInfo> matchedDetails = _tS72_01_ExamDetailInfo.Where(a => a.TID.ToString() == item.DetailID).ToList();
+                           if (matchedDetails != null && matchedDetails.Count > 0)
                            {
                                _tS72_01_ExamDetailInfoOne = new TS72_01_ExamDetailInfo();
-                               _tS72_01_ExamDetailInfoOne = bb[0];
+                               _tS72_01_ExamDetailInfoOne = matchedDetails[0];
                                _tS72_01_ExamDetailInfoOne.Score = item.Score;
                                _tS72_01_ExamDetailInfoOne.sort = item.sort;
                                UpdateInfo.Add(_tS72_01_ExamDetailInfoOne);
@@ -798,9 +798,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
                             //原题目的排序
                             String SortType = dr["sort"].ToString();
                             DataSet dsQsDetail = new QuestionBankDAO(CurrentUserInfo).GetQsDetail(QsID);
-                            List<string> PlanIDList = new List<string> { };
-                            PlanIDList.Add(strStatus + "|" + SortType);
-                            new QuestionExamBLL(CurrentUserInfo).AddQsInExam(PlanIDList, dsQsDetail, QsID, trans);
+                            List<string> examSorts = new List<string> { };
+                            examSorts.Add(strStatus + "|" + SortType);
+                            new QuestionExamBLL(CurrentUserInfo).AddQsInExam(examSorts, dsQsDetail, QsID, trans);
                         }
                         trans.Commit();
                     }
@@ -825,7 +825,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
         //添加使用、添加未使用
         public object ChangeUse(APIRequest<ExamPaperRP> pRequest)
         {
-            SaveData SinfoData = pRequest.Parameters.SaveData;
+            SaveData saveData = pRequest.Parameters.SaveData;
             String Result = "";
             IDbTransaction trans = new TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (trans.Connection)
@@ -834,10 +834,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
                 {
                     MS72_ExamPaperDAO _mS72_ExamPaperDAO = new MS72_ExamPaperDAO(CurrentUserInfo);
                     MS72_ExamPaperInfo _mS72_ExamPaperInfo = new MS72_ExamPaperInfo();
-                    if (!string.IsNullOrEmpty(SinfoData.ExamID))
+                    if (!string.IsNullOrEmpty(saveData.ExamID))
                     {
-                        _mS72_ExamPaperInfo.TID = Guid.Parse(SinfoData.ExamID);
-                        _mS72_ExamPaperInfo.IsUse = SinfoData.IsUse;
+                        _mS72_ExamPaperInfo.TID = Guid.Parse(saveData.ExamID);
+                        _mS72_ExamPaperInfo.IsUse = saveData.IsUse;
                         _mS72_ExamPaperDAO.UpdateNotNull(_mS72_ExamPaperInfo, trans);
                     }
                     trans.Commit();
@@ -866,10 +866,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
             Int32 sort = pRequest.Parameters.sort;
 
             DataTable dtSort = new QuestionBankDAO(CurrentUserInfo).GetThisSort(DetailID).Tables[0];
-            Int32 Qsort = 0;
+            Int32 currentSort = 0;
             if (dtSort.Rows.Count > 0)
             {
-                Qsort = Convert.ToInt32(dtSort.Rows[0]["rn"]);
+                currentSort = Convert.ToInt32(dtSort.Rows[0]["rn"]);
             }
             String Result = "";
             IDbTransaction trans = new TransactionHelper(CurrentUserInfo).CreateTransaction();
@@ -879,12 +879,12 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
                 {
                     if (!string.IsNullOrEmpty(DetailID))
                     {
-                        if (Qsort > sort)
+                        if (currentSort > sort)
                         {
                             //对应的都往下，+1
                             new QuestionBankDAO(CurrentUserInfo).ChangeQsSortDesc(DetailID, sort, trans);
                         }
-                        if (Qsort < sort)
+                        if (currentSort < sort)
                         {
                             //对应的都往上移 ，-1
                             new QuestionBankDAO(CurrentUserInfo).ChangeQsSortAsc(DetailID, sort, trans);
@@ -914,21 +914,21 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
         //试卷横版添加编辑
         public object SaveEdition(APIRequest<ExamPaperRP> pRequest)
         {
-            Edition Eoption = pRequest.Parameters.Edition;
+            Edition edition = pRequest.Parameters.Edition;
             String Result = "";
             IDbTransaction trans = new TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (trans.Connection)
             {
                 try
                 {
-                    if (string.IsNullOrEmpty(Eoption.ECode))
+                    if (string.IsNullOrEmpty(edition.ECode))
                     {
 
-                        new MS73_ExamPaper_EditionDAO(CurrentUserInfo).AddEdition(Eoption.EName,Eoption.ParentCode,Eoption.Level,Eoption.ImgUrl, trans);
+                        new MS73_ExamPaper_EditionDAO(CurrentUserInfo).AddEdition(edition.EName,edition.ParentCode,edition.Level,edition.ImgUrl, trans);
                     }
                     else
                     {
-                        new MS73_ExamPaper_EditionDAO(CurrentUserInfo).ModifyEdition(Eoption.EName, Eoption.ECode, Eoption.ImgUrl, trans);
+                        new MS73_ExamPaper_EditionDAO(CurrentUserInfo).ModifyEdition(edition.EName, edition.ECode, edition.ImgUrl, trans);
                     }
                     trans.Commit();
                 }
@@ -952,7 +952,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
         //试卷横版删除
         public object DeleteEdition(APIRequest<ExamPaperRP> pRequest)
         {
-            Edition Eoption = pRequest.Parameters.Edition;
+            Edition edition = pRequest.Parameters.Edition;
             String Result = "";
             IDbTransaction trans = new TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (trans.Connection)
@@ -960,7 +960,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPaper
                 try
                 {
                    
-                    new MS73_ExamPaper_EditionDAO(CurrentUserInfo).DeleteEdition(Eoption.ECode, trans);
+                    new MS73_ExamPaper_EditionDAO(CurrentUserInfo).DeleteEdition(edition.ECode, trans);
                     
                     trans.Commit();
                 }
