@@ -128,20 +128,20 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPlan
             string condition = param.Condition;
             string sortType = "";
             string curEditionTypeList = param.EditionTypeCode;
-            string[] tcArray = curEditionTypeList.Split(',');
-            string tc = tcArray[tcArray.Length - 1];
-            DataSet ds = new QuestionBankDAO(CurrentUserInfo).GetPlanList(tc, curEditionTypeList, sortType, minIndex, maxIndex);
+            string[] editionCodes = curEditionTypeList.Split(',');
+            string lastEditionCode = editionCodes[editionCodes.Length - 1];
+            DataSet ds = new QuestionBankDAO(CurrentUserInfo).GetPlanList(lastEditionCode, curEditionTypeList, sortType, minIndex, maxIndex);
             DataTable res = ds.Tables[0];
-            DataTable itemc = ds.Tables[2];
-            DataTable qsTypeRow = ds.Tables[3];
+            DataTable kNumInfo = ds.Tables[2];
+            DataTable kInfo = ds.Tables[3];
             string column = "";
-            for (int i = 0; i < qsTypeRow.Rows.Count; i++)
+            for (int i = 0; i < kInfo.Rows.Count; i++)
             {
-                column = "KCode" + qsTypeRow.Rows[i]["KCode"].ToString();
+                column = "KCode" + kInfo.Rows[i]["KCode"].ToString();
                 res.Columns.Add(column);
                 foreach (DataRow row in res.Rows)
                 {
-                    DataRow[] dr = itemc.Select(" PlanID='" + EscapeFilterValue(row["PlanID"].ToString()) + "' and KCode=" + qsTypeRow.Rows[i]["KCode"].ToString());
+                    DataRow[] dr = kNumInfo.Select(" PlanID='" + EscapeFilterValue(row["PlanID"].ToString()) + "' and KCode=" + kInfo.Rows[i]["KCode"].ToString());
                     if (dr.Length > 0)
                     {
                         row[column] = dr[0]["KNum"].ToString();
@@ -391,10 +391,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPlan
                         planInfo.IsEnabled = 1;
                         planDao.UpdateNotNull(planInfo, trans);
 
-                        var listM = saveData.modeList;
+                        var modeList = saveData.modeList;
                         TS76_01_ExamPlan_ModeDAO modeDao = new TS76_01_ExamPlan_ModeDAO(CurrentUserInfo);
                         TS76_01_ExamPlan_ModeInfo modeInfo = new TS76_01_ExamPlan_ModeInfo();
-                        foreach (var item in listM)
+                        foreach (var item in modeList)
                         {
                             if (!string.IsNullOrEmpty(item.ModeDetailID))
                             {
@@ -406,7 +406,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPlan
                             }
                         }
 
-                        var listQ = saveData.qsTypeList;
+                        var qsTypeList = saveData.qsTypeList;
                         TS76_02_ExamPlan_DetailDAO qsTypeDao = new TS76_02_ExamPlan_DetailDAO(CurrentUserInfo);
                         TS76_02_ExamPlan_DetailInfo qsTypeInfo = new TS76_02_ExamPlan_DetailInfo();
                         string modeid = "";
@@ -416,7 +416,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPlan
                         {
                             modeid = item["ModeDetailID"].ToString().ToUpper();
                             qstype = item["QsTypeID"].ToString().ToUpper();
-                            if (listQ.Where(q => q.ModeDetailID.ToUpper() == modeid && q.QsTypeID.ToUpper() == qstype).ToList().Count == 0)
+                            if (qsTypeList.Where(q => q.ModeDetailID.ToUpper() == modeid && q.QsTypeID.ToUpper() == qstype).ToList().Count == 0)
                             {
                                 ids.Add(item["qTID"].ToString());
                             }
@@ -426,7 +426,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPlan
                             new QuestionBankDAO(CurrentUserInfo).DeletePlanQsTypeList(ids, trans);
                         }
 
-                        foreach (var item in listQ)
+                        foreach (var item in qsTypeList)
                         {
                             var dr = oldQsList.Select(" ModeDetailID='" + EscapeFilterValue(item.ModeDetailID) + "' and QsTypeID='" + EscapeFilterValue(item.QsTypeID) + "'");
                             if (dr.Length == 0)
@@ -623,22 +623,22 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPlan
                             newGuid = saveData.ExamID;
                         }
                         //获取当前试卷中所有的试题
-                        var qsListStr = new QuestionBankDAO(CurrentUserInfo).GetQsForSyncExam(saveData.ModeDetailID).Tables[0];
-                        if (qsListStr.Rows.Count > 0)
+                        var dtQsList = new QuestionBankDAO(CurrentUserInfo).GetQsForSyncExam(saveData.ModeDetailID).Tables[0];
+                        if (dtQsList.Rows.Count > 0)
                         {
                             System.Collections.Generic.Dictionary<string, DataSet> qsDetailRes = new System.Collections.Generic.Dictionary<string, DataSet>();
-                            System.Collections.Generic.List<string> qsIds = new System.Collections.Generic.List<string>();
-                            for (int i = 1; i <= qsListStr.Rows.Count; i++)
+                            System.Collections.Generic.List<string> examSorts = new System.Collections.Generic.List<string>();
+                            for (int i = 1; i <= dtQsList.Rows.Count; i++)
                             {
-                                var res = new QuestionBankDAO(CurrentUserInfo).GetQsDetail(qsListStr.Rows[i - 1]["QsID"].ToString());
-                                qsDetailRes.Add(newGuid + "|" + i.ToString() + "#" + qsListStr.Rows[i - 1]["QsID"].ToString(), res);
+                                var res = new QuestionBankDAO(CurrentUserInfo).GetQsDetail(dtQsList.Rows[i - 1]["QsID"].ToString());
+                                qsDetailRes.Add(newGuid + "|" + i.ToString() + "#" + dtQsList.Rows[i - 1]["QsID"].ToString(), res);
                             }
                             //删除现在试卷中的试题
                             if (!string.IsNullOrEmpty(saveData.ExamID))
                             {
                                 TS72_01_ExamDetailDAO examDetailDao = new TS72_01_ExamDetailDAO(CurrentUserInfo);
-                                var ids = new QuestionBankDAO(CurrentUserInfo).GetQsInExamForSyncExam(saveData.ExamID).Tables[0];
-                                foreach (DataRow item in ids.Rows)
+                                var dtExamDetail = new QuestionBankDAO(CurrentUserInfo).GetQsInExamForSyncExam(saveData.ExamID).Tables[0];
+                                foreach (DataRow item in dtExamDetail.Rows)
                                 {
                                     examDetailDao.DeleteByDetailID(item["TID"].ToString(), trans);
                                 }
@@ -646,9 +646,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPlan
                             //把先前获取的题目信息添加到当前试卷中
                             foreach (var res in qsDetailRes)
                             {
-                                qsIds = new System.Collections.Generic.List<string>();
-                                qsIds.Add(res.Key.Split('#')[0]);
-                                new QuestionExamBLL(CurrentUserInfo).AddQsInExam(qsIds, res.Value, res.Key.Split('#')[1], trans);
+                                examSorts = new System.Collections.Generic.List<string>();
+                                examSorts.Add(res.Key.Split('#')[0]);
+                                new QuestionExamBLL(CurrentUserInfo).AddQsInExam(examSorts, res.Value, res.Key.Split('#')[1], trans);
                             }
                             //保存试卷
                             examPaperInfo.TestName = saveData.TestName;
