@@ -125,14 +125,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CmsClass
         {
             DataSet ds = new CwCloudDAO(CurrentUserInfo).GetCwTreeForAdd();
             DataTable dtWare = ds.Tables[0];
-            DataTable dtc = ds.Tables[1];
+            DataTable dtTree = ds.Tables[1];
             object returnJson = new object();
             List<string> list = new List<string>();
             if (dtWare.Rows.Count > 0)
             {
                 foreach (DataRow dr in dtWare.Rows)
                 {
-                    DataRow[] rows = dtc.Select(" TreeID='" + dr["ParentID"].ToString() + "'");
+                    DataRow[] rows = dtTree.Select(" TreeID='" + dr["ParentID"].ToString() + "'");
                     if (rows.Length > 0)
                     {
                         foreach (DataRow row in rows)
@@ -141,7 +141,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CmsClass
                             if (row["ParentID"].ToString() != "")
                             {
                                 //向上递归查找
-                                DigTree(dtc, row["ParentID"].ToString(), ref list);
+                                DigTree(dtTree, row["ParentID"].ToString(), ref list);
                             }
                         }
                     }
@@ -151,51 +151,51 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CmsClass
                     return returnJson;
                 }
 
-                string filtLst = "";
-                foreach (string sstr in list)
+                string treeIDs = "";
+                foreach (string treeID in list)
                 {
-                    filtLst = filtLst + " '" + sstr + "',";
+                    treeIDs = treeIDs + " '" + treeID + "',";
                 }
-                filtLst = filtLst.Substring(0, filtLst.Length - 1);
-                filtLst = " and TID in (" + filtLst + ")";
+                treeIDs = treeIDs.Substring(0, treeIDs.Length - 1);
+                treeIDs = " and TID in (" + treeIDs + ")";
 
-                DataSet dsNewList = new CwCloudDAO(CurrentUserInfo).GetCwTreeInListID(filtLst);
+                DataSet dsNewList = new CwCloudDAO(CurrentUserInfo).GetCwTreeInListID(treeIDs);
                 DataTable dtNewList = dsNewList.Tables[0];
-                dtc = dsNewList.Tables[1];
+                dtTree = dsNewList.Tables[1];
                 if (dtNewList.Rows.Count > 0)
                 {
-                    object tags = new object();
-                    List<object> earlyEdu1 = new List<object>();
-                    List<object> earlyEdu = new List<object>();
+                    object childItem = new object();
+                    List<object> childList = new List<object>();
+                    List<object> treeList = new List<object>();
                     for (int i = 0; i < dtNewList.Rows.Count; i++)
                     {
-                        earlyEdu1 = new List<object>();
-                        DataRow[] rows = dtc.Select(" ParentID='" + dtNewList.Rows[i]["TreeID"].ToString() + "'");
+                        childList = new List<object>();
+                        DataRow[] rows = dtTree.Select(" ParentID='" + dtNewList.Rows[i]["TreeID"].ToString() + "'");
                         if (rows.Length > 0)
                         {
                             foreach (DataRow row in rows)
                             {
-                                tags = new object();
-                                tags = new
+                                childItem = new object();
+                                childItem = new
                                 {
                                     key = row["TreeID"].ToString(),
                                     label = row["FstName"].ToString(),
-                                    children = DigObject(dtc, row["TreeID"].ToString(), row["FstName"].ToString())
+                                    children = DigObject(dtTree, row["TreeID"].ToString(), row["FstName"].ToString())
                                 };
-                                earlyEdu1.Add(tags);
+                                childList.Add(childItem);
                             }
 
-                            earlyEdu.Add(new
+                            treeList.Add(new
                             {
                                 key = dtNewList.Rows[i]["TreeID"].ToString(),
                                 label = dtNewList.Rows[i]["FstName"].ToString(),
-                                children = earlyEdu1
+                                children = childList
                             });
                         }
                         else
                         {
                             //本级
-                            earlyEdu.Add(new
+                            treeList.Add(new
                             {
                                 key = dtNewList.Rows[i]["TreeID"].ToString(),
                                 label = dtNewList.Rows[i]["FstName"].ToString(),
@@ -203,7 +203,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CmsClass
                             });
                         }
                     }
-                    returnJson = earlyEdu;
+                    returnJson = treeList;
                 }
             }
             return returnJson;
@@ -212,7 +212,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CmsClass
         {
             object o = new object();
             DataRow[] rows = dt.Select(" ParentID='" + Code + "'");
-            List<object> earlyEdu1 = new List<object>();
+            List<object> childList = new List<object>();
             if (rows.Length > 0)
             {
                 foreach (DataRow row in rows)
@@ -224,9 +224,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CmsClass
                         label = row["FstName"].ToString(),
                         children = DigObject(dt, row["TreeID"].ToString(), row["FstName"].ToString())
                     };
-                    earlyEdu1.Add(o);
+                    childList.Add(o);
                 }
-                o = earlyEdu1;
+                o = childList;
             }
             else
             {
@@ -283,9 +283,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CmsClass
                 });
             }
 
-            DataRow[] rows1 = dt.Select(" IsMine=0");//不是用户创建的班级
+            DataRow[] rowsNoMine = dt.Select(" IsMine=0");//不是用户创建的班级
             List<object> listNoMine = new List<object>();
-            foreach (DataRow row in rows1)
+            foreach (DataRow row in rowsNoMine)
             {
 
                 listNoMine.Add(new
@@ -365,10 +365,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CmsClass
             } 
             #endregion
 
-            DataRow[] rows1 = dt.Select(" PannelType='AI'");
+            DataRow[] aiRows = dt.Select(" PannelType='AI'");
             List<object> AiWare = new List<object>();
             #region data
-            foreach (DataRow row in rows1)
+            foreach (DataRow row in aiRows)
             {
                 AiWare.Add(new
                 {
@@ -530,8 +530,8 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CmsClass
            
             string retString = "";
             DataSet ds = new CwCloudDAO(CurrentUserInfo).CheckStudent(detail.Username, detail.CwClassID);
-            DataTable dt = ds.Tables[0];
-            DataTable dtc = ds.Tables[1];
+            DataTable dtStudent = ds.Tables[0];
+            DataTable dtClassStudent = ds.Tables[1];
             IDbTransaction _trans = new TransactionHelper(CurrentUserInfo).CreateTransaction(); using (_trans.Connection)
             {
                 try
@@ -546,9 +546,9 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CmsClass
                     {
                         string studentID = "";
                         //验证是不是重复
-                        if (dt.Rows.Count > 0)
+                        if (dtStudent.Rows.Count > 0)
                         {
-                            studentID = dt.Rows[0]["StudentID"].ToString();
+                            studentID = dtStudent.Rows[0]["StudentID"].ToString();
                             new CwCloudDAO(CurrentUserInfo).UpdateStudentInfo(studentID, detail.StudentName, detail.ImgUrl, _trans);
                         }
                         else
@@ -556,7 +556,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CmsClass
                             studentID = System.Guid.NewGuid().ToString();
                             new CwCloudDAO(CurrentUserInfo).CreateStudentInfo(studentID, detail.StudentName, detail.Username, detail.ImgUrl, _trans);
                         }
-                        if (dtc.Rows.Count == 0)//刚创建 而且没有这个班级的就增加
+                        if (dtClassStudent.Rows.Count == 0)//刚创建 而且没有这个班级的就增加
                         {
                             model.TID = Guid.NewGuid();
                             model.StudentID = studentID;
