@@ -175,7 +175,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwCloud
         public object SaveStep(APIRequest<CwCloudRP> pRequest)
         {
             SaveData saveData = pRequest.Parameters.SaveData;
-            string strCwID = "";
+            string strStepID = "";
             IDbTransaction trans = new TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (trans.Connection)
             {
@@ -191,7 +191,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwCloud
                     {
                         info.TID = Guid.NewGuid();
                     }
-                    strCwID = info.TID.ToString();
+                    strStepID = info.TID.ToString();
                     info.ParentID = saveData.ParentID;
                     info.FstName = saveData.FstName;
                     info.SecName = saveData.SecName;
@@ -234,13 +234,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwCloud
                     trans.Dispose();
                 }
             }
-            return strCwID;
+            return strStepID;
         }
         public object DeleteStep(APIRequest<CwCloudRP> pRequest)
         {
 
             string stepID = pRequest.Parameters.StepID;
-            string strCwID = "";
+            string strStepID = "";
             IDbTransaction trans = new TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (trans.Connection)
             {
@@ -268,13 +268,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwCloud
                     trans.Dispose();
                 }
             }
-            return strCwID;
+            return strStepID;
         }
         public object LockOrNotStep(APIRequest<CwCloudRP> pRequest)
         {
             string stepID = pRequest.Parameters.StepID;
             int isLock = pRequest.Parameters.IsLock;
-            string strCWID = "";
+            string strStepID = "";
             IDbTransaction trans = new TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (trans.Connection)
             {
@@ -303,13 +303,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwCloud
                     trans.Dispose();
                 }
             }
-            return strCWID;
+            return strStepID;
         }
         public object SortStep(APIRequest<CwCloudRP> pRequest)
         {
             string stepID = pRequest.Parameters.StepID;
             int sort = pRequest.Parameters.Sort;
-            string strCWID = "";
+            string strStepID = "";
             IDbTransaction trans = new TransactionHelper(CurrentUserInfo).CreateTransaction();
             using (trans.Connection)
             {
@@ -338,7 +338,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwCloud
                     trans.Dispose();
                 }
             }
-            return strCWID;
+            return strStepID;
         }
         public object CreateCwRoom(APIRequest<CwCloudRP> pRequest)
         {
