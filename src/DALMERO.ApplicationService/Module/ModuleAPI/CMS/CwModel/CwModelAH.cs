@@ -162,7 +162,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
             string endDate = pRequest.Parameters.EndDate;
             int pageIndex = pRequest.Parameters.PageIndex;
             int pageNum = pRequest.Parameters.PageNum;
-            int resultForm = (pageIndex - 1) * pageNum;
+            int resultFrom = (pageIndex - 1) * pageNum;
             int resultTo = pageIndex * pageNum;
 
             string condition = pRequest.Parameters.Condition;
@@ -193,7 +193,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
                 stringWhere += " and c.CwType='" + EscapeSql(cwtype) + "'";
             }
 
-            DataSet dts = new DAL.Module.CwCloudDAO(CurrentUserInfo).GetCwModelList(resultForm, resultTo, stringWhere);
+            DataSet dts = new DAL.Module.CwCloudDAO(CurrentUserInfo).GetCwModelList(resultFrom, resultTo, stringWhere);
             DataTable dtlist = dts.Tables[0];   //数据集
             string totalNum = dts.Tables[1].Rows[0][0].ToString();   //总数
             return new { CwModelList = dtlist, TotalNum = totalNum };
@@ -240,13 +240,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
                     string[] arrlbl = lbl.Split(new char[] { ',' });
                     foreach (string item in arrlbl)
                     {
-                        DataRow[] flt = dtlbl.Select(" LabelNo='" + item + "'");
-                        if (flt.Length > 0)
+                        DataRow[] labelRows = dtlbl.Select(" LabelNo='" + item + "'");
+                        if (labelRows.Length > 0)
                         {
                             lbllist.Add(new
                             {
                                 LabelNo = item,
-                                LabelName = flt[0]["LabelName"].ToString()
+                                LabelName = labelRows[0]["LabelName"].ToString()
                             });
                         }
                     }
@@ -297,13 +297,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
                     string[] arrlbl = lbl.Split(new char[] { ',' });
                     foreach (string item in arrlbl)
                     {
-                        DataRow[] flt = dtlbl.Select(" LabelNo='" + item + "'");
-                        if (flt.Length > 0)
+                        DataRow[] labelRows = dtlbl.Select(" LabelNo='" + item + "'");
+                        if (labelRows.Length > 0)
                         {
                             lbllist.Add(new
                             {
                                 LabelNo = item,
-                                LabelName = flt[0]["LabelName"].ToString()
+                                LabelName = labelRows[0]["LabelName"].ToString()
                             });
                         }
                     }
@@ -351,7 +351,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
         {
             int pageIndex = pRequest.Parameters.PageIndex;
             int pageNum = pRequest.Parameters.PageNum;
-            int resultForm = (pageIndex - 1) * pageNum;
+            int resultFrom = (pageIndex - 1) * pageNum;
             int resultTo = pageIndex * pageNum;
             string Condition = pRequest.Parameters.Condition;
             string stringWhere = "";
@@ -379,7 +379,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
             }
 
 
-            DataSet dts = new DAL.Module.QuestionBankDAO(CurrentUserInfo).GetExamListForCwSelected(stringWhere, resultForm, resultTo);
+            DataSet dts = new DAL.Module.QuestionBankDAO(CurrentUserInfo).GetExamListForCwSelected(stringWhere, resultFrom, resultTo);
             DataTable dtlist = dts.Tables[0];   //数据集
             string totalNum = dts.Tables[1].Rows[0][0].ToString();   //总数
             return new { CwModelList = dtlist, TotalNum = totalNum };
@@ -409,7 +409,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
             {
                 try
                 {
-                    MS84_CwModelDAO bll = new MS84_CwModelDAO(CurrentUserInfo);
+                    MS84_CwModelDAO dao = new MS84_CwModelDAO(CurrentUserInfo);
                     MS84_CwModelInfo model = new MS84_CwModelInfo();
                     if (!string.IsNullOrEmpty(data.ModeID))
                     {
@@ -438,14 +438,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
 
                     if (string.IsNullOrEmpty(data.ModeID))
                     {
-                        bll.Create(model, _transaction);
+                        dao.Create(model, _transaction);
                     }
                     else
                     {
-                        bll.UpdateNotNull(model, _transaction);
+                        dao.UpdateNotNull(model, _transaction);
                     }
 
-                    TS84_01_CwModelDetailDAO bllDetail = new TS84_01_CwModelDetailDAO(CurrentUserInfo);
+                    TS84_01_CwModelDetailDAO daoDetail = new TS84_01_CwModelDetailDAO(CurrentUserInfo);
                     TS84_01_CwModelDetailInfo detail = new TS84_01_CwModelDetailInfo();
                     if (!string.IsNullOrEmpty(detailid))
                     {
@@ -466,11 +466,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
                     detail.TestCode = data.TestCode;
                     if (string.IsNullOrEmpty(detailid))
                     {
-                        bllDetail.Create(detail, _transaction);
+                        daoDetail.Create(detail, _transaction);
                     }
                     else
                     {
-                        bllDetail.UpdateNotNull(detail, _transaction);
+                        daoDetail.UpdateNotNull(detail, _transaction);
                     }
 
                     _transaction.Commit();
@@ -506,7 +506,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
             {
                 try
                 {
-                    MS84_CwModelDAO bll = new MS84_CwModelDAO(CurrentUserInfo);
+                    MS84_CwModelDAO dao = new MS84_CwModelDAO(CurrentUserInfo);
                     MS84_CwModelInfo model = new MS84_CwModelInfo();
                     if (!string.IsNullOrEmpty(data.ModeID))
                     {
@@ -538,11 +538,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
 
                     if (string.IsNullOrEmpty(data.ModeID))
                     {
-                        bll.Create(model, _transaction);
+                        dao.Create(model, _transaction);
                     }
                     else
                     {
-                        bll.UpdateNotNull(model, _transaction);
+                        dao.UpdateNotNull(model, _transaction);
                     }
 
 
@@ -581,7 +581,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
             {
                 try
                 {
-                    TS84_01_CwModelDetailDAO bll = new TS84_01_CwModelDetailDAO(CurrentUserInfo);
+                    TS84_01_CwModelDetailDAO dao = new TS84_01_CwModelDetailDAO(CurrentUserInfo);
                     TS84_01_CwModelDetailInfo entity = new TS84_01_CwModelDetailInfo();
                     entity.ModelID = data.ModeID;
                     entity.Title = data.Title;
@@ -598,13 +598,13 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
                     {
                         entity.TID = Guid.Parse(data.DetailID);
                         detailid = entity.TID.ToString();
-                        bll.UpdateNotNull(entity, _transaction);
+                        dao.UpdateNotNull(entity, _transaction);
                     }
                     else
                     {
                         entity.TID = Guid.NewGuid();
                         detailid = entity.TID.ToString();
-                        bll.Create(entity, _transaction);
+                        dao.Create(entity, _transaction);
                     }
                     _transaction.Commit();
                 }
@@ -640,11 +640,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
             {
                 try
                 {
-                    TS84_01_CwModelDetailDAO bll = new TS84_01_CwModelDetailDAO(CurrentUserInfo);
+                    TS84_01_CwModelDetailDAO dao = new TS84_01_CwModelDetailDAO(CurrentUserInfo);
                     TS84_01_CwModelDetailInfo entity = new TS84_01_CwModelDetailInfo();
                     entity.TID = Guid.Parse(detailid);
                     entity.sort = sort;
-                    bll.UpdateNotNull(entity, _transaction);
+                    dao.UpdateNotNull(entity, _transaction);
                     _transaction.Commit();
                 }
                 catch (DALMERO.BLL.Common.OperationExpection oe)
@@ -678,10 +678,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
             {
                 try
                 {
-                    TS84_01_CwModelDetailDAO bll = new TS84_01_CwModelDetailDAO(CurrentUserInfo);
+                    TS84_01_CwModelDetailDAO dao = new TS84_01_CwModelDetailDAO(CurrentUserInfo);
                     TS84_01_CwModelDetailInfo entity = new TS84_01_CwModelDetailInfo();
                     entity.TID = Guid.Parse(detailid);
-                    bll.Delete(entity, _transaction);
+                    dao.Delete(entity, _transaction);
                     _transaction.Commit();
                 }
                 catch (DALMERO.BLL.Common.OperationExpection oe)
@@ -719,7 +719,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
                 {
                     if (!string.IsNullOrEmpty(modelid))
                     {
-                        MS84_CwModelDAO bll = new MS84_CwModelDAO(CurrentUserInfo);
+                        MS84_CwModelDAO dao = new MS84_CwModelDAO(CurrentUserInfo);
                         MS84_CwModelInfo entity = new MS84_CwModelInfo();
                         entity.TID = Guid.Parse(modelid);
                         entity.IsRes = isRelease;
@@ -729,7 +729,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
                             entity.EditionNo = "RS" + time.Substring(2, time.Length - 2);
                         }
 
-                        bll.UpdateNotNull(entity, _transaction);
+                        dao.UpdateNotNull(entity, _transaction);
                         _transaction.Commit();
                     }
 
@@ -765,10 +765,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
             {
                 try
                 {
-                    MS84_CwModelDAO bll = new MS84_CwModelDAO(CurrentUserInfo);
+                    MS84_CwModelDAO dao = new MS84_CwModelDAO(CurrentUserInfo);
                     MS84_CwModelInfo entity = new MS84_CwModelInfo();
                     entity.TID = Guid.Parse(modelid);
-                    bll.Delete(entity, _transaction);
+                    dao.Delete(entity, _transaction);
                     _transaction.Commit();
                 }
                 catch (DALMERO.BLL.Common.OperationExpection oe)
@@ -808,14 +808,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
             {
                 try
                 {
-                    MS83_CwLabelDAO bll = new MS83_CwLabelDAO(CurrentUserInfo);
+                    MS83_CwLabelDAO dao = new MS83_CwLabelDAO(CurrentUserInfo);
                     MS83_CwLabelInfo entity = new MS83_CwLabelInfo();
                     if (!string.IsNullOrEmpty(data.LabelID))
                     {
                         entity.TID = Guid.Parse(data.LabelID);
                         entity.LabelName = data.LabelName.Trim();
 
-                        bll.UpdateNotNull(entity, _transaction);
+                        dao.UpdateNotNull(entity, _transaction);
                     }
                     else
                     {
@@ -865,10 +865,10 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
             {
                 try
                 {
-                    MS83_CwLabelDAO bll = new MS83_CwLabelDAO(CurrentUserInfo);
+                    MS83_CwLabelDAO dao = new MS83_CwLabelDAO(CurrentUserInfo);
                     MS83_CwLabelInfo entity = new MS83_CwLabelInfo();
                     entity.TID = Guid.Parse(labelid);
-                    bll.Delete(entity, _transaction);
+                    dao.Delete(entity, _transaction);
                     _transaction.Commit();
                 }
                 catch (DALMERO.BLL.Common.OperationExpection oe)
