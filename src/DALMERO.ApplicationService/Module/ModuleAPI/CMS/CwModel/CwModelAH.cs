@@ -105,8 +105,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
         public object GetLabel(APIRequest<CwModelRP> pRequest)
         {
 
-            DataTable dtlist = new DAL.Module.CwCloudDAO(CurrentUserInfo).GetLabel().Tables[0];
-            return dtlist;
+            return new DAL.Module.CwCloudDAO(CurrentUserInfo).GetLabel().Tables[0];
         }
 
         /// <summary>
@@ -117,8 +116,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
         public object GetCwGameSence(APIRequest<CwModelRP> pRequest)
         {
             string scenetype = pRequest.Parameters.SceneType;
-            DataTable dtlist = new DAL.Module.CwCloudDAO(CurrentUserInfo).GetCwGameScene(scenetype).Tables[0];
-            return dtlist;
+            return new DAL.Module.CwCloudDAO(CurrentUserInfo).GetCwGameScene(scenetype).Tables[0];
         }
 
         /// <summary>
@@ -128,8 +126,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
         /// <returns></returns>
         public object GetCwAIType(APIRequest<CwModelRP> pRequest)
         {
-            DataTable dtlist = new DAL.Module.CwCloudDAO(CurrentUserInfo).GetCwGameScene("mode").Tables[0];
-            return dtlist;
+            return new DAL.Module.CwCloudDAO(CurrentUserInfo).GetCwGameScene("mode").Tables[0];
         }
         /// <summary>
         /// 云课件类型mooc,二级/三级知识点
@@ -138,8 +135,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.CMS.CwModel
         /// <returns></returns>
         public object GetCwType(APIRequest<CwModelRP> pRequest)
         {
-            DataTable dtlist = new DAL.Module.CwCloudDAO(CurrentUserInfo).GetCwType().Tables[0];
-            return dtlist;
+            return new DAL.Module.CwCloudDAO(CurrentUserInfo).GetCwType().Tables[0];
         }
         /// <summary>
         /// 获取标签，用于创建标签的时候判断标签已存在
