@@ -248,35 +248,35 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
             DataTable dtChild = ds.Tables[1];
 
             var datas = new List<Object>();
-            Object modeData = new Object();
+            Object typeData = new Object();
 
 
-            var modeDetail = new List<Object>();
-            Object modedetail = new Object();
+            var childList = new List<Object>();
+            Object childItem = new Object();
 
             foreach (DataRow item in dt.Rows)
             {
-                modeData = new Object();
-                modeDetail = new List<Object>();
+                typeData = new Object();
+                childList = new List<Object>();
 
 
                 foreach (DataRow item1 in dtChild.Select(" ParentID='" + item["TID"].ToString() + "'"))
                 {
-                    modedetail = new Object();
-                    modedetail = new
+                    childItem = new Object();
+                    childItem = new
                     {
                         Value = item1["Key"].ToString(),
                         Key = item1["Value"].ToString()
                     };
-                    modeDetail.Add(modedetail);
+                    childList.Add(childItem);
                 }
-                modeData = new
+                typeData = new
                 {
                     Key = item["Key"].ToString(),
                     Value = item["Value"].ToString(),
-                    Detail = modeDetail
+                    Detail = childList
                 };
-                datas.Add(modeData);
+                datas.Add(typeData);
             }
             return datas;
         }
