@@ -545,14 +545,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
             DataTable dtLog = ds.Tables[1];
             DataTable dtDetail = ds.Tables[2];
             DataTable dtLogTalk = ds.Tables[3];
-            DataTable dtpExam = ds.Tables[4];
+            DataTable dtExamDetail = ds.Tables[4];
             DataTable dtOption = ds.Tables[5];
             DataTable dtLine = ds.Tables[6];
-            DataTable dtpWord = ds.Tables[7];
+            DataTable dtWord = ds.Tables[7];
             int WordNum = 0;
             int SenNum = 0;
             int TalkNum = 0;
-            foreach (DataRow row in dtpExam.Rows)
+            foreach (DataRow row in dtExamDetail.Rows)
             {
                 if (row["ModeType"].ToString().Contains("单词"))
                 {
@@ -620,7 +620,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
                     NonWordIsRight = dataRows[0]["IsRight"].ToString();
                 }
 
-                DataRow[] dataRowsNonWord = dtpExam.Select(" TID='" + NonWordQuestionID + "'");
+                DataRow[] dataRowsNonWord = dtExamDetail.Select(" TID='" + NonWordQuestionID + "'");
                 if (dataRowsNonWord.Length > 0)
                 {
                     objDetail = new object();
@@ -646,7 +646,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
                         Answer = dataRowsNonWord[0]["Answer"].ToString(),
                         levelOptionList = GetQuestionOption(NonWordQuestionID, dtOption),
                         lineList = GetQuestionLine(NonWordQuestionID, dtLine),
-                        wordList = GetQuestionWord(NonWordQuestionID, dtpWord)
+                        wordList = GetQuestionWord(NonWordQuestionID, dtWord)
                     };
 
 
@@ -696,7 +696,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
                     SysAudioUrl = dataRowsTalk[0]["SysAudioUrl"].ToString();
                 }
 
-                DataRow[] dataRowsDetailTalk = dtpExam.Select(" TID='" + DetailID + "'");
+                DataRow[] dataRowsDetailTalk = dtExamDetail.Select(" TID='" + DetailID + "'");
                 if (dataRowsDetailTalk.Length > 0)
                 {
                     objTalk = new object();
@@ -724,7 +724,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
                         Answer = dataRowsDetailTalk[0]["Answer"].ToString(),
                         levelOptionList = GetQuestionOption(DetailID, dtOption),
                         lineList = GetQuestionLine(DetailID, dtLine),
-                        wordList = GetQuestionWord(DetailID, dtpWord)
+                        wordList = GetQuestionWord(DetailID, dtWord)
                     };
                     lstTalkDetail.Add(objTalk);
                 }
