@@ -267,7 +267,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
                             modelExamDetailLog.ExamID = Logs.ExamID;
 
 
-                            int dbAnswerTime = 0;
+                            int totalAnswerTime = 0;
                             int testScore = -1;
                             int talkScore = -1;
                             TS75_02_SelectDetailLogInfo modelSelectDetail = new TS75_02_SelectDetailLogInfo();
@@ -285,7 +285,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
                                     modelSelectDetail.StudentAnswer = selectAnswer.StudentAnswer;
                                     modelSelectDetail.IsRight = selectAnswer.IsRight;
                                     modelSelectDetail.AnswerTime = selectAnswer.AnswerTime;
-                                    dbAnswerTime += selectAnswer.AnswerTime;
+                                    totalAnswerTime += selectAnswer.AnswerTime;
                                     rightCount += selectAnswer.IsRight;
                                     selectCount += 1;
                                     selectList.Add(modelSelectDetail);
@@ -315,7 +315,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.HomeworkManage
                                     modelTalkDetail.TalkScore = talk.TalkScore;
                                     modelTalkDetail.QsTitle = talk.QsTitle;
                                     modelTalkDetail.SysAudioUrl = talk.SysAudioUrl;
-                                    dbAnswerTime += talk.AnswerTime;
+                                    totalAnswerTime += talk.AnswerTime;
                                     totalTalkScore += talk.TalkScore;
                                     talkCount += 1;
                                     talkList.Add(modelTalkDetail);
