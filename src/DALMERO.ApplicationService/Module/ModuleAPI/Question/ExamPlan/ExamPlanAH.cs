@@ -91,14 +91,14 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.ExamPlan
             string qsTypeID = param.QsTypeID;
             DataSet ds = new QuestionBankDAO(this.CurrentUserInfo).GetQsNumByMode(modeDetailID, curEditionTypeList, qsTypeID);
             DataTable qsNum = ds.Tables[0];
-            DataTable planFirstQsTypeID = ds.Tables[1];
+            DataTable pickedKCodes = ds.Tables[1];
             DataTable kInfo = ds.Tables[2];
             string column = "";
             for (int i = 0; i < kInfo.Rows.Count; i++)
             {
                 column = "KCode" + kInfo.Rows[i]["KCode"].ToString();
                 qsNum.Columns.Add(column);
-                foreach (DataRow row in planFirstQsTypeID.Rows)
+                foreach (DataRow row in pickedKCodes.Rows)
                 {
                     if (("," + row["KCode"] + ",").Contains("," + kInfo.Rows[i]["KCode"] + ","))
                     {
