@@ -830,15 +830,15 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
 
                 var datas = new List<Object>();
                 Object modeData = new Object();
-                foreach (string s in names)
+                foreach (string name in names)
                 {
-                    DataRow[] drs = dt.Select(" EN_Title='" + s + "'");
+                    DataRow[] drs = dt.Select(" EN_Title='" + name + "'");
                     if (drs.Length > 0)
                     {
                         modeData = new
                         {
                             TID = drs[0]["TID"].ToString(),
-                            EN_Title = s.Replace("''", "'"),
+                            EN_Title = name.Replace("''", "'"),
                             Qs_Audio = drs[0]["Qs_Audio"].ToString(),
                             Qs_Img = drs[0]["Qs_Img"].ToString(),
                             IsAvailable = "true"
@@ -849,7 +849,7 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
                         modeData = new
                         {
                             TID = "",
-                            EN_Title = s.Replace("''", "'"),
+                            EN_Title = name.Replace("''", "'"),
                             Qs_Audio = "",
                             Qs_Img = "",
                             IsAvailable = "false"
@@ -1016,11 +1016,11 @@ namespace DALMERO.ApplicationService.Module.ModuleAPI.Question.QuestionBank
             {
                 try
                 {
-                    DataTable modetype = (new QuestionBankDAO(CurrentUserInfo)).GetEleQsModeType().Tables[0];
+                    DataTable dtModeType = (new QuestionBankDAO(CurrentUserInfo)).GetEleQsModeType().Tables[0];
                     string QsMode = "";
                     if (!string.IsNullOrEmpty(saveData.QsModeType))
                     {
-                        DataRow[] drsType = modetype.Select(" ModeType='" + saveData.QsModeType + "'");
+                        DataRow[] drsType = dtModeType.Select(" ModeType='" + saveData.QsModeType + "'");
                         if (drsType.Length > 0)
                         {
                             QsMode = drsType[0]["TID"].ToString();
